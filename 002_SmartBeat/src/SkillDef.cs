@@ -1,0 +1,10 @@
+using System;
+
+public class SkillDef
+{
+	public enum Type
+	{
+		NONE,
+		PINCH_SERVE
+	}
+}

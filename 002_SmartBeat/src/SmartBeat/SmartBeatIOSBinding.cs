@@ -1,0 +1,8 @@
+#if UNITY_IPHONE
+namespace SmartBeat
+{
+	public class SmartBeatIOSBinding
+	{
+	}
+}
+#endif
