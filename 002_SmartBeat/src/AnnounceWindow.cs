@@ -244,7 +244,7 @@ public class AnnounceWindow : MonoBehaviour
 	private void setIconView(int count)
 	{
 		iconView.CountBalloon.setCount(count);
-		HomeDef.AnnounceType announceType = ((newAnnounceCount <= 0) ? HomeDef.AnnounceType.TEXT : HomeDef.AnnounceType.IMAGE);
+		HomeDef.AnnounceType announceType = ((newAnnounceCount <= 0) ? HomeDef.AnnounceType.NONE : HomeDef.AnnounceType.NEW);
 		string text = "information_" + ((int)announceType).ToString("00");
 		iconView.Sprite.spriteName = text;
 		iconView.Btn.normalSprite = text;

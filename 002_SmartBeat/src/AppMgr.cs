@@ -83,7 +83,9 @@ public class AppMgr : MonoBehaviour
 	//画面遷移における今っぽいシーン
 	public static SurfDef.Scene nowScene = SurfDef.Scene.SCENE_TITLE;
 	//前のシーン (Load 失敗対策)
-	public static SurfDef.Scene preScene { get; private set; }
+	public static SurfDef.Scene preScene { get; private set; } = SurfDef.Scene.SCENE_NULL;
+	//アプリのバージョン文字列（ログイン時に送信・タイトルに表示）
+	public static string app_ver_str = SurfDef.APP_VER;
 	//スリープが有効な状態か
 	public static bool suspend_enable = false;
 
@@ -942,6 +944,21 @@ public class AppMgr : MonoBehaviour
 		string addr = serverUrlAsset;
 		DebugLog (SurfDef.DebugLogType.INFO, "GetStreamingAssetsURLAddr addr=" + addr);
 		return addr + "streamingAssets/";
+	}
+
+	//共通テキストを返す（keyは要素内の番号・範囲外は最後のテキスト・テキストが無ければnull）
+	public static string GetCommonText(SurfDef.COMMON_ELEMENT element, string key)
+	{
+		List<string> texts = new List<string>();
+		switch (element)
+		{
+			case SurfDef.COMMON_ELEMENT.VIEW_FRIEND_ALLGREETING_VOICE:
+				// サーバから受け取った一括握手ボイス名（重み付けと同じ並び）
+				texts.AddRange(FriendDef.allGreetingVoiceListWait.Keys);
+				break;
+		}
+		if (texts.Count == 0) return null;
+		return texts[Mathf.Clamp(int.Parse(key), 0, texts.Count - 1)];
 	}
 
 

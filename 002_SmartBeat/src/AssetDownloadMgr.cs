@@ -1,4 +1,3 @@
-using toilet;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,7 +38,7 @@ public class AssetDownloadMgr : SceneMgr {
 		live2DLogoSprite = objNGUIRoot.transform.FindChild("Live2DLogo").GetComponent<ABSprite>();
 		// The logo is hidden once any nonzero file version has been stored, which happens only
 		// after a full download.
-		if (EncryptPlayerPrefs.GetInt(SurfDef.PLAYER_PREFS_NAME[(int)SurfDef.PlPrefs.FILE_VERSION_KEY]) != 0) {
+		if (EncryptPlayerPrefs.GetInt(SurfDef.PLAYER_PREFS_NAME[(int)SurfDef.PLAYER_PREFS_TYPE.CACHE_LIST_FILE]) != 0) {
 			live2DLogoSprite.gameObject.SetActive(false);
 		}
 
@@ -90,7 +89,7 @@ public class AssetDownloadMgr : SceneMgr {
 
 		Application.targetFrameRate = 30;
 		// The version is saved only after every asset has finished.
-		EncryptPlayerPrefs.Set(SurfDef.PLAYER_PREFS_NAME[(int)SurfDef.PlPrefs.FILE_VERSION_KEY], fileVersion);
+		EncryptPlayerPrefs.Set(SurfDef.PLAYER_PREFS_NAME[(int)SurfDef.PLAYER_PREFS_TYPE.CACHE_LIST_FILE], fileVersion);
 		// Clearing stops Update from overwriting the full gauge set next.
 		downloadAssetList.Clear();
 		downloadProgressBar.setGaugeValue (1f);

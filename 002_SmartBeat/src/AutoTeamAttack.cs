@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BattleDef;
+using static BattleDef;
 
 public class AutoTeamAttack : AutoTeam
 {

@@ -24,6 +24,11 @@ public class BannerDef
 	/// </summary>
 	public static int[] GRID_WIDTH = new int[]{ 590, 650 };	// BannerType.NORMAL, BannerType.SPECIAL_MEMORY に対応
 
+	/// <summary>
+	/// 報酬種別：メモリ（ConventionHomeRewardIcon.setInfo の reward_type 2 と同じ）
+	/// </summary>
+	public const int REWORD_TYPE_MEMORY = 2;
+
 	public enum BannerType
 	{
 		NORMAL = 0,

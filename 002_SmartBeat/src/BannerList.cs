@@ -116,13 +116,13 @@ public class BannerList : MonoBehaviour
 	{
 		for (int i = 0; i < bannerCount; i++)
 		{
-			string lightName		= "Prefab/Common/" + BannerDef.PREFAB_NAME[(int)BannerDef.CommonPrefabs.LIGHT];
+			string lightName		= "Prefab/Common/" + BannerDef.PREFAB_NAME[(int)BannerDef.PrefabID.LIGHT];
 
 			GameObject lightGO		= GameObject.Instantiate((GameObject)Resources.Load(lightName)) as GameObject;
 			lightGO.transform.parent			= lightTable.transform;
 			lightGO.transform.localPosition		= Vector3.zero;
 			lightGO.transform.localScale		= Vector3.one;
-			lightGO.name						= BannerDef.PREFAB_NAME[(int)BannerDef.CommonPrefabs.LIGHT] + i;
+			lightGO.name						= BannerDef.PREFAB_NAME[(int)BannerDef.PrefabID.LIGHT] + i;
 
 			lightList.Add(lightGO.GetComponent<UISprite>());
 		}
@@ -256,7 +256,7 @@ public class BannerList : MonoBehaviour
 	{
 		string	colliderName	= UICamera.lastHit.collider.transform.gameObject.name.Substring(0, 6);
 
-		if( colliderName == BannerDef.PREFAB_NAME[(int)BannerDef.CommonPrefabs.BANNER] )
+		if( colliderName == BannerDef.PREFAB_NAME[(int)BannerDef.PrefabID.BANNER] )
 		{
 			return true;
 		}

@@ -45,6 +45,7 @@ public class BattleDef
 		MY_TEAM,
 		ENEMY_TEAM,
 		NONE,
+		PLAYER_TEAM = MY_TEAM,	//別名
 	}
 	// キャラのポジション
 	public enum CharaPos {
@@ -87,6 +88,10 @@ public class BattleDef
 		/// error.
 		/// </summary>
 		MAX,
+		//別名
+		NONE = NULL,
+		NON = NULL,
+		EXTRA = OUT,	//アクション種別の最後（カットイン位置の読込範囲）
 	}
 	// ログアクションの種類
 	public enum LogActionType {
@@ -275,7 +280,9 @@ public class BattleDef
 	// ログ攻撃防御
 	public enum LOG_POWER_TYPE {
 		ATTACK,
-		DEFENCE
+		DEFENCE,
+		BASE,		// 絆スキルの基本値
+		NORMAL,		// スキルの通常値
 	}
 	// ログ得点色
 	public static Color[] LOG_POWER_EFFECT_COLOR = new Color[3] {

@@ -1642,7 +1642,7 @@ public class BattleMgr : SceneMgr {
 				while(RallyAction.phase == RallyAction.RallyPhase.RESULT){
 					yield return null;
 				}
-				this.logList.specialSpikeLog(ballTeam, logCharaList, thirdAction.character, getTeam(ballTeam).nowPoint + 1, blockResult, isBlockBonds);
+				this.logList.specialSpikeLog(ballTeam, logCharaList, thirdAction.character, getTeam(ballTeam).nowPoint + 1, blockResult, isBlockBonds, false);
 				nowPointTeam = ballTeam;
 				
 				isBallAlive = false;
@@ -1936,7 +1936,7 @@ public class BattleMgr : SceneMgr {
 				if (chara.charaData.masterCharaId == 0) {
 					continue;
 				}
-				if(Character.getStandPosType(chara.charaData.nowStandPos) != BattleDef.CharaPosType.FRONT &&
+				if(Character.getStandPosType(chara.charaData.nowStandPos) != BattleDef.CharaPosType.FORWARD &&
 					Character.getStandPosType(chara.charaData.nowStandPos) != BattleDef.CharaPosType.BACKWARD){
 					continue;
 				}
@@ -2123,7 +2123,7 @@ public class BattleMgr : SceneMgr {
 		}
 		return null;
 	}
-	BattleDef.TeamType coinToss(BattleDef.CoinToss coinDec = BattleDef.CoinToss.HEAD){
+	BattleDef.TeamType coinToss(BattleDef.CoinToss coinDec = BattleDef.CoinToss.HEADS){
 		BattleDef.TeamType tmpServeTeam = BattleDef.TeamType.ENEMY_TEAM;
 		// The int Range(0,2) yields 0 or 1, so each side is equally likely.
 		BattleDef.CoinToss coin = (BattleDef.CoinToss)Random.Range(0,2);
@@ -2169,7 +2169,7 @@ public class BattleMgr : SceneMgr {
 				// ログ消去
 				logList.logSweep();
 				
-				this.changeBattlePhase(BattleDef.Phase.SET_TIME);	
+				changeBattlePhase(BattleDef.Phase.SET_TIME);	
 				result = true;
 				actionCount[nowSetCount + 1] = new int[9] {0,0,0,0,0,0,0,0,0};
 			}

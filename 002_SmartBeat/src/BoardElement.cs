@@ -55,6 +55,8 @@ public class BoardElement : UIDragDropItem
         DRAG_BOARD = 3,
         EDITTABLE = 4,
         NON_EDITTABLE = 5,
+        NONE = EDITOR_DOCK,         // 未配置（ドック内）の別名
+        NOT_PLACING = EDITOR_DOCK,  // 未配置（ドック内）の別名
     }
     
     /// <summary>

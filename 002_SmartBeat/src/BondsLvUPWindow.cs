@@ -33,6 +33,7 @@ public class BondsLvUPWindow : EventWindow  {
 	public TweenPosition					skillTweenSecond		= null;
 	
 	private bool							isNewSkill				= false;
+	private TrainingMgr						manager					= null;	//呼び出し元のトレーニングマネージャー
 
 	//==============================================
 	/**

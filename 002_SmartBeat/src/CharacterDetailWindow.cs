@@ -154,7 +154,7 @@ public class CharacterDetailWindow : MonoBehaviour {
 
 			// Slot 0 is the main slot and gets EQ1; every later slot gets EQ2. The main-memory
 			// panel and setBaseAction also read index 0 as the main memory.
-			CharacterEquipmentIconDef.EquipementType type = (i>0)?CharacterEquipmentIconDef.EquipementType.EQ2:CharacterEquipmentIconDef.EquipementType.EQ1;
+			CharacterEquipmentIconDef.EquipementType type = (i>0)?CharacterEquipmentIconDef.EquipementType.SUB:CharacterEquipmentIconDef.EquipementType.MAIN;
 			
 			CharacterEquipmentIcon result = null;
 			

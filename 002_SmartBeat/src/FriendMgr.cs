@@ -85,7 +85,7 @@ public class FriendMgr : SceneMgr
 				me.Add(text);
 				// Loads run in parallel and finish in any order, so allGreetingVoiceList order
 				// need not match key order.
-				StartCoroutine(SingletonMonoBehaviour<ResourceMgr>.Instance.LoadSoundData(SurfDef.SoundFileType.SE, text, delegate(AudioClip temp)
+				StartCoroutine(AssetLoader.Instance.DownloadCoroutine<AudioClip>(text + ".unity3d", text, delegate(AudioClip temp)
 				{
 					if (text != null)
 					{

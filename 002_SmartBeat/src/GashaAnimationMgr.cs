@@ -1708,9 +1708,9 @@ public class GashaAnimationMgr : SceneMgr
 
                 autoMixWindow.SetInfo( AppMgr.memoryDataList[userMemoryID], memoryCharaData, addExp, prevMemoryAddition );
 
-                SceneMgr sceneMgr = AppMgr.getSceneBaseManager();
-                sceneMgr.ixheaderEdit(true);
-                sceneMgr.ixfooterEdit(true);
+                SceneMgr sceneBaseMgr = AppMgr.getSceneBaseManager();
+                sceneBaseMgr.ixheaderEdit(true);
+                sceneBaseMgr.ixfooterEdit(true);
               }
               // If not had.
               else {

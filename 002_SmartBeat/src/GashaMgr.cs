@@ -1427,7 +1427,7 @@ public class GashaMgr : SceneMgr
             {
                 continue;
             }
-            if (offerMemory.type == OfferMemory.offerType.Normal)
+            if (offerMemory.type == OfferMemory.offerType.PickUp)
             {
                 setNormalDispMode(offerMemory, page.disp_mode);
             }

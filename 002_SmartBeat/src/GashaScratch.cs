@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Live2D;
 using MiniJSON;
-using Network;
 
 /// <summary>
 /// Bonus bottle minigame: shows rewards, hides and shuffles the bottles, waits for a pick, calls
@@ -372,7 +370,7 @@ public class GashaScratch : MonoBehaviour
 
         string additionalMessage = string.Empty;
 
-        ItemMasterData addItem = AppMgr.getItemMasterData((int)rewardId);
+        MasterDataItem addItem = AppMgr.getItemMasterData((int)rewardId);
 
         switch (rewardType)
         {

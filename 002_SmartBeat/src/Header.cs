@@ -1,5 +1,4 @@
 using UnityEngine;
-using CustomModal;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -44,6 +44,13 @@ public class HeaderDef {
 	/// counts within the three entries.
 	/// </summary>
 	public static int[] COUNT_BALLOON_BG_WIDTH = new int[]{62, 70, 83};
+	//吹き出しの桁数（COUNT_BALLOON_BG_WIDTH の位置）
+	public enum CountBallonType
+	{
+		ONE = 0,		//1桁
+		TEN,			//2桁
+		HUNDRED,		//3桁（99+）
+	}
 	public static int FEVER_UP_COUNT = 3;
 	public static int FEVER_UP_COUNT_CLUB_DIARY = 3;
 	//================================

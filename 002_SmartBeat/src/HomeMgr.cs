@@ -1117,7 +1117,7 @@ public class HomeMgr : SceneMgr {
 		// 告知吹き出し初期値設定
 		announceIcon.CountBalloon.setCount(announceWindow.getNewAnnounceCount());
 		// 告知アイコン生成
-		HomeDef.AnnounceType iconType = announceWindow.getNewAnnounceCount() > 0 ? HomeDef.AnnounceType.NEW : HomeDef.AnnounceType.NO_NEW;
+		HomeDef.AnnounceType iconType = announceWindow.getNewAnnounceCount() > 0 ? HomeDef.AnnounceType.NEW : HomeDef.AnnounceType.NONE;
 		setAnnounceIconView(iconType);
 	}
 

@@ -102,7 +102,7 @@ public class LeagueMgr : SceneMgr
 		webClient = WebClient.GetComponent();
 
 		WWWForm webForm = new WWWForm();
-		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "league/list",callBackMethod:webCallBackLeagueUserList, webForm:webForm);
+		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "league/list",cb:webCallBackLeagueUserList, form:webForm);
 	}
 
 	public void webCallBackLeagueUserList(string text)
@@ -246,7 +246,7 @@ public class LeagueMgr : SceneMgr
 
 		WWWForm webForm = new WWWForm();
 		webClient = WebClient.GetComponent();
-		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "league/data",callBackMethod:webCallBackGetData, webForm:webForm);
+		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "league/data",cb:webCallBackGetData, form:webForm);
 
 		yield return 0;
 	}
@@ -268,7 +268,7 @@ public class LeagueMgr : SceneMgr
 
 			WWWForm webForm = new WWWForm();
 			webClient = WebClient.GetComponent();
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "league/ranking",callBackMethod:webCallBackRanking, webForm:webForm);
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "league/ranking",cb:webCallBackRanking, form:webForm);
 		}
 		else
 		{
@@ -354,7 +354,7 @@ public class LeagueMgr : SceneMgr
 		{
 			openCircleLoading(0.502f);
 			WWWForm webForm = new WWWForm();
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "battle/supportlist",callBackMethod:openBattlePrep, webForm:webForm);
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "battle/supportlist",cb:openBattlePrep, form:webForm);
 		}
 		header.startBackKey(LeagueDef.LEAGUE_TITLE_TXT[(int)sceneType]);
 		header.setExplanatory(LeagueDef.LEAGUE_EXPLANATORY_TXT[(int)sceneType]);

@@ -110,7 +110,7 @@ public class LeagueRewardItem : MonoBehaviour
 					//レアリティ
 					if(rarityIconParent != null)
 					{
-						rewardMemoryRarityIcon = MemoryRarityIconS.createInstance(rarityIconParent);
+						rewardMemoryRarityIcon = MemoryRarityIconS.createInstance(rarityIconParent, Vector3.zero);
 					}
 					else
 					{

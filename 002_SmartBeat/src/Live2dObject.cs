@@ -20,7 +20,7 @@ public class Live2dObject : MonoBehaviour
 
 	public const int FADE_MSEC = 500;
 
-	protected ASSET		m_AssetData = null;
+	protected ASSET		m_AssetData = new ASSET();
 
 	private GameObject	m_Live2d = null;
 	private LAppModel	m_Model = null;

@@ -219,7 +219,7 @@ public class Log : MonoBehaviour
 				}
 			}
 			actionLabel[num, 1].text = BattleDef.TOUCH_ACTION_RESULT_LABEL_COLOR[(int)item4.touchResult];
-			if (item4.touchResult != BattleDef.TouchActionResult.NONE)
+			if (item4.touchResult != BattleDef.TOUCH_ACTION_RESULT.NONE)
 			{
 				UISprite component = actionObj.transform.FindChild(BattleDef.LOG_ACTION_OBJ_NAME[num] + "/Touch").GetComponent<UISprite>();
 				component.gameObject.SetActive(value: true);

@@ -403,7 +403,7 @@ public class LogList : MonoBehaviour {
 				}
 				
 				//スタミナ消費
-				if (loopLogData.touchResult == BattleDef.TOUCH_ACTION_RESULT.NULL) {
+				if (loopLogData.touchResult == BattleDef.TOUCH_ACTION_RESULT.NONE) {
 					// Actions with a touch result cost the skill stamina amount instead of the
 					// normal amount.
 					loopChara.updateStamina (

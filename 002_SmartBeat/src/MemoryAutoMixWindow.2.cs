@@ -1,13 +1,13 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SurfDef;
-using Character;
+using static SurfDef;
+using static Character;
 
 /// <summary>
 /// メモリ合成演出用ウインドウクラス
 /// </summary>
-public class MemoryAutoMixWindow : EventWindow
+public partial class MemoryAutoMixWindow : EventWindow
 {   
     /// <summary> 演出が始まる前のステータス </summary>
     private Character.Status        prevStatus;

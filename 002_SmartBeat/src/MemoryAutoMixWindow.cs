@@ -3,11 +3,11 @@ using UnityEngine;
 /// <summary>
 /// Holds inspector references only and has no behaviour of its own.
 /// </summary>
-public class MemoryAutoMixWindow : MonoBehaviour {
+public partial class MemoryAutoMixWindow {
 
 	//基底画像
 	[SerializeField]
-	public CharacterFace memoryFace;
+	public UITexture memoryFace;
 	//メダルオブジェクト格納用
 	public GameObject medalUpObj;
 	

@@ -466,7 +466,7 @@ public class MemoryBoardMgr : SceneMgr {
 					HistoryData data = sceneHistory.Pop();
 					MemoryBoardMgr.nextSceneType = data.sceneType;
 					atherUserId = data.userId;
-					SceneMgr.changeScene(SurfDef.Scene.SCENE_MEMORY_BOARD);
+					changeScene(SurfDef.Scene.SCENE_MEMORY_BOARD);
 				}
 				else
 					// 前のシーンに戻る

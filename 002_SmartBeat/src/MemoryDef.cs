@@ -18,6 +18,7 @@ public class MemoryDef
 		/// Values start at 1 while MEMORY_DIRECTION_SIZE also has a slot 0, so indexing by
 		/// direction hits slots 1 and 2.
 		/// </summary>
+		FRONT		= 0,	//未設定（MEMORY_DIRECTION_SIZE の 0 番）
 		VERTICAL	= 1,
 		HORIZONTAL	= 2,
 	}

@@ -1,8 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Dev;
-using SurfDef;
+using static SurfDef;
 using UnityEngine;
 
 /// <summary> メモリのアイコン実体 </summary>
@@ -524,7 +523,7 @@ public class MemoryIcon : MonoBehaviour
         memoryIcon.frameSprite.spriteName = MemoryIconDef.FRAME_NAME            [(int)_frameType];
         memoryIcon.lightEffect.   spriteName = MemoryIconDef.FRAME_LIGHT_NAME      [(int)_frameType];
         // Only the mix frame for horizontal cards rotates the light to fit the wide image.
-        if (_frameType == MemoryIconDef.FrameType.MIX && _memoryData.direction == MemoryDef.MemoryDirection.HORIZONTAL)
+        if (_frameType == MemoryIconDef.FrameType.CROSS && _memoryData.direction == MemoryDef.MemoryDirection.HORIZONTAL)
         {
         	memoryIcon.lightEffect.transform.localRotation = Quaternion.Euler(MemoryIconDef.FRAME_LIGHT_ROTATION);
         }

@@ -23,7 +23,7 @@ public class MemoryLevelUp : EventWindow
 	private EventDelegate.Callback	m_onFinish = null;
 
 
-	public static MemoryLevelUp Create (Transform Parent ,int Level,MemoryData memoryData, bool bHorizontal, UITexture Texture,MemoryStatus StatusWindow, GameObject Chart, EventDelegate.Callback onFinish)
+	public static MemoryLevelUp Create (Transform Parent ,int Level,MemoryData memoryData, bool bHorizontal, UITexture Texture,MemoryStatus StatusWindow, GameObject Chart, EventDelegate.Callback onFinish = null)
 	{
 		GameObject obj = Instantiate(Resources.Load("Prefab/MemoryMix/Dynamic/MemoryLevelUp")) as GameObject;
 		

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TNDef;
 
 /*
  * メモリ一覧用　スクリーンで使用するクラス
@@ -177,7 +176,7 @@ public class MemoryListDetail : MonoBehaviour
 				AssetLoader.Instance.StartCoroutine(memoryFullTexture.setMemoryTexture(assetData, _detailData.direction, true));
 				break;
 			default:
-				AppMgr.DebugLog(SurfDef.DebugLogType.ERROR);
+				AppMgr.DebugLog(SurfDef.DebugLogType.ERROR, "unknow direction=" + _detailData.direction);
 				break;
 			}
 		}
@@ -193,13 +192,13 @@ public class MemoryListDetail : MonoBehaviour
 				scaleObject.transform.localScale = MemoryFullScreenDef.MEMORY_SCALE_VERTICAL;
 				break;
 			default:
-				AppMgr.DebugLog(SurfDef.DebugLogType.ERROR);
+				AppMgr.DebugLog(SurfDef.DebugLogType.ERROR, "unknow direction=" + _detailData.direction);
 				break;
 			}
 			
 			memoryTexture.gameObject.SetActive(true);
 			// 画像にアセットデータを渡してテクスチャ表示
-			AssetLoader.Instance.StartCoroutine(memoryTexture.texture2DSetUITexture(assetData, true, true, 
+			AssetLoader.Instance.StartCoroutine(Utility.texture2DSetUITexture(memoryTexture, assetData, true, true, 
 			                                                                        MemoryDef.MEMORY_DIRECTION_LOADING_OBJ_SIZE[(int)_detailData.direction]));
 			
 			// The framed effect is created once and then only refreshed with new data.

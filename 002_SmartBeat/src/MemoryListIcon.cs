@@ -140,7 +140,7 @@ public class MemoryListIcon : MonoBehaviour
 
         additionLabel.gameObject.SetActive(isDisplayAdditxonLabel);
 
-        lvLabel.text = "Lv " + LabelNumberLimit.ToString(_memoryData.memoryStatus.lv);
+        lvLabel.text = "Lv " + LabelNumberLimit.ToString(_memoryData.memoryStatus.lv, 9999);
 
         //レアリティアイコン作成
         if (rewardMemoryRarityIcon == null)

@@ -131,9 +131,7 @@ public class MemoryListTutorial : TutorialPlayer
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYLIST, 1 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYLIST, 1 )
 		) ;
 		scenario.Start.Add( () => {
 			TutorialFocusIcon.Create( transform, TutorialDef.StepMemoryList.ICON_POS_MEMORY, 0 ) ;
@@ -206,7 +204,6 @@ public class MemoryListTutorial : TutorialPlayer
 
 		scenario = CreateScenario_Picture(
             PictureScroll.TYPE.TEAM1
-			, null
 		) ;
 		list.Add( scenario ) ;
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
-using SurfMemory;
 using System;
 using System.Linq;
 
@@ -1340,7 +1339,7 @@ public class MemoryMixMgr : SceneMgr {
 		                            sourceMemoryDataList,
 		                            sourceUserMemoryIDList,
                                     isItemResultPopup,
-                                new EventDelegate(()=>
+                                new EventDelegate.Callback(()=>
         {
 			for(int i = 0; i < 5; i++)
 			{

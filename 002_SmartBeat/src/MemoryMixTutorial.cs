@@ -112,33 +112,25 @@ public class MemoryMixTutorial : TutorialPlayer
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 1 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 1 )
 		) ;
 		list.Add( scenario ) ;
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 2 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 2 )
              );
         list.Add( scenario ) ;
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 3 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 3 )
 		) ;
 		list.Add( scenario ) ;
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 4 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 4 )
 		) ;
 		list.Add( scenario ) ;
 
@@ -380,9 +372,7 @@ public class MemoryMixTutorial : TutorialPlayer
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 5 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 5 )
 		) ;
 		scenario.Start.Add( () => {
 			Window.Show() ;
@@ -391,9 +381,7 @@ public class MemoryMixTutorial : TutorialPlayer
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 6 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 6 )
 		) ;
 		scenario.Start.Add( () => {
 		} ) ;
@@ -401,9 +389,7 @@ public class MemoryMixTutorial : TutorialPlayer
 
 		scenario = CreateScenario_ChangeText(
 			ref Window,
-			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 7 ),
-			null,
-			null
+			TutorialMgr.Instance.GetSerifData( TutorialDef.SERIF_CAT.STEP_MEMORYMIX, 7 )
 		) ;
 		scenario.End.Add( () => {
 			m_SceneMgr.openCircleLoading( 0.502f );

@@ -6,7 +6,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TNDef;
 
 /// <summary>
 /// Target-selection list for mixing. Icons are keyed by userMemoryID, so each memory has at most

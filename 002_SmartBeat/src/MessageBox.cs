@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MessageBoxDef;
+using static MessageBoxDef;
 
 /// <summary>
 /// Modal box built from a prefab; the four buttons start detached and only those placed by
@@ -60,7 +60,7 @@ public class MessageBox : MonoBehaviour {
 	{
 		MessageBox messageBox;
 		// The title scene uses its own prefab; every other scene shares the common one.
-		if(AppMgr.nowScene == Def.SCENE.TITLE)
+		if(AppMgr.nowScene == SurfDef.Scene.SCENE_TITLE)
 		{
 			messageBox = (Instantiate(Resources.Load("Prefab/Common/MessageBoxTitle")) as GameObject).GetComponent<MessageBox>();
 		}

@@ -58,7 +58,7 @@ public class MiniGameSkill : MonoBehaviour
 	/// The memory art, power counter and support bonus are each built here, so calling this twice
 	/// stacks a second power value and addition effect.
 	/// </summary>
-	public void setData(MemoryData memoryData, Skill skill, int firstPower, Character.Status status, BattleDef.LOG_POWER_TYPE powerType = BattleDef.LOG_POWER_TYPE.NORMAL, bool isPoint = true, int supportCharaID = 0, BattleDef.TeamType teamType = BattleDef.TeamType.MY_TEAM, BattleDef.TOUCH_ACTION_RESULT touchActionResult = BattleDef.TOUCH_ACTION_RESULT.NORMAL)
+	public void setData(MemoryData memoryData, Skill skill, int firstPower, Character.Status status, BattleDef.LOG_POWER_TYPE powerType = BattleDef.LOG_POWER_TYPE.NORMAL, bool isPoint = true, int supportCharaID = 0, BattleDef.TeamType teamType = BattleDef.TeamType.MY_TEAM, BattleDef.TOUCH_ACTION_RESULT touchActionResult = BattleDef.TOUCH_ACTION_RESULT.NONE)
 	{
 		ASSET _asset = Utility.packageMemoryIconAssetData(AssetBundleDef.BundleNameType.MEMORY_L, memoryData);
 		foreach (UITexture _texture in memoryTextureList) {

@@ -69,7 +69,7 @@ public class ModeValueBase : MonoBehaviour
 		enterPointCount = PointCountSprite.createPointCountSprite (enterTweenObj.transform, Vector3.zero);
 	}
 
-	public void changeDefaultName(string name, bool isUpdate) {
+	public void changeDefaultName(string name, bool isUpdate = false) {
 		upPointCount.changeDefaultName(name, isUpdate);
 		downPointCount.changeDefaultName(name, isUpdate);
 		enterPointCount.changeDefaultName(name, isUpdate);

@@ -104,10 +104,10 @@ public class PictureScroll : TweenWindow
             if( nCount == m_NowPage ){
                 // Lights the dot at the same index as the current page; the dot grid must be in
                 // the same order as the pages.
-                trans.GetComponent<UISprite>().spriteName = SurfDef.LIGHT_BTN_NAME[(int)SurfDef.LIGHT_BTN_TYPE.BRIGHT];
+                trans.GetComponent<UISprite>().spriteName = SurfDef.LIGHT_BTN_NAME[(int)SurfDef.LightStatus.ON];
             }
             else{
-                trans.GetComponent<UISprite>().spriteName = SurfDef.LIGHT_BTN_NAME[(int)SurfDef.LIGHT_BTN_TYPE.DARK];
+                trans.GetComponent<UISprite>().spriteName = SurfDef.LIGHT_BTN_NAME[(int)SurfDef.LightStatus.OFF];
             }
             nCount++;
         }

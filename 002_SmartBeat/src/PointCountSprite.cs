@@ -123,10 +123,10 @@ public class PointCountSprite : PointCounter{
 		}
 
 		// The sound plays on every redraw, including forced ones.
-		playSE.playSE(0f, true, true);
+		playSE.playSE(0f, true);
 	}
 
-	public void changeDefaultName( string name, bool isUpdate ) {
+	public void changeDefaultName( string name, bool isUpdate = false ) {
 		defaultName = name;
 		if( isUpdate ) {
 			setNumber(viewNumber, true);

@@ -44,7 +44,7 @@ public class PopUpEventBanner : MonoBehaviour {
 		banner.transform.parent = tweenScaleWindow.gameObject.transform;
 		banner.transform.localScale = Vector3.one;
 		banner.transform.localPosition = BannerDef.EventPopUpPosition;
-		banner.setData( id, jsonData );
+		banner.setData( id, jsonData, null, null );
 
 		// The banner and its text background sit one above the grid background, and the banner
 		// text one above that.

@@ -16,7 +16,7 @@ public class PopUpWindow : MonoBehaviour
 	/// インスタンスの生成
 	/// </summary>
 	/// <returns>生成したInstance</returns>
-	static public PopUpWindow createInstance( Transform _parent, int _depth ) {
+	static public PopUpWindow createInstance( Transform _parent, int _depth = 30 ) {
 		PopUpWindow obj = (PopUpWindow)Instantiate (Resources.Load<PopUpWindow>("Prefab/Common/PopUpWindow"));
 		obj.transform.parent = _parent;
 		obj.transform.localPosition = Vector3.zero;

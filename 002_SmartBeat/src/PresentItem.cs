@@ -1,5 +1,5 @@
 using UnityEngine;
-using HomeDef;
+using static HomeDef;
 
 /// <summary>
 /// Fills one present-box row from a PresentData; only ITEM and MEMORY types change the reward

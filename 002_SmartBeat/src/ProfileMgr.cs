@@ -537,7 +537,7 @@ public class ProfileMgr : SceneMgr {
     private string getRankingSpriteName(int _rank)
     {
         // 未データ
-        if (AppMgr.userData.leagueStatus == LeagueDef.LeagueStatus.NONE_DATA)
+        if (AppMgr.userData.leagueStatus == LeagueDef.JoinStatus.NONE)
         {
             return "rank_00";
         }

@@ -117,7 +117,7 @@ public class RaidBanner : MonoBehaviour {
 			}
 		}
 		// シーン切り替え
-		else if (((int)SurfDef.Scene.SCENE_HOME < (int)m_NextScene) && ((int)m_NextScene < (int)SurfDef.Scene.SCENE_END)) {		// シーン切り替えID
+		else if (((int)SurfDef.Scene.SCENE_HOME < (int)m_NextScene) && ((int)m_NextScene < (int)SurfDef.Scene.SCENE_NULL)) {		// シーン切り替えID
 			if(m_EeventId != 0) {
 				// The event id is passed on through a static field before the scene change, so the
 				// next scene can read it.

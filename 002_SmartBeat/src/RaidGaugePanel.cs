@@ -156,6 +156,48 @@ public class RaidGaugePanel : TweenWindow
     yield return 0;
   }
 
+  /// <summary>
+  /// 攻撃の種類のデッキ（スパイクチャンス:m_SpikeDeck / サーブチャンス:m_ServeDeck）を枠ごとにゲージで判定し、
+  /// パワーの合計を _endCb に渡す。ドンピシャの回数は m_super_success_cnt に残る。
+  /// </summary>
+  public IEnumerator attack(RaidBattleWindow.ATTACK_TYPE _type, EndCallBack _endCb)
+  {
+    List<RaidDeckMemoryFrame> deck = _type == RaidBattleWindow.ATTACK_TYPE.SERVE_CHANCE ? this.m_ServeDeck : this.m_SpikeDeck;
+    int totalPower = 0;
+    this.m_super_success_cnt = 0;
+    for (int i = 0; i < deck.Count; i++)
+    {
+      RaidDeckMemoryFrame frame = deck[i];
+      // メモリーが無い枠は飛ばす
+      if (frame.m_MemoryData == null)
+        continue;
+      BattleDef.ActionType action = frame.getActionType();
+      this.m_ActionLabel.text = this.getLabelText(frame.m_Type);
+      this.m_GaugeTextLabel.text = this.getGaugeText(frame.m_Type);
+      if (frame.getCharaId() != 0)
+        this.StartCoroutine(this.playVoice(action, frame.getCharaId()));
+      RaidGauge gauge = RaidGauge.create(this.m_GaugeParent, frame.m_Type);
+      gauge.m_IsPlay = true;
+      // タップか、ゲージの往復が終わるまで待つ
+      yield return this.StartCoroutine(this.waitTapOrTime(null, gauge));
+      gauge.m_IsPlay = false;
+      BattleDef.TOUCH_ACTION_RESULT result = gauge.getResult();
+      if (result == BattleDef.TOUCH_ACTION_RESULT.SUPER_SUCCESS)
+        this.m_super_success_cnt++;
+      // メモリーとキャラの能力値にそれぞれの倍率を掛け、ゲージの判定倍率を掛ける
+      float status = frame.m_MemoryData.memoryStatus.getActionStatus(action) * frame.m_MemoryRate;
+      if (frame.m_CharaData != null)
+        status += frame.m_CharaData.totalStatus.getActionStatus(action) * frame.m_CharaRate;
+      int power = (int) (status * gauge.getBonus());
+      totalPower += power;
+      UnityEngine.Object.Destroy(gauge.gameObject);
+      if (i < this.m_ResultParents.Count)
+        RaidGaugeResult.create(this.m_ResultParents[i]).setData(frame.getCharaId(), action, power, result, frame.m_CharaRate, frame.m_MemoryRate);
+    }
+    if (_endCb != null)
+      _endCb(totalPower);
+  }
+
   private void Start()
   {
   }

@@ -300,7 +300,7 @@ public class RaidGetCompensation : TweenWindow
                  m_NextRewardSprite.gameObject.SetActive(false);
                  m_NextRewardLabel.text = m_GetRewardData.getStackRewardInfo[rewardCount].pointRewardList[m_RewardDspCount].data.rewardName
                        + " × " + m_GetRewardData.getStackRewardInfo[rewardCount].pointRewardList[m_RewardDspCount].data.rewardValue.ToString();
-                 assetData = Utility.packageMemoryIconAssetData(AssetBundleDef.BundleNameType.SPHERE, m_GetRewardData.getStackRewardInfo[rewardCount].pointRewardList[m_RewardDspCount].data.rewardMemoryData, -1);
+                 assetData = Utility.packageMemoryIconAssetData(AssetBundleDef.BundleNameType.MEMORY_S, m_GetRewardData.getStackRewardInfo[rewardCount].pointRewardList[m_RewardDspCount].data.rewardMemoryData, -1);
                  if (m_RewardMemoryRarityIcon == null)
                  {
                      m_RewardMemoryRarityIcon = MemoryRarityIconS.createInstance(m_MemoryObj.transform, new Vector3(-216, -60));

@@ -81,7 +81,7 @@ public class RaidMgr : SceneMgr{
 		var atlasAssetList = Utility.packageAtlasData("AtlasBattle");
 		foreach (var atlasAsset in atlasAssetList)
 		{
-			AssetLoader.Instance.Download(atlasAsset.bundleName, atlasAsset.name);
+			AssetLoader.Instance.Download<UIAtlas>(atlasAsset.bundleName, atlasAsset.name, null);
 		}
 
 		base.exeFadeInEnd();

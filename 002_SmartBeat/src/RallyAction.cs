@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using TrainingDef;
+using static TrainingDef;
 using static SurfDef;
 using static BattleDef;
 
@@ -1446,7 +1446,7 @@ public class RallyAction : MonoBehaviour {
 			reserv.actionBondList = searchBondsSkill (checkActionData.action, AppMgr.charaDataList[reserv.actionCharaData.userCharaId], partnerID, BattleDef.TeamType.MY_TEAM);
 			reserv.bondData = new BondData ();
 
-			battleMgr.getTouchAction ().setTouchAction (checkActionData.action, charaList, reserv, listCount);
+			battleMgr.getTouchAction ().setTouchAction (checkActionData.action, charaList, reserv, listCount, false);
 
 			while (battleMgr.getTouchAction ().getNowPhase () != TOUCH_ACTION_PHASE.END) {
 				yield return null;

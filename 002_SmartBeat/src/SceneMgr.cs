@@ -410,7 +410,7 @@ public class SceneMgr : MonoBehaviour {
 				int charaMasterID = 0;
 				ProfileDef.ProfileType profileType = ProfileMgr.getNowProfType ();
 				switch (profileType) {
-				case ProfileDef.ProfileType.LEADER_CHARA:
+				case ProfileDef.ProfileType.MY:
 					// This indexer throws if the leader ID is not in charaDataList; other profile
 					// types leave assetName empty, so nothing is queued.
 					assetName = AppMgr.charaDataList [AppMgr.userData.leaderCharaID].GetLive2DAssetName ();
@@ -563,7 +563,7 @@ public class SceneMgr : MonoBehaviour {
 	///  シーン遷移のみ履歴を使用する
 
 
-	public virtual void backScene(bool isUseHistory) {
+	public virtual void backScene(bool isUseHistory = false) {
 		onTapBackKey = true;			//TapBackKeyが送られてきた
 		if(sceneHistory.Count > 0 && isUseHistory) {
 			//遷移する時点でPopしているので戻ってきた時に再度Popしないように

@@ -24,7 +24,11 @@ public class SortDef
 		BRN,
 		STM,
 		JMP,
-		NULL_MAX
+		NULL_MAX,
+		//別名（ソート種別数）
+		MAX = NULL_MAX,
+		MAX_SORT = NULL_MAX,
+		EXEPTION = NULL_MAX,
 	}
 
 	/// <summary>

@@ -363,7 +363,7 @@ public partial class StoryPlayer : TweenEffect {
 
 				if(rawSerif.ContainsKey("text") && rawSerif["text"] != null) {
 					// Dialogue text is a format string; {0} becomes the player's name.
-					action.serif.text = String.Format(Convert.ToString(rawSerif["text"]), DataMng.Instance().GetPlayerName());
+					action.serif.text = String.Format(Convert.ToString(rawSerif["text"]), AppMgr.userData.userName);
 				}
 
 				if(rawSerif.ContainsKey("speed")) {

@@ -267,7 +267,7 @@ public class SubTutorial : TutorialPlayer
         TutorialSerifWindow Window;
 
         List<Scenario> scnList = new List<Scenario>();
-        var scnshow = CreateScenario_ShowSerifWindow(out Window);
+        var scnshow = CreateScenario_ShowSerifWindow(out Window, TutorialDef.WINDOW_POS_DOWN);
 
         //音声先読み
         scnshow.Update.Clear();
@@ -289,7 +289,7 @@ public class SubTutorial : TutorialPlayer
 
         // After the loop, serifies is a fresh empty Scenario; it becomes the final step that hides
         // the window and unloads the voices.
-        Scenario serifies;
+        Scenario serifies = new Scenario();
         if (TutorialMgr.Instance.GetSerifList(cat) != null)
         {
             for (int n = 0; n < TutorialMgr.Instance.GetSerifList(cat).Count; n++)

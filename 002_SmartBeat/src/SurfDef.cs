@@ -335,7 +335,7 @@ public class SurfDef
 	#endregion
 	#region PlayerPref
 	///<summary>PlayerPref格納用定数</summary>
-	public enum PlayerPrefsType
+	public enum PLAYER_PREFS_TYPE
 	{
 		/// <summary>
 		/// Each value's position picks its key string in PLAYER_PREFS_NAME, so USER_ID (2) gives
@@ -355,7 +355,38 @@ public class SurfDef
 		NORTIFICATION_CHECK,						//プッシュ通知OPtionフラグ
 		IMAGE_VIEW_MODE,							//画像表示モード
 		VIB_CHECK,									//バイブレーションフラグ
+		//別名（同じキーを指す）
+		CACHE_LIST_FILE = ASSET_BUNDLE_UP_DATE_CHEACK_ID,	//キャッシュリストのバージョン
+		TUTORIAL_ASSET = TUTORIAL_ASSET_BUNDLE_UP_DATE_CHEACK_ID,	//チュートリアル用キャッシュリストのバージョン
+		FILE_VERSION = TUTORIAL_ASSET_BUNDLE_UP_DATE_CHEACK_ID,		//チュートリアルDL完了時のバージョン
+		ANNOUNCE_ID_LIST = ANNOUNCE_KEY,				//既読お知らせID配列
+		RULE_CONF_FLAG = RULE_OK,						//規約確認フラグ
 	}
+
+	///<summary>オプション設定用の PLAYER_PREFS_NAME の位置</summary>
+	public enum PLAYER_PREFS
+	{
+		BGM = PLAYER_PREFS_TYPE.BGM_VALUE,						//BGM設定
+		SE = PLAYER_PREFS_TYPE.SE_VALUE,						//SE設定
+		VO = PLAYER_PREFS_TYPE.VO_VALUE,						//VO設定
+		MEMORY_EFFECT_FLG = PLAYER_PREFS_TYPE.MEMORY_EFFECT_CHECK,	//メモリーマックス演出確認フラグ
+		NORTIFICATION = PLAYER_PREFS_TYPE.NORTIFICATION_CHECK,	//プッシュ通知フラグ
+		BATTERY_VIB_FLG = PLAYER_PREFS_TYPE.VIB_CHECK,			//バイブレーションフラグ
+	}
+
+	///<summary>ホーム画面の画像表示モード（PLAYER_PREFS_TYPE.IMAGE_VIEW_MODE に保存）</summary>
+	public enum HomeViewMode
+	{
+		MEMORY = 0,			//メモリ画像（未保存時）
+		LIVE2D,				//Live2D
+	}
+
+	///<summary>共通テキストの要素（AppMgr.GetCommonText）</summary>
+	public enum COMMON_ELEMENT
+	{
+		VIEW_FRIEND_ALLGREETING_VOICE,		//フレンド一括握手ボイス名
+	}
+
 
 	//ID毎にまとめられているため、配列内にあるテキストの修正は要注意
 	public static string[] PLAYER_PREFS_NAME = new string[]{
@@ -704,6 +735,9 @@ public class SurfDef
 		MEMORY_MIX,			//メモリ合成
 		MEMORY_EVOL,		//メモリ進化
 		SE_MAX,				//範囲外値
+		//ミニゲージ用（既存の音の別名）
+		BATTLE_MINI_GAUGE_TARGET_MOVE = TAPACTION_GAUGE,	//ターゲット移動中
+		BATTLE_MINI_GAUGE_TARGET_CONFIRM = BUTTON_OK,		//ターゲット決定
 	};
 
 	///<summary>バンドル内に格納しないためタイトル中にバンドルDLしてもロードしない</summary>
@@ -881,6 +915,8 @@ public class SurfDef
 		/// </summary>
 		OFF = 0,			//OFFライト
 		ON,					//ONライト
+		FIGHT_OFF = OFF,	//別名
+		FIGHT_ON = ON,		//別名
 	}
 
 	///<summary>ライトボタンのスプライト名</summary>

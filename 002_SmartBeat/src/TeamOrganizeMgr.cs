@@ -435,7 +435,7 @@ public class TeamOrganizeMgr : SceneMgr
         { 
             ret = TeamOrganizeDef.TeamClass.STARTING_LIBERO; 
         } 
-        else if (standPos <= BattleDef.StandCharaPosType.BENCH_IN_3) 
+        else if (standPos <= BattleDef.StandCharaPosType.BENCH3) 
         { 
             ret = TeamOrganizeDef.TeamClass.BENCH; 
         } 

@@ -24,6 +24,8 @@ public class TitleDef
         ON_SERVICE = 0, // 通常提供中
         ON_REFUND  = 1, // 返金対応中
         END_REFUND = 2, // 返金を終了
+        ON_IMPORTANT_ANNOUNCE = 3, // 重要なお知らせあり(ログイン時)
+        INIT = -1,      // 未取得(prelogin前)
     }
 
     // アプリバージョンチェックの結果(APIのレスポンス)

@@ -73,7 +73,7 @@ public class TitleMgr : SceneMgr
 
     // The caution screen appears only on the first scene after launch. Returning to the title
     // skips it.
-    if (AppMgr.preScene == SurfDef.Scene.NULL)
+    if (AppMgr.preScene == SurfDef.Scene.SCENE_NULL)
     {
       firstCaution = Instantiate(Resources.Load<GameObject>("Prefab/Title/FirstCaution")) as GameObject;
       firstCaution.transform.parent = objNGUIRoot.transform;
@@ -205,7 +205,7 @@ public class TitleMgr : SceneMgr
     else
     {
       // BGM再生.
-      objSound.PlayBGM((int)SurfDef.SoundBGM.TITLE);
+      objSound.PlayBGM((int)SurfDef.BGM.BGM_TITLE);
     }
   }
 
@@ -1764,7 +1764,7 @@ public class TitleMgr : SceneMgr
 
           // lotNum is indexed by the numeric lot_list key, so every key must parse as an integer.
           // The same parse builds the kaisuuGashaData key.
-          data.lotNum[int.Parse(key)] = System.Convert.ToInt32(lotJsonData["lot_num"]);
+          gashaData.lotNum[int.Parse(key)] = System.Convert.ToInt32(lotJsonData["lot_num"]);
           gashaLotData.Add(data);
         }
         kaisuuGashaData.Add(int.Parse(key), gashaLotData);

@@ -51,6 +51,9 @@ public class TouchAction : MonoBehaviour {
 	public int buffPower;
 	//控えのステータス
 	public int prePower;
+	//絆スキル表示で一番長いTweenと、ポイント加算演出の待ち時間
+	private UITweener longTween;
+	private float animationWaitTime;
 	//キャラの次のロール
 	public BattleDef.ActionType nextAction;
 

@@ -830,8 +830,7 @@ public class TrainingMgr : SceneMgr
             if (popUpExplanatory != null)
                 Destroy(popUpExplanatory.gameObject);
 
-            popUpExplanatory = PopUpExplanatory.createPopUpExplanatory(objNGUIRoot.transform,
-               PopUpExplanatory.PopUpExplanatoryType.REWARD);
+            popUpExplanatory = PopUpExplanatory.createPopUpExplanatory(objNGUIRoot.transform);
 
             string rewardText = string.Empty;
             switch (icon.trainingMenu.rewardType)
@@ -875,8 +874,7 @@ public class TrainingMgr : SceneMgr
         if (popUpExplanatory != null)
             Destroy(popUpExplanatory.gameObject);
 
-        popUpExplanatory = PopUpExplanatory.createPopUpExplanatory(objNGUIRoot.transform,
-           PopUpExplanatory.PopUpExplanatoryType.REWARD);
+        popUpExplanatory = PopUpExplanatory.createPopUpExplanatory(objNGUIRoot.transform);
 
         string rewardText = string.Empty;
         switch (areaInfo.areaInfo.rewardType)

@@ -65,7 +65,7 @@ public class TrainingProgressComplete : EventWindow
 
 	public GameObject rewardScaleObject;
 
-	ASSET memoryAssetData = null;
+	ASSET memoryAssetData = new ASSET();
 	MemoryListDetail rewardMemoryDetail;
 	MemoryData rewardMemoryData;
 	MemoryRarityIconS rewardMemoryRarityIcon;
@@ -249,7 +249,7 @@ public class TrainingProgressComplete : EventWindow
 	      int charaID = 0;
 	      if (AppMgr.charaDataList.ContainsKey(charaUserID))
 	      {
-	        UserChara userChara = AppMgr.charaDataList[charaUserID];
+	        CharaData userChara = AppMgr.charaDataList[charaUserID];
 	        charaID = userChara.masterCharaId;
 	      }
 	      // Leader missing from the character list leaves charaID at 0, and no voice is played.

@@ -228,7 +228,7 @@ public class TutorialMgr : TutorialDef
 				// A fresh local per iteration, so each callback stores its clip under its own
 				// name.
 				string Key = voiceFileName;
-				AppMgr.COMMON_SOUND_SE.LoadSE(voiceFileName + ".unity3d", 1f, delegate(AudioClip temp)
+				AssetLoader.Instance.Download<AudioClip>(voiceFileName + ".unity3d", voiceFileName, delegate(AudioClip temp)
 				{
 					m_VoiceList[Key] = temp;
 				});

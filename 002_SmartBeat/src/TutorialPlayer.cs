@@ -188,7 +188,7 @@ public abstract class TutorialPlayer : MonoBehaviour
     /// The window is created now but stays hidden until this step starts. It is handed out so later
     /// steps can reuse it. The step advances once the window reaches Next.
     /// </summary>
-    protected Scenario CreateScenario_ShowSerifWindow(out TutorialSerifWindow window, Vector3 Pos, TutorialMgr.SerifData serifData, TutorialSerifWindow.TYPE Type = TutorialSerifWindow.TYPE.CHARA, bool bBack = true)
+    protected Scenario CreateScenario_ShowSerifWindow(out TutorialSerifWindow window, Vector3 Pos, TutorialMgr.SerifData serifData = default(TutorialMgr.SerifData), TutorialSerifWindow.TYPE Type = TutorialSerifWindow.TYPE.CHARA, bool bBack = true)
     {
         var SerifWindow = TutorialSerifWindow.Create(transform,Pos,serifData.serif,serifData.voice,Type,bBack);
         SerifWindow.gameObject.SetActive(false);

@@ -34,7 +34,7 @@ public class UserLeague : MonoBehaviour {
 			leagueRank = "-";
 		}
 		rankLabel.text = string.Format (LeagueDef.LEAGUE_RANK_FORMAT, leagueRank);
-		if (AppMgr.userData.leagueStatus == LeagueStatus.UNRECOGNIZED) {		//	非認定
+		if (AppMgr.userData.leagueStatus == LeagueDef.JoinStatus.NONE) {		//	非認定
 			// Unranked players get the "00" badge whatever their class; this must follow the
 			// sprite assignment above, which it overwrites.
 			classSprite.spriteName = LeagueDef.RANK_SPRITE_NAME + "00";

@@ -1,0 +1,238 @@
+// Stand-in for the game's server: title/prelogin, title/login and the user data a session starts
+// with (user, tutorial, memory, deck, item and gasha-history results), built from the player's state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+static partial class Server
+{
+	static void AddTitle()
+	{
+		Api["title/prelogin"] = req =>
+		{
+			req.Field("device_id");
+			return new JsonObject
+			{
+				["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0"),
+				["last_message"] = Environment.GetEnvironmentVariable("GAME_SERVICE_MESSAGE") ?? "サービスは終了しました。ご利用ありがとうございました。",
+			};
+		};
+		Api["title/login"] = req =>
+		{
+			req.Field("appVer");
+			req.Int("os_type");
+			string normalId = req.Form.GetValueOrDefault("normal_id") ?? "", deviceId = req.Field("device_id");
+			if (deviceId == "") throw new ApiError(4, "端末情報がありません。");
+			// A known normal_id (or, without one, a known device_id) logs in as that player (1);
+			// anything else registers a new player (5).
+			JsonObject p = Players.Values.FirstOrDefault(x => normalId != "" ? (string)x["user"]["normal_id"] == normalId : (string)x["user"]["device_id"] == deviceId);
+			int result = 1;
+			if (p == null)
+			{
+				p = NewPlayer(deviceId);
+				result = 5;
+			}
+			p["user"]["session_id"] = Guid.NewGuid().ToString("N");
+			Save(p);
+			JsonObject o = Data["login"].DeepClone().AsObject();
+			o["loginResultType"] = result;
+			o["loginResultTxt"] = "";
+			o["appVerResultType"] = 1;
+			o["appVerResultTxt"] = "";
+			o["serverUrlAsset"] = "http://127.0.0.1:" + Port + "/";
+			o["now_date"] = Now();
+			o["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
+			o["normalIdUserData"] = UserData(p);
+			o["deviceIdUserData"] = null;
+			return o;
+		};
+	}
+
+	static JsonObject NewPlayer(string deviceId)
+	{
+		JsonObject t = Data["new_player"].AsObject();
+		int id = Players.Count == 0 ? 1 : Players.Keys.Max() + 1;
+		JsonObject user = new JsonObject();
+		foreach (var kv in t)
+		{
+			if (kv.Value is JsonValue) user[kv.Key] = kv.Value.DeepClone();
+		}
+		user["user_id"] = id;
+		user["normal_id"] = Guid.NewGuid().ToString("N");
+		user["device_id"] = deviceId;
+		user["create_date"] = Now();
+		user["ap_update_date"] = Now();
+		JsonArray charas = new JsonArray(), memories = new JsonArray(), members = new JsonArray();
+		JsonArray owned = t["charas"].AsArray(), ownedMem = t["memories"].AsArray();
+		for (int i = 0; i < ownedMem.Count; i++)
+		{
+			memories.Add(new JsonObject { ["user_memory_id"] = i + 1, ["master_memory_id"] = (int)ownedMem[i], ["lv"] = 1, ["exp"] = 0, ["create_date"] = Now(), ["lock"] = 0 });
+		}
+		for (int i = 0; i < 13; i++)
+		{
+			if (i < owned.Count)
+			{
+				// The first six start on court, the seventh as libero, the rest on the bench.
+				charas.Add(new JsonObject { ["user_chara_id"] = i + 1, ["master_chara_id"] = (int)owned[i], ["lv"] = 1, ["exp"] = 0, ["team_class"] = i < 6 ? 1 : i == 6 ? 2 : 3, ["memories"] = i < ownedMem.Count ? new JsonArray(i + 1) : new JsonArray() });
+			}
+			members.Add(i < owned.Count ? i + 1 : 0);
+		}
+		bool cleared = Environment.GetEnvironmentVariable("GAME_SERVER_TUTORIAL_CLEARED") == "1";
+		JsonObject p = new JsonObject
+		{
+			["user"] = user,
+			["tutorial"] = new JsonObject { ["tutorial_clear_date"] = cleared ? Now() : null, ["school_type"] = "0", ["tutorial_status"] = "0" },
+			["main_team"] = (int)t["main_team"],
+			["charas"] = charas,
+			["teams"] = new JsonArray(new JsonObject { ["team_no"] = 1, ["team_name"] = "チーム1", ["leader_chara_id"] = 1, ["members"] = members }),
+			["memories"] = memories,
+			["items"] = t["items"].DeepClone(),
+			["gasha_history"] = new JsonArray(),
+		};
+		Players[id] = p;
+		return p;
+	}
+
+	// AP recovers one point every ap_recover_time seconds up to ap_max; the state is brought up to now.
+	public static JsonObject Recover(JsonObject p)
+	{
+		JsonNode u = p["user"];
+		int per = (int)u["ap_recover_time"], now = (int)u["ap_now"], max = (int)u["ap_max"];
+		DateTime since = DateTime.Parse((string)u["ap_update_date"]);
+		int elapsed = (int)(DateTime.Now - since).TotalSeconds, next = 0;
+		if (now < max)
+		{
+			int gain = Math.Min(max - now, elapsed / per);
+			u["ap_now"] = now + gain;
+			u["ap_update_date"] = since.AddSeconds(gain * per).ToString("yyyy-MM-dd HH:mm:ss");
+			next = (int)u["ap_now"] < max ? per - elapsed % per : 0;
+		}
+		else u["ap_update_date"] = Now();
+		return new JsonObject
+		{
+			["ap_now"] = (int)u["ap_now"], ["ap_max"] = max, ["ticket_now"] = (int)u["ticket_now"], ["next_recover_sec"] = next,
+			["ap_recover_time"] = per, ["ticket_recover_time"] = (int)u["ticket_recover_time"],
+		};
+	}
+
+	public static JsonObject UserData(JsonObject p)
+	{
+		Recover(p);
+		JsonObject u = p["user"].DeepClone().AsObject();
+		u.Remove("device_id");
+		JsonObject deck = DeckList(p);
+		JsonObject team = deck["team_list"].AsArray().First(t => (int)t["team_no"] == (int)p["main_team"]).AsObject();
+		int leader = (int)team["leader_chara_id"];
+		JsonArray leaderMem = p["charas"].AsArray().First(c => (int)c["user_chara_id"] == leader)["memories"].AsArray();
+		u["leader_character_id"] = leader;
+		u["leader_memory_id"] = leaderMem.Count > 0 ? (int)leaderMem[0] : 0;
+		u["total_param"] = (int)team["total_power"];
+		u["memory_now"] = p["memories"].AsArray().Count;
+		u["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
+		u["important_announce_title"] = "";
+		u["important_announce_message"] = "";
+		u["tutorial_result"] = new JsonObject { ["error_info"] = new JsonObject { ["error_type"] = 0, ["message"] = "" }, ["data"] = p["tutorial"].DeepClone() };
+		u["memory_list_result"] = MemoryList(p);
+		u["deck_list_result"] = deck;
+		u["item_list_result"] = ItemList(p);
+		u["gasha_history_result"] = p["gasha_history"].DeepClone();
+		return u;
+	}
+
+	static JsonObject Master(string list, string key, int id)
+	{
+		return Data[list].AsArray().First(x => (int)x[key] == id).AsObject();
+	}
+
+	static readonly string[] Stats = { "pow", "spd", "tec", "brn", "stm", "jmp" };
+
+	// One owned memory: its master entry, its level and the status that level gives.
+	static JsonObject Memory(JsonNode m)
+	{
+		JsonObject o = Master("memories", "master_memory_id", (int)m["master_memory_id"]).DeepClone().AsObject();
+		int lv = (int)m["lv"];
+		foreach (string s in Stats)
+		{
+			o["add_" + s] = (lv - 1) * ((int)o["init_" + s] / 5);
+			o["memory_" + s] = (int)o["init_" + s] + (int)o["add_" + s];
+		}
+		o["user_memory_id"] = (int)m["user_memory_id"];
+		o["lv"] = lv;
+		o["exp"] = (int)m["exp"];
+		o["next_exp"] = lv * 100;
+		o["create_date"] = (string)m["create_date"];
+		o["reserve_n1"] = (int)m["lock"];
+		return o;
+	}
+
+	public static JsonObject MemoryList(JsonObject p)
+	{
+		JsonObject o = Data["memory_masters"].DeepClone().AsObject();
+		o["memory_list"] = new JsonArray(p["memories"].AsArray().Select(m => (JsonNode)Memory(m)).ToArray());
+		return o;
+	}
+
+	public static JsonObject ItemList(JsonObject p)
+	{
+		return new JsonObject
+		{
+			["item_list"] = new JsonArray(p["items"].AsObject().Select(kv => (JsonNode)new JsonObject { ["item_master_id"] = int.Parse(kv.Key), ["value"] = (int)kv.Value }).ToArray()),
+			["item_master_data"] = Data["items"].DeepClone(),
+		};
+	}
+
+	// Characters with their status (own status grows 2 a level, plus their memories'), teams with
+	// the sums of their members.
+	public static JsonObject DeckList(JsonObject p)
+	{
+		JsonArray charas = new JsonArray();
+		foreach (JsonNode c in p["charas"].AsArray())
+		{
+			JsonObject o = Master("charas", "master_chara_id", (int)c["master_chara_id"]).DeepClone().AsObject();
+			int lv = (int)c["lv"];
+			JsonObject[] mems = c["memories"].AsArray().Select(id => Memory(p["memories"].AsArray().First(m => (int)m["user_memory_id"] == (int)id))).ToArray();
+			foreach (string s in Stats)
+			{
+				o[s] = (int)o["default_" + s] + (lv - 1) * 2;
+				o["memory_add_" + s] = mems.Sum(m => (int)m["memory_" + s]);
+			}
+			o["user_chara_id"] = (int)c["user_chara_id"];
+			o["team_class"] = (int)c["team_class"];
+			o["lv"] = lv;
+			o["exp"] = (int)c["exp"];
+			o["next_exp"] = lv * 100;
+			o["need_items"] = new JsonArray();
+			o["bonds_list"] = new JsonArray();
+			o["memory_list"] = new JsonArray(mems.Select(m => (JsonNode)new JsonObject { ["user_memory_id"] = (int)m["user_memory_id"] }).ToArray());
+			o["dress_memory_id"] = mems.Length > 0 ? (int)mems[0]["user_memory_id"] : 0;
+			charas.Add(o);
+		}
+		JsonArray teams = new JsonArray();
+		foreach (JsonNode t in p["teams"].AsArray())
+		{
+			JsonObject team = new JsonObject { ["team_no"] = (int)t["team_no"], ["team_name"] = (string)t["team_name"], ["leader_chara_id"] = (int)t["leader_chara_id"] };
+			JsonNode[] inTeam = t["members"].AsArray().Select(id => charas.FirstOrDefault(c => (int)c["user_chara_id"] == (int)id)).Where(c => c != null).ToArray();
+			int total = 0;
+			foreach (string s in Stats)
+			{
+				int sum = inTeam.Sum(c => (int)c[s] + (int)c["memory_add_" + s]);
+				team["team_" + s] = sum;
+				total += sum;
+			}
+			team["total_power"] = total;
+			team["team_member_list"] = new JsonArray(t["members"].AsArray().Select(id => (JsonNode)new JsonObject { ["user_chara_id"] = (int)id }).ToArray());
+			teams.Add(team);
+		}
+		return new JsonObject
+		{
+			["main_team"] = (int)p["main_team"],
+			["max_chara_parameter"] = new JsonObject { ["pow"] = 999 },
+			["high_school"] = Data["schools"].DeepClone(),
+			["deck_bonus_list"] = new JsonArray(),
+			["deck_bonus_special_up"] = new JsonArray(),
+			["chara_list"] = charas,
+			["team_list"] = teams,
+		};
+	}
+}

@@ -1,0 +1,673 @@
+// Stand-in for Unity's player loop: object registry, lifecycle messages, coroutines, the frame clock,
+// destroy at frame end, scene loading by name, Instantiate and the rules for unwritten scene/prefab contents.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public static class Engine
+	{
+		static readonly List<GameObject> objects = new List<GameObject>();
+		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
+		static readonly List<Invocation> invokes = new List<Invocation>();
+		static readonly HashSet<GameObject> kept = new HashSet<GameObject>();
+		static readonly List<Task> work = new List<Task>();
+		static string pendingScene;
+		static bool pendingAdditive;
+		static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
+		const int FillDepth = 3;
+
+		class Invocation { public MonoBehaviour mb; public string name; public float at, repeat; }
+
+		/// <summary>Name of the scene loaded last.</summary>
+		public static string sceneName { get; private set; }
+		public static int frameCount { get; private set; }
+		public static bool quitRequested { get; internal set; }
+
+		internal static void Register(GameObject g) => objects.Add(g);
+		internal static List<GameObject> SceneObjects() => objects;
+		public static List<GameObject> Roots() => objects.Where(g => g.tr.parentT == null).ToList();
+
+		/// <summary>Background work (an HTTP request) that the next frame waits for, so runs do not depend on timing.</summary>
+		public static void TrackWork(Task task) { lock (work) work.Add(task); }
+
+		// ---- frames ----
+
+		/// <summary>Runs the given number of frames.</summary>
+		public static void Step(int frames)
+		{
+			for (int i = 0; i < frames && !quitRequested; i++) Frame();
+		}
+
+		static void Frame()
+		{
+			frameCount++;
+			float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
+			Time.Advance(dt);
+			Task[] waiting;
+			lock (work) { waiting = work.ToArray(); work.Clear(); }
+			if (waiting.Length > 0) { try { Task.WaitAll(waiting, TimeSpan.FromSeconds(60)); } catch (AggregateException) { /* a failed request reports its own error */ } }
+			Input.BeginFrame();
+			bool any;
+			do
+			{
+				any = false;
+				foreach (MonoBehaviour mb in behaviours.ToArray())
+					if (!mb.started && mb.live && !mb.destroyed) { mb.started = true; any = true; Call(mb, "Start", null); }
+			} while (any);
+			foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.started && mb.live && !mb.destroyed) Call(mb, "Update", null);
+			RunInvokes();
+			RunCoroutines(false);
+			foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.started && mb.live && !mb.destroyed) Call(mb, "LateUpdate", null);
+			RunCoroutines(true);
+			foreach (var d in destroys.Where(d => d.at <= Time.time).ToList()) { destroys.Remove(d); DestroyNow(d.obj); }
+			if (pendingScene != null)
+			{
+				string s = pendingScene;
+				pendingScene = null;
+				BuildScene(s, pendingAdditive);
+				foreach (AsyncOperation op in pendingOps) op.done = true;
+				pendingOps.Clear();
+			}
+			Input.EndFrame();
+		}
+
+		// ---- messages ----
+
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+		static MethodInfo Method(Type type, string name, int args)
+		{
+			if (methods.TryGetValue((type, name, args), out MethodInfo found)) return found;
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args && !m.ContainsGenericParameters);
+				if (found != null) break;
+			}
+			return methods[(type, name, args)] = found;
+		}
+
+		internal static bool HasMethod(Type type, string name) => Method(type, name, 0) != null || Method(type, name, 1) != null;
+
+		static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
+		{
+			try { return m.Invoke(mb, args); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			catch (Exception e) { Debug.LogException(e); }
+			return null;
+		}
+
+		// A message method (private ones too); one that returns IEnumerator runs as a coroutine.
+		static void Call(MonoBehaviour mb, string name, object value)
+		{
+			MethodInfo m = value != null ? Method(mb.GetType(), name, 1) : null;
+			object[] args = null;
+			if (m != null && m.GetParameters()[0].ParameterType.IsInstanceOfType(value)) args = new[] { value };
+			else m = Method(mb.GetType(), name, 0);
+			if (m == null) return;
+			if (Invoke(mb, m, args) is IEnumerator e) StartCoroutine(mb, e, null);
+		}
+
+		internal static object CallNamed(MonoBehaviour mb, string name, object value)
+		{
+			MethodInfo m = Method(mb.GetType(), name, 1);
+			if (m != null && (value != null || Method(mb.GetType(), name, 0) == null))
+			{
+				Type p = m.GetParameters()[0].ParameterType;
+				return Invoke(mb, m, new[] { value ?? (p.IsValueType ? Activator.CreateInstance(p) : null) });
+			}
+			m = Method(mb.GetType(), name, 0);
+			if (m == null) { Debug.LogError("Method " + mb.GetType().Name + "." + name + " not found"); return null; }
+			return Invoke(mb, m, null);
+		}
+
+		internal static void Send(GameObject g, string name, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			if (g.activeInHierarchy)
+				foreach (Component c in g.components.ToArray())
+					if (c is MonoBehaviour mb && !mb.destroyed && HasMethod(mb.GetType(), name)) { received = true; Call(mb, name, value); }
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + name + " has no receiver!");
+		}
+
+		// ---- lifecycle ----
+
+		internal static void Added(MonoBehaviour mb)
+		{
+			behaviours.Add(mb);
+			if (mb.go.activeInHierarchy) Sync(mb);
+		}
+
+		internal static void Reparented(GameObject g) => Refresh(g);
+
+		// Brings each behaviour of the tree in line with its object's state: Awake, OnEnable, OnDisable.
+		internal static void Refresh(GameObject g)
+		{
+			foreach (Component c in g.components.ToArray()) if (c is MonoBehaviour mb && !mb.destroyed) Sync(mb);
+			foreach (Transform ch in g.tr.children.ToArray()) Refresh(ch.go);
+		}
+
+		static void Sync(MonoBehaviour mb)
+		{
+			if (mb.go.activeInHierarchy && !mb.awoken) { mb.awoken = true; Call(mb, "Awake", null); }
+			bool want = mb.go.activeInHierarchy && mb.enabled && !mb.destroyed;
+			if (want && !mb.live) { mb.live = true; Call(mb, "OnEnable", null); }
+			else if (!want && mb.live) { mb.live = false; Call(mb, "OnDisable", null); }
+			if (!mb.go.activeInHierarchy) StopCoroutines(mb, c => true);
+		}
+
+		internal static void Destroy(Object obj, float t)
+		{
+			if ((object)obj == null || obj.destroyed || IsTemplate(obj)) return;
+			destroys.Add((obj, Time.time + t));
+		}
+
+		static bool IsTemplate(Object obj) => (obj as GameObject ?? (obj as Component)?.go)?.template == true;
+
+		internal static void DestroyNow(Object obj)
+		{
+			if ((object)obj == null || obj.destroyed) return;
+			if (obj is GameObject g)
+			{
+				foreach (Component c in g.components.ToArray()) if (!(c is Transform)) Kill(c);
+				foreach (Transform ch in g.tr.children.ToArray()) DestroyNow(ch.go);
+				g.tr.parentT?.children.Remove(g.tr);
+				g.tr.parentT = null;
+				g.destroyed = g.tr.destroyed = true;
+				objects.Remove(g);
+				kept.Remove(g);
+			}
+			else if (obj is Transform t) DestroyNow(t.go);
+			else if (obj is Component c) { Kill(c); c.go.components.Remove(c); }
+			else obj.destroyed = true;
+		}
+
+		static void Kill(Component c)
+		{
+			if (c is MonoBehaviour mb)
+			{
+				if (mb.live) { mb.live = false; Call(mb, "OnDisable", null); }
+				if (mb.awoken) Call(mb, "OnDestroy", null);
+				StopCoroutines(mb, x => true);
+				CancelInvoke(mb, null);
+				behaviours.Remove(mb);
+			}
+			c.destroyed = true;
+		}
+
+		internal static void Keep(Object obj)
+		{
+			GameObject g = obj as GameObject ?? (obj as Component)?.go;
+			if (g != null) kept.Add(g.tr.root.go);
+		}
+
+		// ---- coroutines ----
+
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e, string method)
+		{
+			if (e == null) return null;
+			if (!mb.go.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+				return null;
+			}
+			var c = new Coroutine { owner = mb, root = e, method = method };
+			c.stack.Push(e);
+			coroutines.Add(c);
+			Resume(c);
+			return c;
+		}
+
+		internal static void StopCoroutines(MonoBehaviour mb, Func<Coroutine, bool> which)
+		{
+			foreach (Coroutine c in coroutines) if (c.owner == (object)mb && !c.done && which(c)) c.done = true;
+		}
+
+		static void Resume(Coroutine c)
+		{
+			c.wait = null;
+			while (!c.done)
+			{
+				IEnumerator top = c.stack.Peek();
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception e) { Debug.LogException(e); c.done = true; break; }
+				if (c.done) break;
+				if (!more)
+				{
+					c.stack.Pop();
+					if (c.stack.Count == 0) c.done = true;
+					continue;
+				}
+				object y = top.Current;
+				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
+				c.wait = y;
+				c.yieldFrame = frameCount;
+				c.yieldTime = Time.time;
+				return;
+			}
+		}
+
+		static bool Ready(Coroutine c, bool endOfFrame)
+		{
+			if (c.wait is WaitForEndOfFrame) return endOfFrame;
+			if (endOfFrame || c.yieldFrame >= frameCount) return false;
+			switch (c.wait)
+			{
+				case WaitForSeconds w: return Time.time >= c.yieldTime + w.seconds - 1e-5f;
+				case CustomYieldInstruction y: return !y.keepWaiting;
+				case AsyncOperation op: return op.isDone;
+				case Coroutine other: return other.done;
+				default: return true;
+			}
+		}
+
+		static void RunCoroutines(bool endOfFrame)
+		{
+			foreach (Coroutine c in coroutines.ToArray())
+			{
+				if (c.done) continue;
+				if (c.owner.destroyed) { c.done = true; continue; }
+				bool ready;
+				try { ready = Ready(c, endOfFrame); }
+				catch (Exception e) { Debug.LogException(e); c.done = true; continue; }
+				if (ready) Resume(c);
+			}
+			coroutines.RemoveAll(c => c.done);
+		}
+
+		// ---- Invoke ----
+
+		internal static void Invoke(MonoBehaviour mb, string name, float time, float repeat) =>
+			invokes.Add(new Invocation { mb = mb, name = name, at = Time.time + time, repeat = repeat });
+		internal static void CancelInvoke(MonoBehaviour mb, string name) => invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name));
+		internal static bool IsInvoking(MonoBehaviour mb, string name) => invokes.Any(i => i.mb == (object)mb && i.name == name);
+
+		static void RunInvokes()
+		{
+			foreach (Invocation i in invokes.ToArray())
+			{
+				if (i.at > Time.time + 1e-5f || !invokes.Contains(i)) continue;
+				if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
+				if (!i.mb.destroyed) CallNamed(i.mb, i.name, null);
+			}
+		}
+
+		// ---- types ----
+
+		static Type[] allTypes;
+		static int assemblyCount;
+		static Type[] AllTypes()
+		{
+			Assembly[] asms = AppDomain.CurrentDomain.GetAssemblies();
+			if (!asms.Any(a => a.GetName().Name == "Assembly-CSharp"))
+			{
+				try { Assembly.Load("Assembly-CSharp"); asms = AppDomain.CurrentDomain.GetAssemblies(); }
+				catch (Exception e) { if (allTypes == null) Console.WriteLine("[engine] game assembly not loaded: " + e.Message); }
+			}
+			if (allTypes != null && asms.Length == assemblyCount) return allTypes;
+			assemblyCount = asms.Length;
+			var list = new List<Type>();
+			foreach (Assembly a in asms)
+			{
+				if (a.IsDynamic) continue;
+				try { list.AddRange(a.GetTypes()); }
+				catch (ReflectionTypeLoadException e) { list.AddRange(e.Types.Where(t => t != null)); }
+			}
+			return allTypes = list.ToArray();
+		}
+
+		/// <summary>A type by its full name (or UnityEngine type by short name) from any loaded assembly.</summary>
+		public static Type FindType(string name)
+		{
+			Type[] types = AllTypes();
+			return types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.FullName == "UnityEngine." + name);
+		}
+
+		static Type FindBehaviourType(string name) =>
+			AllTypes().FirstOrDefault(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
+
+		// ---- finding objects by path ----
+
+		internal static Transform FindPath(string path, bool create)
+		{
+			string[] parts = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return null;
+			GameObject start = null;
+			if (path.StartsWith("/"))
+				start = objects.FirstOrDefault(g => g.tr.parentT == null && g.name == parts[0]);
+			else
+			{
+				start = objects.FirstOrDefault(g => g.name == parts[0] && g.activeInHierarchy);
+				if (start == null && objects.Any(g => g.name == parts[0])) return null;
+			}
+			if (start == null)
+			{
+				if (!create) return null;
+				start = new GameObject(parts[0]);
+			}
+			return parts.Length == 1 ? start.tr : FindUnder(start.tr, string.Join("/", parts.Skip(1)), create);
+		}
+
+		internal static Transform FindUnder(Transform t, string path, bool create)
+		{
+			foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+			{
+				Transform next = t.children.FirstOrDefault(c => c.go.name == part);
+				if (next == null)
+				{
+					if (!create) return null;
+					next = NewChild(t, part);
+				}
+				t = next;
+			}
+			return t;
+		}
+
+		static Transform NewChild(Transform parent, string name)
+		{
+			var g = new GameObject(name, true);
+			g.tr.parentT = parent;
+			parent.children.Add(g.tr);
+			if (!parent.go.template) GoLive(g);
+			return g.tr;
+		}
+
+		static void GoLive(params GameObject[] roots)
+		{
+			foreach (GameObject r in roots) Untemplate(r);
+			foreach (GameObject r in roots) Refresh(r);
+		}
+
+		static void Untemplate(GameObject g)
+		{
+			g.template = false;
+			Register(g);
+			foreach (Transform ch in g.tr.children) Untemplate(ch.go);
+		}
+
+		// ---- scenes ----
+
+		/// <summary>Loads a scene now (destroys what is not kept, builds its roots).</summary>
+		public static void LoadScene(string name) => BuildScene(name, false);
+
+		internal static AsyncOperation RequestScene(string name, bool additive = false)
+		{
+			pendingScene = name;
+			pendingAdditive = additive;
+			var op = new AsyncOperation();
+			pendingOps.Add(op);
+			return op;
+		}
+
+		static void BuildScene(string name, bool additive)
+		{
+			if (!additive)
+			{
+				foreach (GameObject r in Roots()) if (!kept.Contains(r)) DestroyNow(r);
+				destroys.RemoveAll(d => d.obj.destroyed);
+				sceneName = name;
+			}
+			var ui = new GameObject("UI Root", true);
+			AddByName(ui, "UIRoot");
+			var cam = new GameObject("Camera", true);
+			cam.tr.parentT = ui.tr;
+			ui.tr.children.Add(cam.tr);
+			cam.AddComponent<Camera>();
+			AddByName(cam, "UICamera");
+			Type mgrType = FindBehaviourType(name + "Mgr");
+			if (mgrType == null) { GoLive(ui); return; }
+			var mgr = new GameObject(mgrType.Name, true);
+			Fill(mgr.AddComponent(mgrType), 1);
+			GoLive(ui, mgr);
+		}
+
+		static void AddByName(GameObject g, string typeName)
+		{
+			Type t = FindType(typeName);
+			if (t != null && GameObject.Addable(t)) g.AddComponent(t);
+		}
+
+		// ---- Resources ----
+
+		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+		// A template named after the path holding the component asked for and, where the last segment
+		// names a MonoBehaviour class, that one; other asset types are blank placeholders.
+		internal static Object Load(string path, Type type)
+		{
+			string last = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				if (!assets.TryGetValue(path, out Object o) || o.destroyed)
+				{
+					var g = new GameObject(last, true);
+					Type named = FindBehaviourType(last);
+					if (named != null && named.Name == last) g.AddComponent(named);
+					assets[path] = o = g;
+				}
+				var go = (GameObject)o;
+				return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
+			}
+			string key = path + "|" + type.FullName;
+			if (!assets.TryGetValue(key, out Object a))
+			{
+				if (type.IsAbstract) return null;
+				a = (Object)Activator.CreateInstance(type, true);
+				a.name = last;
+				assets[key] = a;
+			}
+			return a;
+		}
+
+		// ---- Instantiate ----
+
+		internal static Object Instantiate(Object original)
+		{
+			if ((object)original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			GameObject src = original as GameObject ?? (original as Component)?.go;
+			if (src == null)
+			{
+				var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+				for (Type t = original.GetType(); t != typeof(Object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						f.SetValue(copy, f.GetValue(original));
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+			var map = new Dictionary<Object, Object>();
+			var made = new List<(Component from, Component to)>();
+			GameObject root = CopyTree(src, null, map, made);
+			root.name = src.name + "(Clone)";
+			root.tr.localPosition = src.tr.position;
+			root.tr.localRotation = src.tr.rotation;
+			foreach (var (from, to) in made) CopySerialized(from, to, map);
+			foreach (var (from, to) in made) Fill(to, 1);
+			GoLive(root);
+			return original is GameObject ? root : map[original];
+		}
+
+		static GameObject CopyTree(GameObject s, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> made)
+		{
+			var d = new GameObject(s.name, true) { selfActive = s.selfActive, tagName = s.tagName, layer = s.layer };
+			map[s] = d;
+			map[s.tr] = d.tr;
+			d.tr.localPosition = s.tr.localPosition;
+			d.tr.localRotation = s.tr.localRotation;
+			d.tr.localScale = s.tr.localScale;
+			if (parent != null) { d.tr.parentT = parent; parent.children.Add(d.tr); }
+			foreach (Component c in s.components)
+			{
+				if (c is Transform || c.destroyed) continue;
+				var n = (Component)Activator.CreateInstance(c.GetType(), true);
+				n.go = d;
+				d.components.Add(n);
+				if (c is Behaviour b) ((Behaviour)n).enabled = b.enabled;
+				if (n is MonoBehaviour mb) behaviours.Add(mb);
+				map[c] = n;
+				made.Add((c, n));
+			}
+			foreach (Transform ch in s.tr.children) CopyTree(ch.go, d.tr, map, made);
+			return d;
+		}
+
+		// Unity's serialization rule: public or [SerializeField] fields, not [NonSerialized].
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+						yield return f;
+		}
+
+		static readonly object Skip = new object();
+
+		static void CopySerialized(object from, object to, Dictionary<Object, Object> map)
+		{
+			foreach (FieldInfo f in SerializedFields(from.GetType()))
+			{
+				object v = CloneValue(f.GetValue(from), f.FieldType, map, 0);
+				if (v != Skip) f.SetValue(to, v);
+			}
+		}
+
+		static object CloneValue(object v, Type declared, Dictionary<Object, Object> map, int depth)
+		{
+			if (v == null) return null;
+			Type t = v.GetType();
+			if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+			if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType) return v;
+			if (depth > 6 || v is Delegate) return Skip;
+			if (v is Array arr)
+			{
+				var na = Array.CreateInstance(t.GetElementType(), arr.Length);
+				for (int i = 0; i < arr.Length; i++) { object e = CloneValue(arr.GetValue(i), t.GetElementType(), map, depth + 1); na.SetValue(e == Skip ? null : e, i); }
+				return na;
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var nl = (IList)Activator.CreateInstance(t);
+				foreach (object e in (IList)v) { object c = CloneValue(e, t.GetGenericArguments()[0], map, depth + 1); nl.Add(c == Skip ? null : c); }
+				return nl;
+			}
+			if (t.IsSerializable && !(v is IDictionary) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			{
+				object n = Activator.CreateInstance(t, true);
+				foreach (FieldInfo f in SerializedFields(t))
+				{
+					object c = CloneValue(f.GetValue(v), f.FieldType, map, depth + 1);
+					if (c != Skip) f.SetValue(n, c);
+				}
+				return n;
+			}
+			return Skip;
+		}
+
+		// ---- filling unwritten serialized references ----
+
+		static readonly Assembly stubs = typeof(Engine).Assembly;
+
+		// Null serialized references (Component or GameObject type) of a game component made by a scene
+		// load or Instantiate get new children named after the field, a few levels deep. A field that
+		// the game's code assigns itself is left alone: the scene or prefab wires only the others.
+		// Null strings, arrays, lists and serializable classes become empty ones, as Unity's loading makes them.
+		static void Fill(Component c, int depth)
+		{
+			if (c == null || depth > FillDepth) return;
+			foreach (FieldInfo f in SerializedFields(c.GetType()))
+			{
+				if (f.DeclaringType.Assembly == stubs) continue;
+				object cur = f.GetValue(c);
+				if (cur != null && !(cur is Object co && co.destroyed)) continue;
+				Type ft = f.FieldType;
+				object blank = Blank(ft, 0);
+				if (blank != null) { f.SetValue(c, blank); continue; }
+				if (ft != typeof(GameObject) && ft != typeof(Transform) && !GameObject.Addable(ft)) continue;
+				if (Assigned(f)) continue;
+				Transform child = FindUnder(c.go.tr, f.Name, true);
+				if (ft == typeof(GameObject)) f.SetValue(c, child.go);
+				else if (ft == typeof(Transform)) f.SetValue(c, child);
+				else
+				{
+					Component existing = child.go.components.FirstOrDefault(x => ft.IsInstanceOfType(x));
+					Component added = existing ?? child.go.AddComponent(ft);
+					f.SetValue(c, added);
+					if (existing == null) Fill(added, depth + 1);
+				}
+			}
+		}
+
+		static object Blank(Type t, int depth)
+		{
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) : null;
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+			if (t == typeof(Gradient) || t == typeof(AnimationCurve)) return Activator.CreateInstance(t);
+			if (depth > 2 || !t.IsClass || t.IsAbstract || !t.IsSerializable || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)
+				|| t.Assembly == typeof(object).Assembly || t.Assembly.GetName().Name.StartsWith("System")
+				|| t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+			object o = Activator.CreateInstance(t, true);
+			foreach (FieldInfo f in SerializedFields(t))
+				if (f.GetValue(o) == null) { object b = Blank(f.FieldType, depth + 1); if (b != null) f.SetValue(o, b); }
+			return o;
+		}
+
+		// Fields stored to anywhere in their module's code (stfld), found by reading the IL once.
+		static readonly Dictionary<Module, HashSet<int>> stored = new Dictionary<Module, HashSet<int>>();
+		static Dictionary<short, OpCode> opcodes;
+
+		static bool Assigned(FieldInfo f)
+		{
+			if (!stored.TryGetValue(f.Module, out HashSet<int> set)) stored[f.Module] = set = StoredFields(f.Module);
+			return set.Contains(f.MetadataToken);
+		}
+
+		static HashSet<int> StoredFields(Module module)
+		{
+			opcodes ??= typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(x => (OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
+			var set = new HashSet<int>();
+			Type[] types;
+			try { types = module.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (Type t in types)
+				foreach (MethodBase m in t.GetMethods(all).Cast<MethodBase>().Concat(t.GetConstructors(all)))
+				{
+					byte[] il;
+					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { continue; }
+					if (il == null) continue;
+					for (int i = 0; i < il.Length;)
+					{
+						short code = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
+						i += il[i] == 0xFE ? 2 : 1;
+						if (!opcodes.TryGetValue(code, out OpCode op)) break;
+						if (op == OpCodes.Stfld && i + 4 <= il.Length)
+						{
+							int token = BitConverter.ToInt32(il, i);
+							set.Add(token);
+							if ((token >> 24) == 0x0A)
+								try { FieldInfo r = module.ResolveField(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null); if (r.Module == module) set.Add(r.MetadataToken); }
+								catch (Exception) { }
+						}
+						switch (op.OperandType)
+						{
+							case OperandType.InlineNone: break;
+							case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: i += 1; break;
+							case OperandType.InlineVar: i += 2; break;
+							case OperandType.InlineI8: case OperandType.InlineR: i += 8; break;
+							case OperandType.InlineSwitch: i += 4 + 4 * (i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0); break;
+							default: i += 4; break;
+						}
+					}
+				}
+			return set;
+		}
+	}
+}

@@ -1,0 +1,156 @@
+// Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
+// and runs commands from a reader: tree, tap <path> [<Class>.<method>], type <path> <text>, key <KeyCode>,
+// wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere).
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace UnityEngine
+{
+	public static class Player
+	{
+		/// <summary>Loads the scene, then runs the commands until `quit`, Application.Quit or the end of input.</summary>
+		public static void Run(string sceneName, TextReader commands)
+		{
+			Engine.LoadScene(sceneName);
+			string line;
+			while (!Engine.quitRequested && (line = commands.ReadLine()) != null) Execute(line);
+		}
+
+		/// <summary>Runs one command line.</summary>
+		public static void Execute(string line)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) return;
+			Console.WriteLine("> " + line);
+			int sp = line.IndexOf(' ');
+			string cmd = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			switch (cmd)
+			{
+				case "tree": Console.Write(Tree()); break;
+				case "wait": Engine.Step(int.TryParse(rest, out int n) ? n : 1); break;
+				case "quit": Engine.quitRequested = true; break;
+				case "key":
+					if (Enum.TryParse(rest, true, out KeyCode key)) { Input.Press(key); Engine.Step(1); }
+					else Console.WriteLine("key: unknown KeyCode " + rest);
+					break;
+				case "tap": Tap(rest); break;
+				case "type": Type(rest); break;
+				default: Console.WriteLine("unknown command: " + cmd); break;
+			}
+		}
+
+		/// <summary>The active objects, indented, with label texts and [tap] on objects that take a tap.</summary>
+		public static string Tree()
+		{
+			var sb = new StringBuilder();
+			foreach (GameObject r in Engine.Roots()) Print(sb, r, 0);
+			return sb.ToString();
+		}
+
+		static void Print(StringBuilder sb, GameObject g, int depth)
+		{
+			if (!g.activeInHierarchy) return;
+			sb.Append(' ', depth * 2).Append(g.name);
+			foreach (Component c in g.components)
+			{
+				if (c is UILabel l) sb.Append(" \"").Append(Escape(l.text)).Append('"');
+				if (c is UIInput i) sb.Append(" [input \"").Append(Escape(i.value)).Append("\"]");
+			}
+			if (Tappable(g)) sb.Append(" [tap]");
+			sb.Append('\n');
+			foreach (Transform ch in g.tr.children.ToArray()) Print(sb, ch.go, depth + 1);
+		}
+
+		static string Escape(string s) => (s ?? "").Replace("\n", "\\n");
+
+		static bool Tappable(GameObject g) => g.components.Any(c => !c.destroyed && (c is Collider || c is Collider2D || c is UIButton
+			|| c.GetType().Name == "UIEventListener" || c.GetType().Name == "UIEventTrigger" || (c is MonoBehaviour && Engine.HasMethod(c.GetType(), "OnClick"))));
+
+		/// <summary>An object by path from a root, or a bare name anywhere; null when missing (nothing is created).</summary>
+		public static GameObject Resolve(string path)
+		{
+			string[] parts = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return null;
+			var starts = Engine.Roots().Where(g => g.name == parts[0]).ToList();
+			if (starts.Count == 0 && !path.StartsWith("/")) starts = Engine.SceneObjects().Where(g => g.name == parts[0]).ToList();
+			GameObject found = null;
+			foreach (GameObject s in starts.OrderBy(g => g.activeInHierarchy ? 0 : 1))
+			{
+				Transform t = s.tr;
+				foreach (string p in parts.Skip(1))
+				{
+					t = t.children.Where(c => c.go.name == p).OrderBy(c => c.go.activeInHierarchy ? 0 : 1).FirstOrDefault();
+					if (t == null) break;
+				}
+				if (t != null && (found == null || (!found.activeInHierarchy && t.go.activeInHierarchy))) found = t.go;
+			}
+			return found;
+		}
+
+		// The shortest leading part of the text that names an object (paths may hold spaces, like "UI Root").
+		static GameObject SplitPath(string text, out string rest)
+		{
+			if (text.StartsWith("\""))
+			{
+				int end = text.IndexOf('"', 1);
+				if (end > 0) { rest = text.Substring(end + 1).Trim(); return Resolve(text.Substring(1, end - 1)); }
+			}
+			for (int i = 0; i <= text.Length; i++)
+			{
+				if (i < text.Length && text[i] != ' ') continue;
+				GameObject g = Resolve(text.Substring(0, i));
+				if (g != null) { rest = i < text.Length ? text.Substring(i + 1) : ""; return g; }
+			}
+			rest = "";
+			return null;
+		}
+
+		static void Tap(string args)
+		{
+			string wiring = null;
+			Match m = Regex.Match(args, @"^(.*\S)\s+([A-Za-z_]\w*)\.([A-Za-z_]\w*)$");
+			if (m.Success && Resolve(args) == null) { args = m.Groups[1].Value; wiring = m.Groups[2].Value + "." + m.Groups[3].Value; }
+			GameObject g = SplitPath(args, out string left);
+			if (g == null || left.Length > 0) { Console.WriteLine("tap: no object " + args); return; }
+			if (!g.activeInHierarchy) { Console.WriteLine("tap: object is not active: " + args); return; }
+			if (wiring != null)
+			{
+				string cls = m.Groups[2].Value, method = m.Groups[3].Value;
+				MonoBehaviour target = Nearest(g, cls);
+				if (target == null) { Console.WriteLine("tap: no " + cls + " in the scene"); return; }
+				UIButton button = g.GetComponent<UIButton>();
+				if (!button.onClick.Any(d => d.target == target && d.methodName == method))
+					EventDelegate.Add(button.onClick, new EventDelegate(target, method));
+			}
+			Engine.Send(g, "OnClick", null, SendMessageOptions.DontRequireReceiver);
+			Engine.Step(1);
+		}
+
+		// The component of that class closest to the object: in its own subtree, then in each parent's, then anywhere.
+		static MonoBehaviour Nearest(GameObject g, string cls)
+		{
+			for (Transform t = g.tr; t != null; t = t.parentT)
+			{
+				MonoBehaviour found = t.go.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Name == cls);
+				if (found != null) return found;
+			}
+			foreach (GameObject r in Engine.Roots())
+			{
+				MonoBehaviour found = r.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Name == cls);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		static void Type(string args)
+		{
+			GameObject g = SplitPath(args, out string text);
+			if (g == null) { Console.WriteLine("type: no object in " + args); return; }
+			g.GetComponent<UIInput>().value = text;
+			Engine.Step(1);
+		}
+	}
+}
