@@ -83,9 +83,9 @@ static partial class Server
 			JsonObject p = JsonNode.Parse(File.ReadAllText(f)).AsObject();
 			Players[(int)p["user"]["user_id"]] = p;
 		}
-		AddTitle();
-		AddHome();
-		AddTutorial();
+		// Each area's file adds its paths in a static method named Add<Area>.
+		foreach (var m in typeof(Server).GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+			if (m.Name.StartsWith("Add") && m.GetParameters().Length == 0) m.Invoke(null, null);
 
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
@@ -118,9 +118,13 @@ static partial class Server
 				body = Bundle(path);
 				type = "application/octet-stream";
 			}
+			else if (Files.ContainsKey(path))
+			{
+				body = Encoding.UTF8.GetBytes(Reply(Files[path](), 0, ""));
+			}
 			else
 			{
-				string file = Path.GetFullPath(Path.Combine(Root, "www", path));
+				string file = Path.GetFullPath(Path.Combine(Root, "www", SchoolFile(path)));
 				if (file.StartsWith(Path.Combine(Root, "www")) && File.Exists(file))
 				{
 					body = File.ReadAllBytes(file);

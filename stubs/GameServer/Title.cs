@@ -1,5 +1,6 @@
-// Stand-in for the game's server: title/prelogin, title/login and the user data a session starts
-// with (user, tutorial, memory, deck, item and gasha-history results), built from the player's state.
+// Stand-in for the game's server: title/prelogin, title/login (with the account choices that follow
+// it) and the user data a session starts with (user, tutorial, memory, deck, item and gasha-history
+// results), built from the player's state; the device change (changedevice/*).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,38 +22,156 @@ static partial class Server
 		Api["title/login"] = req =>
 		{
 			req.Field("appVer");
-			req.Int("os_type");
+			int os = req.Int("os_type");
 			string normalId = req.Form.GetValueOrDefault("normal_id") ?? "", deviceId = req.Field("device_id");
 			if (deviceId == "") throw new ApiError(4, "端末情報がありません。");
-			// A known normal_id (or, without one, a known device_id) logs in as that player (1);
-			// anything else registers a new player (5).
-			JsonObject p = Players.Values.FirstOrDefault(x => normalId != "" ? (string)x["user"]["normal_id"] == normalId : (string)x["user"]["device_id"] == deviceId);
-			int result = 1;
-			if (p == null)
-			{
-				p = NewPlayer(deviceId);
-				result = 5;
-			}
-			p["user"]["session_id"] = Guid.NewGuid().ToString("N");
-			Save(p);
+			// loginResultType: 1 the saved account on its own device; 2 the saved account, but this
+			// device belongs to another account (choose one); 3 the saved account on a device it
+			// does not know yet (take the device over); 4 no saved account, but this device has
+			// one (new or old); 5 a new player.
+			JsonObject p = ByNormalId(normalId), d = ByDeviceId(deviceId);
+			int result = p == null ? (d == null ? 5 : 4) : (string)p["user"]["device_id"] == deviceId ? 1 : d != null ? 2 : 3;
+			if (result == 5) p = NewPlayer(deviceId);
 			JsonObject o = Data["login"].DeepClone().AsObject();
 			o["loginResultType"] = result;
-			o["loginResultTxt"] = "";
+			o["loginResultTxt"] = result == 2 ? "この端末には別のデータがあります。\n遊ぶデータを選んでください。"
+				: result == 3 ? "端末情報が変わりました。\nこの端末でデータを引き継ぎます。"
+				: result == 4 ? "この端末で遊んでいたデータがあります。\n新しく始めるか、以前のデータで遊ぶか選んでください。" : "";
 			o["appVerResultType"] = 1;
 			o["appVerResultTxt"] = "";
 			o["serverUrlAsset"] = "http://127.0.0.1:" + Port + "/";
 			o["now_date"] = Now();
 			o["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
-			o["normalIdUserData"] = UserData(p);
-			o["deviceIdUserData"] = null;
+			// 1 and 5 log in at once; 2 to 4 show the accounts in question until the choice is made.
+			o["normalIdUserData"] = result == 1 || result == 5 ? LogIn(p, deviceId, os) : p == null ? null : Summary(p);
+			o["deviceIdUserData"] = result == 2 || result == 4 ? Summary(d) : null;
 			return o;
 		};
+		// The choices of the account popup; each answers the chosen account as user_data.
+		Api["title/login/selectNormalOrDevice"] = req =>
+		{
+			JsonObject p = Known(ByNormalId(req.Field("normal_id"))), d = Known(ByDeviceId(req.Field("device_id")));
+			int select = req.Int("select_type");
+			if (select != 1 && select != 2) throw new ApiError(4, "パラメータ select_type が不正です。");
+			return new JsonObject { ["user_data"] = LogIn(select == 1 ? p : d, req.Field("device_id"), null) };
+		};
+		Api["title/login/deviceIdChange"] = req =>
+		{
+			return new JsonObject { ["user_data"] = LogIn(Known(ByNormalId(req.Field("normal_id"))), req.Field("device_id"), null) };
+		};
+		Api["title/login/selectNewOrOld"] = req =>
+		{
+			string deviceId = req.Field("device_id");
+			JsonObject d = Known(ByDeviceId(deviceId));
+			int select = req.Int("select_type"), os = req.Int("os_type");
+			if (select != 1 && select != 2) throw new ApiError(4, "パラメータ select_type が不正です。");
+			return new JsonObject { ["user_data"] = LogIn(select == 1 ? NewPlayer(deviceId) : d, deviceId, os) };
+		};
+
+		// Device change: the old device issues a code (session), the new one enters the user ID and
+		// the code (no session yet), sees whose data it is and takes it over; the old device's
+		// normal_id and the code then stop working.
+		Api["changedevice/issue"] = req =>
+		{
+			JsonObject p = req.Player;
+			const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+			string code = "";
+			for (int i = 0; i < 8; i++) code += chars[Random.Shared.Next(chars.Length)];
+			p["user"]["change_code"] = code;
+			Save(p);
+			return new JsonObject { ["code"] = code };
+		};
+		Api["changedevice/input"] = req =>
+		{
+			req.Field("app_ver");
+			JsonObject p = ByCode(req.Int("user_id"), req.Field("code"));
+			JsonObject o = new JsonObject { ["inspect_flag"] = false, ["hit_flag"] = p != null };
+			if (p != null)
+			{
+				JsonNode u = p["user"];
+				o["user_id"] = (int)u["user_id"];
+				o["name"] = (string)u["name"];
+				o["rank"] = (int)u["lv"];
+				o["os_type"] = (int?)u["os_type"] ?? 2;
+			}
+			return o;
+		};
+		Api["changedevice/change"] = req =>
+		{
+			req.Field("normal_id_old");
+			JsonObject p = ByCode(req.Int("user_id"), req.Field("code"));
+			if (p == null) throw new ApiError(4, "機種変更コードが正しくありません。");
+			p["user"]["normal_id"] = Guid.NewGuid().ToString("N");
+			p["user"]["change_code"] = null;
+			LogIn(p, req.Field("device_id_old"), req.Int("os_type"));
+			return new JsonObject { ["normal_id"] = (string)p["user"]["normal_id"], ["user_id"] = (int)p["user"]["user_id"] };
+		};
+	}
+
+	static JsonObject ByNormalId(string normalId)
+	{
+		return normalId == "" ? null : Players.Values.FirstOrDefault(x => (string)x["user"]["normal_id"] == normalId);
+	}
+
+	static JsonObject ByDeviceId(string deviceId)
+	{
+		return Players.Values.FirstOrDefault(x => (string)x["user"]["device_id"] == deviceId);
+	}
+
+	static JsonObject ByCode(int userId, string code)
+	{
+		JsonObject p;
+		if (!Players.TryGetValue(userId, out p)) return null;
+		string c = (string)p["user"]["change_code"];
+		return c != null && string.Equals(c, code.Trim(), StringComparison.OrdinalIgnoreCase) ? p : null;
+	}
+
+	static JsonObject Known(JsonObject p)
+	{
+		if (p == null) throw new ApiError(4, "ユーザーが見つかりません。");
+		return p;
+	}
+
+	// What the account popup shows of an account (the rank as text, as the popup reads it).
+	static JsonObject Summary(JsonObject p)
+	{
+		JsonNode u = p["user"];
+		return new JsonObject
+		{
+			["normal_id"] = (string)u["normal_id"], ["user_id"] = (int)u["user_id"], ["name"] = (string)u["name"],
+			["lv"] = ((int)u["lv"]).ToString(), ["last_login_date"] = (string)u["last_login_date"] ?? (string)u["create_date"],
+		};
+	}
+
+	// Logs the player in on this device (the device leaves any other account) with a new session.
+	static JsonObject LogIn(JsonObject p, string deviceId, int? os)
+	{
+		foreach (JsonObject other in Players.Values.Where(x => x != p && (string)x["user"]["device_id"] == deviceId).ToList())
+		{
+			other["user"]["device_id"] = "";
+			Save(other);
+		}
+		JsonNode u = p["user"];
+		u["device_id"] = deviceId;
+		if (os != null) u["os_type"] = os;
+		u["session_id"] = Guid.NewGuid().ToString("N");
+		u["last_login_date"] = Now();
+		Save(p);
+		return UserData(p);
 	}
 
 	static JsonObject NewPlayer(string deviceId)
 	{
-		JsonObject t = Data["new_player"].AsObject();
 		int id = Players.Count == 0 ? 1 : Players.Keys.Max() + 1;
+		JsonObject p = StartState(id, deviceId);
+		Players[id] = p;
+		return p;
+	}
+
+	// A new player's state (data.json new_player): characters, memories, one team, items.
+	static JsonObject StartState(int id, string deviceId)
+	{
+		JsonObject t = Data["new_player"].AsObject();
 		JsonObject user = new JsonObject();
 		foreach (var kv in t)
 		{
@@ -82,7 +201,7 @@ static partial class Server
 		JsonObject p = new JsonObject
 		{
 			["user"] = user,
-			["tutorial"] = new JsonObject { ["tutorial_clear_date"] = cleared ? Now() : null, ["school_type"] = "0", ["tutorial_status"] = "0" },
+			["tutorial"] = NewTutorial(cleared),
 			["main_team"] = (int)t["main_team"],
 			["charas"] = charas,
 			["teams"] = new JsonArray(new JsonObject { ["team_no"] = 1, ["team_name"] = "チーム1", ["leader_chara_id"] = 1, ["members"] = members }),
@@ -90,7 +209,6 @@ static partial class Server
 			["items"] = t["items"].DeepClone(),
 			["gasha_history"] = new JsonArray(),
 		};
-		Players[id] = p;
 		return p;
 	}
 
@@ -121,6 +239,7 @@ static partial class Server
 		Recover(p);
 		JsonObject u = p["user"].DeepClone().AsObject();
 		u.Remove("device_id");
+		u.Remove("change_code");
 		JsonObject deck = DeckList(p);
 		JsonObject team = deck["team_list"].AsArray().First(t => (int)t["team_no"] == (int)p["main_team"]).AsObject();
 		int leader = (int)team["leader_chara_id"];
