@@ -143,6 +143,9 @@ public class AssetBundleManager : MonoBehaviour {
     // Load AssetBundleManifest.
     static public AssetBundleLoadManifestOperation Initialize(string manifestAssetBundleName)
     {
+        // Update を回すマネージャー本体が無ければ作る.
+        if (FindObjectOfType<AssetBundleManager>() == null)
+            DontDestroyOnLoad(new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>().gameObject);
         m_DownloadingErrors.Clear();
 
         // Initialising again clears errors and every loaded bundle, so it restarts from an empty

@@ -24,7 +24,9 @@ namespace UnityEngine
 		{
 			try
 			{
-				using (JsonDocument doc = JsonDocument.Parse(bytes))
+				int length = bytes.Length;
+				while (length > 0 && bytes[length - 1] == 0) length--;	// the zero padding of a decrypted bundle
+				using (JsonDocument doc = JsonDocument.Parse(new ReadOnlyMemory<byte>(bytes, 0, length)))
 				{
 					if (doc.RootElement.ValueKind != JsonValueKind.Object) return null;
 					AssetBundle bundle = new AssetBundle();

@@ -114,6 +114,10 @@ namespace UnityEngine
 			Match m = Regex.Match(args, @"^(.*\S)\s+([A-Za-z_]\w*)\.([A-Za-z_]\w*)$");
 			if (m.Success && Resolve(args) == null) { args = m.Groups[1].Value; wiring = m.Groups[2].Value + "." + m.Groups[3].Value; }
 			GameObject g = SplitPath(args, out string left);
+			// A wired button that the unwritten scene or prefab holds is made under its parent, as Transform.Find does.
+			int slash = args.LastIndexOf('/');
+			if (wiring != null && (g == null || left.Length > 0) && slash > 0 && Resolve(args.Substring(0, slash)) is GameObject parent)
+			{ g = parent.transform.Find(args.Substring(slash + 1)).gameObject; left = ""; }
 			if (g == null || left.Length > 0) { Console.WriteLine("tap: no object " + args); return; }
 			if (!g.activeInHierarchy) { Console.WriteLine("tap: object is not active: " + args); return; }
 			if (wiring != null)
