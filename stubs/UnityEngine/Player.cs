@@ -12,9 +12,10 @@ namespace UnityEngine
 	public static class Player
 	{
 		/// <summary>Loads the scene, then runs the commands until `quit`, Application.Quit or the end of input.</summary>
-		public static void Run(string sceneName, TextReader commands)
+		public static void Run(string sceneName, TextReader commands, Action sceneLoaded = null)
 		{
 			Engine.LoadScene(sceneName);
+			sceneLoaded?.Invoke();
 			string line;
 			while (!Engine.quitRequested && (line = commands.ReadLine()) != null) Execute(line);
 		}
