@@ -67,6 +67,7 @@ public class GashaMgr : SceneMgr
         businessWindowTween = objNGUIRoot.transform.FindChild("ObjGasha/Front/Window/BusinessTransactionWindow").GetComponent<TweenScale>();
         memoryListWindowTween = objNGUIRoot.transform.FindChild("ObjGasha/Front/Window/MemoryListWindow").GetComponent<TweenPosition>();
 
+        gashaConfWindowTween = objNGUIRoot.transform.FindChild("ObjGasha/Front/Window/GashaConfWindow").GetComponent<TweenScale>();
         m_Tabs.Clear();
         List<UISprite> tabSprites = new List<UISprite>();
         foreach (KeyValuePair<int, GashaData.TabType> tabType in GashaData.tabTypes)
@@ -124,7 +125,6 @@ public class GashaMgr : SceneMgr
             }
         }
 
-        gashaConfWindowTween = objNGUIRoot.transform.FindChild("ObjGasha/Front/Window/GashaConfWindow").GetComponent<TweenScale>();
         tooManyMemoryWindowTween = objNGUIRoot.transform.FindChild("ObjGasha/Front/Window/TooManyMemoryWindow").GetComponent<TweenScale>();
         tooManyMemoryTitle = tooManyMemoryWindowTween.transform.FindChild("Title").GetComponent<UILabel>();
         tooManyMemoryExplanatory = tooManyMemoryWindowTween.transform.FindChild("Explanatory").GetComponent<UILabel>();
@@ -216,6 +216,7 @@ public class GashaMgr : SceneMgr
             return;
         }
 
+        if (m_SelectedTab.m_NowGashaPage >= m_SelectedTab.m_GashaListObj.Count || m_SelectedTab.m_NowGashaPage < 0) Debug.Log("J12DBG type=" + m_SelectedTab.m_Type + " now=" + m_SelectedTab.m_NowGashaPage + " objs=" + m_SelectedTab.m_GashaListObj.Count + " open=" + m_SelectedTab.m_OpenGashaList.Count + " max=" + m_SelectedTab.m_MaxGashaCount + " name=" + m_SelectedTab.name);
         GashaPage page = m_SelectedTab.m_GashaListObj[m_SelectedTab.m_NowGashaPage].GetComponent<GashaPage>();
         // After the banner image has had its turn, the image is swapped back for the roll display.
         // Setting call_cnt to -1 makes the next step yield 0, because C# % keeps the sign of -1;

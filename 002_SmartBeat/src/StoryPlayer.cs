@@ -343,7 +343,7 @@ public partial class StoryPlayer : TweenEffect {
 
 		// This local list is filled from the data; the parsed results go into the field
 		// this.actions.
-		List<Dictionary<string, object>> actions = storyData["actions"] as List<Dictionary<string, object>>;
+		List<Dictionary<string, object>> actions = ((IList)storyData["actions"]).Cast<Dictionary<string, object>>().ToList();
 		int loadCompleteCnt = 0;
 
 		foreach (Dictionary<string, object> rawAction in actions) {
@@ -371,7 +371,7 @@ public partial class StoryPlayer : TweenEffect {
 				}
 
 				if(rawSerif.ContainsKey("effects") && rawSerif["effects"] != null) {
-					List<Dictionary<string, object>> rawEffects = rawSerif["effects"] as List<Dictionary<string, object>>;
+					List<Dictionary<string, object>> rawEffects = ((IList)rawSerif["effects"]).Cast<Dictionary<string, object>>().ToList();
 					action.serif.effects = new List<ActionData.EffectData>();
 					foreach(Dictionary<string, object> rawEffect in rawEffects) {
 						getEffectData(rawEffect, (ActionData.EffectData temp) => {
@@ -415,7 +415,7 @@ public partial class StoryPlayer : TweenEffect {
 
 			if(rawAction.ContainsKey("sounds") && rawAction["sounds"] != null) {
 				action.sounds = new List<ActionData.SoundData>();
-				var data = rawAction["sounds"] as List<Dictionary<string, object>>;
+				var data = ((IList)rawAction["sounds"]).Cast<Dictionary<string, object>>().ToList();
 				// Raised by the sound count and lowered as each sound loads; the wait below keeps
 				// onFinished back until it is zero.
 				loadCompleteCnt += data.Count;
@@ -507,7 +507,7 @@ public partial class StoryPlayer : TweenEffect {
 					}
 
 					if(rawValues.ContainsKey("effects") && rawValues["effects"] != null) {
-						List<Dictionary<string, object>> rawEffects = rawValues["effects"] as List<Dictionary<string, object>>;
+						List<Dictionary<string, object>> rawEffects = ((IList)rawValues["effects"]).Cast<Dictionary<string, object>>().ToList();
 						objectData.effects = new List<ActionData.EffectData>();
 						foreach(Dictionary<string, object> rawEffect in rawEffects) {
 							getEffectData(rawEffect, (ActionData.EffectData temp) => {

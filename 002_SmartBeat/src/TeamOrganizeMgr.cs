@@ -729,6 +729,7 @@ public class TeamOrganizeMgr : SceneMgr
      
     public void teamEdit() 
     {   
+        deckSave(webCallBackTeamEdit); 
     } 
  
     public void webCallBackTeamEdit(string text) 

@@ -21,10 +21,19 @@ static partial class Server
 		};
 		Api["title/login"] = req =>
 		{
-			req.Field("appVer");
 			int os = req.Int("os_type");
 			string normalId = req.Form.GetValueOrDefault("normal_id") ?? "", deviceId = req.Field("device_id");
 			if (deviceId == "") throw new ApiError(4, "端末情報がありません。");
+			JsonObject o = Data["login"].DeepClone().AsObject();
+			o["serverUrlAsset"] = "http://127.0.0.1:" + Port + "/";
+			o["now_date"] = Now();
+			o["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
+			// The app must be at least the current version (setting GAME_SERVER_APP_VERSION), else it
+			// is sent to the store and goes no further.
+			bool old = Version.Parse(req.Field("appVer")) < Version.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_APP_VERSION") ?? "0.0");
+			o["appVerResultType"] = old ? 2 : 1;
+			o["appVerResultTxt"] = old ? "新しいバージョンがあります。\nストアから更新してください。" : "";
+			if (old) return o;
 			// loginResultType: 1 the saved account on its own device; 2 the saved account, but this
 			// device belongs to another account (choose one); 3 the saved account on a device it
 			// does not know yet (take the device over); 4 no saved account, but this device has
@@ -32,16 +41,10 @@ static partial class Server
 			JsonObject p = ByNormalId(normalId), d = ByDeviceId(deviceId);
 			int result = p == null ? (d == null ? 5 : 4) : (string)p["user"]["device_id"] == deviceId ? 1 : d != null ? 2 : 3;
 			if (result == 5) p = NewPlayer(deviceId);
-			JsonObject o = Data["login"].DeepClone().AsObject();
 			o["loginResultType"] = result;
 			o["loginResultTxt"] = result == 2 ? "この端末には別のデータがあります。\n遊ぶデータを選んでください。"
 				: result == 3 ? "端末情報が変わりました。\nこの端末でデータを引き継ぎます。"
 				: result == 4 ? "この端末で遊んでいたデータがあります。\n新しく始めるか、以前のデータで遊ぶか選んでください。" : "";
-			o["appVerResultType"] = 1;
-			o["appVerResultTxt"] = "";
-			o["serverUrlAsset"] = "http://127.0.0.1:" + Port + "/";
-			o["now_date"] = Now();
-			o["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
 			// 1 and 5 log in at once; 2 to 4 show the accounts in question until the choice is made.
 			o["normalIdUserData"] = result == 1 || result == 5 ? LogIn(p, deviceId, os) : p == null ? null : Summary(p);
 			o["deviceIdUserData"] = result == 2 || result == 4 ? Summary(d) : null;
@@ -67,6 +70,19 @@ static partial class Server
 			if (select != 1 && select != 2) throw new ApiError(4, "パラメータ select_type が不正です。");
 			return new JsonObject { ["user_data"] = LogIn(select == 1 ? NewPlayer(deviceId) : d, deviceId, os) };
 		};
+
+		// The asset lists; GAME_SERVER_FILE_VERSION raises their FileVersion above what an install has
+		// stored, so that login queues the bundles it has not cached (the download path).
+		foreach (string list in new[] { "script_file_cache_list.json", "script_file_cache_tutorial_list.json" })
+		{
+			Files["streamingAssets/" + list] = () =>
+			{
+				JsonObject o = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Root, "www", "streamingAssets", list))).AsObject();
+				string v = Environment.GetEnvironmentVariable("GAME_SERVER_FILE_VERSION");
+				if (v != null) o["FileVersion"] = int.Parse(v);
+				return o;
+			};
+		}
 
 		// Device change: the old device issues a code (session), the new one enters the user ID and
 		// the code (no session yet), sees whose data it is and takes it over; the old device's
@@ -204,7 +220,8 @@ static partial class Server
 			["tutorial"] = NewTutorial(cleared),
 			["main_team"] = (int)t["main_team"],
 			["charas"] = charas,
-			["teams"] = new JsonArray(new JsonObject { ["team_no"] = 1, ["team_name"] = "チーム1", ["leader_chara_id"] = 1, ["members"] = members }),
+			// Three teams (the team screen's pages), each starting with the same members.
+			["teams"] = new JsonArray(Enumerable.Range(1, 3).Select(n => (JsonNode)new JsonObject { ["team_no"] = n, ["team_name"] = "チーム" + n, ["leader_chara_id"] = 1, ["members"] = members.DeepClone() }).ToArray()),
 			["memories"] = memories,
 			["items"] = t["items"].DeepClone(),
 			["gasha_history"] = new JsonArray(),
@@ -282,6 +299,7 @@ static partial class Server
 		o["next_exp"] = lv * 100;
 		o["create_date"] = (string)m["create_date"];
 		o["reserve_n1"] = (int)m["lock"];
+		LimitBroken(m, o);
 		return o;
 	}
 
@@ -321,10 +339,11 @@ static partial class Server
 			o["lv"] = lv;
 			o["exp"] = (int)c["exp"];
 			o["next_exp"] = lv * 100;
-			o["need_items"] = new JsonArray();
+			o["need_items"] = SetNeedItems((int)c["master_chara_id"]);
+			o["max_set_number"] = (int?)c["set_number"] ?? (int)o["max_set_number"];
 			o["bonds_list"] = new JsonArray();
 			o["memory_list"] = new JsonArray(mems.Select(m => (JsonNode)new JsonObject { ["user_memory_id"] = (int)m["user_memory_id"] }).ToArray());
-			o["dress_memory_id"] = mems.Length > 0 ? (int)mems[0]["user_memory_id"] : 0;
+			o["dress_memory_id"] = (int?)c["dress_memory_id"] ?? (mems.Length > 0 ? (int)mems[0]["user_memory_id"] : 0);
 			charas.Add(o);
 		}
 		JsonArray teams = new JsonArray();

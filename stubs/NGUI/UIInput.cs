@@ -1,5 +1,5 @@
 // Stand-in for NGUI: UIInput and TypewriterEffect (replacement written from the game's calls). An input keeps its
-// value (validated, cut to characterLimit), shows it on its label and runs onChange / onSubmit with current set;
+// value (validated, cut to characterLimit), shows it on its label and runs onChange / onSubmit with current set (a tap selects it, Return submits);
 // a typewriter reveals its label's text on the frame clock at charsPerSecond.
 using System.Collections.Generic;
 using UnityEngine;
@@ -53,6 +53,14 @@ public class UIInput : MonoBehaviour
 
 	/// <summary>Submits the value (as the keyboard's done key does): runs onSubmit.</summary>
 	public void Submit() { Run(onSubmit); }
+
+	/// <summary>A tap selects the input (the keyboard opens); Return then submits it and deselects it.</summary>
+	void OnClick() { isSelected = true; }
+
+	void Update()
+	{
+		if (isSelected && Input.GetKeyDown(KeyCode.Return)) { isSelected = false; Submit(); }
+	}
 
 	void Run(List<EventDelegate> list)
 	{

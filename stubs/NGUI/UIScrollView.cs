@@ -16,7 +16,9 @@ public class UIScrollView : MonoBehaviour
 	[field: SerializeField] public UIProgressBar horizontalScrollBar { get; set; }
 	[field: SerializeField] public UIProgressBar verticalScrollBar { get; set; }
 	/// <summary>Set by a UICenterOnChild below this view when it is enabled.</summary>
-	public UICenterOnChild centerOnChild { get; set; }
+	// The centring component under it (the unwritten scene's, made when first asked for).
+	UICenterOnChild mCenterOnChild;
+	public UICenterOnChild centerOnChild { get => mCenterOnChild ??= GetComponentInChildren<UICenterOnChild>(); set => mCenterOnChild = value; }
 
 	UIPanel mPanel;
 	bool mPressed;

@@ -26,6 +26,9 @@ public abstract class UITweener : MonoBehaviour
 	/// <summary>A tween whose two ends are still the same starts and ends where its object is now (as a freshly added one does).</summary>
 	protected virtual void Awake()
 	{
+		// An unwritten tween on an object that holds one of the game's scripts is that script's tween (a window's
+		// open/close), which prefabs hold disabled until the script plays it; others play on their own.
+		if (unwritten && System.Array.Exists(gameObject.GetComponents<MonoBehaviour>(), c => c.GetType().Assembly != typeof(UITweener).Assembly)) enabled = false;
 		if (HasRange()) return;
 		SetStartToCurrentValue();
 		SetEndToCurrentValue();
@@ -59,12 +62,20 @@ public abstract class UITweener : MonoBehaviour
 		Sample(mFactor, false);
 	}
 
+	// The tween whose onFinished is running; a tween that finishes again from inside its own
+	// onFinished (a callback playing it once more) does not run it again.
+	public static UITweener current;
+
 	void Finished()
 	{
+		if (current == this) return;
+		UITweener before = current;
+		current = this;
 		List<EventDelegate> run = new List<EventDelegate>(onFinished);
 		onFinished.RemoveAll(d => d != null && d.oneShot);
 		foreach (EventDelegate d in run) if (d != null) d.oneShot = false;
-		EventDelegate.Execute(run);
+		try { EventDelegate.Execute(run); }
+		finally { current = before; }
 	}
 
 	/// <summary>Applies the value at factor (through animationCurve).</summary>

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable): the phone.
-// It answers the Java calls that 001_part and the game make: the activity, Settings.Secure ANDROID_ID, the phone
+// It answers the Java calls that 001_part and the game make: the activity, Settings.Secure ANDROID_ID (a hash of this
+// machine and the data folder, or the setting GAME_ANDROID_ID: another phone), wifi's MAC (this machine's), the phone
 // (no SIM card), wifi and clipboard services, permissions, intents, `com.cross.storage` free space (this machine's
 // disk), the local notification plugin and the billing plugin `<bundle id>/InAppBillingPlugin`, which answers
 // unpaid. Only a test's own code may set AndroidJavaObject.BillingPays to make the store pay.
@@ -25,6 +26,18 @@ namespace UnityEngine
 			string machine = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
 			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(machine + "|" + Path.GetFullPath(Application.persistentDataPath)));
 			return Convert.ToHexString(hash).ToLowerInvariant().Substring(0, hexDigits);
+		}
+
+		/// <summary>This machine's first hardware address (aa:bb:...), or what Android 6+ reports to apps when it has none.</summary>
+		internal static string MacAddress()
+		{
+			foreach (System.Net.NetworkInformation.NetworkInterface n in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+			{
+				byte[] mac = n.GetPhysicalAddress().GetAddressBytes();
+				if (n.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback && mac.Length == 6 && Array.Exists(mac, b => b != 0))
+					return BitConverter.ToString(mac).Replace('-', ':').ToLowerInvariant();
+			}
+			return "02:00:00:00:00:00";
 		}
 
 		/// <summary>Free bytes on the disk that holds the data folder.</summary>
@@ -97,14 +110,17 @@ namespace UnityEngine
 					Debug.Log("[phone] startActivity " + intent.m_Value + " " + (intent.m_Data is AndroidJavaObject ? ((AndroidJavaObject)intent.m_Data).m_Value : null));
 					return null;
 				case "android.provider.Settings$Secure#.ANDROID_ID": return "android_id";
-				case "android.provider.Settings$Secure#getString": return (string)a[1] == "android_id" ? Phone.DeviceId(16) : null;
+				case "android.provider.Settings$Secure#getString": return (string)a[1] == "android_id" ? Environment.GetEnvironmentVariable("GAME_ANDROID_ID") ?? Phone.DeviceId(16) : null;
 				case "android.provider.Settings#.ACTION_APPLICATION_DETAILS_SETTINGS": return "android.settings.APPLICATION_DETAILS_SETTINGS";
 				case "android.telephony.TelephonyManager#getSimSerialNumber": return null;	// no SIM card
 				case "android.telephony.TelephonyManager#getSubscriberId": return null;
 				case "android.net.wifi.WifiManager#getConnectionInfo": return Make("android.net.wifi.WifiInfo", null);
-				case "android.net.wifi.WifiInfo#getMacAddress": return "02:00:00:00:00:00";	// what Android 6+ reports to apps
+				case "android.net.wifi.WifiInfo#getMacAddress": return Phone.MacAddress();
 				case "android.content.ClipData#newPlainText": return Make("android.content.ClipData", a[1]);
-				case "android.content.ClipboardManager#setPrimaryClip": Phone.Clipboard = (string)((AndroidJavaObject)a[0]).m_Value; return null;
+				case "android.content.ClipboardManager#setPrimaryClip":
+					Phone.Clipboard = (string)((AndroidJavaObject)a[0]).m_Value;
+					Debug.Log("[phone] clipboard: " + Phone.Clipboard);
+					return null;
 				case "android.support.v4.content.ContextCompat#checkSelfPermission": return 0;	// PERMISSION_GRANTED
 				case "android.net.Uri#parse": return Make("android.net.Uri", a[0]);
 				case "android.content.Intent#setAction": m_Value = a[0]; return this;

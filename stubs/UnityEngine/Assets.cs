@@ -50,6 +50,7 @@ namespace UnityEngine
 	{
 		readonly System.Collections.Generic.Dictionary<string, int> ints = new System.Collections.Generic.Dictionary<string, int>();
 		public Material(Shader shader) { this.shader = shader; name = shader?.name; }
+		Material() { } // a placeholder material asset (Resources.Load)
 		public Material(Material source) { shader = source.shader; color = source.color; renderQueue = source.renderQueue; mainTexture = source.mainTexture; }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;

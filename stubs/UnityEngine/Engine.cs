@@ -23,6 +23,7 @@ namespace UnityEngine
 		static bool pendingAdditive;
 		static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
 		const int FillDepth = 3;
+		static Component sceneManager;
 
 		class Invocation { public MonoBehaviour mb; public string name; public float at, repeat; }
 
@@ -372,7 +373,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		static Transform NewChild(Transform parent, string name)
+		internal static Transform NewChild(Transform parent, string name)
 		{
 			var g = new GameObject(name, true);
 			g.tr.parentT = parent;
@@ -426,7 +427,8 @@ namespace UnityEngine
 			Type mgrType = FindBehaviourType(name + "Mgr");
 			if (mgrType == null) { GoLive(ui); return; }
 			var mgr = new GameObject(mgrType.Name, true);
-			Fill(mgr.AddComponent(mgrType), 1);
+			sceneManager = mgr.AddComponent(mgrType);
+			Fill(sceneManager, 1);
 			GoLive(ui, mgr);
 		}
 
@@ -576,9 +578,11 @@ namespace UnityEngine
 		static readonly Assembly stubs = typeof(Engine).Assembly;
 
 		// Null serialized references (Component or GameObject type) of a game component made by a scene
-		// load or Instantiate get new children named after the field, a few levels deep. A field that
+		// load, Instantiate or GetComponent (a missing one) get new children named after the field, a few levels deep. A field that
 		// the game's code assigns itself is left alone: the scene or prefab wires only the others.
 		// Null strings, arrays, lists and serializable classes become empty ones, as Unity's loading makes them.
+		internal static void FillUnwritten(Component c) => Fill(c, 1);
+
 		static void Fill(Component c, int depth)
 		{
 			if (c == null || depth > FillDepth) return;
@@ -587,11 +591,25 @@ namespace UnityEngine
 				if (f.DeclaringType.Assembly == stubs) continue;
 				object cur = f.GetValue(c);
 				if (cur != null && !(cur is Object co && co.destroyed)) continue;
-				Type ft = f.FieldType;
+				Type ft = f.FieldType == typeof(UIBasicSprite) ? typeof(UISprite) : f.FieldType;	// a sprite of the abstract base type: a plain sprite
+				// Display widgets kept in an array (a page's counters, a state's colours) stand two in the unwritten prefab.
+				if (ft.IsArray && typeof(UIWidget).IsAssignableFrom(ft.GetElementType()) && !Assigned(f))
+				{
+					Array a = Array.CreateInstance(ft.GetElementType(), 2);
+					for (int i = 0; i < a.Length; i++)
+					{
+						GameObject g = FindUnder(c.go.tr, f.Name + i, true).go;
+						a.SetValue(g.components.FirstOrDefault(x => ft.GetElementType().IsInstanceOfType(x)) ?? g.AddComponent(ft.GetElementType()), i);
+					}
+					f.SetValue(c, a);
+					continue;
+				}
 				object blank = Blank(ft, 0);
 				if (blank != null) { f.SetValue(c, blank); continue; }
 				if (ft != typeof(GameObject) && ft != typeof(Transform) && !GameObject.Addable(ft)) continue;
 				if (Assigned(f)) continue;
+				// A reference to the scene's manager type is the scene's manager (parts wired to the scene's owner).
+				if (sceneManager != null && !sceneManager.destroyed && ft.IsInstanceOfType(sceneManager)) { f.SetValue(c, sceneManager); continue; }
 				Transform child = FindUnder(c.go.tr, f.Name, true);
 				if (ft == typeof(GameObject)) f.SetValue(c, child.go);
 				else if (ft == typeof(Transform)) f.SetValue(c, child);

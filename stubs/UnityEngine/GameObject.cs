@@ -43,14 +43,18 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-		public Component AddComponent(Type type)
+		public Component AddComponent(Type type) => AddComponent(type, false);
+		// unwritten: a component the unwritten scene or prefab holds, its references filled before Awake.
+		internal Component AddComponent(Type type, bool unwritten)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type need in new[] { rc.m_Type0, rc.m_Type1 })
 					if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
+			c.unwritten = unwritten;
 			components.Add(c);
+			if (unwritten) Engine.FillUnwritten(c);
 			if (c is MonoBehaviour mb) Engine.Added(mb);
 			return c;
 		}
@@ -62,7 +66,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-			return Addable(type) ? AddComponent(type) : null;
+			return Addable(type) ? AddComponent(type, true) : null;
 		}
 		public Component GetComponent(string type)
 		{
@@ -80,7 +84,7 @@ namespace UnityEngine
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
 			if (all.Length > 0) return all[0];
-			return Addable(typeof(T)) ? (T)(object)AddComponent(typeof(T)) : default(T);
+			return Addable(typeof(T)) ? (T)(object)AddComponent(typeof(T), true) : default(T);
 		}
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -115,6 +119,8 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject go;
+		// Made because the game asked for it (GetComponent of a missing one): the unwritten scene or prefab holds it.
+		internal bool unwritten;
 		public GameObject gameObject => go;
 		public Transform transform => go?.tr;
 		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
@@ -203,7 +209,12 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0f ? a : a / b;
 
 		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
+		// A child past the last one is made, with those before it, as the unwritten prefab holds them (named by index).
+		public Transform GetChild(int index)
+		{
+			while (index >= children.Count && index >= 0) Engine.NewChild(this, children.Count.ToString());
+			return children[index];
+		}
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		public int GetSiblingIndex() => parentT == null ? Engine.Roots().IndexOf(go) : parentT.children.IndexOf(this);
 		public void SetSiblingIndex(int index)

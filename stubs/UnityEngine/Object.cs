@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: the base object (name, identity, destroyed objects compare equal to null).
+// Stand-in for Unity's engine: the base object (name, identity, destroyed objects and components made with `new` compare equal to null).
 using System;
 
 namespace UnityEngine
@@ -15,13 +15,15 @@ namespace UnityEngine
 
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = (object)a == null || a.destroyed, bn = (object)b == null || b.destroyed;
+			bool an = Dead(a), bn = Dead(b);
 			if (an || bn) return an && bn;
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => o != null;
-		public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
+		public override bool Equals(object o) => o is Object other ? this == other : o == null && Dead(this);
+		// Destroyed, or a component made with `new` (no object holds it): both compare equal to null.
+		static bool Dead(Object o) => (object)o == null || o.destroyed || (o is Component c && c.go == null);
 		public override int GetHashCode() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
-// and runs commands from a reader: tree, tap <path> [<Class>.<method>], type <path> <text>, key <KeyCode>,
+// and runs commands from a reader: tree, tap <path> [<Class>.<method>], type <path> [<Class>.<method>] <text>, key <KeyCode>,
 // wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere).
 using System;
 using System.IO;
@@ -62,7 +62,8 @@ namespace UnityEngine
 			}
 			if (Tappable(g)) sb.Append(" [tap]");
 			sb.Append('\n');
-			foreach (Transform ch in g.tr.children.ToArray()) Print(sb, ch.go, depth + 1);
+			// Siblings in the order they stand on the screen (top to bottom, left to right), as a grid lays them out.
+			foreach (Transform ch in g.tr.children.ToArray().OrderBy(c => -c.localPosition.y).ThenBy(c => c.localPosition.x)) Print(sb, ch.go, depth + 1);
 		}
 
 		static string Escape(string s) => (s ?? "").Replace("\n", "\\n");
@@ -154,7 +155,17 @@ namespace UnityEngine
 		{
 			GameObject g = SplitPath(args, out string text);
 			if (g == null) { Console.WriteLine("type: no object in " + args); return; }
-			g.GetComponent<UIInput>().value = text;
+			UIInput input = g.GetComponent<UIInput>();
+			// `type <path> <Class>.<method> <text>` stands for the input's onChange wiring in the unwritten prefab.
+			Match m = Regex.Match(text, @"^([A-Za-z_]\w*)\.([A-Za-z_]\w*)(?:\s(.*))?$");
+			MonoBehaviour target = m.Success ? Nearest(g, m.Groups[1].Value) : null;
+			if (target != null && Engine.HasMethod(target.GetType(), m.Groups[2].Value))
+			{
+				if (!input.onChange.Any(d => d.target == target && d.methodName == m.Groups[2].Value))
+					EventDelegate.Add(input.onChange, new EventDelegate(target, m.Groups[2].Value));
+				text = m.Groups[3].Value;
+			}
+			input.value = text;
 			Engine.Step(1);
 		}
 	}
