@@ -34,7 +34,7 @@ public class SocialTests
 		Assert.Contains("\"friend_requests\":[{\"user_id\":2", Stored(run, 1));
 
 		const string F = "UI Root/objFriend/List";
-		string a = As(run, "a", Friend + "tap FriendMgr/FriendApprovalBtn FriendMgr.tapBtn\nwait 60\n"
+		string a = As(run, "a", Friend + "tap FriendMgr/FriendApprovalBtn FriendMgr.tapBtn\nwait 60\ntree\n"
 			+ $"tap {F}/FriendApproval/List/Scroll View/Grid/FriendIcon(Clone)/Decision/AppBtn\nwait 30\n"
 			+ $"tap {F}/FriendApproval/ConfWindow/Window/ApprovalOkBtn FriendApproval.tapBtn\nwait 30\ntree\n"
 			+ $"tap {F}/FriendApproval/ConfWindow/ResultWindow/ApprovalResultCloseBtn FriendApproval.tapBtn\nkey Escape\nwait 30\n"

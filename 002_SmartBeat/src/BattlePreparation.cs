@@ -745,7 +745,7 @@ public class BattlePreparation: MonoBehaviour
 	{
 		//デフォルトだけ特別扱い
 		sortType = ( BattleFriendSortType )( ( int )sortType + 1 );
-		if( sortType == BattleFriendSortType.MAX ) {
+		if( sortType >= BattleFriendSortType.MAX ) {
 			sortType = BattleFriendSortType.RANK;
 		}
 		

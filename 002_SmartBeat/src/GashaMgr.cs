@@ -216,7 +216,6 @@ public class GashaMgr : SceneMgr
             return;
         }
 
-        if (m_SelectedTab.m_NowGashaPage >= m_SelectedTab.m_GashaListObj.Count || m_SelectedTab.m_NowGashaPage < 0) Debug.Log("J12DBG type=" + m_SelectedTab.m_Type + " now=" + m_SelectedTab.m_NowGashaPage + " objs=" + m_SelectedTab.m_GashaListObj.Count + " open=" + m_SelectedTab.m_OpenGashaList.Count + " max=" + m_SelectedTab.m_MaxGashaCount + " name=" + m_SelectedTab.name);
         GashaPage page = m_SelectedTab.m_GashaListObj[m_SelectedTab.m_NowGashaPage].GetComponent<GashaPage>();
         // After the banner image has had its turn, the image is swapped back for the roll display.
         // Setting call_cnt to -1 makes the next step yield 0, because C# % keeps the sign of -1;

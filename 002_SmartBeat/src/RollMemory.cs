@@ -105,7 +105,8 @@ public class RollMemory : TweenWindow
 			}
 		}
 		// When the flip-out finishes, the full content swap runs.
-		EventDelegate.Add(rollList[RollStatus.HIDE].onFinished, () => this.turnNext(0));
+		if (rollList.ContainsKey(RollStatus.HIDE))	// turnStart already lets a card without its turn tweens stand still
+			EventDelegate.Add(rollList[RollStatus.HIDE].onFinished, () => this.turnNext(0));
 
 	}
 

@@ -74,6 +74,8 @@ public class TweenWindow : MonoBehaviour
 				longest.onFinished.Clear();
 			});
 		}
+		// 演出のないウィンドウはすぐに終わる
+		else if (onFinished != null) onFinished();
 	}
 
 	[ContextMenu("Hide")]
@@ -114,6 +116,8 @@ public class TweenWindow : MonoBehaviour
 				longest.onFinished.Clear();
 			});
 		}
+		// 演出のないウィンドウはすぐに終わる
+		else if (onFinished != null) onFinished();
 	}
 
 }

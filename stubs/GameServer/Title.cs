@@ -48,6 +48,7 @@ static partial class Server
 			// 1 and 5 log in at once; 2 to 4 show the accounts in question until the choice is made.
 			o["normalIdUserData"] = result == 1 || result == 5 ? LogIn(p, deviceId, os) : p == null ? null : Summary(p);
 			o["deviceIdUserData"] = result == 2 || result == 4 ? Summary(d) : null;
+			o["event_list"] = EventList(p); // Event.cs
 			return o;
 		};
 		// The choices of the account popup; each answers the chosen account as user_data.

@@ -21,12 +21,12 @@ public class UIInput : MonoBehaviour
 	[SerializeField] string mValue = "";
 	[SerializeField] string mDefaultText;
 
-	/// <summary>The label showing the value (the first one below the input unless set).</summary>
+	/// <summary>The label showing the value (the first one below the input unless set; an unwritten prefab's input gets a child "Label").</summary>
 	public UILabel label
 	{
 		get
 		{
-			if (mLabel == null) { UILabel[] all = GetComponentsInChildren<UILabel>(); if (all.Length > 0) mLabel = all[0]; }
+			if (mLabel == null) { UILabel[] all = GetComponentsInChildren<UILabel>(); mLabel = all.Length > 0 ? all[0] : transform.Find("Label").GetComponent<UILabel>(); }
 			return mLabel;
 		}
 		set { mLabel = value; }

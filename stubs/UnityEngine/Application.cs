@@ -134,10 +134,11 @@ namespace UnityEngine
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
+		Mouse0 = 323, Mouse1, Mouse2,
 	}
 
 	// Keys come from the text player (`key <KeyCode>`): down for one frame, up the next. There is no
-	// touch screen; taps go to objects directly.
+	// touch screen; taps go to objects directly, a touch anywhere is the mouse button `key Mouse0`.
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -150,9 +151,10 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) => !down.Contains(key) && up.Contains(key);
 		public static bool anyKey => down.Count > 0;
 		public static bool anyKeyDown => down.Count > 0;
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
+		// A touch on the screen (at mousePosition) is `key Mouse0`.
+		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 		public static Vector3 mousePosition => Vector3.zero;
 		public static int touchCount => 0;
 		public static Touch[] touches => new Touch[0];

@@ -61,7 +61,7 @@ namespace UnityEngine
 			{
 				any = false;
 				foreach (MonoBehaviour mb in behaviours.ToArray())
-					if (!mb.started && mb.live && !mb.destroyed) { mb.started = true; any = true; Call(mb, "Start", null); }
+					if (!mb.started && mb.live && !mb.destroyed) { mb.started = true; mb.startedFrame = frameCount; any = true; starting++; try { Call(mb, "Start", null); } finally { starting--; } }
 			} while (any);
 			foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.started && mb.live && !mb.destroyed) Call(mb, "Update", null);
 			RunInvokes();
@@ -145,6 +145,32 @@ namespace UnityEngine
 		{
 			behaviours.Add(mb);
 			if (mb.go.activeInHierarchy) Sync(mb);
+		}
+
+		// A component of the unwritten scene found under objects that started in an earlier frame has
+		// been there as long as they have: it has run its Start too.
+		// One found by another's Start was there at load as well: it has run its Start before (the
+		// scene's managers start last).
+		static int starting;
+		internal static void StartIfSettled(MonoBehaviour mb)
+		{
+			if (mb.started || !mb.live || mb.destroyed) return;
+			if (starting > 0)
+			{
+				mb.started = true;
+				mb.startedFrame = frameCount;
+				Call(mb, "Start", null);
+				return;
+			}
+			for (Transform t = mb.transform.parent; t != null; t = t.parent)
+				foreach (Component c in t.go.components)
+					if (c is MonoBehaviour o && o.started && o.startedFrame < frameCount)
+					{
+						mb.started = true;
+						mb.startedFrame = frameCount;
+						Call(mb, "Start", null);
+						return;
+					}
 		}
 
 		internal static void Reparented(GameObject g) => Refresh(g);
@@ -409,6 +435,12 @@ namespace UnityEngine
 			return op;
 		}
 
+		// Scenes whose manager is not named after them, as their scene file holds it: the manager's class and a flag it sets.
+		static readonly Dictionary<string, (string type, string flag)> sceneManagers = new Dictionary<string, (string, string)>
+		{
+			["BlackTitle"] = ("TitleMgr", "AutoNextSceneFlag"),	// the title's black screen: logs in at once
+		};
+
 		static void BuildScene(string name, bool additive)
 		{
 			if (!additive)
@@ -425,9 +457,12 @@ namespace UnityEngine
 			cam.AddComponent<Camera>();
 			AddByName(cam, "UICamera");
 			Type mgrType = FindBehaviourType(name + "Mgr");
+			sceneManagers.TryGetValue(name, out var other);
+			if (mgrType == null && other.type != null) mgrType = FindBehaviourType(other.type);
 			if (mgrType == null) { GoLive(ui); return; }
 			var mgr = new GameObject(mgrType.Name, true);
 			sceneManager = mgr.AddComponent(mgrType);
+			if (other.flag != null) mgrType.GetField(other.flag).SetValue(sceneManager, true);
 			Fill(sceneManager, 1);
 			GoLive(ui, mgr);
 		}
@@ -592,6 +627,7 @@ namespace UnityEngine
 				object cur = f.GetValue(c);
 				if (cur != null && !(cur is Object co && co.destroyed)) continue;
 				Type ft = f.FieldType == typeof(UIBasicSprite) ? typeof(UISprite) : f.FieldType;	// a sprite of the abstract base type: a plain sprite
+				if (ft == typeof(UITweener)) ft = typeof(TweenAlpha);	// a tween of the abstract base type: a plain fade
 				// Display widgets kept in an array (a page's counters, a state's colours) stand two in the unwritten prefab.
 				if (ft.IsArray && typeof(UIWidget).IsAssignableFrom(ft.GetElementType()) && !Assigned(f))
 				{
@@ -661,12 +697,16 @@ namespace UnityEngine
 					byte[] il;
 					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { continue; }
 					if (il == null) continue;
+					OpCode prev = OpCodes.Nop;
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
 						i += il[i] == 0xFE ? 2 : 1;
 						if (!opcodes.TryGetValue(code, out OpCode op)) break;
-						if (op == OpCodes.Stfld && i + 4 <= il.Length)
+						// Storing null (a field initialiser "= null") wires nothing.
+						bool storesNull = prev == OpCodes.Ldnull;
+						prev = op;
+						if (op == OpCodes.Stfld && !storesNull && i + 4 <= il.Length)
 						{
 							int token = BitConverter.ToInt32(il, i);
 							set.Add(token);

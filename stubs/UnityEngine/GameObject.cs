@@ -66,7 +66,10 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-			return Addable(type) ? AddComponent(type, true) : null;
+			if (!Addable(type)) return null;
+			Component added = AddComponent(type, true);
+			if (added is MonoBehaviour mb) Engine.StartIfSettled(mb);
+			return added;
 		}
 		public Component GetComponent(string type)
 		{
@@ -160,6 +163,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, live, started;
+		internal int startedFrame;
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)

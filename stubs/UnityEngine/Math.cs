@@ -266,12 +266,28 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 	}
 
-	// Nothing is drawn and colliders have no shape here, so a ray hits nothing.
+	// Nothing is drawn; a ray along z (the screen is the world's x/y here) hits the enabled box
+	// colliders of active objects whose box, placed and scaled by their transform, holds its x/y.
 	public static class Physics
 	{
-		public static RaycastHit[] RaycastAll(Ray ray) => new RaycastHit[0];
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => new RaycastHit[0];
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) => new RaycastHit[0];
+		public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, float.PositiveInfinity, -1);
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => RaycastAll(ray, maxDistance, -1);
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
+		{
+			var hits = new System.Collections.Generic.List<RaycastHit>();
+			foreach (GameObject g in Engine.SceneObjects().ToArray())
+			{
+				if (!g.activeInHierarchy) continue;
+				foreach (Component c in g.components)
+				{
+					if (!(c is BoxCollider b) || !b.enabled || b.destroyed) continue;
+					Vector3 centre = g.transform.TransformPoint(b.center), scale = g.transform.lossyScale;
+					float hw = Mathf.Abs(b.size.x * scale.x) / 2, hh = Mathf.Abs(b.size.y * scale.y) / 2;
+					if (Mathf.Abs(ray.origin.x - centre.x) <= hw && Mathf.Abs(ray.origin.y - centre.y) <= hh) hits.Add(new RaycastHit { collider = b });
+				}
+			}
+			return hits.ToArray();
+		}
 	}
 
 	public struct LayerMask

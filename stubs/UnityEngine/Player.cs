@@ -1,6 +1,6 @@
 // Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
 // and runs commands from a reader: tree, tap <path> [<Class>.<method>], type <path> [<Class>.<method>] <text>, key <KeyCode>,
-// wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere).
+// wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
 using System;
 using System.IO;
 using System.Linq;
@@ -18,6 +18,7 @@ namespace UnityEngine
 			sceneLoaded?.Invoke();
 			string line;
 			while (!Engine.quitRequested && (line = commands.ReadLine()) != null) Execute(line);
+			PlayerPrefs.Save();	// as Unity writes them when the application quits
 		}
 
 		/// <summary>Runs one command line.</summary>
@@ -84,7 +85,11 @@ namespace UnityEngine
 				Transform t = s.tr;
 				foreach (string p in parts.Skip(1))
 				{
-					t = t.children.Where(c => c.go.name == p).OrderBy(c => c.go.activeInHierarchy ? 0 : 1).FirstOrDefault();
+					// "Name#2": the second child of that name (clones share their name).
+					int h = p.LastIndexOf('#'), n = 1;
+					string name = h > 0 && int.TryParse(p.Substring(h + 1), out n) && n >= 1 && !t.children.Any(c => c.go.name == p) ? p.Substring(0, h) : p;
+					if (name == p) n = 1;
+					t = t.children.Where(c => c.go.name == name).OrderBy(c => c.go.activeInHierarchy ? 0 : 1).Skip(n - 1).FirstOrDefault();
 					if (t == null) break;
 				}
 				if (t != null && (found == null || (!found.activeInHierarchy && t.go.activeInHierarchy))) found = t.go;
@@ -116,10 +121,9 @@ namespace UnityEngine
 			Match m = Regex.Match(args, @"^(.*\S)\s+([A-Za-z_]\w*)\.([A-Za-z_]\w*)$");
 			if (m.Success && Resolve(args) == null) { args = m.Groups[1].Value; wiring = m.Groups[2].Value + "." + m.Groups[3].Value; }
 			GameObject g = SplitPath(args, out string left);
-			// A wired button that the unwritten scene or prefab holds is made under its parent, as Transform.Find does.
-			int slash = args.LastIndexOf('/');
-			if (wiring != null && (g == null || left.Length > 0) && slash > 0 && Resolve(args.Substring(0, slash)) is GameObject parent)
-			{ g = parent.transform.Find(args.Substring(slash + 1)).gameObject; left = ""; }
+			// A wired button that the unwritten scene or prefab holds is made under its nearest existing parent, as Transform.Find does.
+			for (int slash = args.LastIndexOf('/'); wiring != null && (g == null || left.Length > 0) && slash > 0; slash = args.LastIndexOf('/', slash - 1))
+				if (Resolve(args.Substring(0, slash)) is GameObject parent) { g = parent.transform.Find(args.Substring(slash + 1)).gameObject; left = ""; }
 			if (g == null || left.Length > 0) { Console.WriteLine("tap: no object " + args); return; }
 			if (!g.activeInHierarchy) { Console.WriteLine("tap: object is not active: " + args); return; }
 			if (wiring != null)

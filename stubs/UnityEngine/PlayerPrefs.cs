@@ -1,5 +1,5 @@
 // Stand-in for Unity's PlayerPrefs: string values kept in <Application.persistentDataPath>/PlayerPrefs.json,
-// read on first use and written by Save.
+// read on first use and written by Save (which the player also does when it ends, as Unity does on quit).
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
