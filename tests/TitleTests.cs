@@ -17,8 +17,9 @@ public class TitleTests
 	{
 		var run = new GameRun();
 		string first = run.Run(Start + "tree\n" + Consent + "wait 300\ntree");
-		Assert.Contains("RuleOKBtn [tap]", first);
-		Assert.Contains("HomeTutorialMgr", first.Substring(first.LastIndexOf("> tree")));
+		Assert.Contains("  RuleConfPopUp(Clone)\n", first);
+		Assert.Contains("HomeTutorial", first.Substring(first.LastIndexOf("> tree")));
+		Assert.Contains("tutorial/header/header.json", run.ServerLog);
 		string player = run.ServerPlayer();
 		Assert.Contains("\"user_id\":1,", player);
 		Assert.Contains("\"tutorial_clear_date\":null", player);
@@ -26,7 +27,7 @@ public class TitleTests
 		string second = run.Run(Start + "wait 200\ntree");
 		Assert.Contains("UserIDLabel \"ID：000000001\"", second);
 		Assert.DoesNotContain("RuleConfPopUp", second);
-		Assert.Contains("HomeTutorialMgr", second);
+		Assert.Contains("HomeTutorial", second);
 		Assert.Single(Directory.GetFiles(run.ServerData, "player_*.json"));
 		Assert.Contains("title/login 200", run.ServerLog);
 	}

@@ -33,7 +33,14 @@ static partial class Server
 			bool old = Version.Parse(req.Field("appVer")) < Version.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_APP_VERSION") ?? "0.0");
 			o["appVerResultType"] = old ? 2 : 1;
 			o["appVerResultTxt"] = old ? "新しいバージョンがあります。\nストアから更新してください。" : "";
-			if (old) return o;
+			if (old)
+			{
+				o["loginResultType"] = 0;
+				o["loginResultTxt"] = "";
+				o["normalIdUserData"] = null;
+				o["deviceIdUserData"] = null;
+				return o;
+			}
 			// loginResultType: 1 the saved account on its own device; 2 the saved account, but this
 			// device belongs to another account (choose one); 3 the saved account on a device it
 			// does not know yet (take the device over); 4 no saved account, but this device has
@@ -49,6 +56,7 @@ static partial class Server
 			o["normalIdUserData"] = result == 1 || result == 5 ? LogIn(p, deviceId, os) : p == null ? null : Summary(p);
 			o["deviceIdUserData"] = result == 2 || result == 4 ? Summary(d) : null;
 			o["event_list"] = EventList(p); // Event.cs
+			o["payment_product_history_list"] = PaymentHistoryList(p); // History.cs
 			return o;
 		};
 		// The choices of the account popup; each answers the chosen account as user_data.

@@ -90,12 +90,13 @@ public abstract class UITweener : MonoBehaviour
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
-	/// <summary>Plays towards to (forward) or from (reverse) from where it is now, taking this frame's step at once.</summary>
+	/// <summary>Plays towards to (forward) or from (reverse) from where it is now, taking this frame's step at once;
+	/// one already at that end finishes on the next frame (so onFinished added right after the call still runs).</summary>
 	public void Play(bool forward)
 	{
 		mDirection = forward ? 1f : -1f;
 		enabled = true;
-		Update();
+		if (forward ? mFactor < 1f : mFactor > 0f) Update();
 	}
 
 	public void PlayForward() { Play(true); }

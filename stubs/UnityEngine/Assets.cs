@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine: blank placeholders for textures, materials, sounds, meshes, renderers,
-// cameras, colliders and the immediate-mode GUI. They keep their state; nothing is drawn or heard.
+// cameras, colliders and the immediate-mode GUI. They keep their state; nothing is drawn or heard (sound plays are logged with their volume).
 using System;
 using System.Text;
 
@@ -65,7 +65,7 @@ namespace UnityEngine
 		public float length { get; set; }
 	}
 
-	// Plays on the frame clock: a clip counts as playing for its length (placeholder clips are silent, length 0).
+	// Plays on the frame clock: a clip counts as playing for its length (placeholder clips are silent, length 0); each play is logged.
 	public class AudioSource : Behaviour
 	{
 		float startTime;
@@ -75,10 +75,13 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool isPlaying => playing && clip != null && (loop || Time.time < startTime + clip.length);
-		public void Play() { playing = true; startTime = Time.time; }
+		public void Play() { playing = true; startTime = Time.time; Log(clip, 1f); }
 		public void Stop() => playing = false;
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void PlayOneShot(AudioClip clip) => Log(clip, 1f);
+		public void PlayOneShot(AudioClip clip, float volumeScale) => Log(clip, volumeScale);
+		// Each play is logged with the volume it is heard at (0 when muted).
+		void Log(AudioClip c, float scale) => Debug.Log("[audio] play " + (c == null ? "(no clip)" : c.name) + " volume "
+			+ (mute ? 0f : volume * scale).ToString("0.###", System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public class Mesh : Object

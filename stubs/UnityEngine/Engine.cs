@@ -616,7 +616,7 @@ namespace UnityEngine
 		// load, Instantiate or GetComponent (a missing one) get new children named after the field, a few levels deep. A field that
 		// the game's code assigns itself is left alone: the scene or prefab wires only the others.
 		// Null strings, arrays, lists and serializable classes become empty ones, as Unity's loading makes them.
-		internal static void FillUnwritten(Component c) => Fill(c, 1);
+		internal static void FillUnwritten(Component c, int depth) => Fill(c, depth);
 
 		static void Fill(Component c, int depth)
 		{
@@ -646,15 +646,19 @@ namespace UnityEngine
 				if (Assigned(f)) continue;
 				// A reference to the scene's manager type is the scene's manager (parts wired to the scene's owner).
 				if (sceneManager != null && !sceneManager.destroyed && ft.IsInstanceOfType(sceneManager)) { f.SetValue(c, sceneManager); continue; }
+				// A reference to a game type that a parent holds is that parent's (a part wired to its owner).
+				if (ft.Assembly != stubs && typeof(Component).IsAssignableFrom(ft) && Owner(c.go.tr.parentT, ft) is Component owner) { f.SetValue(c, owner); continue; }
 				Transform child = FindUnder(c.go.tr, f.Name, true);
 				if (ft == typeof(GameObject)) f.SetValue(c, child.go);
 				else if (ft == typeof(Transform)) f.SetValue(c, child);
 				else
 				{
 					Component existing = child.go.components.FirstOrDefault(x => ft.IsInstanceOfType(x));
-					Component added = existing ?? child.go.AddComponent(ft);
+					// A part made here has its own references filled before its Awake.
+					Component added = existing ?? child.go.AddComponent(ft, true, depth + 1);
 					f.SetValue(c, added);
-					if (existing == null) Fill(added, depth + 1);
+					// A tween a script holds is the script's to play: the prefab holds it disabled.
+					if (existing == null && added is UITweener tween) tween.enabled = false;
 				}
 			}
 		}
@@ -677,6 +681,13 @@ namespace UnityEngine
 		// Fields stored to anywhere in their module's code (stfld), found by reading the IL once.
 		static readonly Dictionary<Module, HashSet<int>> stored = new Dictionary<Module, HashSet<int>>();
 		static Dictionary<short, OpCode> opcodes;
+
+		static Component Owner(Transform t, Type type)
+		{
+			for (; t != null; t = t.parentT)
+				foreach (Component x in t.go.components) if (type.IsInstanceOfType(x) && !x.destroyed) return x;
+			return null;
+		}
 
 		static bool Assigned(FieldInfo f)
 		{

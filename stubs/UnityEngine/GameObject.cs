@@ -45,7 +45,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type) => AddComponent(type, false);
 		// unwritten: a component the unwritten scene or prefab holds, its references filled before Awake.
-		internal Component AddComponent(Type type, bool unwritten)
+		internal Component AddComponent(Type type, bool unwritten, int fillDepth = 1)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type need in new[] { rc.m_Type0, rc.m_Type1 })
@@ -54,7 +54,7 @@ namespace UnityEngine
 			c.go = this;
 			c.unwritten = unwritten;
 			components.Add(c);
-			if (unwritten) Engine.FillUnwritten(c);
+			if (unwritten) Engine.FillUnwritten(c, fillDepth);
 			if (c is MonoBehaviour mb) Engine.Added(mb);
 			return c;
 		}
@@ -80,6 +80,8 @@ namespace UnityEngine
 		{
 			var list = new List<T>();
 			foreach (Component c in components) if (c is T t && !c.destroyed) list.Add(t);
+			// Tweens asked for by their base type where none are held: the unwritten prefab holds one (a plain fade).
+			if (list.Count == 0 && typeof(T) == typeof(UITweener)) list.Add((T)(object)GetComponent(typeof(TweenAlpha)));
 			return list.ToArray();
 		}
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
-// and runs commands from a reader: tree, tap <path> [<Class>.<method>], type <path> [<Class>.<method>] <text>, key <KeyCode>,
+// and runs commands from a reader: tree, tap <path> [<Class>.<method>], type <path> [<Class>.<method>] <text> (a slider: <0..1>), key <KeyCode>,
 // wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
 using System;
 using System.IO;
@@ -62,6 +62,12 @@ namespace UnityEngine
 				if (c is UIInput i) sb.Append(" [input \"").Append(Escape(i.value)).Append("\"]");
 			}
 			if (Tappable(g)) sb.Append(" [tap]");
+			// What a slider and a button's sprite show (a check box's on/off image).
+			foreach (Component c in g.components)
+			{
+				if (c is UISlider s && !(c is UIScrollBar)) sb.Append(" [value ").Append(s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+				if (c is UIButton b && !string.IsNullOrEmpty(b.normalSprite)) sb.Append(" [sprite ").Append(b.normalSprite).Append(']');
+			}
 			sb.Append('\n');
 			// Siblings in the order they stand on the screen (top to bottom, left to right), as a grid lays them out.
 			foreach (Transform ch in g.tr.children.ToArray().OrderBy(c => -c.localPosition.y).ThenBy(c => c.localPosition.x)) Print(sb, ch.go, depth + 1);
@@ -159,17 +165,21 @@ namespace UnityEngine
 		{
 			GameObject g = SplitPath(args, out string text);
 			if (g == null) { Console.WriteLine("type: no object in " + args); return; }
-			UIInput input = g.GetComponent<UIInput>();
+			// A slider (not an input) takes a number 0..1, as a drag to that place sets it.
+			UIProgressBar bar = g.components.OfType<UIProgressBar>().FirstOrDefault(c => !c.destroyed);
+			UIInput input = bar == null ? g.GetComponent<UIInput>() : null;
+			System.Collections.Generic.List<EventDelegate> onChange = bar != null ? bar.onChange : input.onChange;
 			// `type <path> <Class>.<method> <text>` stands for the input's onChange wiring in the unwritten prefab.
 			Match m = Regex.Match(text, @"^([A-Za-z_]\w*)\.([A-Za-z_]\w*)(?:\s(.*))?$");
 			MonoBehaviour target = m.Success ? Nearest(g, m.Groups[1].Value) : null;
 			if (target != null && Engine.HasMethod(target.GetType(), m.Groups[2].Value))
 			{
-				if (!input.onChange.Any(d => d.target == target && d.methodName == m.Groups[2].Value))
-					EventDelegate.Add(input.onChange, new EventDelegate(target, m.Groups[2].Value));
+				if (!onChange.Any(d => d.target == target && d.methodName == m.Groups[2].Value))
+					EventDelegate.Add(onChange, new EventDelegate(target, m.Groups[2].Value));
 				text = m.Groups[3].Value;
 			}
-			input.value = text;
+			if (bar != null) bar.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+			else input.value = text;
 			Engine.Step(1);
 		}
 	}
