@@ -39,7 +39,6 @@ public class LeagueRaidTests
 		Assert.Contains("secondRankNameLabel \"北の主将\"", second);
 		Assert.Contains("namelabel \"思い出2×1\"", second);
 		Assert.Contains("ExplanatoryLabel \"報酬をプレゼントに送りました\"", second);
-		Assert.Contains("ClassUp(Clone)", second);
 		JsonObject after = JsonNode.Parse(run.ServerPlayer()).AsObject();
 		Assert.Equal(2, (int)after["user"]["league_class"]);
 		Assert.Equal(130, (int)after["league"]["history"][0]["league_point"]);

@@ -24,7 +24,7 @@ public class TitleTests
 		Assert.Contains("\"user_id\":1,", player);
 		Assert.Contains("\"tutorial_clear_date\":null", player);
 
-		string second = run.Run(Start + "wait 200\ntree");
+		string second = run.Run(Caution + "tree\ntap UI Root/TouchToStart TitleMgr.onStart\nwait 300\ntree");
 		Assert.Contains("UserIDLabel \"ID：000000001\"", second);
 		Assert.DoesNotContain("RuleConfPopUp", second);
 		Assert.Contains("HomeTutorial", second);

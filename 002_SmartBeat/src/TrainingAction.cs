@@ -835,7 +835,7 @@ public class TrainingAction : MonoBehaviour
 		}
 		
 		Debug.Log("DBGLOOP 1");//ダウンロード完了まで待つ
-		yield return new WaitWhile( () => AssetBundleManager.isDownloading());
+		int dbgc=0; while (AssetBundleManager.isDownloading()) { if (dbgc++ % 60 == 0) Debug.Log("DBGDL " + string.Join(",", AssetBundleManager.getDownloadingWWW().Keys) + " dec=" + AssetBundleManager.GetDownloadingNum()); yield return null; }
 		
 		Debug.Log("DBGLOOP 2");//ロード中の練習がまわる丸を非表示に
 		mgr.hideCircleLoading();

@@ -68,6 +68,8 @@ namespace UnityEngine
 		/// <summary>Test hook: the store pays for purchases while true. Only tests set it.</summary>
 		public static bool BillingPays;
 
+		// The store's signing key (its public half is the licence key that the server stand-in hands out at login).
+		const string StoreKey = "MIGHAgEAMBMGByqGSM49AgEGCCqGSM49AwEHBG0wawIBAQQgm5IyMYDuMyJs573w4eEodd7KTMoI48LBstCWOP/hVRGhRANCAATWRmrLsVzJkYqYHiZcOTskiDhIGisHup4s6B6sU/iLnN6cmJMgegv/PE3hO+aVWCHIeYP0a5v4neejW181+2nO";
 		static string s_BillingUrl;
 		static readonly List<string> s_Products = new List<string>();
 
@@ -144,7 +146,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The store's answer: unpaid (error "0"), unless a test set BillingPays; then the purchase is sent to the
-		/// server's verify URL and reported as bought once the server accepts it.</summary>
+		/// server's verify URL, signed with the store's key, and reported as bought once the server accepts it.</summary>
 		static void Buy(string session, string productId)
 		{
 			Debug.Log("[store] buy product=" + productId + " session=" + session);
@@ -158,11 +160,17 @@ namespace UnityEngine
 			WWWForm form = new WWWForm();
 			form.AddField("session_id", session);
 			form.AddField("product_id", productId);
-			form.AddField("purchase_token", Guid.NewGuid().ToString("N"));
+			string token = Guid.NewGuid().ToString("N");
+			form.AddField("purchase_token", token);
+			using (ECDsa key = ECDsa.Create())
+			{
+				key.ImportPkcs8PrivateKey(Convert.FromBase64String(StoreKey), out _);
+				form.AddField("signature", Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(productId + "|" + token), HashAlgorithmName.SHA256)));
+			}
 			WWW verify = new WWW(s_BillingUrl, form);
 			for (int i = 0; i < 1000 && !verify.isDone; i++) Thread.Sleep(10);
-			bool ok = verify.isDone && verify.error == null;
-			Debug.Log("[store] paid " + productId + ", verify " + (ok ? "ok" : "failed: " + verify.error));
+			bool ok = verify.isDone && verify.error == null && verify.text.Contains("\"error_type\":0");
+			Debug.Log("[store] paid " + productId + ", verify " + (ok ? "ok" : "failed: " + (verify.error ?? verify.text)));
 			Phone.SendToGame(ok ? "naitiveCallBackSuccess" : "naitiveCallBackError", ok ? productId : "0");
 		}
 	}

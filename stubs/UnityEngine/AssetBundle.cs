@@ -73,7 +73,10 @@ namespace UnityEngine
 	public class AssetBundleCreateRequest : AsyncOperation
 	{
 		public readonly AssetBundle assetBundle;
-		internal AssetBundleCreateRequest(AssetBundle bundle) { assetBundle = bundle; Complete(); }
+		// Done from the next frame on, as an asynchronous load never is at once.
+		readonly int made = Engine.frameCount;
+		internal AssetBundleCreateRequest(AssetBundle bundle) { assetBundle = bundle; }
+		public override bool isDone => Engine.frameCount > made;
 	}
 
 	public class AssetBundleRequest : AsyncOperation

@@ -1,5 +1,6 @@
 // Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
-// and runs commands from a reader: tree, tap <path> [<Class>.<method>], type <path> [<Class>.<method>] <text> (a slider: <0..1>), key <KeyCode>,
+// and runs commands from a reader: tree, tap <path> [<Class>.<method>], drag <path> <dx> <dy> [<onto path>],
+// type <path> [<Class>.<method>] <text> (a slider: <0..1>), submit <path> [<Class>.<method>], key <KeyCode>,
 // wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
 using System;
 using System.IO;
@@ -40,6 +41,8 @@ namespace UnityEngine
 					break;
 				case "tap": Tap(rest); break;
 				case "type": Type(rest); break;
+				case "drag": Drag(rest); break;
+				case "submit": Submit(rest); break;
 				default: Console.WriteLine("unknown command: " + cmd); break;
 			}
 		}
@@ -159,6 +162,42 @@ namespace UnityEngine
 				if (found != null) return found;
 			}
 			return null;
+		}
+
+		// A touch that presses the object, drags it by (dx, dy) pixels and lets go over another object (or over none), as UICamera
+		// sends OnPress, OnDragStart, OnDrag, OnDragEnd (with hoveredObject the object under the touch) and the release.
+		static void Drag(string args)
+		{
+			GameObject g = SplitPath(args, out string rest);
+			string[] a = rest.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+			var inv = System.Globalization.CultureInfo.InvariantCulture;
+			if (g == null || a.Length < 2 || !float.TryParse(a[0], System.Globalization.NumberStyles.Float, inv, out float dx)
+				|| !float.TryParse(a[1], System.Globalization.NumberStyles.Float, inv, out float dy)) { Console.WriteLine("drag: use drag <path> <dx> <dy> [<onto path>]"); return; }
+			GameObject onto = a.Length > 2 ? Resolve(a[2]) : null;
+			if (a.Length > 2 && onto == null) { Console.WriteLine("drag: no object " + a[2]); return; }
+			Engine.Send(g, "OnPress", true, SendMessageOptions.DontRequireReceiver);
+			Engine.Send(g, "OnDragStart", null, SendMessageOptions.DontRequireReceiver);
+			Engine.Send(g, "OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
+			foreach (var d in UIDragDropItem.draggedItems) Console.WriteLine("DBG dragging " + d.name + " " + d.transform.position + " parent " + d.transform.parent.name);
+			UICamera.hoveredObject = onto;
+			Engine.Send(g, "OnDragEnd", null, SendMessageOptions.DontRequireReceiver);
+			Engine.Send(g, "OnPress", false, SendMessageOptions.DontRequireReceiver);
+			UICamera.hoveredObject = null;
+			Engine.Step(1);
+		}
+
+		// The keyboard's done key on an input: runs its onSubmit; `submit <path> <Class>.<method>` stands for the prefab's onSubmit wiring.
+		static void Submit(string args)
+		{
+			Match m = Regex.Match(args, @"^(.*\S)\s+([A-Za-z_]\w*)\.([A-Za-z_]\w*)$");
+			GameObject g = Resolve(m.Success ? m.Groups[1].Value : args);
+			UIInput input = g == null ? null : g.components.OfType<UIInput>().FirstOrDefault(c => !c.destroyed);
+			if (input == null) { Console.WriteLine("submit: no input " + args); return; }
+			MonoBehaviour target = m.Success ? Nearest(g, m.Groups[2].Value) : null;
+			if (target != null && !input.onSubmit.Any(d => d.target == target && d.methodName == m.Groups[3].Value))
+				EventDelegate.Add(input.onSubmit, new EventDelegate(target, m.Groups[3].Value));
+			input.Submit();
+			Engine.Step(1);
 		}
 
 		static void Type(string args)
