@@ -8,7 +8,7 @@ public class LeagueRaidTests
 {
 	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
 		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
-	const string League = "tap UI Root/Footer/Object/LeagueBtn Footer.tapBtn\nwait 200\n";
+	const string League = "tap UI Root/Footer/Object/LeagueBtn Footer.tapBtn\nwait 300\n";
 
 	// J31: the league lists the opponents of the class and the ranking; a season that ended with
 	// matches played is settled on the next visit: the result window shows the rank and reward, the
@@ -43,6 +43,6 @@ public class LeagueRaidTests
 		Assert.Equal(2, (int)after["user"]["league_class"]);
 		Assert.Equal(130, (int)after["league"]["history"][0]["league_point"]);
 		Assert.Equal(0, (int)after["league"]["point"]);
-		Assert.Contains("リーグ（", after["presents"].ToJsonString());
+		Assert.Contains(after["presents"].AsArray(), x => ((string)x["explanatory"]).StartsWith("リーグ（"));
 	}
 }

@@ -531,7 +531,6 @@ public class AssetBundleManager : MonoBehaviour {
     // 複合
     public IEnumerator DecryptAssetBundle(AssetBundle bundle, TextAsset text, string key)
     {
-Debug.Log("DBGDEC start " + key);
         EncryptAssetBundle aes = new EncryptAssetBundle();
         // The wrapper bundle is unloaded only after its TextAsset bytes have been decrypted.
         byte[] dec = aes.Decrypt(text.bytes);
@@ -544,7 +543,6 @@ Debug.Log("DBGDEC start " + key);
 
         // The name stays in m_Decodings until the decrypted bundle finishes loading, so no second
         // download starts for it meanwhile.
-Debug.Log("DBGDEC end " + key);
         m_Decodings.Remove(key);
         m_DecodingWaits.Remove(key);
 

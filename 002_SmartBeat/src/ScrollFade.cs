@@ -17,7 +17,7 @@ public class ScrollFade : MonoBehaviour
 				inTween		= buf[i];
 			}
 			//フェードアウト用
-			else if(buf[i].from == Vector3.zero){
+			if(buf[i].from == Vector3.zero){
 				outTween	= buf[i];
 				// The object is deactivated only after the slide-out tween finishes.
 				EventDelegate.Add(outTween.onFinished, activeOff);

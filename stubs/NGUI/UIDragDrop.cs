@@ -12,7 +12,7 @@ public class UIDragDropItem : MonoBehaviour
 	/// <summary>Items being dragged now.</summary>
 	public static List<UIDragDropItem> draggedItems = new List<UIDragDropItem>();
 
-	/// <summary>With a restriction, a drag mostly along that axis is left to the scroll view and does not pick the item up.</summary>
+	/// <summary>With a restriction, only a drag mostly along that axis picks the item up; one across it is left to the scroll view.</summary>
 	public Restriction restriction = Restriction.None;
 	public bool cloneOnDrag;
 
@@ -50,13 +50,13 @@ public class UIDragDropItem : MonoBehaviour
 
 	void OnDrag(Vector2 delta)
 	{
-		if (mClone != null) { mClone.OnDrag(delta); return; }
 		if (mWaitDirection)
 		{
 			mWaitDirection = false;
 			bool alongAxis = restriction == Restriction.Vertical ? Mathf.Abs(delta.y) > Mathf.Abs(delta.x) : Mathf.Abs(delta.x) > Mathf.Abs(delta.y);
-			if (!alongAxis) StartDragging();
+			if (alongAxis) StartDragging();
 		}
+		if (mClone != null) { mClone.OnDrag(delta); return; }
 		if (mDragging) OnDragDropMove(delta);
 	}
 

@@ -100,6 +100,7 @@ namespace UnityEngine
 		static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
 		{
 			try { return m.Invoke(mb, args); }
+			catch (TargetInvocationException e) when (makingUp != null && m.Name == "Awake") { makingUp.Add((mb, e.InnerException ?? e)); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 			catch (Exception e) { Debug.LogException(e); }
 			return null;
@@ -137,6 +138,28 @@ namespace UnityEngine
 					if (c is MonoBehaviour mb && !mb.destroyed && HasMethod(mb.GetType(), name)) { received = true; Call(mb, name, value); }
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
+		}
+
+		// A part that a lookup finds missing (GetComponent) is made up as the unwritten prefab would hold it.
+		// A prefab holds only parts that can wake in it: one whose Awake throws is left out, and the lookup finds none.
+		static List<(MonoBehaviour mb, Exception e)> makingUp;
+		internal static Component MakeUp(GameObject g, Type type)
+		{
+			var outer = makingUp;
+			makingUp = new List<(MonoBehaviour, Exception)>();
+			Component c;
+			List<(MonoBehaviour mb, Exception e)> failed;
+			try { c = g.AddComponent(type, true); }
+			finally { failed = makingUp; makingUp = outer; }
+			foreach (var f in failed)
+				if (f.mb != c) Debug.LogException(f.e);
+				else Debug.Log("(left out: " + type.Name + " under " + g.name + ", which cannot wake here: " + f.e.Message + ")");
+			if (!failed.Any(f => f.mb == c)) return c;
+			StopCoroutines((MonoBehaviour)c, x => true);
+			behaviours.Remove((MonoBehaviour)c);
+			c.destroyed = true;
+			g.components.Remove(c);
+			return null;
 		}
 
 		// ---- lifecycle ----

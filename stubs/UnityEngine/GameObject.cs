@@ -67,7 +67,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
 			if (!Addable(type)) return null;
-			Component added = AddComponent(type, true);
+			Component added = Engine.MakeUp(this, type);
 			if (added is MonoBehaviour mb) Engine.StartIfSettled(mb);
 			return added;
 		}
@@ -80,8 +80,8 @@ namespace UnityEngine
 		{
 			var list = new List<T>();
 			foreach (Component c in components) if (c is T t && !c.destroyed) list.Add(t);
-			// Tweens asked for by their base type where none are held: the unwritten prefab holds one (a plain fade).
-			if (list.Count == 0 && typeof(T) == typeof(UITweener)) list.Add((T)(object)GetComponent(typeof(TweenAlpha)));
+			// Tweens asked for where none are held: the unwritten prefab holds one (of the base type: a plain fade).
+			if (list.Count == 0 && typeof(UITweener).IsAssignableFrom(typeof(T))) list.Add((T)(object)GetComponent(typeof(T).IsAbstract ? typeof(TweenAlpha) : typeof(T)));
 			return list.ToArray();
 		}
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);

@@ -1,5 +1,5 @@
 // Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
-// and runs commands from a reader: tree, tap <path> [<Class>.<method>], drag <path> <dx> <dy> [<onto path>],
+// and runs commands from a reader: tree [<path>], tap <path> [<Class>.<method>], drag <path> <dx> <dy> [<onto path>],
 // type <path> [<Class>.<method>] <text> (a slider: <0..1>), submit <path> [<Class>.<method>], key <KeyCode>,
 // wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
 using System;
@@ -32,7 +32,7 @@ namespace UnityEngine
 			string cmd = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
 			switch (cmd)
 			{
-				case "tree": Console.Write(Tree()); break;
+				case "tree": Console.Write(Tree(rest)); break;
 				case "wait": Engine.Step(int.TryParse(rest, out int n) ? n : 1); break;
 				case "quit": Engine.quitRequested = true; break;
 				case "key":
@@ -47,15 +47,17 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The active objects, indented, with label texts and [tap] on objects that take a tap.</summary>
-		public static string Tree()
+		/// <summary>The active objects, indented, with label texts and [tap] on objects that take a tap; `tree <path>`:
+		/// that object's subtree, adding what sliders and buttons' sprites show (a value, a check box's image).</summary>
+		public static string Tree(string path = "")
 		{
 			var sb = new StringBuilder();
-			foreach (GameObject r in Engine.Roots()) Print(sb, r, 0);
+			if (path.Length > 0) { GameObject g = Resolve(path); if (g == null) sb.Append("tree: no object " + path + "\n"); else Print(sb, g, 0, true); }
+			else foreach (GameObject r in Engine.Roots()) Print(sb, r, 0);
 			return sb.ToString();
 		}
 
-		static void Print(StringBuilder sb, GameObject g, int depth)
+		static void Print(StringBuilder sb, GameObject g, int depth, bool detail = false)
 		{
 			if (!g.activeInHierarchy) return;
 			sb.Append(' ', depth * 2).Append(g.name);
@@ -65,15 +67,14 @@ namespace UnityEngine
 				if (c is UIInput i) sb.Append(" [input \"").Append(Escape(i.value)).Append("\"]");
 			}
 			if (Tappable(g)) sb.Append(" [tap]");
-			// What a slider and a button's sprite show (a check box's on/off image).
-			foreach (Component c in g.components)
+			if (detail) foreach (Component c in g.components)
 			{
 				if (c is UISlider s && !(c is UIScrollBar)) sb.Append(" [value ").Append(s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
 				if (c is UIButton b && !string.IsNullOrEmpty(b.normalSprite)) sb.Append(" [sprite ").Append(b.normalSprite).Append(']');
 			}
 			sb.Append('\n');
 			// Siblings in the order they stand on the screen (top to bottom, left to right), as a grid lays them out.
-			foreach (Transform ch in g.tr.children.ToArray().OrderBy(c => -c.localPosition.y).ThenBy(c => c.localPosition.x)) Print(sb, ch.go, depth + 1);
+			foreach (Transform ch in g.tr.children.ToArray().OrderBy(c => -c.localPosition.y).ThenBy(c => c.localPosition.x)) Print(sb, ch.go, depth + 1, detail);
 		}
 
 		static string Escape(string s) => (s ?? "").Replace("\n", "\\n");
