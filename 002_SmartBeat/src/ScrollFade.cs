@@ -17,12 +17,14 @@ public class ScrollFade : MonoBehaviour
 				inTween		= buf[i];
 			}
 			//フェードアウト用
-			if(buf[i].from == Vector3.zero){
+			else if(buf[i].from == Vector3.zero){
 				outTween	= buf[i];
 				// The object is deactivated only after the slide-out tween finishes.
 				EventDelegate.Add(outTween.onFinished, activeOff);
 			}
 		}
+		// Tweenが1つしかない時は同じものでスライドアウトする
+		if(outTween == null) outTween = inTween;
 	}
 
 	// スライドイン

@@ -763,7 +763,7 @@ public class TrainingAction : MonoBehaviour
 			yield return 0;
 		}
 
-		Debug.Log("DBGLOOP 0");//養成中
+		//養成中
 		phase = Phase.TRAINING_NOW;
 
 		charaAssetList.Clear();
@@ -834,10 +834,10 @@ public class TrainingAction : MonoBehaviour
 			}
 		}
 		
-		Debug.Log("DBGLOOP 1");//ダウンロード完了まで待つ
-		int dbgc=0; while (AssetBundleManager.isDownloading()) { if (dbgc++ % 60 == 0) Debug.Log("DBGDL " + string.Join(",", AssetBundleManager.getDownloadingWWW().Keys) + " dec=" + AssetBundleManager.GetDownloadingNum()); yield return null; }
+		//ダウンロード完了まで待つ
+		yield return new WaitWhile( () => AssetBundleManager.isDownloading());
 		
-		Debug.Log("DBGLOOP 2");//ロード中の練習がまわる丸を非表示に
+		//ロード中の練習がまわる丸を非表示に
 		mgr.hideCircleLoading();
 
 		//ショートボールの養成結果の回数だけループして戻す
@@ -908,7 +908,7 @@ public class TrainingAction : MonoBehaviour
 			// built, so the swap is hidden.
 			scrollFade.fadeIn();
 			
-			Debug.Log("DBGLOOP 3");//シーン変更用の横断幕が降りるのを待つ
+			//シーン変更用の横断幕が降りるのを待つ
 			while (scrollFade.isInTweenEnable())
 			{
 				yield return 0;
@@ -916,7 +916,7 @@ public class TrainingAction : MonoBehaviour
 			
 			ballSprite.gameObject.SetActive(false);
 			
-			Debug.Log("DBGLOOP 4");//キャラクターを生成
+			//キャラクターを生成
 			createNewCharacter(info);
 
 			setCharacterInfo(info);
@@ -929,7 +929,7 @@ public class TrainingAction : MonoBehaviour
 				yield return 0;
 			}
 
-			Debug.Log("DBGLOOP 5");//作成したキャラクターを指定したデータを元に動かす
+			//作成したキャラクターを指定したデータを元に動かす
 			playCharacter(info);
 			
 			//ボールの画像を設定
@@ -968,7 +968,7 @@ public class TrainingAction : MonoBehaviour
 				trainingCharaList[i].setBalloonSprite((BattleDef.TOUCH_ACTION_RESULT)actionResultType[count]);
 			}
 			
-			Debug.Log("DBGLOOP 6");//キャラクターが指定したアニメーションを終了した後の処理
+			//キャラクターが指定したアニメーションを終了した後の処理
 			yield return new WaitForSeconds(effectTween.delay + effectTween.duration);
 
 			// charaExp&bondsEXP&PointUpdate
@@ -977,7 +977,7 @@ public class TrainingAction : MonoBehaviour
 			// Update rank status experienceValue.
 			mgr.header.updateLvBar();
 
-			Debug.Log("DBGLOOP 7");// バー演出処理中待ち(注意：ループ開始後の演出直後にも「終了してない中処理中」と判定される時間があるため、あえて減らして処理している)
+			// バー演出処理中待ち(注意：ループ開始後の演出直後にも「終了してない中処理中」と判定される時間があるため、あえて減らして処理している)
 			for (int i = 0; i < trainingCharaList.Count; i++)
 			{
 				yield return 0;
@@ -997,7 +997,7 @@ public class TrainingAction : MonoBehaviour
 			}
 
 
-			Debug.Log("DBGLOOP 8");//ループ回数を足す
+			//ループ回数を足す
 			count++;
 
 			// Reaching the progress cap ends the run early. Any remaining rounds are neither
@@ -1034,7 +1034,7 @@ public class TrainingAction : MonoBehaviour
 
 		bool isCourtOut = false;
 
-		Debug.Log("DBGLOOP 9");// イベントトレーニングのポイント処理を呼び出す。
+		// イベントトレーニングのポイント処理を呼び出す。
 		yield return StartCoroutine(createEventTrainingResult());
 		// A story to play after the event points also skips the closing fade and goes back through
 		// tapBackBtn.
@@ -1443,7 +1443,7 @@ public class TrainingAction : MonoBehaviour
 				VoiceWindow	=	null;
 			}
 		}
-		Debug.Log("DBGLOOP 10");// ウィンドウサイズの初期化
+		// ウィンドウサイズの初期化
 		charaLvUpWindow.transform.localScale					= Vector3.zero;
 		bondsLvUpWindow.transform.localScale					= Vector3.zero;
 		playerLvUpWindow.transform.localScale					= Vector3.zero;
@@ -1531,7 +1531,7 @@ public class TrainingAction : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 
-		Debug.Log("DBGLOOP 11");//終了
+		//終了
 		phase = Phase.END;
 		
 		startBtn.gameObject.SetActive(true);

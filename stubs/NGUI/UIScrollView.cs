@@ -13,8 +13,10 @@ public class UIScrollView : MonoBehaviour
 	/// <summary>Pixels moved by a Scroll of 1.</summary>
 	public float scrollWheelPixels = 100f;
 
-	[field: SerializeField] public UIProgressBar horizontalScrollBar { get; set; }
-	[field: SerializeField] public UIProgressBar verticalScrollBar { get; set; }
+	// The unwritten prefab's view holds its bars: one asked for that was never set is made (beside it, named after it).
+	[SerializeField] UIProgressBar mHBar, mVBar;
+	public UIProgressBar horizontalScrollBar { get => mHBar ??= (transform.parent ?? transform).Find("horizontalScrollBar").GetComponent<UIScrollBar>(); set => mHBar = value; }
+	public UIProgressBar verticalScrollBar { get => mVBar ??= (transform.parent ?? transform).Find("verticalScrollBar").GetComponent<UIScrollBar>(); set => mVBar = value; }
 	/// <summary>Set by a UICenterOnChild below this view when it is enabled.</summary>
 	// The centring component under it (the unwritten scene's, made when first asked for).
 	UICenterOnChild mCenterOnChild;
@@ -81,13 +83,13 @@ public class UIScrollView : MonoBehaviour
 	/// <summary>Bar size = visible part of the content; bar value = how far the view has moved through it.</summary>
 	void UpdateScrollbars()
 	{
-		if (horizontalScrollBar == null && verticalScrollBar == null) return;
+		if (mHBar == null && mVBar == null) return;
 		Vector2 min, max;
 		if (!Bounds(transform, false, out min, out max)) return;
 		Vector2 size = panel.GetViewSize();
 		Vector3 c = viewCenter;
-		SetBar(horizontalScrollBar, max.x - min.x, size.x, c.x - size.x * 0.5f - min.x);
-		SetBar(verticalScrollBar, max.y - min.y, size.y, max.y - (c.y + size.y * 0.5f));
+		SetBar(mHBar, max.x - min.x, size.x, c.x - size.x * 0.5f - min.x);
+		SetBar(mVBar, max.y - min.y, size.y, max.y - (c.y + size.y * 0.5f));
 	}
 
 	static void SetBar(UIProgressBar bar, float content, float view, float moved)

@@ -19,6 +19,9 @@ namespace UnityEngine
 			sceneLoaded?.Invoke();
 			string line;
 			while (!Engine.quitRequested && (line = commands.ReadLine()) != null) Execute(line);
+			// The player leaves the app (the phone's home key; the system ends it then): the scripts hear that it loses focus and pauses.
+			foreach (GameObject g in Engine.SceneObjects().ToArray()) Engine.Send(g, "OnApplicationFocus", false, SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject g in Engine.SceneObjects().ToArray()) Engine.Send(g, "OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
 			PlayerPrefs.Save();	// as Unity writes them when the application quits
 		}
 
@@ -179,7 +182,6 @@ namespace UnityEngine
 			Engine.Send(g, "OnPress", true, SendMessageOptions.DontRequireReceiver);
 			Engine.Send(g, "OnDragStart", null, SendMessageOptions.DontRequireReceiver);
 			Engine.Send(g, "OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
-			foreach (var d in UIDragDropItem.draggedItems) Console.WriteLine("DBG dragging " + d.name + " " + d.transform.position + " parent " + d.transform.parent.name);
 			UICamera.hoveredObject = onto;
 			Engine.Send(g, "OnDragEnd", null, SendMessageOptions.DontRequireReceiver);
 			Engine.Send(g, "OnPress", false, SendMessageOptions.DontRequireReceiver);
