@@ -26,7 +26,8 @@ static partial class Server
 			JsonObject o = Data["home"].DeepClone().AsObject();
 			o["recover_time"] = Recover(p);
 			o["now_date"] = Now();
-			o["guild_id"] = 0;
+			o["guild_id"] = GuildId(p);
+			o["guild_limitter"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_GUILD_LIMITTER") ?? "0");
 			o["login_bonus_list"] = LoginBonus(p);
 			o["present_count"] = Presents(p).Count;
 			JsonNode[] cleared = ClearedMissions(p).ToArray();

@@ -47,13 +47,8 @@ static partial class Server
 			}
 			return new JsonObject { ["check_info"] = check, ["name"] = (string)p["user"]["name"] };
 		};
-		Api["guild/firstcreate"] = req =>
-		{
-			JsonObject p = req.Player;
-			p["user"]["first_school_id"] = req.Int("school_id");
-			Save(p);
-			return new JsonObject();
-		};
+		// The first club: the club of the chosen school the player starts in (Guild.cs).
+		Api["guild/firstcreate"] = req => FirstGuild(req.Player, InRange(req, "school_id", 1, LastSchool));
 		// The tutorial plays with the team and memories a new player starts with.
 		Files[TutorialDir + "decklist.json"] = () => DeckList(StartState(0, ""));
 		Files[TutorialDir + "memorylist.json"] = () => MemoryList(StartState(0, ""));

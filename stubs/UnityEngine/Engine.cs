@@ -458,10 +458,12 @@ namespace UnityEngine
 			return op;
 		}
 
-		// Scenes whose manager is not named after them, as their scene file holds it: the manager's class and a flag it sets.
-		static readonly Dictionary<string, (string type, string flag)> sceneManagers = new Dictionary<string, (string, string)>
+		// Scenes whose manager is not named after them, as their scene file holds it: the manager's class, its object's
+		// name (where the game's AppMgr.getSceneBaseManager looks for it) and a flag it sets.
+		static readonly Dictionary<string, (string type, string obj, string flag)> sceneManagers = new Dictionary<string, (string, string, string)>
 		{
-			["BlackTitle"] = ("TitleMgr", "AutoNextSceneFlag"),	// the title's black screen: logs in at once
+			["BlackTitle"] = ("TitleMgr", null, "AutoNextSceneFlag"),	// the title's black screen: logs in at once
+			["TutorialAssetDownload"] = ("TutorialAssetDownloadMgr", "AssetDownloadMgr", null),
 		};
 
 		static void BuildScene(string name, bool additive)
@@ -483,7 +485,7 @@ namespace UnityEngine
 			sceneManagers.TryGetValue(name, out var other);
 			if (mgrType == null && other.type != null) mgrType = FindBehaviourType(other.type);
 			if (mgrType == null) { GoLive(ui); return; }
-			var mgr = new GameObject(mgrType.Name, true);
+			var mgr = new GameObject(other.obj ?? mgrType.Name, true);
 			sceneManager = mgr.AddComponent(mgrType);
 			if (other.flag != null) mgrType.GetField(other.flag).SetValue(sceneManager, true);
 			Fill(sceneManager, 1);
@@ -651,16 +653,19 @@ namespace UnityEngine
 				if (cur != null && !(cur is Object co && co.destroyed)) continue;
 				Type ft = f.FieldType == typeof(UIBasicSprite) ? typeof(UISprite) : f.FieldType;	// a sprite of the abstract base type: a plain sprite
 				if (ft == typeof(UITweener)) ft = typeof(TweenAlpha);	// a tween of the abstract base type: a plain fade
-				// Display widgets kept in an array (a page's counters, a state's colours) stand two in the unwritten prefab.
-				if (ft.IsArray && typeof(UIWidget).IsAssignableFrom(ft.GetElementType()) && !Assigned(f))
+				// Display widgets kept in an array (a page's counters, a state's colours), and tweens kept in a list that
+				// the code never makes (one for each team), stand two in the unwritten prefab.
+				bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+				Type et = ft.IsArray ? ft.GetElementType() : list ? ft.GetGenericArguments()[0] : null;
+				if (et != null && (ft.IsArray ? typeof(UIWidget) : typeof(UITweener)).IsAssignableFrom(et) && !Assigned(f))
 				{
-					Array a = Array.CreateInstance(ft.GetElementType(), 2);
+					Array a = Array.CreateInstance(et, 2);
 					for (int i = 0; i < a.Length; i++)
 					{
 						GameObject g = FindUnder(c.go.tr, f.Name + i, true).go;
-						a.SetValue(g.components.FirstOrDefault(x => ft.GetElementType().IsInstanceOfType(x)) ?? g.AddComponent(ft.GetElementType()), i);
+						a.SetValue(g.components.FirstOrDefault(x => et.IsInstanceOfType(x)) ?? g.AddComponent(et.IsAbstract ? typeof(TweenAlpha) : et), i);
 					}
-					f.SetValue(c, a);
+					f.SetValue(c, list ? Activator.CreateInstance(ft, a) : a);
 					continue;
 				}
 				object blank = Blank(ft, 0);
