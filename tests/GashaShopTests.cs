@@ -1,5 +1,11 @@
 // Gasha, shop, stones and exchange jobs, run from Home as a player runs them.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
+using UnityEngine;
 using Xunit;
 
 public class GashaShopTests
@@ -30,5 +36,146 @@ public class GashaShopTests
 		string drawn = (string)p["gasha_history"][0];
 		Assert.Contains("ノーマルガシャ 1回：思い出", drawn);
 		Assert.Contains("titleLabel \"" + drawn.Substring(drawn.IndexOf('：') + 1) + "\"", o);
+	}
+
+	const string Again = "wait 30\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n";
+	const string Birth = "UI Root/Window/BirthDayWindow/";
+
+	// J24: Payment lists the products; an impossible birthday is refused, a child's is kept; under 16
+	// the ¥9800 product is over the monthly limit (no purchase), the ¥120 one goes to the store,
+	// which answers unpaid: the game's error, and the stones stay.
+	[Fact]
+	public void BuyingStonesGoesToTheStoreWhichAnswersUnpaid()
+	{
+		var run = new GameRun();
+		string child = DateTime.Today.AddYears(-10).ToString("yyyyMMdd");
+		string o = run.Run(Home + "tap UI Root/shopBtn HomeMgr.tapBtn\nwait 300\ntree UI Root/PayBtn\n"
+			+ "type " + Birth + "BirthDayInputWindow/BirthDay/BirthInput 20150230\ntap " + Birth + "BirthDayInputWindow/BirthDayOkBtn BirthDayInput.tapBtn\nwait 30\ntree " + Birth + "ConfWindow\n"
+			+ "tap " + Birth + "InputErrorWindow/BirthDayErrorBackBtn BirthDayInput.tapBtn\nwait 30\n"
+			+ "type " + Birth + "BirthDayInputWindow/BirthDay/BirthInput " + child + "\ntap " + Birth + "BirthDayInputWindow/BirthDayOkBtn BirthDayInput.tapBtn\nwait 30\ntree " + Birth + "ConfWindow\n"
+			+ "tap " + Birth + "ConfWindow/BirthDayConfOkBtn BirthDayInput.tapBtn\nwait 30\n"
+			+ "tap UI Root/PayBtn/PaymentBtn2\nwait 60\ntap UI Root/Window/MoneyOverWindow/MoneyOverCloseBtn PaymentMgr.tapBtn\nwait 30\n"
+			+ "tap UI Root/PayBtn/PaymentBtn0\nwait 60\ntap UI Root/Window/ConsentWindow/ConsentOkBtn PaymentMgr.tapBtn\nwait 60\ntree MessageBox(Clone)", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("MoneyValueLabel \"飛翔コイン860枚\"\n    PriceLabel \"￥9800\"", o);
+		Assert.Contains("ConfWindow\n  BirthDayLabel \"\"", o);
+		Assert.Contains("BirthDayLabel \"" + DateTime.Today.AddYears(-10).ToString("yyyy年MM月dd日") + "\"", o);
+		Assert.Contains("[store] init products=coin_10,coin_50,coin_860", o);
+		Assert.DoesNotContain("buy product=coin_860", o);
+		Assert.Contains("[store] buy product=coin_10", o);
+		Assert.Contains("[store] not paid: coin_10", o);
+		Assert.Contains("Code:0", o);
+		Assert.DoesNotContain("chargestoneandroid", run.ServerLog);
+		JsonNode u = JsonNode.Parse(run.ServerPlayer())["user"];
+		Assert.Equal(50, (int)u["stone_free"]);
+		Assert.Equal(0, (int)u["stone_toll"]);
+	}
+
+	// P2: the billing bridge reaches the store stand-in; only this test's own BillingPays makes it
+	// pay. The store's signed purchase is granted once (getstoneinfo); an unsigned one is refused.
+	[Fact]
+	public void StorePaysOnlyWhenTheTestSaysSoAndTheServerVerifiesIt()
+	{
+		var run = new GameRun();
+		run.Run(Home, "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		string session = (string)JsonNode.Parse(run.ServerPlayer())["user"]["session_id"];
+		var l = new TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		string dll = Path.Combine(Environment.GetEnvironmentVariable("GAME_RUN_DIR") ?? Path.Combine(GameRun.Root, ".run"), "server", "GameServer.dll");
+		using Process server = Process.Start(new ProcessStartInfo("dotnet", dll + " --port " + port + " --data " + run.ServerData) { RedirectStandardOutput = true });
+		try
+		{
+			string api = "http://127.0.0.1:" + port + "/webServer/api/public/index.php/";
+			var http = new HttpClient();
+			Func<string, string, JsonNode> post = (path, form) =>
+			{
+				for (int i = 0; ; i++)
+				{
+					try { return JsonNode.Parse(http.PostAsync(api + path, new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result); }
+					catch (AggregateException) when (i < 50) { System.Threading.Thread.Sleep(100); }
+				}
+			};
+			Assert.Equal(0, (int)post("Shop/chargestone/getstoneinfo", "session_id=" + session)["stone_toll"]);
+			InAppBillingPlugin.init("com.example.volleyball", api + "Shop/chargestoneandroid", "", "coin_10,coin_50", session);
+			InAppBillingPlugin.tap(session, "coin_50");
+			AndroidJavaObject.BillingPays = true;
+			try { InAppBillingPlugin.tap(session, "coin_50"); }
+			finally { AndroidJavaObject.BillingPays = false; }
+			JsonNode forged = post("Shop/chargestoneandroid", "session_id=" + session + "&product_id=coin_50&purchase_token=t1&signature=");
+			Assert.Equal(4, (int)forged["error_info"]["error_type"]);
+			JsonNode info = post("Shop/chargestone/getstoneinfo", "session_id=" + session);
+			Assert.Equal(50, (int)info["stone_toll"]);
+			Assert.Equal(50, (int)info["stone_free"]);
+			Assert.Equal(600, (int)info["nowChargeValue"]);
+			Assert.Equal("coin_50", (string)info["payment_product_history_list"][0]["product_id"]);
+			Assert.Single(info["payment_product_history_list"].AsArray());
+		}
+		finally { server.Kill(); }
+	}
+
+	// J25: the shop's box expansion takes 5 stones for 10 places; with AP down, AP recovery with a
+	// stone fills it; with no stones left the box expansion shows the game's "too few stones".
+	[Fact]
+	public void ShopExpandsTheBoxAndRecoversApWithStones()
+	{
+		var run = new GameRun();
+		const string Shop = "tap UI Root/Footer/Object/ShopBtn Footer.tapBtn\nwait 300\n";
+		const string Box = "tap UI Root/WarehouseBtn ShopMgr.tapBtn\nwait 30\ntap UI Root/ShopWindow/ConfWindow/OKBtn ShopMgr.tapBtn\nwait 60\ntree UI Root/ShopWindow/ResultWindow\n";
+		string o = run.Run(Home + Shop + Box, "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("ExplanatoryLabel \"メモリー枠を拡張しました\\n メモリー枠：100→110\"", o);
+		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
+		JsonNode p = JsonNode.Parse(File.ReadAllText(file));
+		Assert.Equal(110, (int)p["user"]["memory_max"]);
+		Assert.Equal(45, (int)p["user"]["stone_free"]);
+		// The player has since spent AP and all stones but one.
+		p["user"]["ap_now"] = 10;
+		p["user"]["ap_update_date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+		p["user"]["stone_free"] = 1;
+		File.WriteAllText(file, p.ToJsonString());
+		o = run.Run(Again + Shop + "tap UI Root/APRecoverBtn ShopMgr.tapBtn\nwait 30\ntap RecoverWindow/NoAPWindow/apGrid/APItemIcon(Clone)/1\nwait 30\n"
+			+ "tap MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 60\ntree Header/Object/APObj\n" + Box, "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("APLabel \"30/30\"", o);
+		Assert.Contains("ExplanatoryLabel \"飛翔コインが不足しています。\"", o);
+		p = JsonNode.Parse(run.ServerPlayer());
+		Assert.Equal(30, (int)p["user"]["ap_now"]);
+		Assert.Equal(0, (int)p["user"]["stone_free"]);
+		Assert.Equal(110, (int)p["user"]["memory_max"]);
+	}
+
+	// J26: the item shop sells a set for 10 stones; its items go to the present box, one buy of two is left.
+	[Fact]
+	public void ItemShopSellsASet()
+	{
+		var run = new GameRun();
+		string o = run.Run(Home + "tap UI Root/Footer/Object/ShopBtn Footer.tapBtn\nwait 300\ntap ShopMgr/shopItemGrid/ShopItemButton(Clone) ShopItemButton.tap\nwait 300\n"
+			+ "tap ItemShopMgr/grid/ShopItem(Clone) ShopItem.tap\nwait 30\ntap ItemShopMgr/confirmWindow/OKBtn ShopItemConfirmWindow.okTap\nwait 60\ntree", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("Text \"AP回復セット\\nを購入しまし\\nた。", o);
+		Assert.Contains("titleLabel \"AP回復セット\"\n      amountLabel \"あと1回\"", o);
+		Assert.Contains("MoneyLabel \"40\"", o);
+		JsonNode p = JsonNode.Parse(run.ServerPlayer());
+		Assert.Equal(40, (int)p["user"]["stone_free"]);
+		Assert.Contains(p["presents"].AsArray(), x => (string)x["explanatory"] == "AP回復セットの購入" && (int)x["reward_id"] == 4 && (int)x["value"] == 3);
+	}
+
+	// J27: the exchange shows its tabs; two drinks become two rice balls (to the present box); the
+	// limit of two then stops a third (+1 stays at two, the row shows 0回).
+	[Fact]
+	public void ExchangeTradesTwoOfOne()
+	{
+		var run = new GameRun();
+		const string Item = "UI Root/ExchangeTabs/ExchangeTab(Clone)/List/Grid/ExchangeItem(Clone)", Num = "UI Root/ExchangeNumSelectPopup(Clone)";
+		string o = run.Run(Home + "tap UI Root/ExchangeIcon HomeMgr.tapBtn\nwait 300\ntree UI Root/ExchangeTabs\ntap " + Item + "/ExchangeBtn ExchangeItem.OnTapExchangeBtn\nwait 30\n"
+			+ "tap " + Num + "/Plus1Btn ExchangeNumSelectPopup.OnTapPlus1Btn\ntap " + Num + "/Plus1Btn ExchangeNumSelectPopup.OnTapPlus1Btn\ntree " + Num + "\n"
+			+ "tap " + Num + "/ExchangeBtn ExchangeNumSelectPopup.OnTapExchangeBtn\nwait 30\ntap UI Root/ExchangeConfirmationPopup(Clone)/OkBtn ExchangeConfirmationPopup.OnTapOkBtn\nwait 60\n"
+			+ "tree UI Root/ExchangeResultPopup(Clone)\ntree " + Item, "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("Label \"アイテム\"", o);
+		Assert.Contains("Label \"メモリー\"", o);
+		Assert.Contains("ExchangeLimitChangeLabel \"[565656FF]残り交換回数　：　2　→　[C41F00FF]0\"", o);
+		Assert.Contains("ResultMessageLabel \"おにぎりを2個交換しました。", o);
+		Assert.Contains("SrcItemCountLabel \"1\"\n  TgtItemLabel \"おにぎり × 1\"\n  TgtItemSprite\n  MemoryTexture\n  CanExchangeCountLabel \"0回\"", o);
+		JsonNode p = JsonNode.Parse(run.ServerPlayer());
+		Assert.Equal(1, (int)p["items"]["3"]);
+		Assert.Equal(2, (int)p["exchanges"]["1"]);
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
 // and runs commands from a reader: tree [<path>], tap <path> [<Class>.<method>], drag <path> <dx> <dy> [<onto path>],
 // type <path> [<Class>.<method>] <text> (a slider: <0..1>), submit <path> [<Class>.<method>], key <KeyCode>,
-// wait <frames>, quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
+// wait <frames>, leave <seconds> (the app in the background), quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
 using System;
 using System.IO;
 using System.Linq;
@@ -20,8 +20,7 @@ namespace UnityEngine
 			string line;
 			while (!Engine.quitRequested && (line = commands.ReadLine()) != null) Execute(line);
 			// The player leaves the app (the phone's home key; the system ends it then): the scripts hear that it loses focus and pauses.
-			foreach (GameObject g in Engine.SceneObjects().ToArray()) Engine.Send(g, "OnApplicationFocus", false, SendMessageOptions.DontRequireReceiver);
-			foreach (GameObject g in Engine.SceneObjects().ToArray()) Engine.Send(g, "OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
+			Focus(false);
 			PlayerPrefs.Save();	// as Unity writes them when the application quits
 		}
 
@@ -46,8 +45,21 @@ namespace UnityEngine
 				case "type": Type(rest); break;
 				case "drag": Drag(rest); break;
 				case "submit": Submit(rest); break;
+				case "leave":	// the app goes to the background for that many seconds of the wall clock (no frames run), then comes back
+					Focus(false);
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(double.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double s) ? s : 1));
+					Focus(true);
+					Engine.Step(1);
+					break;
 				default: Console.WriteLine("unknown command: " + cmd); break;
 			}
+		}
+
+		// The app loses or regains focus: the scripts hear OnApplicationFocus and OnApplicationPause (pause on leaving, resume on coming back).
+		static void Focus(bool back)
+		{
+			foreach (GameObject g in Engine.SceneObjects().ToArray()) Engine.Send(g, back ? "OnApplicationPause" : "OnApplicationFocus", false, SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject g in Engine.SceneObjects().ToArray()) Engine.Send(g, back ? "OnApplicationFocus" : "OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
 		}
 
 		/// <summary>The active objects, indented, with label texts and [tap] on objects that take a tap; `tree <path>`:

@@ -1,0 +1,55 @@
+// Play jobs (J28 practice), run from Home as a new player (tutorial cleared by the server stand-in).
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class PlayTests
+{
+	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n";
+	const string Consent = "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Area = "tap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\n"
+		+ "tap UI Root/objTraining/AreaWindow/NormalWindow/Scroll View/Grid/0000000001/BG\nwait 30\n";
+	const string Menu = "tap UI Root/objTraining/FieldWindow/Scroll View/Grid/TrainingMenu(Clone)/BG\nwait 30\n";
+	const string Start = "tap UI Root/objTraining/Training/CharacterSelectWindow/TrainingStartBtn TrainingMgr.tapBtn\n";
+	const string Serif = "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 10\n";
+
+	// J28: the menu's practice runs the touch gauge; a touch while its bar runs (after its 1 s start
+	// delay at 60 frames a second) stops it on the great zone, the server counts that result (exp,
+	// progress to the norm, AP), the court shows the AP and progress, and the cleared norm opens the
+	// next menu. Without members the game's message shows; with too little AP the recovery window.
+	[Fact]
+	public void PracticeSendsTheStoppedGaugeAndShowsItsResult()
+	{
+		var run = new GameRun();
+		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 75\nkey Mouse0\nwait 900\n"
+			+ "tree UI Root/objTraining/Training/ResultEvent/AchievementWindow\n"
+			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
+			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
+			+ "tree UI Root/objTraining/Training/CharacterSelectWindow\ntree UI Root/objTraining/FieldWindow\n"
+			+ Menu + "tap UI Root/objTraining/Training/CharacterSelectWindow/releaseBtn TrainingCharaSelectWindow.allReleaseConf\nwait 20\n"
+			+ "tap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 20\n" + Start + "wait 20\n"
+			+ "tree UI Root/objTraining/Training/ResultEvent/ExplanatoryWindow", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("training/training 200", run.ServerLog);
+		Assert.Contains("Label \"ノルマを達成しました！\"", output);
+		Assert.Contains("TrainingNameLabel \"練習試合\"", output);
+		Assert.Contains("APLabel \"AP 27/30\"", output);
+		Assert.Contains("ProgressUpLabel \"+100\"", output);
+		Assert.Contains("trainingName \"練習試合\"", output);
+		Assert.Contains("ExplanatoryLabel \"練習に必要な人数のメンバーが選ばれていません。\"", output);
+		Assert.DoesNotContain("Exception", output);
+		string player = run.ServerPlayer();
+		// A great (3): 30 exp for the two members of the round, progress 3 of 3, 3 AP spent, the norm's drink given.
+		Assert.Matches("\"ap_now\":27,", player);
+		Assert.Contains("\"training_progress\":{\"1\":3}", player);
+		Assert.Contains("\"now_training_id\":2", player);
+		Assert.Matches("\"user_chara_id\":1,\"master_chara_id\":1,\"lv\":1,\"exp\":30", player);
+		Assert.Contains("\"3\":4", player);
+
+		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
+		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"ap_now\":\\d+", "\"ap_now\":2"));
+		output = run.Run(Home + Area + Menu + Start + "wait 30\ntree UI Root/Header/Object/RecoverWindow", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("APItemIcon(Clone)", output);
+		Assert.Contains("NameLabel \"おにぎり\"", output);
+		Assert.DoesNotContain("training/training", run.ServerLog);
+	}
+}
