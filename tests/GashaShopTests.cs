@@ -178,4 +178,25 @@ public class GashaShopTests
 		Assert.Equal(1, (int)p["items"]["3"]);
 		Assert.Equal(2, (int)p["exchanges"]["1"]);
 	}
+
+	// J22: the server's stop flag shows the stop message; with too few stones the confirm window
+	// says so and its button leads to buying stones.
+	[Fact]
+	public void GashaStopFlagAndTooFewStones()
+	{
+		var run = new GameRun();
+		string o = run.Run(Home + Gasha + "tree MessageBox(Clone)", "GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_GASHA_STOP", "1");
+		Assert.Contains("Caption \"ガシャ準備中\"", o);
+		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
+		JsonNode p = JsonNode.Parse(File.ReadAllText(file));
+		p["user"]["stone_free"] = 3;	// the player has since spent all but 3
+		File.WriteAllText(file, p.ToJsonString());
+		o = run.Run(Again + Gasha + "tap " + Page + "GashaBtn(Clone)/m_Button GashaBtn.TapButton\nwait 30\ntree GashaMgr/gashaConfWindow\n"
+			+ "tap GashaMgr/gashaConfWindow/GoGashaBtn GashaMgr.tapBtn\nwait 300\ntree UI Root/PayBtn", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("m_ExplanatoryLabel \"[565656FF]飛翔コインを5消費します\\n\\n[C41F00FF]飛翔コインが足りません\"", o);
+		Assert.Contains("m_ConfOklabel \"購買部へ\"", o);
+		Assert.Contains("MoneyValueLabel \"飛翔コイン10枚\"", o);
+		Assert.DoesNotContain("gasha/gasha 200", run.ServerLog);
+		Assert.Equal(3, (int)JsonNode.Parse(run.ServerPlayer())["user"]["stone_free"]);
+	}
 }

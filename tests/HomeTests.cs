@@ -91,4 +91,44 @@ public class HomeTests
 		Assert.Contains("ミッション「メモリーを7枚持つ」の報酬です", player);
 		Assert.DoesNotContain("3_1", player);
 	}
+
+	// J13: with AP spent, the header's AP window uses a recovery item (50% of the maximum), then the
+	// last stone to fill AP; with no stones the stone entry takes no tap; after the app comes back
+	// from the background, header/checkrecover gives back AP by the stand-in's rule (here one AP
+	// every 2 s of the wall clock, for a short test).
+	[Fact]
+	public void HeaderRecoversApWithItemsStonesAndTime()
+	{
+		var run = new GameRun();
+		Run(run, ToHome);
+		const string Again = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n";
+		const string Open = "tap UI Root/Header/Object/APObj/APRecoverBtn Header.tapBtn\nwait 30\n", W = "UI Root/Header/Object/RecoverWindow/";
+		const string Ok = "tap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 60\n", Ap = "tree UI Root/Header/Object/APObj\n";
+		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
+		System.Action<int, int, int, int> edit = (now, max, every, stones) =>
+		{
+			var p = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(file));
+			p["user"]["ap_now"] = now; p["user"]["ap_max"] = max; p["user"]["ap_recover_time"] = every; p["user"]["stone_free"] = stones;
+			p["user"]["ap_update_date"] = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			File.WriteAllText(file, p.ToJsonString());
+		};
+		edit(5, 30, 300, 1);	// AP spent, one stone left
+		string output = Run(run, Again + Open + "tap " + W + "NoAPWindow/apGrid/APItemIcon(Clone)#2/4\nwait 30\ntap " + W + "NoAPWindow/ItemValueWindow(Clone)/okBtn\nwait 30\n"
+			+ Ok + Ap + "tap " + W + "APResultWindow/APResultBtn Header.tapBtn\nwait 30\n" + Open + "tap " + W + "NoAPWindow/apGrid/APItemIcon(Clone)/1\nwait 30\n" + Ok
+			+ Ap + "tree UI Root/Header/Object/MoneyObj");
+		Assert.Contains("APLabel \"20/30\"", output);
+		Assert.Contains("recoveryTextLabel \"[565656FF]AP ： 5 → [C41F00]20\"", output);
+		Assert.Contains("APLabel \"30/30\"", output);
+		Assert.Contains("MoneyLabel \"0\"", output);
+		Assert.Contains("\"4\":1", run.ServerPlayer());
+		edit(0, 100, 2, 0);
+		output = Run(run, Again + Open + "tap " + W + "NoAPWindow/apGrid/APItemIcon(Clone)/1\nwait 30\ntree UI Root/MessageBox(Clone)\n"
+			+ "tap " + W + "NoAPWindow/Window/APRecoverCancelBtn Header.tapBtn\nwait 5\n" + Ap + "leave 16\nwait 2\n" + Ap);
+		Assert.Contains("tree: no object UI Root/MessageBox(Clone)", output);
+		Assert.Contains("header/checkrecover 200", run.ServerLog);
+		MatchCollection ap = Regex.Matches(output, "APLabel \"(\\d+)/100\"");
+		int before = int.Parse(ap[0].Groups[1].Value), after = int.Parse(ap[1].Groups[1].Value);
+		Assert.True(after >= before + 2, before + " -> " + after);
+		Assert.Contains("\"ap_now\":" + after + ",", run.ServerPlayer());
+	}
 }

@@ -668,6 +668,14 @@ namespace UnityEngine
 					f.SetValue(c, list ? Activator.CreateInstance(ft, a) : a);
 					continue;
 				}
+				// A row of slots that the prefab sets up, one of each kind (a list of game parts whose class has a kind, an enum
+				// of its own that the code never sets): one slot for each value of the kind; another row of that part in the
+				// same prefab holds those same slots.
+				if (list && et.Assembly != stubs && typeof(Component).IsAssignableFrom(et) && !Assigned(f) && SlotKind(et) is FieldInfo kind)
+				{
+					f.SetValue(c, Activator.CreateInstance(ft, Slots(c, f, et, kind, depth)));
+					continue;
+				}
 				object blank = Blank(ft, 0);
 				if (blank != null) { f.SetValue(c, blank); continue; }
 				if (ft != typeof(GameObject) && ft != typeof(Transform) && !GameObject.Addable(ft)) continue;
@@ -689,6 +697,33 @@ namespace UnityEngine
 					if (existing == null && added is UITweener tween) tween.enabled = false;
 				}
 			}
+		}
+
+		static readonly List<Component> slots = new List<Component>();
+
+		static FieldInfo SlotKind(Type t)
+		{
+			FieldInfo[] kinds = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).Where(x => x.FieldType.IsEnum && x.FieldType.DeclaringType == t && !Assigned(x)).ToArray();
+			return kinds.Length == 1 ? kinds[0] : null;
+		}
+
+		static Array Slots(Component c, FieldInfo f, Type et, FieldInfo kind, int depth)
+		{
+			Transform root = c.go.tr;
+			while (root.parentT != null) root = root.parentT;
+			slots.RemoveAll(s => s.destroyed);
+			Component[] made = slots.Where(s => et.IsInstanceOfType(s) && s.go.tr.IsChildOf(root)).ToArray();
+			Array values = Enum.GetValues(kind.FieldType);
+			Array a = Array.CreateInstance(et, made.Length > 0 ? made.Length : values.Length);
+			for (int i = 0; i < a.Length; i++)
+			{
+				if (made.Length > 0) { a.SetValue(made[i], i); continue; }
+				Component s = FindUnder(c.go.tr, f.Name + i, true).go.AddComponent(et, true, Math.Min(depth + 1, FillDepth));
+				kind.SetValue(s, values.GetValue(i));
+				slots.Add(s);
+				a.SetValue(s, i);
+			}
+			return a;
 		}
 
 		static object Blank(Type t, int depth)
