@@ -27,6 +27,7 @@ static partial class Server
 			o["recover_time"] = Recover(p);
 			o["now_date"] = Now();
 			o["guild_id"] = GuildId(p);
+			RaidHomeInfo(p, o);
 			o["guild_limitter"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_GUILD_LIMITTER") ?? "0");
 			o["login_bonus_list"] = LoginBonus(p);
 			o["present_count"] = Presents(p).Count;
