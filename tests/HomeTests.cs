@@ -131,4 +131,25 @@ public class HomeTests
 		Assert.True(after >= before + 2, before + " -> " + after);
 		Assert.Contains("\"ap_now\":" + after + ",", run.ServerPlayer());
 	}
+
+	// J14: the story album (header menu) lists the stand-in's stories; the first one plays after the
+	// confirm: its lines come one by one through next taps, the log shows the lines read, skip ends it.
+	[Fact]
+	public void StoryAlbumPlaysAStoryLineByLine()
+	{
+		var run = new GameRun();
+		const string P = "UI Root/StoryPlayer(Clone)/";
+		string output = Run(run, ToHome + "tap UI Root/Header/Object/MenuWindow/Window/StoryBtn Header.tapMenuBtn\nwait 200\ntree StoryAlbumMgr\n"
+			+ "tap StoryAlbumMgr/grid/StoryAlbumWindow_0/grid/StoryAlbumListItem(Clone)/Base_1\nwait 60\ntap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 30\n"
+			+ "tree " + P + "textBox\ntap " + P + "nextButton StoryPlayer.tapNext\nwait 90\ntree " + P + "textBox\n"
+			+ "tap " + P + "textBox/logButton StoryPlayer.showLogText\nwait 60\ntree " + P + "textLog\ntap " + P + "skipButton StoryPlayer.tapSkip\nwait 60\ntree " + P);
+		Assert.Contains("storyTitle \"はじまりの体育館\"", output);
+		Assert.Contains("storyTitle \"放課後の約束\"", output);
+		Assert.Contains("story/list/play 200", run.ServerLog);
+		Assert.Contains("nameLabel \"北 一郎\"\n  textLabel \"ようこそ、プレイヤーさん。\"", output);
+		Assert.Contains("nameLabel \"北 二郎\"\n  textLabel \"今日から一緒に練習しよう。\"", output);
+		Assert.Contains("textLabel \"北 一郎\\n　「ようこそ、プレイヤーさん。」\\n\\n北 二郎\\n　「今日から一緒に練習しよう。」\\n\\n\"", output);
+		Assert.DoesNotContain("まずはサーブからだ", output);
+		Assert.Contains("tree: no object " + P, output);
+	}
 }

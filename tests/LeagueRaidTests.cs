@@ -45,4 +45,46 @@ public class LeagueRaidTests
 		Assert.Equal(0, (int)after["league"]["point"]);
 		Assert.Contains(after["presents"].AsArray(), x => ((string)x["explanatory"]).StartsWith("リーグ（"));
 	}
+	// J34: a club member's Home shows the club's raid opponent; in Raid an automatic deck attacks with
+	// the power the gauges give (raid/start): the HP goes down by it, the second attack beats it and
+	// its points and rewards show (raid/getreward) before the next level appears; with too little AP
+	// the recovery window opens instead; the result list shows the beaten opponent.
+	[Fact]
+	public void RaidAttackWithAutoDeckBeatsTheBossAndShowsRewardsAndResults()
+	{
+		const string W = "RaidMgr/m_BattleWindow", C = W + "/RaidGetCompensation(Clone)", Close = "/m_RewardWindowPanel/AchievementWindow(Clone)/Window/ProgressComplete/Window/NextTrainingBtn\nwait 60\n";
+		string gauges = string.Concat(System.Linq.Enumerable.Repeat("key Mouse0\nwait 10\n", 5)) + "wait 50\n";
+		string start = $"tap {W}/m_StartButton RaidBattleWindow.tapStartButton\nwait 60\n" + gauges;
+		var run = new GameRun();
+		string o = run.Run(Home + "tap UI Root/Footer/Object/GuildBtn Footer.tapBtn\nwait 200\n"
+			+ "tap UI Root/GuildFirstSelectPopUp(Clone)/m_Grid/GuildSchoolSelectBtn(Clone)#2 GuildSchoolSelectBtn.pushBtn\nwait 20\ntap UI Root/PopUpWindow(Clone)/m_BtnOK\nwait 60\n"
+			+ "tap UI Root/Footer/Object/HomeBtn Footer.tapBtn\nwait 300\ntree HomeMgr/RaidBtn\ntap HomeMgr/RaidBtn HomeMgr.tapBtn\nwait 300\n"
+			+ $"tap {W}/m_FadeTween/MessageBox(Clone)/Window/Buttons/Btn_Cancel\nwait 20\n"
+			+ $"tap {W}/AutoSetBtn RaidBattleWindow.tapAutoSetButton\nwait 10\ntap {W}/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 20\n"
+			+ start + $"tree {W}/m_BossHpLabel\ntree {W}/m_StartButtonApLabel\n" + start + $"tree {C}\n"
+			+ $"tap {C}{Close}tap {C}{Close}tap {C}/m_TouchButton\nwait 60\ntree {C}\ntap {C}{Close}tap {C}/m_TouchButton\nwait 60\n"
+			+ $"tree {W}/m_BossNameLabel\ntree {W}/m_BossHpLabel\n" + $"tap {W}/m_StartButton RaidBattleWindow.tapStartButton\nwait 30\ntree UI Root/Header/Object/RecoverWindow/NoAPWindow\n"
+			+ "tap UI Root/Header/Object/RecoverWindow/NoAPWindow/btnCancel\nwait 30\ntap RaidMgr/RewardBtn RaidMgr.tapRewardButton\nwait 60\ntree UI Root/RaidGameResultList(Clone)",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_GUILD_LIMITTER", "1");
+		Assert.Contains("RaidLvLabel \"LV1\"", o);
+		Assert.Contains("m_BossHpLabel \"860/2,000\"", o);
+		Assert.Contains("m_StartButtonApLabel \"AP 15/30\"", o);
+		Assert.Contains("m_GetPointLabel \"2280\"", o);
+		Assert.Contains("ExplanatoryLabel \"飛翔コイン×30\"", o);
+		Assert.Contains("ExplanatoryLabel \"おにぎり×1\"", o);
+		Assert.Contains("m_BossNameLabel \"東の砦\"", o);
+		Assert.Contains("m_BossHpLabel \"1,600/1,600\"", o);
+		Assert.Contains("NameLabel \"おにぎり\"", o);
+		Assert.Contains("m_NameLabel \"南の壁 Lv1\"", o);
+		Assert.Contains("m_StatusLabel \"Lv1まで攻略済み!!\"", o);
+		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(run.ServerLog, "raid/start 200").Count);
+		Assert.DoesNotContain("Exception", o);
+		JsonObject p = JsonNode.Parse(run.ServerPlayer()).AsObject();
+		Assert.Equal(2280, (int)p["raid"]["total_pt"]);
+		Assert.Equal(0, (int)p["user"]["ap_now"]);
+		Assert.Contains(p["presents"].AsArray(), x => (string)x["explanatory"] == "累計激闘Pt1000達成の報酬です");
+		JsonNode raid = JsonNode.Parse(File.ReadAllText(Path.Combine(run.ServerData, "guilds.json")))["list"][0]["raid"];
+		Assert.Equal(2280, (int)raid["history"][0]["damage"]["1"]);
+		Assert.Equal(2, (int)raid["boss"]["lv"]);
+	}
 }

@@ -41,7 +41,7 @@ static partial class Server
 			{
 				["title"] = (string)s["story_name"], ["sub_title"] = (string)s["actor_content"], ["story_name"] = (string)s["story_name"],
 				["memory_name"] = (string)memory["memory_name"], ["event_name"] = (string)s["event_name"],
-				["error_message"] = open ? null : "このストーリーはまだ読めません。", ["actions"] = open ? s["actions"].DeepClone() : new JsonArray(),
+				["error_message"] = open ? null : "このストーリーはまだ読めません。", ["actions"] = open ? Actions(s) : new JsonArray(),
 			};
 		};
 	}
@@ -51,6 +51,20 @@ static partial class Server
 		JsonNode s = Data["home_data"]["stories"].AsArray().FirstOrDefault(x => (int)x["story_id"] == id);
 		if (s == null) throw new ApiError(4, "ストーリーが見つかりません。");
 		return s;
+	}
+
+	// A story's actions, each with its sounds, its objects on screen (none where data.json names none) and its line's
+	// typing speed, as the player reads them.
+	static JsonArray Actions(JsonNode s)
+	{
+		JsonArray actions = s["actions"].DeepClone().AsArray();
+		foreach (JsonNode a in actions)
+		{
+			a["sounds"] ??= new JsonArray();
+			a["objects"] ??= new JsonObject();
+			if (a["serif"] is JsonObject serif) serif["speed"] ??= 15;	// letters a second
+		}
+		return actions;
 	}
 
 	static bool StoryOpen(JsonObject p, JsonNode s)

@@ -650,27 +650,28 @@ namespace UnityEngine
 			{
 				if (f.DeclaringType.Assembly == stubs) continue;
 				object cur = f.GetValue(c);
-				if (cur != null && !(cur is Object co && co.destroyed)) continue;
+				// A list that its field initialiser leaves empty, or an array of its length left all null, that the code never fills
+				// is the prefab's (Unity loads that in its place).
+				bool prefabList = cur is IList l && (f.FieldType.IsArray ? l.Count > 0 && l.Cast<object>().All(x => x == null) : l.Count == 0) && !Filled(f);
+				if (cur != null && !(cur is Object co && co.destroyed) && !prefabList) continue;
 				Type ft = f.FieldType == typeof(UIBasicSprite) ? typeof(UISprite) : f.FieldType;	// a sprite of the abstract base type: a plain sprite
 				if (ft == typeof(UITweener)) ft = typeof(TweenAlpha);	// a tween of the abstract base type: a plain fade
-				// Display widgets kept in an array (a page's counters, a state's colours), and tweens kept in a list that
-				// the code never makes (one for each team), stand two in the unwritten prefab.
+				// A row the prefab holds: an array or list of components or objects (or records of them) that the game's code
+				// never makes, assigns or adds to (a page's counters, a state's colours, one tween for each team, a panel's
+				// week tabs, a set's log lines, an effect's timed tweens) stands in the unwritten prefab with elements, children
+				// named <field><i>: as many as the code reads at constant indices (the highest such index + 1), at least two.
 				bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
 				Type et = ft.IsArray ? ft.GetElementType() : list ? ft.GetGenericArguments()[0] : null;
-				if (et != null && (ft.IsArray ? typeof(UIWidget) : typeof(UITweener)).IsAssignableFrom(et) && !Assigned(f))
+				if (et != null && PrefabHeld(et) && (prefabList || !Assigned(f) && !Filled(f)))
 				{
-					Array a = Array.CreateInstance(et, 2);
-					for (int i = 0; i < a.Length; i++)
-					{
-						GameObject g = FindUnder(c.go.tr, f.Name + i, true).go;
-						a.SetValue(g.components.FirstOrDefault(x => et.IsInstanceOfType(x)) ?? g.AddComponent(et.IsAbstract ? typeof(TweenAlpha) : et), i);
-					}
+					Array a = Array.CreateInstance(et, prefabList && ft.IsArray ? ((Array)cur).Length : RowCount(f));
+					for (int i = 0; i < a.Length; i++) a.SetValue(PrefabPart(FindUnder(c.go.tr, f.Name + i, true).go, et, depth), i);
 					f.SetValue(c, list ? Activator.CreateInstance(ft, a) : a);
 					continue;
 				}
 				// A row of slots that the prefab sets up, one of each kind (a list of game parts whose class has a kind, an enum
 				// of its own that the code never sets): one slot for each value of the kind; another row of that part in the
-				// same prefab holds those same slots.
+				// same prefab holds those same slots (a deck's frames, and the same frames in the panel that plays them).
 				if (list && et.Assembly != stubs && typeof(Component).IsAssignableFrom(et) && !Assigned(f) && SlotKind(et) is FieldInfo kind)
 				{
 					f.SetValue(c, Activator.CreateInstance(ft, Slots(c, f, et, kind, depth)));
@@ -699,6 +700,24 @@ namespace UnityEngine
 			}
 		}
 
+		// (A game part whose class has a kind of its own is a row of slots, below.)
+		static bool PrefabHeld(Type t) => t == typeof(GameObject) || t == typeof(Transform) || typeof(UITweener).IsAssignableFrom(t) || typeof(UIWidget).IsAssignableFrom(t)
+			|| GameObject.Addable(t) && (t.Assembly == stubs || SlotKind(t) == null)
+			|| (t.IsClass && t.IsSerializable && t.Assembly != stubs && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t)
+				&& SerializedFields(t).Any(x => x.FieldType != t && PrefabHeld(x.FieldType)));
+
+		// One entry of such a row on its object: the object, its part, or a record whose parts are there.
+		static object PrefabPart(GameObject g, Type t, int depth)
+		{
+			if (t == typeof(GameObject)) return g;
+			if (typeof(Component).IsAssignableFrom(t))
+				return g.components.FirstOrDefault(x => t.IsInstanceOfType(x))
+					?? g.AddComponent(typeof(UIWidget).IsAssignableFrom(t) && t.IsAbstract ? typeof(UISprite) : t.IsAbstract ? typeof(TweenAlpha) : t, true, Math.Min(depth + 1, FillDepth));
+			object r = Blank(t, 0);
+			if (r != null) foreach (FieldInfo rf in SerializedFields(t)) if (rf.GetValue(r) == null && PrefabHeld(rf.FieldType)) rf.SetValue(r, PrefabPart(g, rf.FieldType, depth));
+			return r;
+		}
+
 		static readonly List<Component> slots = new List<Component>();
 
 		static FieldInfo SlotKind(Type t)
@@ -717,7 +736,13 @@ namespace UnityEngine
 			Array a = Array.CreateInstance(et, made.Length > 0 ? made.Length : values.Length);
 			for (int i = 0; i < a.Length; i++)
 			{
-				if (made.Length > 0) { a.SetValue(made[i], i); continue; }
+				if (made.Length > 0)
+				{
+					// Slots that a part inside this one made first stand in the outer row (the one the screen shows).
+					if (made.All(m => m.go.tr.IsChildOf(c.go.tr))) { made[i].go.tr.parent = c.go.tr; made[i].go.name = f.Name + i; }
+					a.SetValue(made[i], i);
+					continue;
+				}
 				Component s = FindUnder(c.go.tr, f.Name + i, true).go.AddComponent(et, true, Math.Min(depth + 1, FillDepth));
 				kind.SetValue(s, values.GetValue(i));
 				slots.Add(s);
@@ -758,10 +783,27 @@ namespace UnityEngine
 			return set.Contains(f.MetadataToken);
 		}
 
+		// Fields that the code fills: stored outside the constructors (field initialisers), or lists that the code adds to.
+		static readonly Dictionary<Module, HashSet<int>> filled = new Dictionary<Module, HashSet<int>>();
+		// For each array or list field, one more than the highest constant index the code reads from it.
+		static readonly Dictionary<Module, Dictionary<int, int>> rowHigh = new Dictionary<Module, Dictionary<int, int>>();
+		static int RowCount(FieldInfo f)
+		{
+			if (!stored.ContainsKey(f.Module)) Assigned(f);
+			return Math.Max(2, rowHigh[f.Module].GetValueOrDefault(f.MetadataToken));
+		}
+		static bool Filled(FieldInfo f)
+		{
+			if (!stored.ContainsKey(f.Module)) Assigned(f);
+			return filled[f.Module].Contains(f.MetadataToken);
+		}
+
 		static HashSet<int> StoredFields(Module module)
 		{
 			opcodes ??= typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(x => (OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
 			var set = new HashSet<int>();
+			var fills = filled[module] = new HashSet<int>();
+			rowHigh[module] = new Dictionary<int, int>();
 			Type[] types;
 			try { types = module.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -772,6 +814,10 @@ namespace UnityEngine
 					try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { continue; }
 					if (il == null) continue;
 					OpCode prev = OpCodes.Nop;
+					Type[] targs = t.IsGenericType ? t.GetGenericArguments() : null, margs = m.IsGenericMethod ? m.GetGenericArguments() : null;
+					var read = new List<(int token, Type type)>();
+					// An element read at a constant index: the field loaded two instructions back, the constant one back.
+					int rowField = 0, rowIndex = -1, step = 9;
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
@@ -780,14 +826,27 @@ namespace UnityEngine
 						// Storing null (a field initialiser "= null") wires nothing.
 						bool storesNull = prev == OpCodes.Ldnull;
 						prev = op;
-						if (op == OpCodes.Stfld && !storesNull && i + 4 <= il.Length)
+						step++;
+						if (step == 2 && op.Name.StartsWith("ldc.i4"))
+							rowIndex = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op == OpCodes.Ldc_I4_M1 ? -1 : op.Value - OpCodes.Ldc_I4_0.Value;
+						else if (step == 3 && rowIndex >= 0 && (op.Name.StartsWith("ldelem") || (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name == "get_Item"))
+							rowHigh[module][rowField] = Math.Max(rowHigh[module].GetValueOrDefault(rowField), rowIndex + 1);
+						if ((op == OpCodes.Stfld && !storesNull || op == OpCodes.Ldfld) && i + 4 <= il.Length)
 						{
 							int token = BitConverter.ToInt32(il, i);
-							set.Add(token);
-							if ((token >> 24) == 0x0A)
-								try { FieldInfo r = module.ResolveField(token, t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null); if (r.Module == module) set.Add(r.MetadataToken); }
-								catch (Exception) { }
+							FieldInfo r = null;
+							try { r = module.ResolveField(token, targs, margs); if (r.Module == module && ((token >> 24) == 0x0A || op == OpCodes.Ldfld)) token = r.MetadataToken; }
+							catch (Exception) { }
+							if (op == OpCodes.Ldfld) { read.Add((token, r?.FieldType)); rowField = token; rowIndex = -1; step = 1; }
+							else { set.Add(BitConverter.ToInt32(il, i)); set.Add(token); if (!(m is ConstructorInfo)) fills.Add(token); }
 						}
+						// An array's entry set: the last array field loaded is the one set.
+						if (op == OpCodes.Stelem_Ref || op == OpCodes.Stelem)
+							for (int k = read.Count - 1; k >= 0; k--) if (read[k].type != null && read[k].type.IsArray) { fills.Add(read[k].token); break; }
+						// A list added to: the last field loaded of the list's type is the one the call adds to.
+						if ((op == OpCodes.Call || op == OpCodes.Callvirt) && read.Count > 0 && Called(module, il, i, targs, margs) is MethodBase called
+							&& called.DeclaringType.IsGenericType && called.DeclaringType.GetGenericTypeDefinition() == typeof(List<>) && called.Name is "Add" or "Insert" or "AddRange" or "InsertRange")
+							for (int k = read.Count - 1; k >= 0; k--) if (read[k].type == called.DeclaringType) { fills.Add(read[k].token); break; }
 						switch (op.OperandType)
 						{
 							case OperandType.InlineNone: break;
@@ -800,6 +859,12 @@ namespace UnityEngine
 					}
 				}
 			return set;
+		}
+
+		static MethodBase Called(Module module, byte[] il, int i, Type[] targs, Type[] margs)
+		{
+			try { return i + 4 <= il.Length ? module.ResolveMethod(BitConverter.ToInt32(il, i), targs, margs) : null; }
+			catch (Exception) { return null; }
 		}
 	}
 }

@@ -1,0 +1,119 @@
+// Memory jobs (J17 equip, J18 list and lock, J19 mix and limit break, J20 album, J21 items) run from
+// Home as a new player does, with the server stand-in's starting characters, memories and items.
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class MemoryTests
+{
+	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
+		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Menu = "tap UI Root/Footer/TeamOrganizeMenu/";
+	const string Header = "tap UI Root/Header/Object/MenuBtn\nwait 20\ntap UI Root/Header/Object/MenuWindow/Window/";
+	const string Mat = "UI Root/MemoryMaterialSelect/MemoryMaterialSelectListWindow";
+	const string Mix = "UI Root/MixMain/MixMainWindow";
+
+	// Opens the mix screen, picks target icon t and material icons m (icons are named in owned order).
+	static string MixSelect(int t, params int[] m) => $"{Menu}MemoryMixBtn TeamOrganizeMenu.tapBtn\nwait 200\n"
+		+ $"tap UI Root/MemoryTargetSelect/MemoryTargetSelectListWindow/ScrollView/Grid/MemoryIcon{t}\nwait 30\n"
+		+ $"tap {Mix}/MixWindow/Material/MaterialIcon0 MemoryMixMgr.tapBtn\nwait 30\n"
+		+ string.Concat(m.Select(i => $"tap {Mat}/ScrollView/Grid/MemoryIcon{i}\n")) + $"tree {Mat}/SelNumBG\n";
+
+	static string Memory(GameRun run, int id) => Regex.Match(run.ServerPlayer(), "\\{\"user_memory_id\":" + id + ",[^}]*\\}").Value;
+
+	[Fact]
+	public void EquipChangesStatsAndIsKept()
+	{
+		const string G = "UI Root/CharacterDetailWindow/MemoryTabWindow/Scroll View/Grid/CharacterEquipmentIcon(Clone)";
+		var run = new GameRun();
+		string o = run.Run(Home + $"{Menu}MemberListBtn TeamOrganizeMenu.tapBtn\nwait 200\ntap CharacterListMgr/listGrid/001\nwait 200\n"
+			+ "tap UI Root/CharacterDetailWindow/MemoryTabWindow/Button/ClearAllBtn CharacterDetailWindow.tapBtn\nwait 60\n"
+			+ "tree UI Root/CharacterDetailWindow/CharaStatus/Pow\n"
+			+ $"tap {G}/MAIN CharacterDetailMgr.tapBtn\nwait 30\ntap UI Root/MemorySelect/MemorySelectWindow/ScrollView/Grid/MemoryIcon0\nwait 30\n"
+			+ "tap CharacterDetailMgr/memoryConfWindow/OKbutton\nwait 60\ntree UI Root/CharacterDetailWindow/CharaStatus/Pow\n"
+			+ $"tap {G}#4/LOCK3 CharacterDetailMgr.tapBtn\nwait 30\ntree UI Root/PopUpIconList(Clone)/grid\ntap UI Root/PopUpIconList(Clone)/okBtn\nwait 90\n"
+			+ $"tree {G}#4\ntree {G}#5", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.DoesNotContain("Exception", o);
+		// Released: the character's own power; equipped again: with the memory's, as AppMgr.statusCalc gives it.
+		string[] trees = o.Split("> tree");
+		Assert.Contains("Pow\n  Value \"53\"", trees[1]);
+		Assert.Contains("Pow\n  Value \"65\"", trees[2]);
+		Assert.Equal(2, Regex.Matches(run.ServerLog, "character/edit 200").Count);
+		Assert.Matches("\"user_chara_id\":1,[^}]*\"memories\":\\[1\\]", run.ServerPlayer());
+		// The fourth slot (one おにぎり, of the two held) unlocks: it becomes SUB3 and the fifth is locked.
+		Assert.Contains("needCountLabel \"×1\"\n    haveCountLabel \"2\"", trees[3]);
+		Assert.Contains("typeLabel \"SUB3\"", trees[4]);
+		Assert.Contains("typeLabel \"LOCK\"", trees[5]);
+		Assert.Matches("\"user_chara_id\":1,[^}]*\"set_number\":4", run.ServerPlayer());
+		Assert.Contains("\"4\":1", run.ServerPlayer());
+	}
+
+	[Fact]
+	public void LockedMemoryIsKeptAndCannotBeMixMaterial()
+	{
+		var run = new GameRun();
+		string o = run.Run(Home + $"{Menu}MemoryListBtn TeamOrganizeMenu.tapBtn\nwait 200\ntree MemoryListMgr\n"
+			+ "tap MemoryListMgr/memoryListGrid/MemoryListIcon(Clone)#2\nwait 30\n"
+			+ "tap UI Root/MemoryDetail(Clone)/lockButton MemoryLockButton.tapLockButton\nwait 30\ntree UI Root/MemoryDetail(Clone)\n"
+			+ "tap UI Root/MemoryDetail(Clone)/closeButton\nwait 30\n" + MixSelect(0, 1) + $"tap {Mat}/ScrollView/Grid/MemoryIcon2\ntree {Mat}/SelNumBG",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.DoesNotContain("Exception", o);
+		Assert.Contains("countLabel \"[FFF100FF]所持数 [FFFFFFFF]7/100\"", o);
+		Assert.Equal(7, Regex.Matches(o, "MemoryListIcon\\(Clone\\) \\[tap\\]").Count);
+		Assert.Contains("titleLabel \"思い出2\"", o);
+		Assert.Contains("button [tap] [sprite lock_btn]", o);
+		Assert.Contains("\"lock\":1", Memory(run, 2));
+		// The locked memory (2) is not taken as material; the next one (3) is.
+		Assert.Contains("SelValue \"0/5\"", o);
+		Assert.Contains("SelValue \"1/5\"", o);
+	}
+
+	[Fact]
+	public void MixRaisesLevelSpendsMaterialsAndLimitBreakRaisesMax()
+	{
+		var run = new GameRun();
+		string o = run.Run(Home + MixSelect(3, 2, 6) + $"tap {Mat}/OkBtn MemoryMaterialSelect.tapBtn\nwait 30\n"
+			+ $"tap {Mix}/MixWindow/Btns/MixBtn MemoryMixMgr.tapBtn\nwait 10\ntree UI Root/MessageBox(Clone)\n"
+			+ "tap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 60\ntap UI Root/Effects/MemoryMixProduction(Clone)/Window/BG\nwait 60\n"
+			+ $"tap {Mix}/Tab/LimitBreakOn MemoryMixMgr.tapBtn\nwait 30\ntree {Mix}\n"
+			+ $"tap {Mix}/LimitBreakWindow/Btns/LimitBreakBtn MemoryMixMgr.tapBtn\nwait 60\ntree UI Root/Effects", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.DoesNotContain("Exception", o);
+		// Two ★4 memories give 400 exp each: the ★1 target (4) goes from Lv 1 to its max Lv 4.
+		Assert.Contains("SelValue \"2/5\"\n  ExpValue \"800\"", o);
+		Assert.Contains("装備中", o);
+		Assert.Contains("MemoryNameLabel \"思い出4\"\n    Lv\n      Value \"4\"\n      MaxValue \"4\"", o);
+		Assert.Contains("RequireNumLabel \"×1\"", o);
+		Assert.Contains("lvLabel \"[F57200FF]4[808080FF]/30\"", o);
+		Assert.Matches("\"lv\":4,[^}]*\"evol\":1", Memory(run, 4));
+		Assert.Equal("", Memory(run, 3) + Memory(run, 7));
+		Assert.Contains("\"items\":{\"3\":2,", run.ServerPlayer());
+	}
+
+	[Fact]
+	public void AlbumShowsOwnedAndMissingAndOpensOwned()
+	{
+		const string Grid = "UI Root/AlbumScrollView/CenterOnChild/AlbumPage0/IconGrid/";
+		var run = new GameRun();
+		string o = run.Run(Home + Header + "AlbumBtn Header.tapMenuBtn\nwait 200\ntap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 30\n"
+			+ $"tree UI Root/AlbumUI\ntree {Grid}MemoryListIcon7\ntap {Grid}MemoryListIcon7\nwait 30\ntree UI Root/MemoryDetail(Clone)/screenTweenPosition/MemoryStatus(Clone)/titleLabel\n"
+			+ $"tap {Grid}MemoryListIcon1\nwait 30\ntree UI Root/MemoryDetail(Clone)/screenTweenPosition/MemoryStatus(Clone)/titleLabel", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.DoesNotContain("Exception", o);
+		Assert.Contains("album/list 200", run.ServerLog);
+		Assert.Contains("Count \"7 / 8\"", o);
+		// The missing one (8) shows its lock and opens nothing; an owned one opens its detail.
+		Assert.Contains("MemoryListIcon7 [tap]\n  memoryTexture\n  QuestionLabel \"\"\n  CircleLoading\n  lockSprite", o);
+		string[] trees = o.Split("> tree");
+		Assert.DoesNotContain("思い出", trees[3]);
+		Assert.Contains("titleLabel \"思い出2\"", trees[4]);
+	}
+
+	[Fact]
+	public void ItemListShowsLoginItemsWithCounts()
+	{
+		var run = new GameRun();
+		string o = run.Run(Home + Header + "ItemListBtn Header.tapMenuBtn\nwait 200\ntree UI Root/ItemListPanel", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.DoesNotContain("Exception", o);
+		foreach (string item in new[] { "飛翔コイン\"\n.*\n.*\"×50\"", "スポーツドリンク\"\n.*\n.*\"×3\"", "おにぎり\"\n.*\n.*\"×2\"", "リーグチケット\"\n.*\n.*\"×1\"", "ガシャチケット\"\n.*\n.*\"×1\"" })
+			Assert.Matches("NameLabel \"" + item, o);
+	}
+}
