@@ -113,7 +113,8 @@ public class HomeTests
 			File.WriteAllText(file, p.ToJsonString());
 		};
 		edit(5, 30, 300, 1);	// AP spent, one stone left
-		string output = Run(run, Again + Open + "tap " + W + "NoAPWindow/apGrid/APItemIcon(Clone)#2/4\nwait 30\ntap " + W + "NoAPWindow/ItemValueWindow(Clone)/okBtn\nwait 30\n"
+		string output = Run(run, Again + Open + "tap " + W + "NoAPWindow/apGrid/APItemIcon(Clone)#2/4\nwait 30\ntree " + W + "NoAPWindow/ItemValueWindow(Clone)/recoveryTextLabel\n"
+			+ "tap " + W + "NoAPWindow/ItemValueWindow(Clone)/okBtn\nwait 30\n"
 			+ Ok + Ap + "tap " + W + "APResultWindow/APResultBtn Header.tapBtn\nwait 30\n" + Open + "tap " + W + "NoAPWindow/apGrid/APItemIcon(Clone)/1\nwait 30\n" + Ok
 			+ Ap + "tree UI Root/Header/Object/MoneyObj");
 		Assert.Contains("APLabel \"20/30\"", output);

@@ -513,7 +513,8 @@ namespace UnityEngine
 				{
 					var g = new GameObject(last, true);
 					Type named = FindBehaviourType(last);
-					if (named != null && named.Name == last) g.AddComponent(named);
+					// A class that loads the prefab of its own name itself is the prefab's player, not its part.
+					if (named != null && named.Name == last && !Loads(named, path)) g.AddComponent(named);
 					assets[path] = o = g;
 				}
 				var go = (GameObject)o;
@@ -796,6 +797,35 @@ namespace UnityEngine
 		{
 			if (!stored.ContainsKey(f.Module)) Assigned(f);
 			return filled[f.Module].Contains(f.MetadataToken);
+		}
+
+		// Whether a class's own code names the path (ldstr of it).
+		static bool Loads(Type t, string path)
+		{
+			opcodes ??= typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(x => (OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
+			foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				byte[] il;
+				try { il = m.GetMethodBody()?.GetILAsByteArray(); } catch (Exception) { continue; }
+				for (int i = 0; il != null && i < il.Length;)
+				{
+					short code = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
+					i += il[i] == 0xFE ? 2 : 1;
+					if (!opcodes.TryGetValue(code, out OpCode op)) break;
+					if (op == OpCodes.Ldstr && i + 4 <= il.Length)
+						try { if (m.Module.ResolveString(BitConverter.ToInt32(il, i)) == path) return true; } catch (Exception) { }
+					i += op.OperandType switch
+					{
+						OperandType.InlineNone => 0,
+						OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
+						OperandType.InlineVar => 2,
+						OperandType.InlineI8 or OperandType.InlineR => 8,
+						OperandType.InlineSwitch => 4 + 4 * (i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0),
+						_ => 4,
+					};
+				}
+			}
+			return false;
 		}
 
 		static HashSet<int> StoredFields(Module module)
