@@ -153,4 +153,25 @@ public class HomeTests
 		Assert.DoesNotContain("まずはサーブからだ", output);
 		Assert.Contains("tree: no object " + P, output);
 	}
+
+	// J9: the first login of a day (bonus on through the stand-in's setting) stamps day 1; taps show
+	// today's reward, then the next one, then close the panel; the reward is in the present box; a
+	// second login that day shows no bonus.
+	[Fact]
+	public void LoginBonusFirstLoginOfTheDayOnly()
+	{
+		var run = new GameRun();
+		const string Lb = "UI Root/LoginBonusPanel(Clone)", Tap = "tap " + Lb + "/tapPanelButton\nwait 200\n";
+		string output = run.Run(ToHome + "wait 100\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb,
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_LOGIN_BONUS", "1");
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("TitleLabel \"本日のボーナス\"\n    ItemIcon\n    ItemLabel \"飛翔コイン × 5\"", output);
+		Assert.Contains("TitleLabel \"次回のボーナス\"\n    ItemIcon\n    ItemLabel \"おにぎり × 1\"", output);
+		Assert.Contains("tree: no object " + Lb, output);
+		Assert.Contains("\"explanatory\":\"ログインボーナス 1日目\"", run.ServerPlayer());
+		output = run.Run("wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\ntree " + Lb,
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_LOGIN_BONUS", "1");
+		Assert.Contains("tree: no object " + Lb, output);
+		Assert.Contains("\"count\":1,", run.ServerPlayer());
+	}
 }

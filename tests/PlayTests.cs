@@ -52,4 +52,42 @@ public class PlayTests
 		Assert.Contains("NameLabel \"おにぎり\"", output);
 		Assert.DoesNotContain("training/training", run.ServerLog);
 	}
+
+	// J29: after the practice the menu's match opens its preparation (battle/supportlist), a helper is
+	// chosen and the game's own rally plays the set to its end; battle/result gets the set scores (a
+	// win clears the menu) and the result screen shows the stand-in's exp and rank. A second match
+	// retired from the pause menu sends battle/retire and goes back to the practice.
+	[Fact]
+	public void MatchPlaysItsRallyToTheResultOrRetires()
+	{
+		const string Match = "tap UI Root/objTraining/FieldWindow/Scroll View/Grid/TrainingMenu(Clone)#2/BG\nwait 60\n"
+			+ "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon3\nwait 60\n"
+			+ "tap UI Root/BattlePreparation(Clone)/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\n";
+		var run = new GameRun();
+		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 75\nkey Mouse0\nwait 900\n"
+			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
+			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
+			+ Match + "wait 3000\ntree ResultWindow(Clone)/BattleEnd\n"
+			+ "tap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\ntap ResultWindow(Clone)/ActionResult/Next\nwait 120\n"
+			+ "tree ResultWindow(Clone)/TeamActionResult", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("battle/supportlist 200", run.ServerLog);
+		Assert.Contains("battle/start 200", run.ServerLog);
+		Assert.Contains("battle/result 200", run.ServerLog);
+		Assert.Contains("TeamNameLabel \"練習試合の相手\"", output);
+		// The match's exp (5 AP × 4 for a win) and the rank's exp after it (9 from the practice + 20).
+		Assert.Contains("rewardExpValueLabel \"+ 20 EXP\"", output);
+		Assert.Contains("expPointNowLabel \"29\"", output);
+		Assert.DoesNotContain("Exception", output);
+		string player = run.ServerPlayer();
+		Assert.Contains("\"training_progress\":{\"1\":3,\"2\":1}", player);
+		Assert.Contains("\"now_training_id\":3", player);
+
+		output = run.Run(Home + Area + Match + "wait 400\ntap BattleMgr/MenuBtn BattleMgr.tapBtn\nwait 10\n"
+			+ "tap BattleMgr/battleMenu/Window/PoseWindow/RetireBtn BattleMenu.tapBtn\nwait 20\n"
+			+ "tap BattleMgr/battleMenu/Window/RetireWindow/RetireOKBtn\nwait 200\ntree UI Root/objTraining", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("battle/retire 200", run.ServerLog);
+		Assert.DoesNotContain("battle/result", run.ServerLog);
+		Assert.Contains("FieldWindow", output);
+		Assert.DoesNotContain("\"battle\":", run.ServerPlayer());
+	}
 }

@@ -52,8 +52,8 @@ static partial class Server
 
 	// The first home/info of a day moves the player one day on in the seven-day calendar and puts
 	// that day's reward in the present box; later calls that day get null (no bonus popup).
-	// Only with GAME_SERVER_LOGIN_BONUS=1: the bonus panel indexes its prefab's week-tab lists,
-	// which the engine stand-in leaves empty, so by default no bonus is given.
+	// Only with GAME_SERVER_LOGIN_BONUS=1: the bonus panel covers Home until three taps close it and
+	// its reward adds a present, so by default (the other jobs' starts) no bonus is given.
 	static JsonNode LoginBonus(JsonObject p)
 	{
 		if (Environment.GetEnvironmentVariable("GAME_SERVER_LOGIN_BONUS") != "1") return null;
