@@ -199,4 +199,29 @@ public class GashaShopTests
 		Assert.DoesNotContain("gasha/gasha 200", run.ServerLog);
 		Assert.Equal(3, (int)JsonNode.Parse(run.ServerPlayer())["user"]["stone_free"]);
 	}
+
+	// J23: a draw on the scratch gasha (page 1) leaves a scratch card; after the draw the scratch opens,
+	// a tapped bottle (gasha/gasha/scratch) shows its reward, which goes to the present box.
+	[Fact]
+	public void ScratchDrawOpensTheScratchAndABottleShowsItsReward()
+	{
+		var run = new GameRun();
+		const string Scratch = "UI Root/GashaScratch(Clone)";
+		string o = run.Run(Home + Gasha + "tap GashaMgr/RightBtn GashaMgr.tapRightBtn\nwait 30\n"
+			+ "tap " + Page.Replace("GashaPage0", "GashaPage1") + "GashaBtn(Clone)/m_Button GashaBtn.TapButton\nwait 30\ntree GashaMgr/gashaConfWindow\n"
+			+ "tap GashaMgr/gashaConfWindow/GoGashaBtn GashaMgr.tapBtn\nwait 300\ntap GashaAnimationMgr/skipButton/GashaSkip GashaAnimationMgr.tapBtn\nwait 200\n"
+			+ "tree " + Scratch + "\nkey Mouse0\nwait 200\ntap " + Scratch + "/bottles1 GashaScratch.tapBottle\nwait 150\ntree " + Scratch + "/PopUpExplantoryWindow(Clone)", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Contains("m_ExplanatoryLabel \"[565656FF]飛翔コインを10消費します\"", o);
+		Assert.Contains("tapSelectLabel \"タップしてボトルを選択！\"", o);
+		Assert.Contains("gasha/gasha/scratch 200", run.ServerLog);
+		JsonNode p = JsonNode.Parse(run.ServerPlayer());
+		Assert.Equal(40, (int)p["user"]["stone_free"]);
+		JsonNode won = null;
+		foreach (JsonNode x in p["presents"].AsArray())
+			if ((string)x["explanatory"] == "スクラッチガシャのスクラッチ報酬") won = x;
+		Assert.NotNull(won);
+		Assert.Contains("TitleLabel \"おまけ報酬獲得\"", o);
+		Assert.Contains("ExplanatoryLabel \"" + (string)won["name"] + " × " + (int)won["value"] + "\"", o);
+		Assert.Contains("ExplanatoryLabel \"プレゼントBOXに送られました\"", o);
+	}
 }

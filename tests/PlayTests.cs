@@ -90,4 +90,41 @@ public class PlayTests
 		Assert.Contains("FieldWindow", output);
 		Assert.DoesNotContain("\"battle\":", run.ServerPlayer());
 	}
+
+	// J30: with an event running, the event tab shows its top (period, points, next reward,
+	// guerrilla bonus), its challenge button opens the event menus, the ranking and ranking rewards
+	// are asked of the server, an event practice earns points (shown on its result and, on the next
+	// start, on the event top); the guerrilla button shows the bonus time and rate.
+	[Fact]
+	public void EventTopShowsMenusRankingAndGuerrilla()
+	{
+		var run = new GameRun();
+		const string Top = "TrainingMgr/eventAreaGrid/EventTrainingTop(Clone)/";
+		string output = run.Run(Home + Consent + "tap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\n"
+			+ "tap UI Root/objTraining/AreaWindow/Tab/EventOn TrainingMgr.tapBtn\nwait 30\ntree TrainingMgr/eventAreaGrid\n"
+			+ "tap " + Top + "ChallengeBtn EventTrainingTop.tapBtn\ntap " + Top + "charangeBtn\nwait 30\ntree TrainingMgr/eventFieldWindow\n"
+			+ "tap TrainingMgr/eventFieldWindow/btnRankingTop EventTrainingFieldList.tapRankingTop50Btn\nwait 30\n"
+			+ "tap TrainingMgr/eventFieldWindow/btnRewardList EventTrainingFieldList.tapRankingRewardListBtn\nwait 30\n"
+			+ "tap TrainingMgr/eventFieldWindow/trainingGrid/TrainingMenu(Clone)/bgButton\nwait 30\n" + Start + "wait 75\nkey Mouse0\nwait 900\n"
+			+ "tree UI Root/objTraining/Training/ResultEvent\n"
+			+ "tap " + Top + "guerrillaBtn EventTrainingTop.tapGuerrillaBtn\nwait 30\ntree UI Root/MessageBox(Clone)",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1");
+		Assert.Contains("nextPointLabel \"50\"", output);
+		Assert.Contains("guerrillaBtn [tap]", output);
+		Assert.Contains("trainingName \"イベント練習\"", output);
+		Assert.Contains("trainingPointLabel \"0Pt\"", output);
+		Assert.Contains("ポイント2倍", output);
+		Assert.Contains("event/training/getranking 200", run.ServerLog);
+		Assert.Contains("event/training/getreward 200", run.ServerLog);
+		Assert.Contains("training/training 200", run.ServerLog);
+		// 10 points a round, doubled in the guerrilla time: the result counts 20 toward the 50 of the next reward.
+		Assert.Contains("totalPointCounter \"20\"", output);
+		Assert.Contains("nextPointCounter \"30\"", output);
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("\"event_points\":{\"1\":20}", run.ServerPlayer());
+		output = run.Run(Home + "tap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\ntree TrainingMgr/eventAreaGrid",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1");
+		Assert.Contains("totalPointLabel \"20\"", output);
+		Assert.Contains("nextPointLabel \"30\"", output);
+	}
 }

@@ -1,5 +1,5 @@
 // J7 the first-run tutorial: a new player goes from the consent popup through HomeTutorial (school
-// choice) to the practice; name entry and the free first draw; a start that stops halfway resumes at
+// choice) to the practice; name entry, the free first draw and its animation back to HomeTutorial; a start that stops halfway resumes at
 // the saved status (the memory list and the member list).
 using System.IO;
 using System.Text.RegularExpressions;
@@ -41,15 +41,18 @@ public class TutorialTests
 		Assert.Contains("\"tutorial_status\":\"1\"", run.ServerPlayer());
 
 		// After the practice and the match (CHECK_NAME): a name too long gives the server's message, a good one is kept,
-		// then the free first draw; the start stops in the draw's animation.
+		// then the free first draw, its animation and the memory's detail, back to HomeTutorial (PRE_MEMORYLIST).
 		SetStatus(run, 3);
 		const string input = "HomeTutorial(Clone)/TutorialNameInput(Clone)/";
 		output = run.Run(Start + Taps(serif, 2, 20)
 			+ "type " + input + "m_NameInput あいうえおかきくけこ\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\ntree\n"
 			+ "type " + input + "m_NameInput 日向\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\n"
 			+ "tap HomeTutorial(Clone)/TutorialNameInputConfirm(Clone)/OkBtn TutorialNameInputConfirm.TapOk\nwait 20\n"
-			+ Taps(serif, 1, 300));
+			+ Taps(serif, 1, 300) + "tap UI Root/Gasha_Start(Clone)/1/Dammy/Tap\nwait 100\n"
+			+ "tap UI Root/Detail/Buttons/DetailBackBtn GashaAnimationMgr.tapBtn\nwait 300\ntree");
 		Assert.Contains("m_MsgLabel \"名前は8文字以内で入力してください。\"", output);
+		Assert.Contains("SerifLabel \"メモリーが手に入ったわね。\"", output);
+		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("gasha/gasha 200", run.ServerLog);
 		string player = run.ServerPlayer();
 		Assert.Contains("\"name\":\"日向\"", player);

@@ -161,8 +161,11 @@ namespace UnityEngine
 					EventDelegate.Add(button.onClick, new EventDelegate(target, method));
 				// A handler that takes a part (a slot's own button): the wiring passes the part that holds the button.
 				foreach (EventDelegate.Parameter p in button.onClick.First(d => d.target == target && d.methodName == method).parameters)
+				{
+					if (p.obj == null && p.expectedType == typeof(GameObject)) p.obj = g;	// a handler that takes the tapped object
 					for (Transform t = g.tr; p.obj == null && t != null && typeof(Component).IsAssignableFrom(p.expectedType); t = t.parentT)
 						p.obj = t.go.components.FirstOrDefault(x => p.expectedType.IsInstanceOfType(x) && !x.destroyed);
+				}
 			}
 			Engine.Send(g, "OnClick", null, SendMessageOptions.DontRequireReceiver);
 			Engine.Step(1);
