@@ -27,14 +27,17 @@ public class TutorialTests
 	{
 		var run = new GameRun();
 		const string serif = "HomeTutorial(Clone)/TutorialSerif2(Clone)";
-		// Consent, the manager's lines, the school choice (NEKOMA), the captain's lines, then the footer's practice button.
+		// Consent, the manager's lines, the school choice (NEKOMA), the captain's lines, then the footer's practice button and its tutorial.
 		string output = run.Run(Start.Replace("wait 400\n", "wait 300\ntap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n")
 			+ Taps(serif, 3, 20) + "tree\n"
 			+ "tap HomeTutorial(Clone)/SchoolButtons(Clone)/SchoolBtnNekoma SchoolButtons.tapSchoolButton\nwait 5\n"
 			+ "tap HomeTutorial(Clone)/SchoolButtons(Clone)/m_ConfirmWindow/OkBtn SchoolButtons.tapSelectOk\nwait 30\n"
-			+ Taps(serif, 4, 25) + "tap UI Root/Footer/TrainingBtn\nwait 200");
+			+ Taps(serif, 4, 25) + "tap UI Root/Footer/TrainingBtn\nwait 400\n"
+			+ Taps("TrainingTutorial(Clone)/TutorialSerif(Clone)", 3, 20) + "wait 75\nkey Mouse0\nwait 600\ntree");
 		Assert.Contains("SerifLabel \"まずはあなたの出身校を選んでね。\"", output);
-		Assert.DoesNotContain("Exception", output.Substring(0, output.IndexOf("> tap UI Root/Footer/TrainingBtn")));
+		// The practice: its lines, the action button's gauge stopped by a touch, then the gauge's explanation.
+		Assert.Contains("SerifLabel \"時間が過ぎるとゲージが動くわ。\"", output);
+		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("tutorial/usertutorial/selectschool 200", run.ServerLog);
 		Assert.Contains("tutorial/traininglist_NEKOMA.json 200", run.ServerLog);
 		Assert.Contains("\"school_type\":\"2\"", run.ServerPlayer());

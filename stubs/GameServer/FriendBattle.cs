@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the friendly match (friend/battlestart, friend/battleresult) from
 // the Friend scene or a profile. The opponent is another player (or a stand-in team), playing with
-// their main team; the match costs nothing, stays open until its result, and its win or loss is
+// their main team, for one set; the match costs nothing, stays open until its result, and its win or loss is
 // counted per opponent in the player's "friend_battles" ({user_id, win, lose}).
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -18,6 +18,7 @@ static partial class Server
 			p["friend_battle"] = enemy;
 			Save(p);
 			JsonObject r = BattleStartReply(o, "フレンド対戦", (string)o["user"]["name"] + "戦");
+			r["battleData"]["maxSetCount"] = 1;
 			// The leaders' shouts before the match (BattleStartProd): the opponent's is their profile message.
 			r["chara_talk_data"] = new JsonObject { ["chara_text"] = "行くぞ！", ["enemy_chara_text"] = (string)o["user"]["free_word"] ?? "負けないぞ！", ["chara_voice"] = "", ["enemy_chara_voice"] = "", ["start_type"] = 1 };
 			return r;

@@ -78,7 +78,7 @@ static partial class Server
 			long pullId = 0;
 			if (g["pileup"] != null && !tutorialDraw)
 			{
-				pullId = (long)(st["next_pull_id"] ?? 1);
+				pullId = (long?)st["next_pull_id"] ?? 1;
 				st["next_pull_id"] = pullId + 1;
 				st["pulls"].AsArray().Add(new JsonObject { ["pull_id"] = pullId, ["gasha_lot_id"] = lotId, ["memories"] = new JsonArray(drawn.Select(m => (JsonNode)(int)m["master_memory_id"]).ToArray()) });
 			}
