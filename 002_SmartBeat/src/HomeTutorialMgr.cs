@@ -2,13 +2,6 @@ using UnityEngine;
 
 public class HomeTutorialMgr : SceneMgr
 {
-	protected override void Awake()
-	{
-		// シーン上の名前（AppMgr.getSceneBaseManager はこの名前で探す）
-		name = "HomeMgr";
-		base.Awake();
-	}
-
 	protected override void Start()
 	{
 		base.Start();

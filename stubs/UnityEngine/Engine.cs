@@ -464,6 +464,7 @@ namespace UnityEngine
 		{
 			["BlackTitle"] = ("TitleMgr", null, "AutoNextSceneFlag"),	// the title's black screen: logs in at once
 			["TutorialAssetDownload"] = ("TutorialAssetDownloadMgr", "AssetDownloadMgr", null),
+			["HomeTutorial"] = ("HomeTutorialMgr", "HomeMgr", null),
 		};
 
 		static void BuildScene(string name, bool additive)
