@@ -6,8 +6,7 @@ using Xunit;
 public class BoardGuildTests
 {
 	// A new player (tutorial cleared) reaches Home.
-	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Home = GameRun.ToHome;
 	const string Board = "tap HomeMgr/MemoryBoard HomeMgr.tapBtn\nwait 200\n";
 	const string Like = "tap MemoryBoardMgr/likeButton MemoryBoardMgr.tapLikeButton\nwait 20\n";
 	const string LikeOk = "tap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 20\n";

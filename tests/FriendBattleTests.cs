@@ -6,8 +6,7 @@ using Xunit;
 
 public class FriendBattleTests
 {
-	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\ntap HomeMgr/FriendIcon HomeMgr.tapBtn\nwait 200\n";
+	const string Home = GameRun.ToHome + "tap HomeMgr/FriendIcon HomeMgr.tapBtn\nwait 200\n";
 	const string F = "UI Root/objFriend/List";
 	const string Search = F + "/FriendSearch/Window";
 	const string Prep = "UI Root/BattlePreparation(Clone)";

@@ -20,6 +20,10 @@ public class GameRun
 		return d;
 	}
 
+	/// <summary>A new player's way from Title to Home (the server's tutorial-cleared setting): the caution, touch to start, the consent.</summary>
+	public const string ToHome = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
+		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+
 	public string PlayerData => Path.Combine(Dir, "player");
 	public string ServerData => Path.Combine(Dir, "server");
 

@@ -11,8 +11,7 @@ using Xunit;
 public class GashaShopTests
 {
 	// A new player (tutorial cleared) reaches Home.
-	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Home = GameRun.ToHome;
 	const string Gasha = "tap UI Root/Footer/Object/GashaBtn Footer.tapBtn\nwait 400\n";
 	const string Page = "GashaMgr/m_TabObject(Clone)/m_Center/GashaPage0/m_ButtonParent/";
 

@@ -6,8 +6,7 @@ using Xunit;
 
 public class HomeTests
 {
-	const string ToHome = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string ToHome = GameRun.ToHome;
 	const string Box = "UI Root/Header/Object/PresentWindow";
 
 	static string Run(GameRun run, string commands)

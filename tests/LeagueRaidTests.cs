@@ -6,8 +6,7 @@ using Xunit;
 
 public class LeagueRaidTests
 {
-	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Home = GameRun.ToHome;
 	const string League = "tap UI Root/Footer/Object/LeagueBtn Footer.tapBtn\nwait 300\n";
 
 	// J31: the league lists the opponents of the class and the ranking; a season that ended with

@@ -6,8 +6,7 @@ using Xunit;
 
 public class MemoryTests
 {
-	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Home = GameRun.ToHome;
 	const string Menu = "tap UI Root/Footer/TeamOrganizeMenu/";
 	const string Header = "tap UI Root/Header/Object/MenuBtn\nwait 20\ntap UI Root/Header/Object/MenuWindow/Window/";
 	const string Mat = "UI Root/MemoryMaterialSelect/MemoryMaterialSelectListWindow";

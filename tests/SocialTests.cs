@@ -6,8 +6,7 @@ using Xunit;
 public class SocialTests
 {
 	// A new player (tutorial cleared) reaches Home.
-	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Home = GameRun.ToHome;
 	const string Friend = "tap HomeMgr/FriendIcon HomeMgr.tapBtn\nwait 200\n";
 	const string Search = "UI Root/objFriend/List/FriendSearch/Window";
 	const string Input = "UI Root/PopUpUserInput(Clone)/Window";

@@ -5,8 +5,7 @@ using Xunit;
 
 public class TeamTests
 {
-	const string Home = "wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-		+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n";
+	const string Home = GameRun.ToHome;
 	const string Organize = "tap UI Root/Footer/TeamOrganizeMenu/TeamOrganizeBtn TeamOrganizeMenu.tapBtn\nwait 200\n"
 		+ "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 30\n";
 	const string O = "UI Root/OrganizeObject";
