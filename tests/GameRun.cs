@@ -36,6 +36,8 @@ public class GameRun
 		psi.Environment["GAME_DATA_PATH"] = PlayerData;
 		psi.Environment["GAME_SERVER_DATA"] = ServerData;
 		psi.Environment["GAME_SERVER_LOG"] = Path.Combine(Dir, "server.log");
+		// The daily login bonus's panel covers Home until three taps close it: off unless a test turns it on.
+		psi.Environment["GAME_SERVER_LOGIN_BONUS"] = "0";
 		for (int i = 0; i + 1 < settings.Length; i += 2) psi.Environment[settings[i]] = settings[i + 1];
 		using (Process p = Process.Start(psi))
 		{

@@ -37,6 +37,47 @@ public class GashaShopTests
 		Assert.Contains("titleLabel \"" + drawn.Substring(drawn.IndexOf('：') + 1) + "\"", o);
 	}
 
+	// J22: a ten draw takes its 45 stones; after the animation the result list holds the ten memories
+	// (the tenth's detail shows its name), and all ten are the player's.
+	[Fact]
+	public void TenDrawShowsTenMemories()
+	{
+		var run = new GameRun();
+		string o = run.Run(Home + Gasha + "tap " + Page + "GashaBtn(Clone)#2/m_Button GashaBtn.TapButton\nwait 30\ntree GashaMgr/gashaConfWindow\n"
+			+ "tap GashaMgr/gashaConfWindow/GoGashaBtn GashaMgr.tapBtn\nwait 300\ntap GashaAnimationMgr/skipButton/GashaSkip GashaAnimationMgr.tapBtn\nwait 60\n"
+			+ "tree GashaAnimationMgr/gashaResultList\ntap GashaAnimationMgr/gashaResultList/frameList9/ResultMemory9\nwait 30\ntree UI Root/Detail", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.DoesNotContain("Exception", o);
+		Assert.Contains("m_ExplanatoryLabel \"[565656FF]飛翔コインを45消費して\\nノーマルガシャを10連引きます\"", o);
+		Assert.Contains("frameList9 \"\"\n    ResultMemory9 [tap]", o);
+		JsonNode p = JsonNode.Parse(run.ServerPlayer());
+		Assert.Equal(5, (int)p["user"]["stone_free"]);
+		Assert.Equal(17, p["memories"].AsArray().Count);
+		string drawn = (string)p["gasha_history"][0];
+		Assert.Contains("ノーマルガシャ 10回：", drawn);
+		string[] names = drawn.Substring(drawn.IndexOf('：') + 1).Split('、');
+		Assert.Equal(10, names.Length);
+		Assert.Contains("titleLabel \"" + names[9] + "\"", o);
+	}
+
+	// J23: a draw on the pile-up gasha (event tab) opens the gauge; a tap stops it, its result goes to
+	// gasha/gasha/pileup, and the gauge shows the points the server added.
+	[Fact]
+	public void PileupGaugeSendsItsResultAndShowsThePoints()
+	{
+		var run = new GameRun();
+		string o = run.Run(Home + Gasha + "tap GashaMgr/m_TabButton(Clone)#2\nwait 30\n"
+			+ "tap GashaMgr/m_TabObject(Clone)#2/m_Center/GashaPage0/m_ButtonParent/GashaBtn(Clone)/m_Button GashaBtn.TapButton\nwait 30\n"
+			+ "tap GashaMgr/gashaConfWindow/GoGashaBtn GashaMgr.tapBtn\nwait 300\ntap GashaAnimationMgr/skipButton/GashaSkip GashaAnimationMgr.tapBtn\nwait 100\n"
+			+ "key Mouse0\nwait 60\ntree UI Root/GashaGauge(Clone)", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.DoesNotContain("Exception", o);
+		Assert.Contains("gasha/gasha/pileup 200", run.ServerLog);
+		JsonNode p = JsonNode.Parse(run.ServerPlayer());
+		int points = (int)p["gasha_state"]["4"]["pileup_point"];
+		Assert.True(points > 0);
+		Assert.Contains("getPointLabel \"+" + points + "\"\n  totalPointCounter \"" + points + "\"", o);
+		Assert.Contains("AddPointLabels0 \"+" + points + "Pt\"", o);
+	}
+
 	const string Again = "wait 30\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n";
 	const string Birth = "UI Root/Window/BirthDayWindow/";
 

@@ -153,7 +153,7 @@ public class HomeTests
 		Assert.Contains("tree: no object " + P, output);
 	}
 
-	// J9: the first login of a day (bonus on through the stand-in's setting) stamps day 1; taps show
+	// J9: the first login of a day (the bonus is on by default; GameRun turns it off for other tests) stamps day 1; taps show
 	// today's reward, then the next one, then close the panel; the reward is in the present box; a
 	// second login that day shows no bonus.
 	[Fact]

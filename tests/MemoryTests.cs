@@ -1,5 +1,6 @@
 // Memory jobs (J17 equip, J18 list and lock, J19 mix and limit break, J20 album, J21 items) run from
 // Home as a new player does, with the server stand-in's starting characters, memories and items.
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -30,19 +31,23 @@ public class MemoryTests
 			+ "tree UI Root/CharacterDetailWindow/CharaStatus/Pow\n"
 			+ $"tap {G}/MAIN CharacterDetailMgr.tapBtn\nwait 30\ntap UI Root/MemorySelect/MemorySelectWindow/ScrollView/Grid/MemoryIcon0\nwait 30\n"
 			+ "tap CharacterDetailMgr/memoryConfWindow/OKbutton\nwait 60\ntree UI Root/CharacterDetailWindow/CharaStatus/Pow\n"
+			+ $"tap {G}/MAIN CharacterDetailMgr.tapBtn\nwait 30\ntap UI Root/MemorySelect/MemorySelectWindow/ScrollView/Grid/memorySelectBackBtnPrefab(Clone)\nwait 30\n"
+			+ "tap CharacterDetailMgr/memoryConfWindow/OKbutton\nwait 60\ntree UI Root/CharacterDetailWindow/CharaStatus/Pow\n"
 			+ $"tap {G}#4/LOCK3 CharacterDetailMgr.tapBtn\nwait 30\ntree UI Root/PopUpIconList(Clone)/grid\ntap UI Root/PopUpIconList(Clone)/okBtn\nwait 90\n"
 			+ $"tree {G}#4\ntree {G}#5", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.DoesNotContain("Exception", o);
-		// Released: the character's own power; equipped again: with the memory's, as AppMgr.statusCalc gives it.
+		// Released: the character's own power; equipped again: with the memory's, as AppMgr.statusCalc gives it;
+		// the one slot released again (the list's remove button): the own power back.
 		string[] trees = o.Split("> tree");
 		Assert.Contains("Pow\n  Value \"53\"", trees[1]);
 		Assert.Contains("Pow\n  Value \"65\"", trees[2]);
-		Assert.Equal(2, Regex.Matches(run.ServerLog, "character/edit 200").Count);
-		Assert.Matches("\"user_chara_id\":1,[^}]*\"memories\":\\[1\\]", run.ServerPlayer());
+		Assert.Contains("Pow\n  Value \"53\"", trees[3]);
+		Assert.Equal(3, Regex.Matches(run.ServerLog, "character/edit 200").Count);
+		Assert.Matches("\"user_chara_id\":1,[^}]*\"memories\":\\[\\]", run.ServerPlayer());
 		// The fourth slot (one おにぎり, of the two held) unlocks: it becomes SUB3 and the fifth is locked.
-		Assert.Contains("needCountLabel \"×1\"\n    haveCountLabel \"2\"", trees[3]);
-		Assert.Contains("typeLabel \"SUB3\"", trees[4]);
-		Assert.Contains("typeLabel \"LOCK\"", trees[5]);
+		Assert.Contains("needCountLabel \"×1\"\n    haveCountLabel \"2\"", trees[4]);
+		Assert.Contains("typeLabel \"SUB3\"", trees[5]);
+		Assert.Contains("typeLabel \"LOCK\"", trees[6]);
 		Assert.Matches("\"user_chara_id\":1,[^}]*\"set_number\":4", run.ServerPlayer());
 		Assert.Contains("\"4\":1", run.ServerPlayer());
 	}
@@ -91,28 +96,47 @@ public class MemoryTests
 	[Fact]
 	public void AlbumShowsOwnedAndMissingAndOpensOwned()
 	{
-		const string Grid = "UI Root/AlbumScrollView/CenterOnChild/AlbumPage0/IconGrid/";
+		const string Grid = "UI Root/AlbumScrollView/CenterOnChild/AlbumPage0/IconGrid/", Grid2 = "UI Root/AlbumScrollView/CenterOnChild/AlbumPage1/";
+		const string Title = "tree UI Root/MemoryDetail(Clone)/screenTweenPosition/MemoryStatus(Clone)/titleLabel\n";
 		var run = new GameRun();
 		string o = run.Run(Home + Header + "AlbumBtn Header.tapMenuBtn\nwait 200\ntap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 30\n"
-			+ $"tree UI Root/AlbumUI\ntree {Grid}MemoryListIcon7\ntap {Grid}MemoryListIcon7\nwait 30\ntree UI Root/MemoryDetail(Clone)/screenTweenPosition/MemoryStatus(Clone)/titleLabel\n"
-			+ $"tap {Grid}MemoryListIcon1\nwait 30\ntree UI Root/MemoryDetail(Clone)/screenTweenPosition/MemoryStatus(Clone)/titleLabel", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+			+ $"tree UI Root/AlbumUI\ntree {Grid}MemoryListIcon7\ntap {Grid}MemoryListIcon7\nwait 30\n{Title}tap {Grid}MemoryListIcon1\nwait 30\n{Title}"
+			+ $"tap UI Root/Header/Object/SceneTitleObj/Window/BackBtn\nwait 30\ntap UI Root/AlbumUI/Btn/ArrowR AlbumMgr.tapButton\nwait 60\ntree {Grid2}Index\n"
+			+ $"tree {Grid2}IconGrid/MemoryListIcon1\ntap {Grid2}IconGrid/MemoryListIcon0\nwait 30\n{Title}", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.DoesNotContain("Exception", o);
 		Assert.Contains("album/list 200", run.ServerLog);
-		Assert.Contains("Count \"7 / 8\"", o);
-		// The missing one (8) shows its lock and opens nothing; an owned one opens its detail.
+		// The album's 22 numbers (memories 7 and 8 are numbers 21 and 22) on two pages, 7 owned.
+		Assert.Contains("Count \"7 / 22\"", o);
+		// A missing one (number 8) shows its lock and opens nothing; an owned one opens its detail.
 		Assert.Contains("MemoryListIcon7 [tap]\n  memoryTexture\n  QuestionLabel \"\"\n  CircleLoading\n  lockSprite", o);
 		string[] trees = o.Split("> tree");
 		Assert.DoesNotContain("思い出", trees[3]);
 		Assert.Contains("titleLabel \"思い出2\"", trees[4]);
+		// The next page: number 22 (memory 8) missing, number 21 (memory 7) owned and opening its detail.
+		Assert.Contains("Label \"2 / 2\"", trees[5]);
+		Assert.Contains("MemoryListIcon1 [tap]\n  memoryTexture\n  QuestionLabel \"\"\n  CircleLoading\n  lockSprite", trees[6]);
+		Assert.Contains("titleLabel \"思い出7\"", trees[7]);
 	}
 
+	// The items from login with their counts; the list's popup (no item owned) opens for a player whose
+	// stones and items are all spent (set in the server's stored state) and its close button shuts it.
 	[Fact]
 	public void ItemListShowsLoginItemsWithCounts()
 	{
+		const string Items = "ItemListBtn Header.tapMenuBtn\nwait 200\n", Pop = "UI Root/PopUpExplantoryWindow(Clone)";
 		var run = new GameRun();
-		string o = run.Run(Home + Header + "ItemListBtn Header.tapMenuBtn\nwait 200\ntree UI Root/ItemListPanel", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		string o = run.Run(Home + Header + Items + "tree UI Root/ItemListPanel", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.DoesNotContain("Exception", o);
 		foreach (string item in new[] { "飛翔コイン\"\n.*\n.*\"×50\"", "スポーツドリンク\"\n.*\n.*\"×3\"", "おにぎり\"\n.*\n.*\"×2\"", "リーグチケット\"\n.*\n.*\"×1\"", "ガシャチケット\"\n.*\n.*\"×1\"" })
 			Assert.Matches("NameLabel \"" + item, o);
+		Assert.DoesNotContain("PopUpExplantoryWindow", o);
+		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
+		File.WriteAllText(file, Regex.Replace(run.ServerPlayer().Replace("\"stone_free\":50", "\"stone_free\":0"), "\"items\":\\{[^}]*\\}", "\"items\":{}"));
+		o = run.Run("wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n" + Header + Items
+			+ $"tree {Pop}/Window\ntap {Pop}/Window/PopUpExplantoryCloseBtn\nwait 30\ntree {Pop}");
+		Assert.DoesNotContain("Exception", o);
+		Assert.DoesNotContain("NameLabel", o);
+		Assert.Contains("ExplanatoryLabel \"アイテムを所持していません。\"", o);
+		Assert.Contains("tree: no object " + Pop, o);
 	}
 }

@@ -1,5 +1,6 @@
-// Play jobs (J28 practice), run from Home as a new player (tutorial cleared by the server stand-in).
+// Play jobs (J28 practice, J29 matches, J30 events), run from Home as a new player (tutorial cleared by the server stand-in).
 using System.IO;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -88,13 +89,14 @@ public class PlayTests
 		Assert.Contains("battle/retire 200", run.ServerLog);
 		Assert.DoesNotContain("battle/result", run.ServerLog);
 		Assert.Contains("FieldWindow", output);
-		Assert.DoesNotContain("\"battle\":", run.ServerPlayer());
+		Assert.Null(JsonNode.Parse(run.ServerPlayer())["battle"]);
 	}
 
 	// J30: with an event running, the event tab shows its top (period, points, next reward,
-	// guerrilla bonus), its challenge button opens the event menus, the ranking and ranking rewards
-	// are asked of the server, an event practice earns points (shown on its result and, on the next
-	// start, on the event top); the guerrilla button shows the bonus time and rate.
+	// guerrilla bonus), its challenge button opens the event menus, the ranking and the ranking
+	// rewards show the server's entries, a practice in the fever the server gives shows the fever
+	// marquee and earns points (shown on its result and, on the next start, on the event top and in
+	// the ranking); the guerrilla button shows the bonus time and rate.
 	[Fact]
 	public void EventTopShowsMenusRankingAndGuerrilla()
 	{
@@ -104,11 +106,14 @@ public class PlayTests
 			+ "tap UI Root/objTraining/AreaWindow/Tab/EventOn TrainingMgr.tapBtn\nwait 30\ntree TrainingMgr/eventAreaGrid\n"
 			+ "tap " + Top + "ChallengeBtn EventTrainingTop.tapBtn\ntap " + Top + "charangeBtn\nwait 30\ntree TrainingMgr/eventFieldWindow\n"
 			+ "tap TrainingMgr/eventFieldWindow/btnRankingTop EventTrainingFieldList.tapRankingTop50Btn\nwait 30\n"
+			+ "tree TrainingMgr/eventFieldWindow/rankingRankLabel\n"
 			+ "tap TrainingMgr/eventFieldWindow/btnRewardList EventTrainingFieldList.tapRankingRewardListBtn\nwait 30\n"
-			+ "tap TrainingMgr/eventFieldWindow/trainingGrid/TrainingMenu(Clone)/bgButton\nwait 30\n" + Start + "wait 75\nkey Mouse0\nwait 900\n"
+			+ "tree TrainingMgr/eventFieldWindow/rewardListWindow\n"
+			+ "tap TrainingMgr/eventFieldWindow/trainingGrid/TrainingMenu(Clone)/bgButton\nwait 30\n"
+			+ "tree UI Root/Header/Object/ExplanatoryObj\ntree TrainingMgr/feverTimeLabel\n" + Start + "wait 75\nkey Mouse0\nwait 900\n"
 			+ "tree UI Root/objTraining/Training/ResultEvent\n"
 			+ "tap " + Top + "guerrillaBtn EventTrainingTop.tapGuerrillaBtn\nwait 30\ntree UI Root/MessageBox(Clone)",
-			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1");
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1", "GAME_SERVER_EVENT_FEVER", "1");
 		Assert.Contains("nextPointLabel \"50\"", output);
 		Assert.Contains("guerrillaBtn [tap]", output);
 		Assert.Contains("trainingName \"イベント練習\"", output);
@@ -116,15 +121,62 @@ public class PlayTests
 		Assert.Contains("ポイント2倍", output);
 		Assert.Contains("event/training/getranking 200", run.ServerLog);
 		Assert.Contains("event/training/getreward 200", run.ServerLog);
+		Assert.Contains("rankingRankLabel \"-\"", output);
+		Assert.Contains("rankLabel \"1 ～ 10位\"", output);
+		Assert.Contains("nameLabel \"ガシャチケット x 3\"", output);
+		Assert.Contains("rankLabel \"11 ～ 100位\"", output);
+		Assert.Contains("nameLabel \"おにぎり x 3\"", output);
+		Assert.Contains("ExplanatoryLabel \"FEVER中!! 獲得部活日誌Pt2倍!!\"", output);
+		Assert.Contains("feverTimeLabel \"あと1回\"", output);
 		Assert.Contains("training/training 200", run.ServerLog);
-		// 10 points a round, doubled in the guerrilla time: the result counts 20 toward the 50 of the next reward.
-		Assert.Contains("totalPointCounter \"20\"", output);
-		Assert.Contains("nextPointCounter \"30\"", output);
+		// 10 points a round, doubled in the fever and again in the guerrilla time: the result counts 40 toward the 50 of the next reward.
+		Assert.Contains("totalPointCounter \"40\"", output);
+		Assert.Contains("nextPointCounter \"10\"", output);
 		Assert.DoesNotContain("Exception", output);
-		Assert.Contains("\"event_points\":{\"1\":20}", run.ServerPlayer());
-		output = run.Run(Home + "tap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\ntree TrainingMgr/eventAreaGrid",
+		Assert.Contains("\"event_points\":{\"1\":40}", run.ServerPlayer());
+		Assert.Contains("\"event_fever\":{\"1\":0}", run.ServerPlayer());
+		output = run.Run(Home + "tap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\ntree TrainingMgr/eventAreaGrid\n"
+			+ "tap " + Top + "ChallengeBtn EventTrainingTop.tapBtn\ntap " + Top + "charangeBtn\nwait 30\n"
+			+ "tap TrainingMgr/eventFieldWindow/btnRankingTop EventTrainingFieldList.tapRankingTop50Btn\nwait 30\ntree TrainingMgr/eventFieldWindow",
 			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1");
-		Assert.Contains("totalPointLabel \"20\"", output);
-		Assert.Contains("nextPointLabel \"30\"", output);
+		Assert.Contains("totalPointLabel \"40\"", output);
+		Assert.Contains("nextPointLabel \"10\"", output);
+		Assert.Contains("rankingRankLabel \"1\"", output);
+		Assert.Matches("EventTrainingRankingDetail\\(Clone\\)[^>]*userNameLabel \"プレイヤー\"[^>]*userRankingLabel \"1\"[^>]*maxExcitePointLabel \"40\"", output);
+	}
+
+	// J30: the match of a match event (event type 1) sends the event's id with battle/start and
+	// battle/result; its points (30 a round, two for a win) show on the event result, the win's
+	// reward in the reward window, and back in the practice on the event's top.
+	[Fact]
+	public void EventMatchEarnsPointsShownOnTheEventTop()
+	{
+		var run = new GameRun();
+		string output = run.Run(Home + Consent + "tap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\n"
+			+ "tap UI Root/objTraining/AreaWindow/Tab/EventOn TrainingMgr.tapBtn\nwait 30\n"
+			+ "tap TrainingMgr/eventAreaGrid/EventTrainingTop(Clone)#2/ChallengeBtn EventTrainingTop.tapBtn\n"
+			+ "tap TrainingMgr/eventAreaGrid/EventTrainingTop(Clone)#2/charangeBtn\nwait 30\n"
+			+ "tap TrainingMgr/eventFieldWindow/trainingGrid/EventTrainingMenu(Clone)/bgButton\nwait 60\n"
+			+ "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon3\nwait 60\n"
+			+ "tap UI Root/BattlePreparation(Clone)/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\nwait 3000\n"
+			+ "tap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\ntap ResultWindow(Clone)/ActionResult/Next\nwait 120\n"
+			+ "tap ResultWindow(Clone)/TeamActionResult/BtnNext\nwait 300\ntree EventTrainingBattleResultBattle(Clone)\n"
+			+ "tap EventTrainingBattleResultBattle(Clone)/touchButton\nwait 200\ntree ResultWindow(Clone)/Achieve\n"
+			+ "tap ResultWindow(Clone)/Achieve/AchievementWindow(Clone)/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
+			+ "tap ResultWindow(Clone)/Achieve/AchievementWindow(Clone)/Window/ProgressComplete/Window/NextTrainingBtn\nwait 30\n"
+			+ "tap ResultWindow(Clone)/SearchResult/Window/HitCloseBtn\nwait 300\ntree TrainingMgr/eventAreaGrid",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1");
+		Assert.Contains("battle/start 200", run.ServerLog);
+		Assert.Contains("battle/result 200", run.ServerLog);
+		Assert.Contains("getPointLabel \"60\"", output);
+		Assert.Contains("totalPointCounter \"60\"", output);
+		Assert.Contains("nextPointCounter \"40\"", output);
+		Assert.Contains("ExplanatoryLabel \"おにぎり×1\"", output);
+		Assert.Contains("totalPointLabel \"60\"", output);
+		Assert.Contains("nextPointLabel \"40\"", output);
+		Assert.DoesNotContain("Exception", output);
+		string player = run.ServerPlayer();
+		Assert.Contains("\"event_points\":{\"2\":60}", player);
+		Assert.Contains("\"e2_201\":1", player);
 	}
 }

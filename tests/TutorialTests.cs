@@ -1,6 +1,7 @@
 // J7 the first-run tutorial: a new player goes from the consent popup through HomeTutorial (school
-// choice) to the practice; name entry, the free first draw and its animation back to HomeTutorial; a start that stops halfway resumes at
-// the saved status (the memory list and the member list).
+// choice) to the practice, its result and the first match's rally to its result; name entry, the free first draw and its animation back to HomeTutorial; a start that stops halfway resumes at
+// the saved status and runs through the memory list, the member list, a character's equipment and the team organization to
+// the clear and Home, where a further start goes straight.
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -26,14 +27,23 @@ public class TutorialTests
 	public void NewPlayerChoosesSchoolNameAndDrawThenResumesAtMemoryList()
 	{
 		var run = new GameRun();
-		const string serif = "HomeTutorial(Clone)/TutorialSerif2(Clone)";
+		const string serif = "HomeTutorial(Clone)/TutorialSerif2(Clone)", practice = "TrainingTutorial(Clone)/TutorialSerif(Clone)";
+		const string match = "BattleStepTutorial(Clone)/TutorialSerif(Clone)", achieve = "UI Root/objTraining/Training/ResultEvent/AchievementWindow/";
 		// Consent, the manager's lines, the school choice (NEKOMA), the captain's lines, then the footer's practice button and its tutorial.
 		string output = run.Run(Start.Replace("wait 400\n", "wait 300\ntap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n")
 			+ Taps(serif, 3, 20) + "tree\n"
 			+ "tap HomeTutorial(Clone)/SchoolButtons(Clone)/SchoolBtnNekoma SchoolButtons.tapSchoolButton\nwait 5\n"
 			+ "tap HomeTutorial(Clone)/SchoolButtons(Clone)/m_ConfirmWindow/OkBtn SchoolButtons.tapSelectOk\nwait 30\n"
 			+ Taps(serif, 4, 25) + "tap UI Root/Footer/TrainingBtn\nwait 400\n"
-			+ Taps("TrainingTutorial(Clone)/TutorialSerif(Clone)", 3, 20) + "wait 75\nkey Mouse0\nwait 600\ntree");
+			+ Taps(practice, 3, 20) + "wait 75\nkey Mouse0\nwait 600\ntree\n"
+			// The gauge's marker reaches the centre and a touch stops it there (great); the norm's window and its button, the
+			// pictures, the match menu's helper and the start button into the match; its lines, the high touch (cheer).
+			+ "key Mouse0\nwait 900\n" + Taps(practice, 2, 20) + "tree " + achieve + "Window\ntap " + achieve + "Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
+			+ "tap " + achieve + "NextTrainingBtn TrainingMgr.tapBtn\nwait 200\ntap TrainingTutorial(Clone)/PictureScroll_Training(Clone)/m_LastPictureEvent\nwait 30\n"
+			+ Taps(practice, 2, 30) + "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon0\nwait 60\n"
+			+ "tap UI Root/BattlePreparation(Clone)/BattleStartBtn\nwait 600\n" + Taps(match, 1, 300) + Taps(match, 1, 30)
+			+ "tap BattleMgr/CheerBtn BattleMgr.tapBtn\nwait 300\ntree BattleStepTutorial(Clone)\n" + Taps(match, 1, 60) + Taps(match, 1, 200)
+			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle1(Clone)/m_LastPictureEvent\nwait 300\ntree UI Root/BattleObjectNGUI/ResultWindow(Clone)/BattleEnd");
 		Assert.Contains("SerifLabel \"まずはあなたの出身校を選んでね。\"", output);
 		// The practice: its lines, the action button's gauge stopped by a touch, then the gauge's explanation.
 		Assert.Contains("SerifLabel \"時間が過ぎるとゲージが動くわ。\"", output);
@@ -41,7 +51,16 @@ public class TutorialTests
 		Assert.Contains("tutorial/usertutorial/selectschool 200", run.ServerLog);
 		Assert.Contains("tutorial/traininglist_NEKOMA.json 200", run.ServerLog);
 		Assert.Contains("\"school_type\":\"2\"", run.ServerPlayer());
-		Assert.Contains("\"tutorial_status\":\"1\"", run.ServerPlayer());
+		// The gauge's result picks the great file (a school without its own uses KARASUNO's); the norm is cleared; the
+		// match reads the tutorial's helpers and start, the cheer plays and the rally goes to its end and result (CHECK_BATTLE).
+		Assert.Contains("tutorial/training/traininggreat_NEKOMA.json 200", run.ServerLog);
+		Assert.Contains("Label \"ノルマを達成しました！\"", output);
+		Assert.Contains("tutorial/battle/supportlist.json 200", run.ServerLog);
+		Assert.Contains("tutorial/battle/start.json 200", run.ServerLog);
+		Assert.Contains("SerifLabel \"いい流れね！\"", output);
+		Assert.Contains("tutorial/battle/result.json 200", run.ServerLog);
+		Assert.Contains("PlayerNameLabel \"試合チュートリアル\"", output);
+		Assert.Contains("\"tutorial_status\":\"2\"", run.ServerPlayer());
 
 		// After the practice and the match (CHECK_NAME): a name too long gives the server's message, a good one is kept,
 		// then the free first draw, its animation and the memory's detail, back to HomeTutorial (PRE_MEMORYLIST).
@@ -62,15 +81,38 @@ public class TutorialTests
 		Assert.Contains("\"tutorial_status\":\"4\"", player);
 		Assert.Matches("\"gasha_history\":\\[\"[^\"]*ガシャ", player);
 
-		// A second start resumes at CHECK_PREMEMORYLIST: the team menu's memory list, a memory, the pictures, the member list.
+		// A second start resumes at CHECK_PREMEMORYLIST: the team menu's memory list, a memory, the pictures, the member list,
+		// the character of the best memory (北三郎 003), its main slot's memory equipped, the team organization's auto lineup,
+		// its last lines, then the clear, BlackTitle and Home.
+		const string detail = "CharacterDetailTutorial(Clone)/TutorialSerif(Clone)", team = "TeamOrganizeTutorial(Clone)/TutorialSerif(Clone)";
+		const string slot = "UI Root/CharacterDetailWindow/MemoryTabWindow/Scroll View/Grid/CharacterEquipmentIcon(Clone)/MAIN", organize = "UI Root/OrganizeObject/NormalWindow/Btns/";
 		output = run.Run(Start + Taps(serif, 2, 20) + "tap UI Root/Footer/TeamBtn\nwait 20\ntap UI Root/Footer/TeamMenu/MemoryListBtn\nwait 300\n"
 			+ Taps("MemoryListTutorial(Clone)/TutorialSerif(Clone)", 2, 20)
 			+ "tap MemoryListMgr/memoryListGrid/MemoryListIcon(Clone)\nwait 30\nkey Mouse0\nwait 30\n"
 			+ "tap MemoryListTutorial(Clone)/PictureScroll_Team1(Clone)/m_LastPictureEvent\nwait 30\n"
-			+ "tap UI Root/Footer/TeamMenu/MemberListBtn\nwait 300\n" + Taps("CharacterListTutorial(Clone)/TutorialSerif(Clone)", 2, 20) + "tree");
+			+ "tap UI Root/Footer/TeamMenu/MemberListBtn\nwait 300\n" + Taps("CharacterListTutorial(Clone)/TutorialSerif(Clone)", 2, 20)
+			+ "tree CharacterListTutorial(Clone)/TutorialSerif(Clone)\ntap CharacterListMgr/listGrid/003\nwait 150\n" + Taps(detail, 1, 20)
+			+ "tap " + slot + " CharacterDetailMgr.tapBtn\nwait 20\ntap UI Root/MemorySelect/MemorySelectWindow/ScrollView/Grid/MemoryIcon0\nwait 20\n"
+			+ "tap CharacterDetailMgr/memoryConfWindow/OKbutton\nwait 30\ntree " + detail + "\n" + Taps(detail, 1, 20)
+			+ "tap UI Root/Footer/TeamMenu/TeamOrganizeBtn\nwait 200\n" + Taps(team, 1, 20) + "tap " + organize + "AutoBtn TeamOrganizeMgr.tapBtn\nwait 20\n"
+			+ "tap " + organize + "AutoTeamWindow/Window/TeamAttackBtn TeamOrganizeMgr.autoTeamOrg\nwait 20\n" + Taps(team, 2, 20)
+			+ "tree " + team + "\n" + Taps(team, 1, 400));
 		Assert.Contains("SerifLabel \"キャラクターを選んでみて。\"", output);
-		Assert.Contains("index.php/memory/list 200", run.ServerLog);
+		Assert.Contains("SerifLabel \"メモリーを装備すると能力が上がるわ。\"", output);
+		Assert.Contains("SerifLabel \"これでチュートリアルは終わりよ。がんばってね！\"", output);
 		Assert.DoesNotContain("Exception", output);
-		Assert.Contains("\"tutorial_status\":\"6\"", run.ServerPlayer());
+		foreach (string path in new[] { "index.php/memory/list 200", "character/edit 200", "tutorial/usertutorial/clear 200", "guild/firstcreate 200", "home/info 200" })
+			Assert.Contains(path, run.ServerLog);
+		player = run.ServerPlayer();
+		Assert.Matches("\"tutorial_clear_date\":\"\\d", player);
+		Assert.Matches("\"guild_id\":[1-9]", player);
+		Assert.Contains("\"first_school_id\":2", player);
+		Assert.Contains("\"user_memory_id\":8", player);
+
+		// A further start goes straight to Home.
+		output = run.Run(Start);
+		Assert.Contains("home/info 200", run.ServerLog);
+		Assert.DoesNotContain("usertutorial", run.ServerLog);
+		Assert.DoesNotContain("Exception", output);
 	}
 }

@@ -97,6 +97,10 @@ static partial class Server
 				EventTrainingResult(p, eventId, menu, req.Int("high_total_power"), win ? 2 : 1, o);
 				o["event_data"] = o["get_event_point"].DeepClone();
 				o.Remove("get_event_point");
+				// The menu's reward that a win gave, for the result's reward window.
+				foreach (var kv in new[] { ("reward_type", "reward_type"), ("reward_item_id", "reward_item_id"), ("reward_value", "reward_num"), ("reward_name", "reward_name") })
+					o["event_data"][kv.Item1] = menu[kv.Item2].DeepClone();
+				o["event_data"]["memory_reward_data"] = null;
 			}
 			p.Remove("battle");
 			Save(p);

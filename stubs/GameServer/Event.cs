@@ -1,8 +1,11 @@
 // Stand-in for the game's server: time-limited events (the login's event_list, event practice and
 // match points, event/training/getranking, event/training/getreward). The events are data.json
-// events; they run only with the setting GAME_SERVER_EVENTS=1 (from a day before now to a week
-// after), each guerrilla time from an hour before now to guerrilla_hours after. A player's points
-// per event are kept in the player's state; the point rewards they pass are given at once.
+// events (event_type 5, a club diary, lists practice menus; 1, an event training, match menus, as
+// the client builds them); they run only with the setting GAME_SERVER_EVENTS=1 (from a day before
+// now to a week after), each guerrilla time from an hour before now to guerrilla_hours after. A
+// player's points per event are kept in the player's state; the point rewards they pass are given
+// at once. Fever: a player starts each event with the setting GAME_SERVER_EVENT_FEVER practice
+// rounds (0 when unset) that count twice for points; each such round spends one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +65,7 @@ static partial class Server
 			e["end_date"] = Day(7);
 			e["point"] = total;
 			e["next_point"] = NextPoint(ev, total);
-			e["fever_count"] = p == null ? 0 : (int?)StateObj(p, "event_fever")[id.ToString()] ?? 0;
+			e["fever_count"] = FeverCount(p, id);
 			JsonArray guerrilla = new JsonArray();
 			if (GuerrillaNow(ev))
 				guerrilla.Add(new JsonObject
@@ -92,7 +95,22 @@ static partial class Server
 		return list;
 	}
 
-	// Adds an event practice's or match's points (reward_point a round, times the guerrilla rate)
+	static int FeverCount(JsonObject p, int eventId)
+	{
+		int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_EVENT_FEVER"), out int start);
+		return p == null ? 0 : (int?)StateObj(p, "event_fever")[eventId.ToString()] ?? start;
+	}
+
+	// Spends the fever left for a practice's rounds and answers fever_count; gives the rounds in fever.
+	public static int UseFever(JsonObject p, int eventId, int rounds, JsonObject o)
+	{
+		int left = FeverCount(p, eventId), used = Math.Min(left, rounds);
+		StateObj(p, "event_fever")[eventId.ToString()] = left - used;
+		o["fever_count"] = left - used;
+		return used;
+	}
+
+	// Adds an event practice's or match's points (reward_point a round, a round in fever counting twice, times the guerrilla rate)
 	// to the player's total, gives the point rewards passed and answers get_event_point as
 	// TrainingAction and BattleMgr read it.
 	public static void EventTrainingResult(JsonObject p, int eventId, JsonObject menu, int power, int rounds, JsonObject o)

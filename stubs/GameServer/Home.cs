@@ -28,6 +28,7 @@ static partial class Server
 			o["now_date"] = Now();
 			o["guild_id"] = GuildId(p);
 			RaidHomeInfo(p, o);
+			ChampionHomeInfo(p, o);
 			o["guild_limitter"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_GUILD_LIMITTER") ?? "0");
 			o["login_bonus_list"] = LoginBonus(p);
 			o["present_count"] = Presents(p).Count;
@@ -52,11 +53,10 @@ static partial class Server
 
 	// The first home/info of a day moves the player one day on in the seven-day calendar and puts
 	// that day's reward in the present box; later calls that day get null (no bonus popup).
-	// Only with GAME_SERVER_LOGIN_BONUS=1: the bonus panel covers Home until three taps close it and
-	// its reward adds a present, so by default (the other jobs' starts) no bonus is given.
+	// The setting GAME_SERVER_LOGIN_BONUS=0 turns the bonus off.
 	static JsonNode LoginBonus(JsonObject p)
 	{
-		if (Environment.GetEnvironmentVariable("GAME_SERVER_LOGIN_BONUS") != "1") return null;
+		if (Environment.GetEnvironmentVariable("GAME_SERVER_LOGIN_BONUS") == "0") return null;
 		string today = DateTime.Now.ToString("yyyy-MM-dd");
 		JsonObject lb = (p["login_bonus"] ??= new JsonObject { ["date"] = "", ["count"] = 0 }).AsObject();
 		if ((string)lb["date"] == today) return null;

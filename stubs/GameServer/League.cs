@@ -122,7 +122,10 @@ static partial class Server
 			l["battle_seq"] = id;
 			l["battle"] = new JsonObject { ["league_id"] = id, ["enemy"] = enemy, ["enemy_class"] = (int)e["league_class"] };
 			Save(p);
-			JsonObject o = BattleStartReply(OpponentState(enemy), (string)Data["league"]["league_name"], (string)e["user_name"] + "戦");
+			JsonObject foe = OpponentState(enemy);
+			JsonObject o = BattleStartReply(foe, (string)Data["league"]["league_name"], (string)e["user_name"] + "戦");
+			// The leaders' shouts before the match (BattleStartProd), as in a friendly match.
+			o["chara_talk_data"] = new JsonObject { ["chara_text"] = "行くぞ！", ["enemy_chara_text"] = (string)foe["user"]["free_word"] ?? "負けないぞ！", ["chara_voice"] = "", ["enemy_chara_voice"] = "", ["start_type"] = 1 };
 			o["join_state"] = JoinState(p);
 			o["league_id"] = id;
 			o["ticket_now"] = (int)p["user"]["ticket_now"];

@@ -93,17 +93,19 @@ static partial class Server
 			o = Memory(m);
 			return new JsonObject { ["user_memory_id"] = (int)m["user_memory_id"], ["max_lv"] = (int)o["max_lv"], ["next_exp"] = NeedExp(rarity, (int)m["lv"]) };
 		};
-		// Every memory of the data set by its id (memory_serial_id), get_flag true with memory_data
-		// when the player owns one.
+		// The album's numbers (memory_serial_id: a memory's own, else its id) up to the highest, get_flag
+		// true with memory_data when the player owns that memory; numbers of memories that the data
+		// set lacks stand as missing ones.
 		Api["album/list"] = req =>
 		{
 			JsonObject p = req.Player;
 			JsonObject list = new JsonObject();
-			foreach (JsonNode master in Data["memories"].AsArray())
+			Dictionary<int, JsonNode> bySerial = Data["memories"].AsArray().ToDictionary(m => (int?)m["memory_serial_id"] ?? (int)m["master_memory_id"]);
+			for (int serial = 1; serial <= bySerial.Keys.Max(); serial++)
 			{
-				int id = (int)master["master_memory_id"];
+				int id = bySerial.TryGetValue(serial, out JsonNode master) ? (int)master["master_memory_id"] : 0;
 				JsonNode own = p["memories"].AsArray().Where(m => (int)m["master_memory_id"] == id).OrderByDescending(m => (int)m["lv"]).FirstOrDefault();
-				JsonObject e = new JsonObject { ["memory_serial_id"] = id, ["get_flag"] = own != null };
+				JsonObject e = new JsonObject { ["memory_serial_id"] = serial, ["get_flag"] = own != null };
 				if (own != null)
 				{
 					JsonObject d = Memory(own);
@@ -112,7 +114,7 @@ static partial class Server
 					d["story_name"] = "";
 					e["memory_data"] = d;
 				}
-				list[id.ToString()] = e;
+				list[serial.ToString()] = e;
 			}
 			return new JsonObject { ["memory_list"] = list };
 		};

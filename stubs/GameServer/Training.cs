@@ -95,7 +95,7 @@ static partial class Server
 				["loop"] = loops, ["event_list"] = events.Count > 0 ? events : null,
 				["get_point"] = rankExp, ["total_point"] = (int)u["total_exp"], ["use_ap"] = usedAp, ["progress_now"] = prog,
 			};
-			if (eventId != 0) EventTrainingResult(p, eventId, menu, rankExp, loops.Count, o);
+			if (eventId != 0) EventTrainingResult(p, eventId, menu, rankExp, loops.Count + UseFever(p, eventId, loops.Count, o), o);
 			Save(p);
 			return o;
 		};

@@ -22,7 +22,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static bool pendingAdditive;
 		static readonly List<AsyncOperation> pendingOps = new List<AsyncOperation>();
-		const int FillDepth = 3;
+		const int FillDepth = 4;	// a scene's window, its panel, the panel's selection list and that list's own parts
 		static Component sceneManager;
 
 		class Invocation { public MonoBehaviour mb; public string name; public float at, repeat; }
@@ -143,8 +143,13 @@ namespace UnityEngine
 		// A part that a lookup finds missing (GetComponent) is made up as the unwritten prefab would hold it.
 		// A prefab holds only parts that can wake in it: one whose Awake throws is left out, and the lookup finds none.
 		static List<(MonoBehaviour mb, Exception e)> makingUp;
+		// A game part with a prefab of its own (its class loads `…/<Class>`) is held by the copies of the prefabs its class
+		// loads: a copy of another prefab holds none (a list's remove button among its icons).
+		static readonly Dictionary<(Type, string), bool> loadsNamed = new Dictionary<(Type, string), bool>();
+		static bool LoadsNamed(Type t, string name) => loadsNamed.TryGetValue((t, name), out bool l) ? l : loadsNamed[(t, name)] = Loads(t, s => s.EndsWith("/" + name));
 		internal static Component MakeUp(GameObject g, Type type)
 		{
+			if (g.copyOf != null && type.Assembly != stubs && LoadsNamed(type, type.Name) && !LoadsNamed(type, g.copyOf.name)) return null;
 			var outer = makingUp;
 			makingUp = new List<(MonoBehaviour, Exception)>();
 			Component c;
@@ -515,7 +520,7 @@ namespace UnityEngine
 					var g = new GameObject(last, true);
 					Type named = FindBehaviourType(last);
 					// A class that loads the prefab of its own name itself is the prefab's player, not its part.
-					if (named != null && named.Name == last && !Loads(named, path)) g.AddComponent(named);
+					if (named != null && named.Name == last && !Loads(named, s => s == path)) g.AddComponent(named);
 					assets[path] = o = g;
 				}
 				var go = (GameObject)o;
@@ -551,6 +556,7 @@ namespace UnityEngine
 			var made = new List<(Component from, Component to)>();
 			GameObject root = CopyTree(src, null, map, made);
 			root.name = src.name + "(Clone)";
+			root.copyOf = src.copyOf ?? src;
 			root.tr.localPosition = src.tr.position;
 			root.tr.localRotation = src.tr.rotation;
 			foreach (var (from, to) in made) CopySerialized(from, to, map);
@@ -696,8 +702,9 @@ namespace UnityEngine
 					// A part made here has its own references filled before its Awake.
 					Component added = existing ?? child.go.AddComponent(ft, true, depth + 1);
 					f.SetValue(c, added);
-					// A tween a script holds is the script's to play: the prefab holds it disabled.
-					if (existing == null && added is UITweener tween) tween.enabled = false;
+					// A tween a script holds is the script's to play: the prefab holds it disabled; one that the code never
+					// plays and waits for from its Awake or Start (adds to its onFinished) is the prefab's opening tween, playing.
+					if (existing == null && added is UITweener tween && !Opening(f)) tween.enabled = false;
 				}
 			}
 		}
@@ -789,10 +796,20 @@ namespace UnityEngine
 		static readonly Dictionary<Module, HashSet<int>> filled = new Dictionary<Module, HashSet<int>>();
 		// For each array or list field, one more than the highest constant index the code reads from it.
 		static readonly Dictionary<Module, Dictionary<int, int>> rowHigh = new Dictionary<Module, Dictionary<int, int>>();
+		// Rows that the code reads at an index it counts, never asking their length; one of records (a result screen's frames)
+		// holds ten, a screenful.
+		static readonly Dictionary<Module, HashSet<int>> rowCounted = new Dictionary<Module, HashSet<int>>();
 		static int RowCount(FieldInfo f)
 		{
 			if (!stored.ContainsKey(f.Module)) Assigned(f);
-			return Math.Max(2, rowHigh[f.Module].GetValueOrDefault(f.MetadataToken));
+			Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+			return Math.Max(rowCounted[f.Module].Contains(f.MetadataToken) && !typeof(Object).IsAssignableFrom(et) ? 10 : 2, rowHigh[f.Module].GetValueOrDefault(f.MetadataToken));
+		}
+		static readonly HashSet<(Module, int)> tweenStarts = new HashSet<(Module, int)>(), tweenPlays = new HashSet<(Module, int)>();
+		static bool Opening(FieldInfo f)
+		{
+			if (!stored.ContainsKey(f.Module)) Assigned(f);
+			return tweenStarts.Contains((f.Module, f.MetadataToken)) && !tweenPlays.Contains((f.Module, f.MetadataToken));
 		}
 		static bool Filled(FieldInfo f)
 		{
@@ -800,8 +817,8 @@ namespace UnityEngine
 			return filled[f.Module].Contains(f.MetadataToken);
 		}
 
-		// Whether a class's own code names the path (ldstr of it).
-		static bool Loads(Type t, string path)
+		// Whether a class's own code names such a path (ldstr of it).
+		static bool Loads(Type t, Func<string, bool> path)
 		{
 			opcodes ??= typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static).Select(x => (OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
 			foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -814,7 +831,7 @@ namespace UnityEngine
 					i += il[i] == 0xFE ? 2 : 1;
 					if (!opcodes.TryGetValue(code, out OpCode op)) break;
 					if (op == OpCodes.Ldstr && i + 4 <= il.Length)
-						try { if (m.Module.ResolveString(BitConverter.ToInt32(il, i)) == path) return true; } catch (Exception) { }
+						try { if (path(m.Module.ResolveString(BitConverter.ToInt32(il, i)))) return true; } catch (Exception) { }
 					i += op.OperandType switch
 					{
 						OperandType.InlineNone => 0,
@@ -835,6 +852,7 @@ namespace UnityEngine
 			var set = new HashSet<int>();
 			var fills = filled[module] = new HashSet<int>();
 			rowHigh[module] = new Dictionary<int, int>();
+			rowCounted[module] = new HashSet<int>();
 			Type[] types;
 			try { types = module.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -849,6 +867,7 @@ namespace UnityEngine
 					var read = new List<(int token, Type type)>();
 					// An element read at a constant index: the field loaded two instructions back, the constant one back.
 					int rowField = 0, rowIndex = -1, step = 9;
+					HashSet<int> counted = new HashSet<int>(), bounded = new HashSet<int>();
 					for (int i = 0; i < il.Length;)
 					{
 						short code = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
@@ -858,10 +877,16 @@ namespace UnityEngine
 						bool storesNull = prev == OpCodes.Ldnull;
 						prev = op;
 						step++;
+						if (step == 2 && read.Count > 0 && read[^1].type != null && typeof(UITweener).IsAssignableFrom(read[^1].type) && Field(module, read[^1].token) is FieldInfo tw)
+							(op != OpCodes.Ldfld || Field(module, BitConverter.ToInt32(il, i))?.Name != "onFinished" ? tweenPlays : m.Name is "Awake" or "Start" ? tweenStarts : new HashSet<(Module, int)>()).Add((tw.Module, tw.MetadataToken));
 						if (step == 2 && op.Name.StartsWith("ldc.i4"))
 							rowIndex = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op == OpCodes.Ldc_I4_M1 ? -1 : op.Value - OpCodes.Ldc_I4_0.Value;
 						else if (step == 3 && rowIndex >= 0 && (op.Name.StartsWith("ldelem") || (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name == "get_Item"))
 							rowHigh[module][rowField] = Math.Max(rowHigh[module].GetValueOrDefault(rowField), rowIndex + 1);
+						else if (rowIndex < 0 && read.Count > 0 && (op.Name.StartsWith("ldelem") ? read.FindLast(x => x.type != null && x.type.IsArray) : (op == OpCodes.Call || op == OpCodes.Callvirt)
+							&& Called(module, il, i, targs, margs) is MethodBase get && get.Name == "get_Item" ? read.FindLast(x => x.type == get.DeclaringType) : default) is var (row, rowType) && rowType != null)
+							counted.Add(row);
+						if (step == 2 && (op == OpCodes.Ldlen || (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name == "get_Count")) bounded.Add(rowField);
 						if ((op == OpCodes.Stfld && !storesNull || op == OpCodes.Ldfld) && i + 4 <= il.Length)
 						{
 							int token = BitConverter.ToInt32(il, i);
@@ -888,8 +913,16 @@ namespace UnityEngine
 							default: i += 4; break;
 						}
 					}
+					// (An index that the row's own length bounds is the code walking what the row holds.)
+					rowCounted[module].UnionWith(counted.Except(bounded));
 				}
 			return set;
+		}
+
+		static FieldInfo Field(Module module, int token)
+		{
+			try { return module.ResolveField(token); }
+			catch (Exception) { return null; }
 		}
 
 		static MethodBase Called(Module module, byte[] il, int i, Type[] targs, Type[] margs)

@@ -13,6 +13,8 @@ namespace UnityEngine
 		internal readonly Transform tr;
 		internal bool selfActive = true, template;
 		internal string tagName;
+		// The template (prefab) that Instantiate copied this object from.
+		internal GameObject copyOf;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
