@@ -14,15 +14,15 @@ public class PlayTests
 	const string Start = "tap UI Root/objTraining/Training/CharacterSelectWindow/TrainingStartBtn TrainingMgr.tapBtn\n";
 	const string Serif = "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 10\n";
 
-	// J28: the menu's practice runs the touch gauge; a touch while its bar runs (after its 1 s start
-	// delay at 60 frames a second) stops it on the great zone, the server counts that result (exp,
+	// J28: the menu's practice runs the touch gauge; a touch at the frame its sweeping marker crosses
+	// the centre (the great zone; a frame later is a miss) stops it there, the server counts that result (exp,
 	// progress to the norm, AP), the court shows the AP and progress, and the cleared norm opens the
 	// next menu. Without members the game's message shows; with too little AP the recovery window.
 	[Fact]
 	public void PracticeSendsTheStoppedGaugeAndShowsItsResult()
 	{
 		var run = new GameRun();
-		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 75\nkey Mouse0\nwait 900\n"
+		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 73\nkey Mouse0\nwait 900\n"
 			+ "tree UI Root/objTraining/Training/ResultEvent/AchievementWindow\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
@@ -65,7 +65,7 @@ public class PlayTests
 			+ "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon3\nwait 60\n"
 			+ "tap UI Root/BattlePreparation(Clone)/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\n";
 		var run = new GameRun();
-		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 75\nkey Mouse0\nwait 900\n"
+		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 73\nkey Mouse0\nwait 900\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
 			+ Match + "wait 3000\ntree ResultWindow(Clone)/BattleEnd\n"

@@ -305,7 +305,7 @@ public class TrainingTutorial : TutorialPlayer
 					// ゲージを回収したので徐々に元の反対の位置に移動していく
 					// 画面内に呼び出したものと反対に動くのでどちらがプラスマイナスでも耐えるような式にする
 					// そのためにクランプ値も調整
-					if( Tween.transform.localPosition.x * windowHideBallPosX <= 0)
+					if( Tween.transform.localPosition.x * windowHideBallPosX < 0)
 					{
 						Tween.transform.localPosition = Vector3.zero;
 						Tween.enabled = false;

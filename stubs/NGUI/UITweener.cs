@@ -94,6 +94,7 @@ public abstract class UITweener : MonoBehaviour
 	/// one already at that end finishes on the next frame (so onFinished added right after the call still runs).</summary>
 	public void Play(bool forward)
 	{
+		if (forward ? mFactor <= 0f : mFactor >= 1f) OnRestart();
 		mDirection = forward ? 1f : -1f;
 		enabled = true;
 		if (forward ? mFactor < 1f : mFactor > 0f) Update();
@@ -107,8 +108,12 @@ public abstract class UITweener : MonoBehaviour
 	{
 		mStarted = false;
 		mFactor = mDirection < 0f ? 1f : 0f;
+		OnRestart();
 		Sample(mFactor, false);
 	}
+
+	/// <summary>Called when the tween starts again from one end.</summary>
+	protected virtual void OnRestart() { }
 
 	public virtual void SetStartToCurrentValue() { }
 	public virtual void SetEndToCurrentValue() { }
@@ -177,6 +182,25 @@ public class TweenPosition : UITweener
 	public Vector3 to;
 
 	public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+
+	// An unwritten tween whose end's coordinates the game reads (a gauge's marker) holds the prefab's path: across the
+	// widest widget beside it (the gauge), left end to right end, as wide as that is each time the tween starts again.
+	[SerializeField] internal bool across;
+
+	protected override void OnRestart()
+	{
+		Transform p = transform.parent;
+		UIWidget wide = null;
+		for (int i = 0; across && p != null && i < p.childCount; i++)
+		{
+			UIWidget w = p.GetChild(i) != transform ? NGUITools.Find<UIWidget>(p.GetChild(i).gameObject) : null;
+			if (w != null && (wide == null || w.width > wide.width)) wide = w;
+		}
+		if (wide == null) return;
+		float x = wide.transform.localPosition.x, half = wide.width / 2f;
+		from = new Vector3(x - half, from.y, from.z);
+		to = new Vector3(x + half, to.y, to.z);
+	}
 
 	protected override bool HasRange() { return from != to; }
 	protected override void OnUpdate(float factor, bool isFinished) { value = from + (to - from) * factor; }

@@ -155,7 +155,7 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-		public static Vector3 mousePosition => Vector3.zero;
+		public static Vector3 mousePosition { get; internal set; }	// where the last `touch` was
 		public static int touchCount => 0;
 		public static Touch[] touches => new Touch[0];
 		public static Touch GetTouch(int index) => throw new ArgumentOutOfRangeException(nameof(index), "no touch " + index);

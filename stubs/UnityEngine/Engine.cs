@@ -705,6 +705,8 @@ namespace UnityEngine
 					// A tween a script holds is the script's to play: the prefab holds it disabled; one that the code never
 					// plays and waits for from its Awake or Start (adds to its onFinished) is the prefab's opening tween, playing.
 					if (existing == null && added is UITweener tween && !Opening(f)) tween.enabled = false;
+					// One whose end's coordinates the code reads (a gauge's marker, measured against its end) holds a path.
+					if (existing == null && added is TweenPosition path && PathRead(f)) path.across = true;
 				}
 			}
 		}
@@ -806,6 +808,13 @@ namespace UnityEngine
 			return Math.Max(rowCounted[f.Module].Contains(f.MetadataToken) && !typeof(Object).IsAssignableFrom(et) ? 10 : 2, rowHigh[f.Module].GetValueOrDefault(f.MetadataToken));
 		}
 		static readonly HashSet<(Module, int)> tweenStarts = new HashSet<(Module, int)>(), tweenPlays = new HashSet<(Module, int)>();
+		// Tweens whose end point's coordinates the code reads (where it is measured against its end): the prefab gave them a path.
+		static readonly HashSet<(Module, int)> tweenPaths = new HashSet<(Module, int)>();
+		static bool PathRead(FieldInfo f)
+		{
+			if (!stored.ContainsKey(f.Module)) Assigned(f);
+			return tweenPaths.Contains((f.Module, f.MetadataToken));
+		}
 		static bool Opening(FieldInfo f)
 		{
 			if (!stored.ContainsKey(f.Module)) Assigned(f);
@@ -878,9 +887,14 @@ namespace UnityEngine
 						prev = op;
 						step++;
 						if (step == 2 && read.Count > 0 && read[^1].type != null && typeof(UITweener).IsAssignableFrom(read[^1].type) && Field(module, read[^1].token) is FieldInfo tw)
+						{
 							(op != OpCodes.Ldfld || Field(module, BitConverter.ToInt32(il, i))?.Name != "onFinished" ? tweenPlays : m.Name is "Awake" or "Start" ? tweenStarts : new HashSet<(Module, int)>()).Add((tw.Module, tw.MetadataToken));
+							if (op == OpCodes.Ldflda && Field(module, BitConverter.ToInt32(il, i))?.Name == "to") tweenPaths.Add((tw.Module, tw.MetadataToken));
+						}
 						if (step == 2 && op.Name.StartsWith("ldc.i4"))
 							rowIndex = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op == OpCodes.Ldc_I4_M1 ? -1 : op.Value - OpCodes.Ldc_I4_0.Value;
+						// A row read at an index of a kind (an argument of an enum type) holds one element for each value of the kind.
+						else if (step == 2 && EnumArg(m, op, il, i) is Type kind) rowIndex = Enum.GetValues(kind).Length - 1;
 						else if (step == 3 && rowIndex >= 0 && (op.Name.StartsWith("ldelem") || (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name == "get_Item"))
 							rowHigh[module][rowField] = Math.Max(rowHigh[module].GetValueOrDefault(rowField), rowIndex + 1);
 						else if (rowIndex < 0 && read.Count > 0 && (op.Name.StartsWith("ldelem") ? read.FindLast(x => x.type != null && x.type.IsArray) : (op == OpCodes.Call || op == OpCodes.Callvirt)
@@ -917,6 +931,14 @@ namespace UnityEngine
 					rowCounted[module].UnionWith(counted.Except(bounded));
 				}
 			return set;
+		}
+
+		static Type EnumArg(MethodBase m, OpCode op, byte[] il, int i)
+		{
+			int n = op == OpCodes.Ldarg_S ? il[i] : op == OpCodes.Ldarg ? BitConverter.ToUInt16(il, i) : op.Value >= OpCodes.Ldarg_0.Value && op.Value <= OpCodes.Ldarg_3.Value ? op.Value - OpCodes.Ldarg_0.Value : -1;
+			if (n >= 0 && !m.IsStatic) n--;
+			ParameterInfo[] ps = n >= 0 ? m.GetParameters() : null;
+			return ps != null && n < ps.Length && ps[n].ParameterType.IsEnum ? ps[n].ParameterType : null;
 		}
 
 		static FieldInfo Field(Module module, int token)

@@ -68,6 +68,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+			if (type == typeof(UITweener)) type = typeof(TweenAlpha);	// a tween of the abstract base type: a plain fade
 			if (!Addable(type)) return null;
 			Component added = Engine.MakeUp(this, type);
 			if (added is MonoBehaviour mb) Engine.StartIfSettled(mb);

@@ -44,6 +44,7 @@ namespace UnityEngine
 				case "tap": Tap(rest); break;
 				case "type": Type(rest); break;
 				case "drag": Drag(rest); break;
+				case "touch": TouchAt(rest); break;
 				case "submit": Submit(rest); break;
 				case "leave":	// the app goes to the background for that many seconds of the wall clock (no frames run), then comes back
 					Focus(false);
@@ -205,6 +206,18 @@ namespace UnityEngine
 			Engine.Send(g, "OnDragEnd", null, SendMessageOptions.DontRequireReceiver);
 			Engine.Send(g, "OnPress", false, SendMessageOptions.DontRequireReceiver);
 			UICamera.hoveredObject = null;
+			Engine.Step(1);
+		}
+
+		// A finger on the screen over an object (mousePosition there, Mouse0 down for a frame), lifted where it was or over another object.
+		static void TouchAt(string args)
+		{
+			GameObject[] at = args.Split('|').Select(p => Resolve(p.Trim())).ToArray();
+			if (at.Contains(null)) { Console.WriteLine("touch: use touch <path>[|<release path>]"); return; }
+			Input.mousePosition = at[0].transform.position;	// (screen and world points are the same here)
+			Input.Press(KeyCode.Mouse0);
+			Engine.Step(1);
+			Input.mousePosition = at[at.Length - 1].transform.position;
 			Engine.Step(1);
 		}
 
