@@ -26,7 +26,7 @@ public class ConventionTests
 	public void MatchesAddPointsRestartRetireAndRecoverTickets()
 	{
 		var run = new GameRun();
-		string o = Run(run, "tree ConventionMgr/conventionTop\n" + Match + "wait 3000\n"
+		string o = Run(run, "tree ConventionMgr/conventionTop\n" + Match + "wait 700\ntap BattleMgr/AutoBtn BattleMgr.tapBtn\nwait 2300\n"
 			+ "tap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\ntap ResultWindow(Clone)/ActionResult/Next\nwait 120\n"
 			+ "tap ResultWindow(Clone)/TeamActionResult/BtnNext\nwait 60\ntree ResultWindow(Clone)/ConventionResult\n"
 			+ "tap ResultWindow(Clone)/ConventionResult/TopObject/BtnLeague\nwait 60\ntap ResultWindow(Clone)/SearchResult/Window/HitCloseBtn\nwait 300\n"

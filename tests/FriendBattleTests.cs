@@ -33,7 +33,7 @@ public class FriendBattleTests
 			+ $"tap {F}/FriendApproval/ConfWindow/ResultWindow/ApprovalResultCloseBtn FriendApproval.tapBtn\nkey Escape\nwait 30\n"
 			+ $"tap FriendMgr/FriendListBtn FriendMgr.tapBtn\nwait 60\ntap {F}/FriendList/Scroll View/Grid/1/battleBtn\nwait 60\n"
 			+ $"tap {Prep}/FriendSelect/ScrollView/BattleFriendIcon2\nwait 60\ntap {Prep}/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\n"
-			+ "wait 3000\ntree ResultWindow(Clone)/BattleEnd\ntap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\n"
+			+ "wait 700\ntap BattleMgr/AutoBtn BattleMgr.tapBtn\nwait 2300\ntree ResultWindow(Clone)/BattleEnd\ntap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\n"
 			+ "tap ResultWindow(Clone)/ActionResult/Next\nwait 120\ntree ResultWindow(Clone)/TeamActionResult");
 		Assert.Contains("friend/battlestart 200", run.ServerLog);
 		Assert.Contains("friend/battleresult 200", run.ServerLog);

@@ -38,7 +38,7 @@ public class GashaShopTests
 	}
 
 	// J22: a ten draw takes its 45 stones; after the animation the result list holds the ten memories
-	// (the tenth's detail shows its name), and all ten are the player's.
+	// (the tenth frame's detail shows its name), and all ten are the player's.
 	[Fact]
 	public void TenDrawShowsTenMemories()
 	{
@@ -56,7 +56,8 @@ public class GashaShopTests
 		Assert.Contains("ノーマルガシャ 10回：", drawn);
 		string[] names = drawn.Substring(drawn.IndexOf('：') + 1).Split('、');
 		Assert.Equal(10, names.Length);
-		Assert.Contains("titleLabel \"" + names[9] + "\"", o);
+		// The first of the highest rarity is moved to the front, so the tenth frame holds the tenth or, were that one moved, the ninth.
+		Assert.True(o.Contains("titleLabel \"" + names[9] + "\"") || o.Contains("titleLabel \"" + names[8] + "\""));
 	}
 
 	// J23: a draw on the pile-up gasha (event tab) opens the gauge; a tap stops it, its result goes to

@@ -22,7 +22,7 @@ public class LeagueRaidTests
 		const string Match = $"tap {L}/Scroll View/Grid/CharaDetail(Clone)/BattleConfirmBtn\nwait 30\ntap {L}/Window/ConfirmWindow/YesBtn BattleCharaList.tapBtn\nwait 60\n";
 		var run = new GameRun();
 		string first = run.Run(Home + League + "tap UI Root/TopObject/BtnLeague LeagueMgr.tapBtn\nwait 60\ntree\n" + Match
-			+ $"tap {P}/FriendSelect/ScrollView/BattleFriendIcon2\nwait 60\ntap {P}/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\nwait 1500\n"
+			+ $"tap {P}/FriendSelect/ScrollView/BattleFriendIcon2\nwait 60\ntap {P}/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\nwait 700\ntap BattleMgr/AutoBtn BattleMgr.tapBtn\nwait 800\n"
 			+ "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 10\ntap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 10\n"
 			+ $"tap UI Root/BattleObjectNGUI/SetTimePanel/SetTimeEndBtn BattleMgr.tapBtn\nwait 1500\ntap {R}/BattleEnd/BattleEnd/Window/Next\nwait 60\n"
 			+ $"tap {R}/ActionResult/Next\nwait 60\ntap {R}/TeamActionResult/BtnNext\nwait 60\ntree {R}/LeagueActionResult\n"
@@ -94,10 +94,10 @@ public class LeagueRaidTests
 			+ "tap UI Root/Header/Object/RecoverWindow/NoAPWindow/btnCancel\nwait 30\ntap RaidMgr/RewardBtn RaidMgr.tapRewardButton\nwait 60\ntree UI Root/RaidGameResultList(Clone)",
 			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_GUILD_LIMITTER", "1");
 		Assert.Contains("RaidLvLabel \"LV1\"", o);
-		Assert.Contains("m_BossHpLabel \"899/2,000\"", o);
+		Assert.Contains("m_BossHpLabel \"854/2,000\"", o);
 		Assert.Contains("m_StatusNameLabel \"サーブ\"", o);
 		Assert.Contains("m_StartButtonApLabel \"AP 15/30\"", o);
-		Assert.Contains("m_GetPointLabel \"2241\"", o);
+		Assert.Contains("m_GetPointLabel \"2286\"", o);
 		Assert.Contains("ExplanatoryLabel \"飛翔コイン×30\"", o);
 		Assert.Contains("ExplanatoryLabel \"おにぎり×1\"", o);
 		Assert.Contains("m_BossNameLabel \"東の砦\"", o);
@@ -108,11 +108,11 @@ public class LeagueRaidTests
 		Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(run.ServerLog, "raid/start 200").Count);
 		Assert.DoesNotContain("Exception", o);
 		JsonObject p = JsonNode.Parse(run.ServerPlayer()).AsObject();
-		Assert.Equal(2241, (int)p["raid"]["total_pt"]);
+		Assert.Equal(2286, (int)p["raid"]["total_pt"]);
 		Assert.Equal(0, (int)p["user"]["ap_now"]);
 		Assert.Contains(p["presents"].AsArray(), x => (string)x["explanatory"] == "累計激闘Pt1000達成の報酬です");
 		JsonNode raid = JsonNode.Parse(File.ReadAllText(Path.Combine(run.ServerData, "guilds.json")))["list"][0]["raid"];
-		Assert.Equal(2241, (int)raid["history"][0]["damage"]["1"]);
+		Assert.Equal(2286, (int)raid["history"][0]["damage"]["1"]);
 		Assert.Equal(2, (int)raid["boss"]["lv"]);
 	}
 }

@@ -68,7 +68,7 @@ public class PlayTests
 		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 73\nkey Mouse0\nwait 900\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
-			+ Match + "wait 3000\ntree ResultWindow(Clone)/BattleEnd\n"
+			+ Match + "wait 700\ntap BattleMgr/AutoBtn BattleMgr.tapBtn\nwait 2300\ntree ResultWindow(Clone)/BattleEnd\n"
 			+ "tap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\ntap ResultWindow(Clone)/ActionResult/Next\nwait 120\n"
 			+ "tree ResultWindow(Clone)/TeamActionResult", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.Contains("battle/supportlist 200", run.ServerLog);
@@ -158,7 +158,7 @@ public class PlayTests
 			+ "tap TrainingMgr/eventAreaGrid/EventTrainingTop(Clone)#2/charangeBtn\nwait 30\n"
 			+ "tap TrainingMgr/eventFieldWindow/trainingGrid/EventTrainingMenu(Clone)/bgButton\nwait 60\n"
 			+ "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon3\nwait 60\n"
-			+ "tap UI Root/BattlePreparation(Clone)/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\nwait 3000\n"
+			+ "tap UI Root/BattlePreparation(Clone)/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\nwait 700\ntap BattleMgr/AutoBtn BattleMgr.tapBtn\nwait 2300\n"
 			+ "tap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\ntap ResultWindow(Clone)/ActionResult/Next\nwait 120\n"
 			+ "tap ResultWindow(Clone)/TeamActionResult/BtnNext\nwait 300\ntree EventTrainingBattleResultBattle(Clone)\n"
 			+ "tap EventTrainingBattleResultBattle(Clone)/touchButton\nwait 200\ntree ResultWindow(Clone)/Achieve\n"

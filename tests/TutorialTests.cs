@@ -1,9 +1,8 @@
 // J7 the first-run tutorial: a new player goes from the consent popup through HomeTutorial (school
-// choice) to the practice, its result and the first match's rally to its result; name entry, the free first draw and its animation back to HomeTutorial; a start that stops halfway resumes at
-// the saved status and runs through the memory list, the member list, a character's equipment and the team organization to
+// choice) to the practice, its result and the first match's rally to its result and the name entry; each
+// further start resumes at the saved status: the name, the free first draw and its animation back to
+// HomeTutorial, then the memory list, the member list, a character's equipment and the team organization to
 // the clear and Home, where a further start goes straight.
-using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class TutorialTests
@@ -17,18 +16,13 @@ public class TutorialTests
 		return s;
 	}
 
-	static void SetStatus(GameRun run, int status)
-	{
-		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
-		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"tutorial_status\":\"\\d+\"", "\"tutorial_status\":\"" + status + "\""));
-	}
-
 	[Fact]
 	public void NewPlayerChoosesSchoolNameAndDrawThenResumesAtMemoryList()
 	{
 		var run = new GameRun();
 		const string serif = "HomeTutorial(Clone)/TutorialSerif2(Clone)", practice = "TrainingTutorial(Clone)/TutorialSerif(Clone)";
 		const string match = "BattleStepTutorial(Clone)/TutorialSerif(Clone)", achieve = "UI Root/objTraining/Training/ResultEvent/AchievementWindow/";
+		const string log = "BattleMgr/rallyAction/SelectLog(Clone)/", court = "UI Root/BattleObjectNGUI/CourtPanel/TouchActionObject/";
 		// Consent, the manager's lines, the school choice (NEKOMA), the captain's lines, then the footer's practice button and its tutorial.
 		string output = run.Run(Start.Replace("wait 400\n", "wait 300\ntap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n")
 			+ Taps(serif, 3, 20) + "tree\n"
@@ -43,7 +37,13 @@ public class TutorialTests
 			+ Taps(practice, 2, 30) + "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon0\nwait 60\n"
 			+ "tap UI Root/BattlePreparation(Clone)/BattleStartBtn\nwait 600\n" + Taps(match, 1, 300) + Taps(match, 1, 30)
 			+ "tap BattleMgr/CheerBtn BattleMgr.tapBtn\nwait 300\ntree BattleStepTutorial(Clone)\n" + Taps(match, 1, 60) + Taps(match, 1, 200)
-			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle1(Clone)/m_LastPictureEvent\nwait 300\ntree UI Root/BattleObjectNGUI/ResultWindow(Clone)/BattleEnd");
+			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle1(Clone)/m_LastPictureEvent\nwait 200\n" + Taps(match, 1, 30)
+			// The second picture, the receive and the toss as they are, the spike's skill, the enemy court and the gauge; the
+			// rally's end, its result and the third picture, back to HomeTutorial's name entry.
+			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle2(Clone)/m_LastPictureEvent\nwait 30\ntap " + log + "normalBtn\nwait 30\n" + Taps(match, 1, 30)
+			+ "tap " + log + "normalBtn\nwait 30\ntap " + log + "skillBtn\nwait 30\n" + Taps(match, 1, 30) + "touch " + court + "MiniGameDragDropTarget(Clone)\nwait 250\n"
+			+ Taps(match, 1, 60) + "touch " + court + "MiniGameBarGauge(Clone)(Clone)/gaugeGreatCollide\nwait 1000\ntree UI Root/BattleObjectNGUI/ResultWindow(Clone)/BattleEnd\n"
+			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle3(Clone)/m_LastPictureEvent\nwait 400\n" + Taps(serif, 2, 20) + "tree HomeTutorial(Clone)");
 		Assert.Contains("SerifLabel \"まずはあなたの出身校を選んでね。\"", output);
 		// The practice: its lines, the action button's gauge stopped by a touch, then the gauge's explanation.
 		Assert.Contains("SerifLabel \"時間が過ぎるとゲージが動くわ。\"", output);
@@ -52,7 +52,7 @@ public class TutorialTests
 		Assert.Contains("tutorial/traininglist_NEKOMA.json 200", run.ServerLog);
 		Assert.Contains("\"school_type\":\"2\"", run.ServerPlayer());
 		// The gauge's result picks the great file (a school without its own uses KARASUNO's); the norm is cleared; the
-		// match reads the tutorial's helpers and start, the cheer plays and the rally goes to its end and result (CHECK_BATTLE).
+		// match reads the tutorial's helpers and start, the cheer plays, the spike's skill takes its court and gauge, and the rally goes to its end and result (CHECK_NAME).
 		Assert.Contains("tutorial/training/traininggreat_NEKOMA.json 200", run.ServerLog);
 		Assert.Contains("Label \"ノルマを達成しました！\"", output);
 		Assert.Contains("tutorial/battle/supportlist.json 200", run.ServerLog);
@@ -60,11 +60,11 @@ public class TutorialTests
 		Assert.Contains("SerifLabel \"いい流れね！\"", output);
 		Assert.Contains("tutorial/battle/result.json 200", run.ServerLog);
 		Assert.Contains("PlayerNameLabel \"試合チュートリアル\"", output);
-		Assert.Contains("\"tutorial_status\":\"2\"", run.ServerPlayer());
+		Assert.Contains("\"tutorial_status\":\"3\"", run.ServerPlayer());
+		Assert.Contains("SerifLabel \"あなたの名前を教えてね。\"", output);
 
 		// After the practice and the match (CHECK_NAME): a name too long gives the server's message, a good one is kept,
 		// then the free first draw, its animation and the memory's detail, back to HomeTutorial (PRE_MEMORYLIST).
-		SetStatus(run, 3);
 		const string input = "HomeTutorial(Clone)/TutorialNameInput(Clone)/";
 		output = run.Run(Start + Taps(serif, 2, 20)
 			+ "type " + input + "m_NameInput あいうえおかきくけこ\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\ntree\n"

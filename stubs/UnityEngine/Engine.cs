@@ -472,6 +472,13 @@ namespace UnityEngine
 			["HomeTutorial"] = ("HomeTutorialMgr", "HomeMgr", null),
 		};
 
+		// Prefab contents that the code tells apart only by their values (no rule can stand for those): the position tweens
+		// that an object held in a field (<class>.<field>) holds, each one's duration and start.
+		static readonly Dictionary<string, (float duration, Vector3 from)[]> heldTweens = new Dictionary<string, (float, Vector3)[]>
+		{
+			["TouchActionGauge.gaugeTweenObj"] = new[] { (0.2f, Vector3.zero), (0.5f, Vector3.zero), (0.5f, new Vector3(0f, -10f, 0f)) },	// a gauge's shake, SUPER and GREAT level-ups
+		};
+
 		static void BuildScene(string name, bool additive)
 		{
 			if (!additive)
@@ -693,7 +700,20 @@ namespace UnityEngine
 				if (sceneManager != null && !sceneManager.destroyed && ft.IsInstanceOfType(sceneManager)) { f.SetValue(c, sceneManager); continue; }
 				// A reference to a game type that a parent holds is that parent's (a part wired to its owner).
 				if (ft.Assembly != stubs && typeof(Component).IsAssignableFrom(ft) && Owner(c.go.tr.parentT, ft) is Component owner) { f.SetValue(c, owner); continue; }
+				// A part's one collider that the code never handles as an object of its own (never reads its gameObject or
+				// transform) is the collider on the part's own object (where NGUI prefabs hold a widget's collider).
+				if (typeof(Collider).IsAssignableFrom(ft) && !ObjectRead(f) && SerializedFields(c.GetType()).Count(x => typeof(Collider).IsAssignableFrom(x.FieldType)) == 1)
+				{
+					f.SetValue(c, c.go.components.FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed) ?? c.go.AddComponent(ft, true, depth + 1));
+					continue;
+				}
 				Transform child = FindUnder(c.go.tr, f.Name, true);
+				if (heldTweens.TryGetValue(c.GetType().Name + "." + f.Name, out var tweens) && child.go.components.Count(x => x is TweenPosition) == 0)
+					foreach (var (duration, from) in tweens)
+					{
+						var tp = (TweenPosition)child.go.AddComponent(typeof(TweenPosition), true, depth + 1);
+						(tp.duration, tp.from, tp.enabled) = (duration, from, false);
+					}
 				if (ft == typeof(GameObject)) f.SetValue(c, child.go);
 				else if (ft == typeof(Transform)) f.SetValue(c, child);
 				else
@@ -815,6 +835,13 @@ namespace UnityEngine
 			if (!stored.ContainsKey(f.Module)) Assigned(f);
 			return tweenPaths.Contains((f.Module, f.MetadataToken));
 		}
+		// Fields whose gameObject or transform the code reads (a part it handles as an object of its own).
+		static readonly HashSet<(Module, int)> objectsRead = new HashSet<(Module, int)>();
+		static bool ObjectRead(FieldInfo f)
+		{
+			if (!stored.ContainsKey(f.Module)) Assigned(f);
+			return objectsRead.Contains((f.Module, f.MetadataToken));
+		}
 		static bool Opening(FieldInfo f)
 		{
 			if (!stored.ContainsKey(f.Module)) Assigned(f);
@@ -891,6 +918,8 @@ namespace UnityEngine
 							(op != OpCodes.Ldfld || Field(module, BitConverter.ToInt32(il, i))?.Name != "onFinished" ? tweenPlays : m.Name is "Awake" or "Start" ? tweenStarts : new HashSet<(Module, int)>()).Add((tw.Module, tw.MetadataToken));
 							if (op == OpCodes.Ldflda && Field(module, BitConverter.ToInt32(il, i))?.Name == "to") tweenPaths.Add((tw.Module, tw.MetadataToken));
 						}
+						if (step == 2 && read.Count > 0 && (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name is "get_gameObject" or "get_transform")
+							objectsRead.Add((module, read[^1].token));
 						if (step == 2 && op.Name.StartsWith("ldc.i4"))
 							rowIndex = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op == OpCodes.Ldc_I4_M1 ? -1 : op.Value - OpCodes.Ldc_I4_0.Value;
 						// A row read at an index of a kind (an argument of an enum type) holds one element for each value of the kind.
