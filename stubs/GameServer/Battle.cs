@@ -45,7 +45,6 @@ static partial class Server
 			}), (string)menu["name"], eventId != 0 ? "イベント" : AreaOf(trainingId));
 			o["battleData"]["maxSetCount"] = 1;
 			o["friend_data"] = SupportEntry(p, helper ?? NpcState(npc));
-			o["chara_talk_data"] = new JsonObject { ["chara_text"] = "行くぞ！", ["enemy_chara_text"] = "負けないぞ！", ["chara_voice"] = "", ["enemy_chara_voice"] = "", ["start_type"] = 1 };
 			if (eventId != 0) foreach (JsonNode g in EventList(p).First(e => (int)e["event_id"] == eventId)["guerrilla_data"].AsArray()) o["guerrilla_data"] = g.DeepClone();
 			o["ap_now"] = (int)u["ap_now"];
 			return o;

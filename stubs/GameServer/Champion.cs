@@ -97,7 +97,6 @@ static partial class Server
 			JsonObject rival = OpponentState((int)b["enemy"]);
 			JsonObject o = BattleStartReply(rival, (string)ChampionDef["champion_name"], (string)rival["user"]["name"] + "戦");
 			o["battleData"]["maxSetCount"] = 1;
-			o["chara_talk_data"] = new JsonObject { ["chara_text"] = "行くぞ！", ["enemy_chara_text"] = (string)rival["user"]["free_word"] ?? "負けないぞ！", ["chara_voice"] = "", ["enemy_chara_voice"] = "", ["start_type"] = 1 };
 			// The helper chosen at the start (a restart has none chosen: BattleMgr takes it from here).
 			o["friend_data"] = SupportEntry(p, OpponentState((int)b["friend_id"]));
 			o["get_point"] = (int)b["get_point"];
@@ -116,13 +115,7 @@ static partial class Server
 			if (mine < 0 || theirs < 0 || mine + theirs > 5) throw new ApiError(4, "パラメータ point1 が不正です。");
 			bool win = mine > theirs;
 			JsonObject o = new JsonObject();
-			int get = 0;
-			foreach (string a in new[] { "serve", "receive", "toss", "spike", "block" })
-			{
-				int pt = Math.Clamp(req.Int(a), 0, 100) / 10;
-				o[a + "_point"] = pt;
-				get += pt;
-			}
+			int get = ActionPoints(req, o);
 			// The last settled league season (or the current class before any), its class bonus on a win.
 			JsonNode last = LeagueState(p)["history"].AsArray().FirstOrDefault();
 			int cls = last != null ? (int)last["league_class"] : LeagueClass(p), basePt = (int)b["get_point"];

@@ -19,8 +19,6 @@ static partial class Server
 			Save(p);
 			JsonObject r = BattleStartReply(o, "フレンド対戦", (string)o["user"]["name"] + "戦");
 			r["battleData"]["maxSetCount"] = 1;
-			// The leaders' shouts before the match (BattleStartProd): the opponent's is their profile message.
-			r["chara_talk_data"] = new JsonObject { ["chara_text"] = "行くぞ！", ["enemy_chara_text"] = (string)o["user"]["free_word"] ?? "負けないぞ！", ["chara_voice"] = "", ["enemy_chara_voice"] = "", ["start_type"] = 1 };
 			return r;
 		};
 		Api["friend/battleresult"] = req =>

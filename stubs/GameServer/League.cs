@@ -122,10 +122,7 @@ static partial class Server
 			l["battle_seq"] = id;
 			l["battle"] = new JsonObject { ["league_id"] = id, ["enemy"] = enemy, ["enemy_class"] = (int)e["league_class"] };
 			Save(p);
-			JsonObject foe = OpponentState(enemy);
-			JsonObject o = BattleStartReply(foe, (string)Data["league"]["league_name"], (string)e["user_name"] + "戦");
-			// The leaders' shouts before the match (BattleStartProd), as in a friendly match.
-			o["chara_talk_data"] = new JsonObject { ["chara_text"] = "行くぞ！", ["enemy_chara_text"] = (string)foe["user"]["free_word"] ?? "負けないぞ！", ["chara_voice"] = "", ["enemy_chara_voice"] = "", ["start_type"] = 1 };
+			JsonObject o = BattleStartReply(OpponentState(enemy), (string)Data["league"]["league_name"], (string)e["user_name"] + "戦");
 			o["join_state"] = JoinState(p);
 			o["league_id"] = id;
 			o["ticket_now"] = (int)p["user"]["ticket_now"];
@@ -139,13 +136,7 @@ static partial class Server
 			int my = req.Int("point1"), their = req.Int("point2");
 			bool win = my > their;
 			JsonObject o = new JsonObject();
-			int sum = 0;
-			foreach (string a in new[] { "serve", "receive", "toss", "spike", "block" })
-			{
-				int pt = Math.Clamp(req.Int(a), 0, 100) / 10;
-				o[a + "_point"] = pt;
-				sum += pt;
-			}
+			int sum = ActionPoints(req, o);
 			int winPoint = win ? 30 + 5 * (my - their) : 0;
 			int diff = (int)b["enemy_class"] - LeagueClass(p);
 			double disparity = Math.Max(0.5, 1.0 + 0.1 * diff);
@@ -277,6 +268,19 @@ static partial class Server
 	// The start of a match against another team (BattleMgr.webCallBackInit): battleData and
 	// enemy_team, the opponent's main team in its order (Team.battleInit: empty places with id 0,
 	// members with their status and memories as Character.setCharaJson reads them).
+	// A match's points for its actions: each action's success rate (0-100) sent by the client, a tenth of it.
+	static int ActionPoints(Req req, JsonObject o)
+	{
+		int sum = 0;
+		foreach (string a in new[] { "serve", "receive", "toss", "spike", "block" })
+		{
+			int pt = Math.Clamp(req.Int(a), 0, 100) / 10;
+			o[a + "_point"] = pt;
+			sum += pt;
+		}
+		return sum;
+	}
+
 	public static JsonObject BattleStartReply(JsonObject o, string name, string subName)
 	{
 		JsonObject deck = DeckList(o);
@@ -303,6 +307,8 @@ static partial class Server
 				["teamName"] = (string)o["user"]["team_name"], ["playerName"] = (string)o["user"]["name"],
 				["leader_chara_id"] = (int)team["leader_chara_id"], ["total_param"] = (int)team["total_power"], ["member"] = member,
 			},
+			// The leaders' shouts before the match (BattleStartProd): the opponent's is their profile message.
+			["chara_talk_data"] = new JsonObject { ["chara_text"] = "行くぞ！", ["enemy_chara_text"] = (string)o["user"]["free_word"] ?? "負けないぞ！", ["chara_voice"] = "", ["enemy_chara_voice"] = "", ["start_type"] = 1 },
 		};
 	}
 }

@@ -830,22 +830,16 @@ namespace UnityEngine
 		static readonly HashSet<(Module, int)> tweenStarts = new HashSet<(Module, int)>(), tweenPlays = new HashSet<(Module, int)>();
 		// Tweens whose end point's coordinates the code reads (where it is measured against its end): the prefab gave them a path.
 		static readonly HashSet<(Module, int)> tweenPaths = new HashSet<(Module, int)>();
-		static bool PathRead(FieldInfo f)
-		{
-			if (!stored.ContainsKey(f.Module)) Assigned(f);
-			return tweenPaths.Contains((f.Module, f.MetadataToken));
-		}
+		static bool PathRead(FieldInfo f) => Found(tweenPaths, f);
 		// Fields whose gameObject or transform the code reads (a part it handles as an object of its own).
 		static readonly HashSet<(Module, int)> objectsRead = new HashSet<(Module, int)>();
-		static bool ObjectRead(FieldInfo f)
+		static bool ObjectRead(FieldInfo f) => Found(objectsRead, f);
+		static bool Opening(FieldInfo f) => Found(tweenStarts, f) && !tweenPlays.Contains((f.Module, f.MetadataToken));
+		// Whether the scan of the field's module put the field in the set.
+		static bool Found(HashSet<(Module, int)> set, FieldInfo f)
 		{
 			if (!stored.ContainsKey(f.Module)) Assigned(f);
-			return objectsRead.Contains((f.Module, f.MetadataToken));
-		}
-		static bool Opening(FieldInfo f)
-		{
-			if (!stored.ContainsKey(f.Module)) Assigned(f);
-			return tweenStarts.Contains((f.Module, f.MetadataToken)) && !tweenPlays.Contains((f.Module, f.MetadataToken));
+			return set.Contains((f.Module, f.MetadataToken));
 		}
 		static bool Filled(FieldInfo f)
 		{
