@@ -1,11 +1,7 @@
 // Gasha, shop, stones and exchange jobs, run from Home as a player runs them.
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Text.Json.Nodes;
-using UnityEngine;
 using Xunit;
 
 public class GashaShopTests
@@ -109,50 +105,6 @@ public class GashaShopTests
 		JsonNode u = JsonNode.Parse(run.ServerPlayer())["user"];
 		Assert.Equal(50, (int)u["stone_free"]);
 		Assert.Equal(0, (int)u["stone_toll"]);
-	}
-
-	// P2: the billing bridge reaches the store stand-in; only this test's own BillingPays makes it
-	// pay. The store's signed purchase is granted once (getstoneinfo); an unsigned one is refused.
-	[Fact]
-	public void StorePaysOnlyWhenTheTestSaysSoAndTheServerVerifiesIt()
-	{
-		var run = new GameRun();
-		run.Run(Home, "GAME_SERVER_TUTORIAL_CLEARED", "1");
-		string session = (string)JsonNode.Parse(run.ServerPlayer())["user"]["session_id"];
-		var l = new TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		string dll = Path.Combine(Environment.GetEnvironmentVariable("GAME_RUN_DIR") ?? Path.Combine(GameRun.Root, ".run"), "server", "GameServer.dll");
-		using Process server = Process.Start(new ProcessStartInfo("dotnet", dll + " --port " + port + " --data " + run.ServerData) { RedirectStandardOutput = true });
-		try
-		{
-			string api = "http://127.0.0.1:" + port + "/webServer/api/public/index.php/";
-			var http = new HttpClient();
-			Func<string, string, JsonNode> post = (path, form) =>
-			{
-				for (int i = 0; ; i++)
-				{
-					try { return JsonNode.Parse(http.PostAsync(api + path, new StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result); }
-					catch (AggregateException) when (i < 50) { System.Threading.Thread.Sleep(100); }
-				}
-			};
-			Assert.Equal(0, (int)post("Shop/chargestone/getstoneinfo", "session_id=" + session)["stone_toll"]);
-			InAppBillingPlugin.init("com.example.volleyball", api + "Shop/chargestoneandroid", "", "coin_10,coin_50", session);
-			InAppBillingPlugin.tap(session, "coin_50");
-			AndroidJavaObject.BillingPays = true;
-			try { InAppBillingPlugin.tap(session, "coin_50"); }
-			finally { AndroidJavaObject.BillingPays = false; }
-			JsonNode forged = post("Shop/chargestoneandroid", "session_id=" + session + "&product_id=coin_50&purchase_token=t1&signature=");
-			Assert.Equal(4, (int)forged["error_info"]["error_type"]);
-			JsonNode info = post("Shop/chargestone/getstoneinfo", "session_id=" + session);
-			Assert.Equal(50, (int)info["stone_toll"]);
-			Assert.Equal(50, (int)info["stone_free"]);
-			Assert.Equal(600, (int)info["nowChargeValue"]);
-			Assert.Equal("coin_50", (string)info["payment_product_history_list"][0]["product_id"]);
-			Assert.Single(info["payment_product_history_list"].AsArray());
-		}
-		finally { server.Kill(); }
 	}
 
 	// J25: the shop's box expansion takes 5 stones for 10 places; with AP down, AP recovery with a

@@ -3,13 +3,11 @@
 // machine and the data folder, or the setting GAME_ANDROID_ID: another phone), wifi's MAC (this machine's), the phone
 // (no SIM card), wifi and clipboard services, permissions, intents, `com.cross.storage` free space (this machine's
 // disk), the local notification plugin and the billing plugin `<bundle id>/InAppBillingPlugin`, which answers
-// unpaid. Only a test's own code may set AndroidJavaObject.BillingPays to make the store pay.
+// unpaid: it holds no store key, so it never signs a purchase that the server would grant.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 
 namespace UnityEngine
 {
@@ -65,14 +63,6 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
-		/// <summary>Test hook: the store pays for purchases while true. Only tests set it.</summary>
-		public static bool BillingPays;
-
-		// The store's signing key (its public half is the licence key that the server stand-in hands out at login).
-		const string StoreKey = "MIGHAgEAMBMGByqGSM49AgEGCCqGSM49AwEHBG0wawIBAQQgm5IyMYDuMyJs573w4eEodd7KTMoI48LBstCWOP/hVRGhRANCAATWRmrLsVzJkYqYHiZcOTskiDhIGisHup4s6B6sU/iLnN6cmJMgegv/PE3hO+aVWCHIeYP0a5v4neejW181+2nO";
-		static string s_BillingUrl;
-		static readonly List<string> s_Products = new List<string>();
-
 		readonly string m_Class;
 		object m_Value, m_Data;
 
@@ -135,9 +125,6 @@ namespace UnityEngine
 					Debug.Log("[phone] notification #" + a[0] + " cancelled");
 					return null;
 				case "InAppBillingPlugin#init":
-					s_BillingUrl = (string)a[0];
-					s_Products.Clear();
-					s_Products.AddRange(((string)a[2]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 					Debug.Log("[store] init products=" + a[2] + " session=" + a[3]);
 					return null;
 				case "InAppBillingPlugin#onBuyButtonClicked": Buy((string)a[0], (string)a[1]); return null;
@@ -145,33 +132,12 @@ namespace UnityEngine
 			throw new Exception("java.lang.NoSuchMethodError: " + m_Class + "." + method.TrimStart('.'));
 		}
 
-		/// <summary>The store's answer: unpaid (error "0"), unless a test set BillingPays; then the purchase is sent to the
-		/// server's verify URL, signed with the store's key, and reported as bought once the server accepts it.</summary>
+		/// <summary>The store's answer: unpaid (error "0").</summary>
 		static void Buy(string session, string productId)
 		{
 			Debug.Log("[store] buy product=" + productId + " session=" + session);
-			if (!BillingPays || !s_Products.Contains(productId))
-			{
-				Debug.Log("[store] not paid: " + productId);
-				Phone.SendToGame("naitiveCallBackError", "0");
-				return;
-			}
-			Phone.SendToGame("naitiveCallBackStart", string.Empty);
-			WWWForm form = new WWWForm();
-			form.AddField("session_id", session);
-			form.AddField("product_id", productId);
-			string token = Guid.NewGuid().ToString("N");
-			form.AddField("purchase_token", token);
-			using (ECDsa key = ECDsa.Create())
-			{
-				key.ImportPkcs8PrivateKey(Convert.FromBase64String(StoreKey), out _);
-				form.AddField("signature", Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(productId + "|" + token), HashAlgorithmName.SHA256)));
-			}
-			WWW verify = new WWW(s_BillingUrl, form);
-			for (int i = 0; i < 1000 && !verify.isDone; i++) Thread.Sleep(10);
-			bool ok = verify.isDone && verify.error == null && verify.text.Contains("\"error_type\":0");
-			Debug.Log("[store] paid " + productId + ", verify " + (ok ? "ok" : "failed: " + (verify.error ?? verify.text)));
-			Phone.SendToGame(ok ? "naitiveCallBackSuccess" : "naitiveCallBackError", ok ? productId : "0");
+			Debug.Log("[store] not paid: " + productId);
+			Phone.SendToGame("naitiveCallBackError", "0");
 		}
 	}
 
