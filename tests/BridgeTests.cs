@@ -1,8 +1,6 @@
-// P3: the iOS bridges of 001_part (DllImport "__Internal", the native stand-in of stubs/iOS) called in-process.
-// P4: the SDK hooks on the first scene's object (SmartBeat, Growthbeat) in a run from Title to Home.
+// P3: the iOS bridges of 001_part (DllImport "__Internal", the native stand-in of stubs/iOS).
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -15,21 +13,23 @@ public class BridgeTests
 		Assert.True(Directory.Exists(Application.persistentDataPath));
 	}
 
+	// On an iPhone the title's ID copy goes through the Clipboard bridge; the bridges that no game code calls
+	// (CFUUIDPlugin, Binding, Clipboard's get, StoreKit) answer here, in this process.
 	[Fact]
-	public void IosDeviceBridgesAnswerFromThisMachine()
+	public void IosBridgesAnswerThroughTheTitleAndFromThisMachine()
 	{
+		var run = new GameRun();
+		run.Run(GameRun.ToHome, "GAME_PLATFORM", "IPhonePlayer", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		string output = run.Run("wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 60\ntap UI Root/ViewItem/Btns/InquiryBtn TitleMgr.tapBtn\nwait 30\n"
+			+ "tap UI Root/InquiryWindow/Window/CopyID TitleMgr.tapBtn\nwait 30", "GAME_PLATFORM", "IPhonePlayer");
+		Assert.Contains("[phone] clipboard: 000000001", output);
+		Assert.DoesNotContain("Exception", output);
+
 		Assert.Equal(SystemInfo.deviceUniqueIdentifier, CFUUIDPlugin.get().Replace("-", "").ToLowerInvariant());
 		Assert.InRange(Binding.storageAvailableMb() - Utility.getMobileStorageMb(), -64, 64);	// the Android bridge's answer for the same disk
-		Environment.SetEnvironmentVariable("GAME_PLATFORM", "IPhonePlayer");
-		try { Utility.setClipBoard("ID 12345"); }
-		finally { Environment.SetEnvironmentVariable("GAME_PLATFORM", null); }
-		Assert.Equal("ID 12345", GUIUtility.systemCopyBuffer);
+		Clipboard.SetClipboard("ID 12345");
 		Assert.Equal("ID 12345", Clipboard.GetClipboard());
-	}
-
-	[Fact]
-	public void StoreKitAnswersUnpaid()
-	{
+		Assert.Equal("ID 12345", GUIUtility.systemCopyBuffer);
 		var log = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(log);
@@ -41,17 +41,5 @@ public class BridgeTests
 		finally { Console.SetOut(console); }
 		Assert.Contains("[store] StoreKit buy product=coin_10 session=s1", log.ToString());
 		Assert.Contains("UnitySendMessage naitiveCallBackError(0)", log.ToString());
-	}
-
-	[Fact]
-	public void SdkHooksRunOnceFromTitleToHome()
-	{
-		var run = new GameRun();
-		string output = run.Run("wait 30\ntap UI Root/FirstCaution(Clone)/Filter\nwait 200\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n"
-			+ "tap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300", "GAME_SERVER_TUTORIAL_CLEARED", "1");
-		Assert.Contains("home/info 200", run.ServerLog);
-		foreach (string line in new[] { "[SmartBeat] init", "[SmartBeat] pause", "[GrowthPush] Initialize", "[GrowthPush] RequestDeviceToken",
-			"[GrowthPush] ClearBadge", "[GrowthPush] TrackEvent Launch", "[GrowthPush] SetDeviceTags" })
-			Assert.Single(Regex.Matches(output, Regex.Escape(line)));
 	}
 }

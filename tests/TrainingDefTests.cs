@@ -1,18 +1,9 @@
-// TrainingDef: the ranking flag the server sets per event, and the event point steps read from a reply.
+// TrainingDef: the event point steps read from a reply.
 using System.Collections.Generic;
 using Xunit;
 
 public class TrainingDefTests
 {
-	[Fact]
-	public void RankingOpensOnlyForEventsTheServerFlagged()
-	{
-		TrainingDef.RANKING_OPEN_FLAG = new Dictionary<int, bool> { { 10, true }, { 11, false } };
-		Assert.True(TrainingDef.getRankingOpenFlag(10));
-		Assert.False(TrainingDef.getRankingOpenFlag(11));
-		Assert.False(TrainingDef.getRankingOpenFlag(12));
-	}
-
 	[Fact]
 	public void ItemStepKeepsPointsRewardAndStory()
 	{

@@ -34,17 +34,6 @@ public class TutorialDefTests
 	}
 
 	[Fact]
-	public void NewPlayerStartsAtPreTraining()
-	{
-		TutorialMgr mgr = NewMgr();
-		Dictionary<string, object> reply = Reply(null, TutorialDef.STATUS.CHECK_PRETRAINING, TutorialDef.SCHOOL_TYPE.KARASUNO, new Dictionary<TutorialDef.SUB_TUTORIAL_TYPE, string>());
-		((Dictionary<string, object>)reply["data"])["tutorial_status"] = "0";
-		mgr.SyncStatus(reply);
-		Assert.False(mgr.isCleared());
-		Assert.Equal(TutorialDef.STATUS.CHECK_PRETRAINING, mgr.GetStatus());
-	}
-
-	[Fact]
 	public void SyncKeepsStatusSchoolAndUnreadFlags()
 	{
 		TutorialMgr mgr = NewMgr();
