@@ -45,10 +45,17 @@ public class PlayTests
 		Assert.Contains("\"now_training_id\":2", player);
 		Assert.Matches("\"user_chara_id\":1,\"master_chara_id\":1,\"lv\":1,\"exp\":30", player);
 		Assert.Contains("\"3\":4", player);
+		Assert.Contains("\"bonds\":{\"1_2\":15}", player);
 
+		// Later (the bond of 1 and 2 grown past 100 by further practice, AP spent): character 1's bonds
+		// tab shows the stored level with 2; the practice opens the recovery window.
 		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
-		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"ap_now\":\\d+", "\"ap_now\":2"));
-		output = run.Run(Home + Area + Menu + Start + "wait 30\ntree UI Root/Header/Object/RecoverWindow", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"ap_now\":\\d+", "\"ap_now\":2").Replace("\"1_2\":15", "\"1_2\":115"));
+		output = run.Run(Home + "tap UI Root/Footer/TeamOrganizeMenu/MemberListBtn TeamOrganizeMenu.tapBtn\nwait 200\ntap CharacterListMgr/listGrid/001\nwait 200\n"
+			+ "tap UI Root/CharacterDetailWindow/Tabs/BondsLvTab CharacterDetailMgr.tapTab\nwait 30\ntree UI Root/CharacterDetailWindow/BondsLvTabWindow\n"
+			+ Area + Menu + Start + "wait 30\ntree UI Root/Header/Object/RecoverWindow", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+		Assert.Matches("\\[sprite 002\\]\n(.*\n){7}.*LvLabel \"絆LV 2\"", output);
+		Assert.Matches("\\[sprite 003\\]\n(.*\n){7}.*LvLabel \"絆LV 1\"", output);
 		Assert.Contains("APItemIcon(Clone)", output);
 		Assert.Contains("NameLabel \"おにぎり\"", output);
 		Assert.DoesNotContain("training/training", run.ServerLog);

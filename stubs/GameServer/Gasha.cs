@@ -13,6 +13,7 @@ using System.Text.Json.Nodes;
 static partial class Server
 {
 	const int StoneItem = 1, PointItem = 2, FreePointItem = 9999;
+	const string GashaStopText = "ただいまガシャは準備中です。\nしばらくお待ちください。";
 
 	static void AddGasha()
 	{
@@ -34,11 +35,12 @@ static partial class Server
 		{
 			req.Player.ToString();
 			bool stop = Environment.GetEnvironmentVariable("GAME_GASHA_STOP") == "1";
-			return new JsonObject { ["gasha_stop_flag"] = stop ? "1" : "0", ["message_text"] = stop ? "ただいまガシャは準備中です。\nしばらくお待ちください。" : "" };
+			return new JsonObject { ["gasha_stop_flag"] = stop ? "1" : "0", ["message_text"] = stop ? GashaStopText : "" };
 		};
 		Api["gasha/gasha"] = req =>
 		{
 			JsonObject p = req.Player;
+			if (Environment.GetEnvironmentVariable("GAME_GASHA_STOP") == "1") throw new ApiError(4, GashaStopText);
 			int gid = req.Int("gasha_id"), lotId = req.Int("gasha_lot_id"), check = req.Int("check_price");
 			JsonNode g = GashaMaster(gid);
 			JsonArray steps = g["lots"][lotId.ToString()]?.AsArray();
@@ -233,9 +235,10 @@ static partial class Server
 		for (int i = 0; i < count; i++)
 		{
 			int[] w = Enumerable.Range(1, 6).Select(r => pool.Any(m => (int)m["rarity"] == r) ? (int)rates[r - 1] : 0).ToArray();
-			// The last of a draw with a promised rarity comes from that rarity up, if none reached it.
+			// The last of a draw with a promised rarity comes from that rarity up, if none reached it:
+			// the lower rarities' rates fold into the promised one (as MemoryRateList shows them).
 			if (i == count - 1 && promise > 0 && !drawn.Any(m => (int)m["rarity"] >= promise))
-				for (int r = 0; r < promise - 1; r++) w[r] = 0;
+				for (int r = 0; r < promise - 1; r++) { w[promise - 1] += w[r]; w[r] = 0; }
 			int pick = Random.Shared.Next(Math.Max(1, w.Sum())), rarity = 0;
 			while (rarity < 5 && pick >= w[rarity]) pick -= w[rarity++];
 			JsonNode[] of = pool.Where(m => (int)m["rarity"] == rarity + 1).ToArray();

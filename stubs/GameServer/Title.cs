@@ -28,6 +28,8 @@ static partial class Server
 			o["serverUrlAsset"] = "http://127.0.0.1:" + Port + "/";
 			o["now_date"] = Now();
 			o["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
+			o["gasha_stop_flag"] = Environment.GetEnvironmentVariable("GAME_GASHA_STOP") == "1" ? "1" : "0";
+			o["payment_stop_flag"] = Environment.GetEnvironmentVariable("GAME_PAYMENT_STOP") == "1" ? "1" : "0";
 			// The app must be at least the current version (setting GAME_SERVER_APP_VERSION), else it
 			// is sent to the store and goes no further.
 			bool old = Version.Parse(req.Field("appVer")) < Version.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_APP_VERSION") ?? "0.0");
@@ -238,10 +240,16 @@ static partial class Server
 		return p;
 	}
 
-	// AP recovers one point every ap_recover_time seconds up to ap_max; the state is brought up to now.
+	// AP recovers one point every ap_recover_time seconds up to ap_max; league tickets refill to
+	// ticket_max at the daily reset (ticket_recover_time o'clock, as the header counts down to it);
+	// the state is brought up to now.
 	public static JsonObject Recover(JsonObject p)
 	{
 		JsonNode u = p["user"];
+		DateTime reset = DateTime.Today.AddHours((int)u["ticket_recover_time"]);
+		if (reset > DateTime.Now) reset = reset.AddDays(-1);
+		if (DateTime.Parse((string)u["ticket_update_date"] ?? (string)u["create_date"]) < reset) u["ticket_now"] = Math.Max((int)u["ticket_now"], (int)u["ticket_max"]);
+		u["ticket_update_date"] = Now();
 		int per = (int)u["ap_recover_time"], now = (int)u["ap_now"], max = (int)u["ap_max"];
 		DateTime since = DateTime.Parse((string)u["ap_update_date"]);
 		int elapsed = (int)(DateTime.Now - since).TotalSeconds, next = 0;
@@ -350,7 +358,7 @@ static partial class Server
 			o["next_exp"] = lv * 100;
 			o["need_items"] = SetNeedItems((int)c["master_chara_id"]);
 			o["max_set_number"] = (int?)c["set_number"] ?? (int)o["max_set_number"];
-			o["bonds_list"] = new JsonArray();
+			o["bonds_list"] = BondsList(p, (int)c["user_chara_id"]); // Training.cs
 			o["memory_list"] = new JsonArray(mems.Select(m => (JsonNode)new JsonObject { ["user_memory_id"] = (int)m["user_memory_id"] }).ToArray());
 			o["dress_memory_id"] = (int?)c["dress_memory_id"] ?? (mems.Length > 0 ? (int)mems[0]["user_memory_id"] : 0);
 			charas.Add(o);

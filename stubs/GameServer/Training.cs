@@ -209,6 +209,25 @@ static partial class Server
 		};
 	}
 
+	// A character's stored bonds as BondData.setJsonData reads them: the partner, its level and exp
+	// (no bond skills in this data set: an empty skill, which the matches pass over).
+	static JsonArray BondsList(JsonObject p, int userCharaId)
+	{
+		JsonArray list = new JsonArray();
+		foreach (var kv in p["bonds"]?.AsObject() ?? new JsonObject())
+		{
+			int[] pair = kv.Key.Split('_').Select(int.Parse).ToArray();
+			if (!pair.Contains(userCharaId)) continue;
+			int v = (int)kv.Value;
+			JsonObject b = new JsonObject { ["id"] = pair[0] == userCharaId ? pair[1] : pair[0], ["lv"] = 1 + v / 100, ["exp"] = v % 100, ["next_exp"] = 100 };
+			b["skill_name"] = "";
+			b["skill_content"] = "";
+			foreach (string k in new[] { "bond_skil_lv", "bond_skil_id", "skill_type", "action_type", "stm_care", "tension_up", "percentage_flag" }.Concat(Stats)) b[k] = 0;
+			list.Add(b);
+		}
+		return list;
+	}
+
 	// The player's rank exp (next rank at max_exp); a rank up fills AP to the new maximum and adds a RANK_UP event.
 	public static void GainRankExp(JsonObject p, int exp, JsonArray events)
 	{

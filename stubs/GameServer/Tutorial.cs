@@ -38,8 +38,9 @@ static partial class Server
 		{
 			JsonObject p = req.Player;
 			string name = req.Field("name").Trim();
-			// A rejected name answers check_info with the reason; null means accepted.
-			string check = name.Length == 0 ? "名前を入力してください。" : name.Length > 8 ? "名前は8文字以内で入力してください。" : null;
+			// A rejected name answers check_info with the reason; null means accepted. The limit is
+			// the game's own name input's (ProfileDef.POPUP_INPUT_LABEL).
+			string check = name.Length == 0 ? "名前を入力してください。" : name.Length > 12 ? "名前は12文字以内で入力してください。" : null;
 			if (check == null)
 			{
 				p["user"]["name"] = name;
