@@ -220,16 +220,20 @@ public class GashaShopTests
 		Assert.Equal(2, (int)p["exchanges"]["1"]);
 	}
 
-	// J22: the server's stop flag shows the stop message; with too few stones the confirm window
-	// says so and its button leads to buying stones.
+	// J22: the server's stop flag shows the stop message, and a draw tapped behind it is refused;
+	// with too few stones the confirm window says so and its button leads to buying stones.
 	[Fact]
 	public void GashaStopFlagAndTooFewStones()
 	{
 		var run = new GameRun();
-		string o = run.Run(Home + Gasha + "tree MessageBox(Clone)", "GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_GASHA_STOP", "1");
+		string o = run.Run(Home + Gasha + "tree MessageBox(Clone)\ntap " + Page + "GashaBtn(Clone)/m_Button GashaBtn.TapButton\nwait 30\n"
+			+ "tap GashaMgr/gashaConfWindow/GoGashaBtn GashaMgr.tapBtn\nwait 100\ntree UI Root/MessageBox(Clone)#2", "GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_GASHA_STOP", "1");
 		Assert.Contains("Caption \"ガシャ準備中\"", o);
+		Assert.Contains("Text \"ただいまガシ\\nャは準備中で\\nす。\\nしばらくお待\\nちください。\\nタイトル画面", o);
 		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
 		JsonNode p = JsonNode.Parse(File.ReadAllText(file));
+		Assert.Equal(50, (int)p["user"]["stone_free"]);
+		Assert.Equal(7, p["memories"].AsArray().Count);
 		p["user"]["stone_free"] = 3;	// the player has since spent all but 3
 		File.WriteAllText(file, p.ToJsonString());
 		o = run.Run(Again + Gasha + "tap " + Page + "GashaBtn(Clone)/m_Button GashaBtn.TapButton\nwait 30\ntree GashaMgr/gashaConfWindow\n"

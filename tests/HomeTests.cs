@@ -94,7 +94,7 @@ public class HomeTests
 	// J13: with AP spent, the header's AP window uses a recovery item (50% of the maximum), then the
 	// last stone to fill AP; with no stones the stone entry takes no tap; after the app comes back
 	// from the background, header/checkrecover gives back AP by the stand-in's rule (here one AP
-	// every 2 s of the wall clock, for a short test).
+	// every 2 s of the wall clock, for a short test); league tickets are full again after the daily reset.
 	[Fact]
 	public void HeaderRecoversApWithItemsStonesAndTime()
 	{
@@ -122,8 +122,15 @@ public class HomeTests
 		Assert.Contains("MoneyLabel \"0\"", output);
 		Assert.Contains("\"4\":1", run.ServerPlayer());
 		edit(0, 100, 2, 0);
+		// Two league tickets left since yesterday: the daily reset has passed since.
+		var q = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(file));
+		q["user"]["ticket_now"] = 2;
+		q["user"]["ticket_update_date"] = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+		File.WriteAllText(file, q.ToJsonString());
 		output = Run(run, Again + Open + "tap " + W + "NoAPWindow/apGrid/APItemIcon(Clone)/1\nwait 30\ntree UI Root/MessageBox(Clone)\n"
-			+ "tap " + W + "NoAPWindow/Window/APRecoverCancelBtn Header.tapBtn\nwait 5\n" + Ap + "leave 16\nwait 2\n" + Ap);
+			+ "tap " + W + "NoAPWindow/Window/APRecoverCancelBtn Header.tapBtn\nwait 5\n" + Ap + "leave 16\nwait 2\n" + Ap + "tree UI Root/Header/Object/LeagueObj");
+		Assert.Contains("TicketNumLabel \"5/5\"", output);
+		Assert.Contains("\"ticket_now\":5,", run.ServerPlayer());
 		Assert.Contains("tree: no object UI Root/MessageBox(Clone)", output);
 		Assert.Contains("header/checkrecover 200", run.ServerLog);
 		MatchCollection ap = Regex.Matches(output, "APLabel \"(\\d+)/100\"");

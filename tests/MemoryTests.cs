@@ -75,14 +75,24 @@ public class MemoryTests
 	[Fact]
 	public void MixRaisesLevelSpendsMaterialsAndLimitBreakRaisesMax()
 	{
+		const string Item = "MemoryMixMgr/itemMixWindow/";
 		var run = new GameRun();
-		string o = run.Run(Home + MixSelect(3, 2, 6) + $"tap {Mat}/OkBtn MemoryMaterialSelect.tapBtn\nwait 30\n"
+		// First the item mix: two of the three 練習ノート (MEMORY_MIX items) on the target.
+		string o = run.Run(Home + $"{Menu}MemoryMixBtn TeamOrganizeMenu.tapBtn\nwait 200\ntap UI Root/MemoryTargetSelect/MemoryTargetSelectListWindow/ScrollView/Grid/MemoryIcon3\nwait 30\n"
+			+ $"tap {Mix}/Tab/ItemMixOn MemoryMixMgr.tapBtn\nwait 30\ntap {Item}iconGrid/ItemMixIcon(Clone)/iconButton\nwait 30\ntap {Item}plusButtons0 ItemMixWindow.AddUseNum1\nwait 10\n"
+			+ $"tap {Item}mixButton MemoryMixMgr.ItemMixConfirm\nwait 10\ntree UI Root/MessageBox(Clone)\ntap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 60\n"
+			+ $"tap UI Root/Effects/MemoryMixProduction(Clone)/Window/BG\nwait 60\ntree {Mix}/Base/Lv\ntap {Mix}/Tab/MixOn MemoryMixMgr.tapBtn\nwait 30\n"
+			+ MixSelect(3, 2, 6) + $"tap {Mat}/OkBtn MemoryMaterialSelect.tapBtn\nwait 30\n"
 			+ $"tap {Mix}/MixWindow/Btns/MixBtn MemoryMixMgr.tapBtn\nwait 10\ntree UI Root/MessageBox(Clone)\n"
 			+ "tap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 60\ntap UI Root/Effects/MemoryMixProduction(Clone)/Window/BG\nwait 60\n"
 			+ $"tap {Mix}/Tab/LimitBreakOn MemoryMixMgr.tapBtn\nwait 30\ntree {Mix}\n"
 			+ $"tap {Mix}/LimitBreakWindow/Btns/LimitBreakBtn MemoryMixMgr.tapBtn\nwait 60\ntree UI Root/Effects", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.DoesNotContain("Exception", o);
-		// Two ★4 memories give 400 exp each: the ★1 target (4) goes from Lv 1 to its max Lv 4.
+		// The items' 50 exp each take the ★1 target (4) to Lv 2 and are spent.
+		Assert.Contains("Text \"練習ノートを\\n2個消費して", o);
+		Assert.Contains("Lv\n  Value \"2\"\n  MaxValue \"4\"", o);
+		Assert.Contains("\"7\":1}", run.ServerPlayer());
+		// Two ★4 memories give 400 exp each: the target goes on from Lv 2 to its max Lv 4.
 		Assert.Contains("SelValue \"2/5\"\n  ExpValue \"800\"", o);
 		Assert.Contains("装備中", o);
 		Assert.Contains("MemoryNameLabel \"思い出4\"\n    Lv\n      Value \"4\"\n      MaxValue \"4\"", o);

@@ -63,16 +63,17 @@ public class TutorialTests
 		Assert.Contains("\"tutorial_status\":\"3\"", run.ServerPlayer());
 		Assert.Contains("SerifLabel \"あなたの名前を教えてね。\"", output);
 
-		// After the practice and the match (CHECK_NAME): a name too long gives the server's message, a good one is kept,
+		// After the practice and the match (CHECK_NAME): a name too long gives the server's message, a good one is asked to be confirmed and kept,
 		// then the free first draw, its animation and the memory's detail, back to HomeTutorial (PRE_MEMORYLIST).
 		const string input = "HomeTutorial(Clone)/TutorialNameInput(Clone)/";
 		output = run.Run(Start + Taps(serif, 2, 20)
-			+ "type " + input + "m_NameInput あいうえおかきくけこ\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\ntree\n"
-			+ "type " + input + "m_NameInput 日向\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\n"
+			+ "type " + input + "m_NameInput あいうえおかきくけこさしす\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\ntree\n"
+			+ "type " + input + "m_NameInput 日向\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\ntree HomeTutorial(Clone)/TutorialNameInputConfirm(Clone)\n"
 			+ "tap HomeTutorial(Clone)/TutorialNameInputConfirm(Clone)/OkBtn TutorialNameInputConfirm.TapOk\nwait 20\n"
 			+ Taps(serif, 1, 300) + "tap UI Root/Gasha_Start(Clone)/1/Dammy/Tap\nwait 100\n"
 			+ "tap UI Root/Detail/Buttons/DetailBackBtn GashaAnimationMgr.tapBtn\nwait 300\ntree");
-		Assert.Contains("m_MsgLabel \"名前は8文字以内で入力してください。\"", output);
+		Assert.Contains("m_MsgLabel \"名前は12文字以内で入力してください。\"", output);
+		Assert.Contains("m_MessageLabel \"この名前でいいですか？\"", output);
 		Assert.Contains("SerifLabel \"メモリーが手に入ったわね。\"", output);
 		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("gasha/gasha 200", run.ServerLog);
