@@ -15,7 +15,8 @@ public class ConventionTests
 	const string StartMatch = "tap UI Root/BattlePreparation(Clone)/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\n";
 	const string Match = ToOpponent + "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon2\nwait 60\n" + StartMatch;
 
-	static string Run(GameRun run, string commands) { return run.Run(Top + commands, "GAME_SERVER_TUTORIAL_CLEARED", "1"); }
+	// The convention open all week, whatever the day.
+	static string Run(GameRun run, string commands) { return run.Run(Top + commands, "GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_CONVENTION_DAYS", "7"); }
 	static JsonObject Champion(GameRun run) { return JsonNode.Parse(run.ServerPlayer())["champion"].AsObject(); }
 
 	// A match (the top strongest opponent, a helper, the game's rally) adds its points to the top and
@@ -69,10 +70,11 @@ public class ConventionTests
 	}
 
 	// A week that ended with matches played is settled on the next visit: its rank's reward goes to the
-	// present box and the new week starts afresh. Without stones the recovery window's OK sends nothing
-	// (the game shows its "not enough" panel) and the tickets stay.
+	// present box, Home's button opens its result while the convention is closed, and the new week starts
+	// afresh. Without stones the recovery window's OK sends nothing (the game shows its "not enough"
+	// panel) and the tickets stay.
 	[Fact]
-	public void EndedWeekIsRewardedAndNoStonesRecoverNothing()
+	public void EndedWeekIsRewardedAndShownAndNoStonesRecoverNothing()
 	{
 		var run = new GameRun();
 		run.Run(GameRun.ToHome, "GAME_SERVER_TUTORIAL_CLEARED", "1");
@@ -86,7 +88,12 @@ public class ConventionTests
 		p["user"]["stone_free"] = 0;
 		File.WriteAllText(file, p.ToJsonString());
 
-		string o = Run(run, "tap ConventionMgr/DetailJoinPointPlusBtn ConventionMgr.tapBtn\nwait 30\n"
+		string o = run.Run(GameRun.ToHome + "tree HomeMgr/homeConventionBtn/openTimeLabel\ntap HomeMgr/ConventionBtn HomeMgr.tapBtn\nwait 60\ntree UI Root/ConventionHomeResultWindow(Clone)",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_CONVENTION_DAYS", "0");
+		Assert.Contains("openTimeLabel \"開催まであと", o);
+		Assert.Contains("conventionTitleLabel \"チャンピオンズグランプリ（" + monday.ToString("M/d") + "～）\"\n  rankLabel \"2位\"\n  pointLabel \"500Pt\"", o);
+
+		o = Run(run, "tap ConventionMgr/DetailJoinPointPlusBtn ConventionMgr.tapBtn\nwait 30\n"
 			+ "tap ConventionMgr/pointPlusPopup/PointPlusOKBtn ConventionPointPlusWindow.tapBtn\nwait 60\ntree ConventionMgr/pointPlusPopup\ntree ConventionMgr/conventionTop");
 		Assert.Contains("nowCoinLabel \"0\"", o);
 		Assert.Contains("coinNotEnoughTweenScale", o);

@@ -16,11 +16,16 @@ public class HomeTests
 		return output;
 	}
 
+	// With an event on, each running event adds its banner and the first Home opens its event pop-up.
 	[Fact]
 	public void HomeShowsStatusCountsAndBannersAndSwitchesMembers()
 	{
 		var run = new GameRun();
-		string output = Run(run, ToHome + "tree\ntap HomeMgr/RightChangeBtn HomeMgr.tapBtn\nwait 30\ntap UI Root/BannerList/grid/Banner00/bannerButton\nwait 200\ntree");
+		string output = run.Run(ToHome + "tree\ntap HomeMgr/RightChangeBtn HomeMgr.tapBtn\nwait 30\ntap UI Root/BannerList/grid/Banner00/bannerButton\nwait 200\ntree",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1");
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("Banner02\n        bannerSprite", output);
+		Assert.Contains("EventOPWindow(Clone)\n    m_TweenScalePanel", output);
 		Assert.Contains("MoneyLabel \"50\"", output);
 		Assert.Contains("APLabel \"30/30\"", output);
 		Assert.Matches("PresentBtn \\[tap\\]\\n    CountBalloon\\n      CountLabel \"3\"", output);
@@ -155,14 +160,18 @@ public class HomeTests
 
 	// J9: the first login of a day (the bonus is on by default; GameRun turns it off for other tests) stamps day 1; taps show
 	// today's reward, then the next one, then close the panel; the reward is in the present box; a
-	// second login that day shows no bonus.
+	// second login that day shows no bonus. J8: with an event on, the latest announcement follows,
+	// then (the announcement closed) the event's banner pops up.
 	[Fact]
 	public void LoginBonusFirstLoginOfTheDayOnly()
 	{
 		var run = new GameRun();
 		const string Lb = "UI Root/LoginBonusPanel(Clone)", Tap = "tap " + Lb + "/tapPanelButton\nwait 200\n";
-		string output = run.Run(ToHome + "wait 100\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb,
-			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_LOGIN_BONUS", "1");
+		const string Serif = "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 60\n", Close = "tap UI Root/AnnounceWindow(Clone)/CloseBtn AnnounceWindow.tapBtn\nwait 60\n";
+		string output = run.Run(ToHome + "wait 100\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb + "\n"
+			+ Serif + Serif + Close + Close + "tree UI Root/PopUpEventBanner(Clone)",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_LOGIN_BONUS", "1", "GAME_SERVER_EVENTS", "1");
+		Assert.Contains("explanation \"イベント練習開催中！\"", output);
 		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("TitleLabel \"本日のボーナス\"\n    ItemIcon\n    ItemLabel \"飛翔コイン × 5\"", output);
 		Assert.Contains("TitleLabel \"次回のボーナス\"\n    ItemIcon\n    ItemLabel \"おにぎり × 1\"", output);

@@ -135,10 +135,13 @@ public class PlayTests
 		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("\"event_points\":{\"1\":40}", run.ServerPlayer());
 		Assert.Contains("\"event_fever\":{\"1\":0}", run.ServerPlayer());
-		output = run.Run(Home + "tap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\ntree TrainingMgr/eventAreaGrid\n"
+		// Run as a New Year event: Home's gauge button, and the player's team (user 1: team 1) with its points on the event top.
+		output = run.Run(Home + "tree HomeMgr/newYearBtn\ntap UI Root/Footer/Object/TrainingBtn Footer.tapBtn\nwait 200\ntree TrainingMgr/eventAreaGrid\n"
 			+ "tap " + Top + "ChallengeBtn EventTrainingTop.tapBtn\ntap " + Top + "charangeBtn\nwait 30\n"
 			+ "tap TrainingMgr/eventFieldWindow/btnRankingTop EventTrainingFieldList.tapRankingTop50Btn\nwait 30\ntree TrainingMgr/eventFieldWindow",
-			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1");
+			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_EVENTS", "1", "GAME_SERVER_NEW_YEAR", "1");
+		Assert.Contains("NewYearRedBg", output);
+		Assert.Contains("newYearPt1 \"0pt\"\n      newYearPt2 \"40pt\"\n      newYearTeam1", output);
 		Assert.Contains("totalPointLabel \"40\"", output);
 		Assert.Contains("nextPointLabel \"10\"", output);
 		Assert.Contains("rankingRankLabel \"1\"", output);

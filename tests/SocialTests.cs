@@ -33,13 +33,14 @@ public class SocialTests
 		Assert.Contains("\"friend_requests\":[{\"user_id\":2", Stored(run, 1));
 
 		const string F = "UI Root/objFriend/List";
-		string a = As(run, "a", Friend + "tap FriendMgr/FriendApprovalBtn FriendMgr.tapBtn\nwait 60\ntree\n"
+		string a = As(run, "a", "tree UI Root/Header/Object/MenuWindow/Window/FriendBtn\n" + Friend + "tap FriendMgr/FriendApprovalBtn FriendMgr.tapBtn\nwait 60\ntree\n"
 			+ $"tap {F}/FriendApproval/List/Scroll View/Grid/FriendIcon(Clone)/Decision/AppBtn\nwait 30\n"
 			+ $"tap {F}/FriendApproval/ConfWindow/Window/ApprovalOkBtn FriendApproval.tapBtn\nwait 30\ntree\n"
 			+ $"tap {F}/FriendApproval/ConfWindow/ResultWindow/ApprovalResultCloseBtn FriendApproval.tapBtn\nkey Escape\nwait 30\n"
 			+ "tap FriendMgr/FriendListBtn FriendMgr.tapBtn\nwait 60\ntap FriendMgr/AllGreeting FriendMgr.tapFriendIcon\nwait 30\n"
 			+ $"tap {F}/FriendList/Scroll View/Grid/1/List/GreetingBtn\nwait 30\ntree\n"
 			+ $"tap {F}/FriendList/Scroll View/Grid/1/List/ReleaseBtn\nwait 30\ntap {F}/FriendList/Window/ConfWindow/OKBtn FriendList.friendReleaseWeb\nwait 30\ntree");
+		Assert.Contains("FriendBtn [tap]\n  CountBalloon\n    CountLabel \"1\"", a);
 		Assert.Contains("CountLabel \"[FEF905]承認待ち[-] 1/30\"", a);
 		Assert.Contains("ExplanatoryLabelApp \"プレイヤーさんとフレンドになりました。\"", a);
 		Assert.Contains("FriendValueLabel \"[FEF905]フレンド[-] 1/30\"", a);

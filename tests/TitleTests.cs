@@ -56,7 +56,7 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void EndedServiceShowsTheLastMessageAndHidesTheMenu()
+	public void ServiceStatesShowTheLastMessageOrTheImportantAnnouncement()
 	{
 		const string commands = Caution + "tree\ntap UI Root/ViewItem/Btns/CacheBtn TitleMgr.tapBtn\ntap UI Root/TouchToStart TitleMgr.onStart\nwait 60";
 		var refund = new GameRun();
@@ -70,6 +70,11 @@ public class TitleTests
 		Assert.Contains("LastMessageLabel \"終了しました\"", output);
 		Assert.Contains("tap: object is not active: UI Root/TouchToStart", output);
 		Assert.DoesNotContain("title/login", ended.ServerLog);
+
+		// An important announcement (state 3) opens at login with its title and the service message.
+		var announce = new GameRun();
+		output = announce.Run(Start + Consent + "wait 300\ntree", "GAME_SERVICE_STATE", "3", "GAME_SERVICE_MESSAGE", "メンテナンスのお知らせです");
+		Assert.Contains("ImportantAnnounce(Clone)\n    TitleLabel \"重要なお知らせ\"\n    MessageLabel \"メンテナンスのお知らせです\"", output);
 	}
 
 	// Installs A..D on phones aaaa..cccc: each choice of the account popup logs in the account it names.

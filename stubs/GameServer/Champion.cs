@@ -1,13 +1,16 @@
-// Stand-in for the game's server: the convention (champion/*), a week-long tournament (Monday to
-// Sunday, data.json "champion"). A match costs an entry ticket (ticket_max, one back every
+// Stand-in for the game's server: the convention (champion/*), a weekly tournament (from Monday for
+// data.json "champion" open_days days, or the setting GAME_SERVER_CONVENTION_DAYS; then closed to the
+// week's end: Home counts down to the next one and opens the ended one's result). A match costs an
+// entry ticket (ticket_max, one back every
 // champion_def.ticket_recovery_hour hours, or one for ticket_recovery_need_coins stones); the
 // opponents are the stand-in's teams and the other players; a match's points are its action points,
 // and on a win the opponent's base points, a bonus by league class and one by the best team power
 // (champion_def.champion_power_range); a player's total is the sum of their ten best matches. A match
 // stays open from its start until its result or retire (a retire counts as a loss); an open match is
-// offered for restart without a ticket. A week ended with matches is settled on the next call: its
-// rank's rewards go to the present box. The player's state is "champion": {start, ticket_now,
-// ticket_date, matches, win, lose, battle_seq, battle, result}.
+// offered for restart without a ticket. A convention ended with matches is settled on the next call: its
+// rank's rewards go to the present box, its result is kept for Home while the convention is closed.
+// The player's state is "champion": {start, ticket_now, ticket_date, matches, win, lose, battle_seq,
+// battle, settled, result}.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +33,7 @@ static partial class Server
 				["champion_id"] = ChampionId, ["now_rank"] = (int)ChampionStandings().First(e => (int)e["user_id"] == Id(p))["rank"],
 				["total_champion_point"] = (int)me["point"], ["court_member_total_param"] = (int)me["court_member_total_param"],
 				["win_cnt"] = (int)c["win"], ["lose_cnt"] = (int)c["lose"], ["start_button_text"] = (string)ChampionData["start_button_text"],
-				["date_text"] = start.ToString("M/d") + "～" + start.AddDays(6).ToString("M/d"),
+				["date_text"] = start.ToString("M/d") + "～" + start.AddDays(OpenDays - 1).ToString("M/d"),
 				["champion_point_content"] = (string)ChampionDef["battle_result_point_content_text"],
 				["champion_point_list_text"] = string.Join("\n", Best(c).Select((pt, i) => (i + 1) + ". " + pt.ToString("N0") + "Pt")),
 			};
@@ -157,32 +160,42 @@ static partial class Server
 	static int TicketMax => (int)ChampionData["ticket_max"];
 	static int RecoveryHours => (int)ChampionDef["ticket_recovery_hour"];
 
-	// Home's button (HomeMgr: champion_info): the tickets and this week's dates.
+	static int OpenDays => int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_CONVENTION_DAYS"), out int d) ? d : (int)ChampionData["open_days"];
+	static DateTime ConventionEnd(DateTime start) { return start.AddDays(OpenDays); }
+	static bool ConventionOpen => DateTime.Now < ConventionEnd(SeasonStart(DateTime.Now));
+
+	// Home's button (HomeMgr: champion_info): the tickets and the dates of this week's convention, or
+	// while it is closed the next one's, with the ended one's result (dropped once the next opens).
 	static void ChampionHomeInfo(JsonObject p, JsonObject o)
 	{
 		JsonObject c = ChampionState(p);
-		DateTime start = SeasonStart(DateTime.Now);
+		DateTime start = SeasonStart(DateTime.Now).AddDays(ConventionOpen ? 0 : 7);
 		o["champion_info"] = new JsonObject
 		{
 			["ticket_now"] = (int)c["ticket_now"], ["ticket_date"] = (string)c["ticket_date"],
-			["start_date"] = start.ToString("yyyy-MM-dd HH:mm:ss"), ["end_date"] = start.AddDays(7).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss"),
+			["start_date"] = start.ToString("yyyy-MM-dd HH:mm:ss"), ["end_date"] = ConventionEnd(start).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss"),
 		};
-		if (c["result"] != null) o["champion_info"]["before_champion_info"] = c["result"].DeepClone();
-		c.Remove("result");
+		if (ConventionOpen) c.Remove("result");
+		else if (c["result"] != null) o["champion_info"]["before_champion_info"] = c["result"].DeepClone();
 	}
 
-	// The player's convention state, brought up to now and saved: a new week starts it afresh (tickets
-	// stay, the ended week is settled), tickets come back one per recovery period up to the maximum.
+	// The player's convention state, brought up to now and saved: an ended convention is settled once,
+	// a new week starts it afresh (tickets stay), tickets come back one per recovery period up to the maximum.
 	static JsonObject ChampionState(JsonObject p)
 	{
 		string week = SeasonStart(DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
 		JsonObject c = p["champion"]?.AsObject();
 		if (c == null)
 			p["champion"] = c = new JsonObject { ["ticket_now"] = TicketMax, ["ticket_date"] = Now(), ["battle_seq"] = 0 };
+		if (c["start"] != null && (bool?)c["settled"] != true && c["matches"].AsArray().Count > 0 && DateTime.Now >= ConventionEnd(DateTime.Parse((string)c["start"])))
+		{
+			SettleChampion(p, c);
+			c["settled"] = true;
+		}
 		if ((string)c["start"] != week)
 		{
-			if (c["start"] != null && c["matches"].AsArray().Count > 0) SettleChampion(p, c);
 			c["start"] = week;
+			c["settled"] = false;
 			c["matches"] = new JsonArray();
 			c["win"] = 0;
 			c["lose"] = 0;
@@ -199,8 +212,8 @@ static partial class Server
 		return c;
 	}
 
-	// An ended week's result: the rank by total among the stand-in's teams and the players of that
-	// week, its rewards to the present box, and the result Home shows once (before_champion_info).
+	// An ended convention's result: the rank by total among the stand-in's teams and the players of that
+	// week, its rewards to the present box, and the result Home shows (before_champion_info).
 	static void SettleChampion(JsonObject p, JsonObject c)
 	{
 		int total = Best(c).Sum();
@@ -217,10 +230,10 @@ static partial class Server
 		c["result"] = new JsonObject { ["name"] = name, ["rank"] = rank + "位", ["total_point"] = total.ToString("N0") + "Pt", ["reward_list_array"] = got };
 	}
 
-	// The convention the request names (champion_id) must be this one.
+	// The convention the request names (champion_id) must be this one, and open.
 	static JsonObject OpenChampion(JsonObject p, Req req)
 	{
-		if (req.Int("champion_id") != ChampionId) throw new ApiError(4, "大会は終了しました。");
+		if (req.Int("champion_id") != ChampionId || !ConventionOpen) throw new ApiError(4, "大会は終了しました。");
 		return ChampionState(p);
 	}
 

@@ -95,6 +95,39 @@ static partial class Server
 		return list;
 	}
 
+	// Home's part of the running events (home/info): each one's banner (opening the event in the
+	// practice scene, nextSceneId 4) with a pickup_priority by their order, so that it pops up after
+	// the login bonus; its opening pop-up (event_op) until the player's first Home of that event; and
+	// with the setting GAME_SERVER_NEW_YEAR=1 the first event as a New Year event: players are in two
+	// teams by user ID (odd 1, even 2), each team's points the sum of its players' event points.
+	static void EventHomeInfo(JsonObject p, JsonObject o)
+	{
+		JsonArray banners = o["banner_List"].AsArray();
+		JsonObject seen = StateObj(p, "event_op_seen");
+		foreach (JsonObject e in RunningEvents())
+		{
+			int id = (int)e["event_id"];
+			banners.Add(new JsonObject
+			{
+				["id"] = 100 + id, ["text"] = (string)e["training_list"][0]["training_name"] + "開催中！", ["nextSceneId"] = 4, ["eventId"] = id, ["gasha_id"] = 0,
+				["startDate"] = Day(-1), ["endDate"] = Day(7), ["pickup_priority"] = banners.Count,
+			});
+			if (seen[id.ToString()] != null || o.ContainsKey("event_op")) continue;
+			o["event_op"] = new JsonObject { ["texture_id_list"] = id.ToString(), ["open_scene_id"] = 4, ["open_event_id"] = id };
+			seen[id.ToString()] = Now();
+		}
+		JsonObject first = RunningEvents().FirstOrDefault();
+		if (first == null || Environment.GetEnvironmentVariable("GAME_SERVER_NEW_YEAR") != "1") return;
+		int newYear = (int)first["event_id"];
+		int[] points = new int[2];
+		foreach (JsonObject x in Players.Values) points[((int)x["user"]["user_id"] + 1) % 2] += EventPoint(x, newYear);
+		o["new_year_event_data"] = new JsonObject
+		{
+			["start_date"] = Day(-1), ["end_date"] = Day(7), ["new_year_event_id"] = newYear, ["partition_id"] = 2 - (int)p["user"]["user_id"] % 2,
+			["matching_data"] = new JsonArray(new JsonObject { ["total_pt1"] = points[0], ["total_pt2"] = points[1] }),
+		};
+	}
+
 	static int FeverCount(JsonObject p, int eventId)
 	{
 		int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_EVENT_FEVER"), out int start);

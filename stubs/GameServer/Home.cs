@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the Home scene's calls (home/info with the daily login bonus,
-// home/announceviewcount; league/joininfo is in League.cs) and the header's (header/header, header/checkrecover).
+// Stand-in for the game's server: the Home scene's calls (home/info with the daily login bonus and
+// the running events' banners, home/announceviewcount; league/joininfo is in League.cs) and the header's (header/header, header/checkrecover).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -11,7 +11,7 @@ static partial class Server
 		Api["header/header"] = req =>
 		{
 			JsonObject p = req.Player;
-			return new JsonObject { ["now_date"] = Now(), ["present_count"] = Presents(p).Count, ["mission_clear_count"] = ClearedMissions(p).Count(), ["friend_app_count"] = 0 };
+			return new JsonObject { ["now_date"] = Now(), ["present_count"] = Presents(p).Count, ["mission_clear_count"] = ClearedMissions(p).Count(), ["friend_app_count"] = List(p, "friend_requests").Count };
 		};
 		Api["header/checkrecover"] = req =>
 		{
@@ -29,6 +29,7 @@ static partial class Server
 			o["guild_id"] = GuildId(p);
 			RaidHomeInfo(p, o);
 			ChampionHomeInfo(p, o);
+			EventHomeInfo(p, o);
 			o["guild_limitter"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_GUILD_LIMITTER") ?? "0");
 			o["login_bonus_list"] = LoginBonus(p);
 			o["present_count"] = Presents(p).Count;

@@ -4,7 +4,8 @@
 // each player's state (one JSON file per player in the data folder).
 // Settings: --port N / GAME_SERVER_PORT, --data DIR / GAME_SERVER_DATA,
 // GAME_SERVER_TUTORIAL_CLEARED=1 (new players start with the tutorial cleared),
-// GAME_SERVICE_STATE (prelogin game_ending_state), GAME_SERVICE_MESSAGE (prelogin last_message),
+// GAME_SERVICE_STATE (prelogin game_ending_state), GAME_SERVICE_MESSAGE (prelogin last_message; the
+// login's important announcement with state 3),
 // GAME_SERVER_APP_VERSION (the current app version; an older app is sent to the store),
 // GAME_SERVER_FILE_VERSION (the asset lists' FileVersion; above an install's stored one, login downloads).
 using System;

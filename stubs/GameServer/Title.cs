@@ -275,8 +275,10 @@ static partial class Server
 		u["total_param"] = (int)team["total_power"];
 		u["memory_now"] = p["memories"].AsArray().Count;
 		u["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
-		u["important_announce_title"] = "";
-		u["important_announce_message"] = "";
+		// The important announcement (state 3, ON_IMPORTANT_ANNOUNCE) shows the service message.
+		bool important = (int)u["game_ending_state"] == 3;
+		u["important_announce_title"] = important ? "重要なお知らせ" : "";
+		u["important_announce_message"] = important ? Environment.GetEnvironmentVariable("GAME_SERVICE_MESSAGE") ?? "重要なお知らせがあります。" : "";
 		u["tutorial_result"] = new JsonObject { ["error_info"] = new JsonObject { ["error_type"] = 0, ["message"] = "" }, ["data"] = p["tutorial"].DeepClone() };
 		u["memory_list_result"] = MemoryList(p);
 		u["deck_list_result"] = deck;
