@@ -40,7 +40,7 @@ public class SocialTests
 			+ "tap FriendMgr/FriendListBtn FriendMgr.tapBtn\nwait 60\ntap FriendMgr/AllGreeting FriendMgr.tapFriendIcon\nwait 30\n"
 			+ $"tap {F}/FriendList/Scroll View/Grid/1/List/GreetingBtn\nwait 30\ntree\n"
 			+ $"tap {F}/FriendList/Scroll View/Grid/1/List/ReleaseBtn\nwait 30\ntap {F}/FriendList/Window/ConfWindow/OKBtn FriendList.friendReleaseWeb\nwait 30\ntree");
-		Assert.Contains("FriendBtn [tap]\n  CountBalloon\n    CountLabel \"1\"", a);
+		Assert.Contains("FriendBtn\n  CountBalloon\n    CountLabel \"1\"", a);
 		Assert.Contains("CountLabel \"[FEF905]承認待ち[-] 1/30\"", a);
 		Assert.Contains("ExplanatoryLabelApp \"プレイヤーさんとフレンドになりました。\"", a);
 		Assert.Contains("FriendValueLabel \"[FEF905]フレンド[-] 1/30\"", a);
