@@ -20,30 +20,30 @@ public class TutorialTests
 	public void NewPlayerChoosesSchoolNameAndDrawThenResumesAtMemoryList()
 	{
 		var run = new GameRun();
-		const string serif = "HomeTutorial(Clone)/TutorialSerif2(Clone)", practice = "TrainingTutorial(Clone)/TutorialSerif(Clone)";
-		const string match = "BattleStepTutorial(Clone)/TutorialSerif(Clone)", achieve = "UI Root/objTraining/Training/ResultEvent/AchievementWindow/";
+		const string serif = "HomeTutorial/TutorialSerif2(Clone)", practice = "TrainingTutorial/TutorialSerif(Clone)";
+		const string match = "BattleStepTutorial/TutorialSerif(Clone)", achieve = "UI Root/objTraining/Training/ResultEvent/AchievementWindow/";
 		const string log = "BattleMgr/rallyAction/SelectLog(Clone)/", court = "UI Root/BattleObjectNGUI/CourtPanel/TouchActionObject/";
 		// Consent, the manager's lines, the school choice (NEKOMA), the captain's lines, then the footer's practice button and its tutorial.
 		string output = run.Run(Start.Replace("wait 400\n", "wait 300\ntap UI Root/RuleConfPopUp(Clone)/RuleOKBtn TitleMgr.tapBtn\nwait 300\n")
 			+ Taps(serif, 3, 20) + "tree\n"
-			+ "tap HomeTutorial(Clone)/SchoolButtons(Clone)/SchoolBtnNekoma SchoolButtons.tapSchoolButton\nwait 5\n"
-			+ "tap HomeTutorial(Clone)/SchoolButtons(Clone)/m_ConfirmWindow/OkBtn SchoolButtons.tapSelectOk\nwait 30\n"
+			+ "tap HomeTutorial/SchoolButtons(Clone)/SchoolBtnNekoma SchoolButtons.tapSchoolButton\nwait 5\n"
+			+ "tap HomeTutorial/SchoolButtons(Clone)/m_ConfirmWindow/OkBtn SchoolButtons.tapSelectOk\nwait 30\n"
 			+ Taps(serif, 4, 25) + "tap UI Root/Footer/TrainingBtn\nwait 400\n"
 			+ Taps(practice, 3, 20) + "wait 75\nkey Mouse0\nwait 600\ntree\n"
 			// The gauge's marker reaches the centre and a touch stops it there (great); the norm's window and its button, the
 			// pictures, the match menu's helper and the start button into the match; its lines, the high touch (cheer).
 			+ "key Mouse0\nwait 900\n" + Taps(practice, 2, 20) + "tree " + achieve + "Window\ntap " + achieve + "Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
-			+ "tap " + achieve + "NextTrainingBtn TrainingMgr.tapBtn\nwait 200\ntap TrainingTutorial(Clone)/PictureScroll_Training(Clone)/m_LastPictureEvent\nwait 30\n"
+			+ "tap " + achieve + "NextTrainingBtn TrainingMgr.tapBtn\nwait 200\ntap TrainingTutorial/PictureScroll_Training(Clone)/m_LastPictureEvent\nwait 30\n"
 			+ Taps(practice, 2, 30) + "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon0\nwait 60\n"
 			+ "tap UI Root/BattlePreparation(Clone)/BattleStartBtn\nwait 600\n" + Taps(match, 1, 300) + Taps(match, 1, 30)
-			+ "tap BattleMgr/CheerBtn BattleMgr.tapBtn\nwait 300\ntree BattleStepTutorial(Clone)\n" + Taps(match, 1, 60) + Taps(match, 1, 200)
-			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle1(Clone)/m_LastPictureEvent\nwait 200\n" + Taps(match, 1, 30)
+			+ "tap BattleMgr/CheerBtn BattleMgr.tapBtn\nwait 300\ntree BattleStepTutorial\n" + Taps(match, 1, 60) + Taps(match, 1, 200)
+			+ "tap BattleStepTutorial/PictureScroll_Battle1(Clone)/m_LastPictureEvent\nwait 200\n" + Taps(match, 1, 30)
 			// The second picture, the receive and the toss as they are, the spike's skill, the enemy court and the gauge; the
 			// rally's end, its result and the third picture, back to HomeTutorial's name entry.
-			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle2(Clone)/m_LastPictureEvent\nwait 30\ntap " + log + "normalBtn\nwait 30\n" + Taps(match, 1, 30)
+			+ "tap BattleStepTutorial/PictureScroll_Battle2(Clone)/m_LastPictureEvent\nwait 30\ntap " + log + "normalBtn\nwait 30\n" + Taps(match, 1, 30)
 			+ "tap " + log + "normalBtn\nwait 30\ntap " + log + "skillBtn\nwait 30\n" + Taps(match, 1, 30) + "touch " + court + "MiniGameDragDropTarget(Clone)\nwait 250\n"
 			+ Taps(match, 1, 60) + "touch " + court + "MiniGameBarGauge(Clone)(Clone)/gaugeGreatCollide\nwait 1000\ntree UI Root/BattleObjectNGUI/ResultWindow(Clone)/BattleEnd\n"
-			+ "tap BattleStepTutorial(Clone)/PictureScroll_Battle3(Clone)/m_LastPictureEvent\nwait 400\n" + Taps(serif, 2, 20) + "tree HomeTutorial(Clone)");
+			+ "tap BattleStepTutorial/PictureScroll_Battle3(Clone)/m_LastPictureEvent\nwait 400\n" + Taps(serif, 2, 20) + "tree HomeTutorial");
 		Assert.Contains("SerifLabel \"まずはあなたの出身校を選んでね。\"", output);
 		// The practice: its lines, the action button's gauge stopped by a touch, then the gauge's explanation.
 		Assert.Contains("SerifLabel \"時間が過ぎるとゲージが動くわ。\"", output);
@@ -65,11 +65,11 @@ public class TutorialTests
 
 		// After the practice and the match (CHECK_NAME): a name too long gives the server's message, a good one is kept,
 		// then the free first draw, its animation and the memory's detail, back to HomeTutorial (PRE_MEMORYLIST).
-		const string input = "HomeTutorial(Clone)/TutorialNameInput(Clone)/";
+		const string input = "HomeTutorial/TutorialNameInput(Clone)/";
 		output = run.Run(Start + Taps(serif, 2, 20)
 			+ "type " + input + "m_NameInput あいうえおかきくけこ\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\ntree\n"
 			+ "type " + input + "m_NameInput 日向\ntap " + input + "m_OkButton TutorialNameInput.onOkTap\nwait 20\n"
-			+ "tap HomeTutorial(Clone)/TutorialNameInputConfirm(Clone)/OkBtn TutorialNameInputConfirm.TapOk\nwait 20\n"
+			+ "tap HomeTutorial/TutorialNameInputConfirm(Clone)/OkBtn TutorialNameInputConfirm.TapOk\nwait 20\n"
 			+ Taps(serif, 1, 300) + "tap UI Root/Gasha_Start(Clone)/1/Dammy/Tap\nwait 100\n"
 			+ "tap UI Root/Detail/Buttons/DetailBackBtn GashaAnimationMgr.tapBtn\nwait 300\ntree");
 		Assert.Contains("m_MsgLabel \"名前は8文字以内で入力してください。\"", output);
@@ -84,14 +84,14 @@ public class TutorialTests
 		// A second start resumes at CHECK_PREMEMORYLIST: the team menu's memory list, a memory, the pictures, the member list,
 		// the character of the best memory (北三郎 003), its main slot's memory equipped, the team organization's auto lineup,
 		// its last lines, then the clear, BlackTitle and Home.
-		const string detail = "CharacterDetailTutorial(Clone)/TutorialSerif(Clone)", team = "TeamOrganizeTutorial(Clone)/TutorialSerif(Clone)";
+		const string detail = "CharacterDetailTutorial/TutorialSerif(Clone)", team = "TeamOrganizeTutorial/TutorialSerif(Clone)";
 		const string slot = "UI Root/CharacterDetailWindow/MemoryTabWindow/Scroll View/Grid/CharacterEquipmentIcon(Clone)/MAIN", organize = "UI Root/OrganizeObject/NormalWindow/Btns/";
 		output = run.Run(Start + Taps(serif, 2, 20) + "tap UI Root/Footer/TeamBtn\nwait 20\ntap UI Root/Footer/TeamMenu/MemoryListBtn\nwait 300\n"
-			+ Taps("MemoryListTutorial(Clone)/TutorialSerif(Clone)", 2, 20)
+			+ Taps("MemoryListTutorial/TutorialSerif(Clone)", 2, 20)
 			+ "tap MemoryListMgr/memoryListGrid/MemoryListIcon(Clone)\nwait 30\nkey Mouse0\nwait 30\n"
-			+ "tap MemoryListTutorial(Clone)/PictureScroll_Team1(Clone)/m_LastPictureEvent\nwait 30\n"
-			+ "tap UI Root/Footer/TeamMenu/MemberListBtn\nwait 300\n" + Taps("CharacterListTutorial(Clone)/TutorialSerif(Clone)", 2, 20)
-			+ "tree CharacterListTutorial(Clone)/TutorialSerif(Clone)\ntap CharacterListMgr/listGrid/003\nwait 150\n" + Taps(detail, 1, 20)
+			+ "tap MemoryListTutorial/PictureScroll_Team1(Clone)/m_LastPictureEvent\nwait 30\n"
+			+ "tap UI Root/Footer/TeamMenu/MemberListBtn\nwait 300\n" + Taps("CharacterListTutorial/TutorialSerif(Clone)", 2, 20)
+			+ "tree CharacterListTutorial/TutorialSerif(Clone)\ntap CharacterListMgr/listGrid/003\nwait 150\n" + Taps(detail, 1, 20)
 			+ "tap " + slot + " CharacterDetailMgr.tapBtn\nwait 20\ntap UI Root/MemorySelect/MemorySelectWindow/ScrollView/Grid/MemoryIcon0\nwait 20\n"
 			+ "tap CharacterDetailMgr/memoryConfWindow/OKbutton\nwait 30\ntree " + detail + "\n" + Taps(detail, 1, 20)
 			+ "tap UI Root/Footer/TeamMenu/TeamOrganizeBtn\nwait 200\n" + Taps(team, 1, 20) + "tap " + organize + "AutoBtn TeamOrganizeMgr.tapBtn\nwait 20\n"

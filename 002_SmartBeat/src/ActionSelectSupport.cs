@@ -36,7 +36,7 @@ public class ActionSelectSupport : MonoBehaviour
 	{
 		// サポートキャラListを取得
 		GameObject charaListObj = gameObject.transform.FindChild( "CharaList" ).gameObject;
-		for( int i = 0; i <= BattleDef.StandCharaPosType.SUPPORT3 - BattleDef.StandCharaPosType.SUPPORT1; ++i )
+		for( int i = 0; i < charaListObj.transform.childCount; ++i )
 		{
 			SelectSupportChara tmpChara = charaListObj.transform.GetChild( i ).GetComponent<SelectSupportChara>();
 			supportCharaList.Add( tmpChara );

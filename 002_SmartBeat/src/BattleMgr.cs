@@ -170,8 +170,6 @@ public class BattleMgr : SceneMgr {
 	protected override void Start(){
 
 		base.Start ();
-		// シーンに置かれたチュートリアル
-		if (!TutorialMgr.Instance.isCleared()) Instantiate(Resources.Load<BattleStepTutorial>("Prefab/Tutorial/BattleStepTutorial")).m_SceneMgr = this;
 
 		changeBattlePhase (BattleDef.Phase.START);
 

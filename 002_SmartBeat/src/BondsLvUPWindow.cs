@@ -51,7 +51,6 @@ public class BondsLvUPWindow : EventWindow  {
 		base.Awake();
 		// Every tweener on skillTweenFirstObj is driven together; only the TweenScale among them
 		// decides when the second skill panel starts.
-		skillTweenFirstObj.GetComponent<TweenScale>();	// 開始の合図になる拡大Tween(プレハブにあるもの)
 		skillTweenFirst = skillTweenFirstObj.GetComponents<UITweener>();
 		TweenScale ts = null;
 		for(int i = 0; i < skillTweenFirst.Length; ++i)

@@ -64,8 +64,7 @@ public class ChangeDeviceDef
 	/// <summary>
 	/// Entry 0 is for USER_ID and entry 1 is for CODE, following InputType order.
 	/// </summary>
-	public static int[] INPUT_TYPE_LIMIT = { SurfDef.PLAYER_ID_LENGTH, CHANGE_CODE_LENGTH };
-	public const int CHANGE_CODE_LENGTH = 8;	// 機種変更コードの最大文字数
+	public static int[] INPUT_TYPE_LIMIT = { (int)CommonDefine.StringFormat.USER_ID, (int)CommonDefine.StringFormat.CHANGE_CORD };
 	// 内容(文章)
 	public static string[] CODE_BTN_NAME = {
 		"機種変更コードの入力", // USER_ID

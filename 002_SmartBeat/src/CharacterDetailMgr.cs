@@ -40,8 +40,6 @@ public class CharacterDetailMgr : SceneMgr {
 
     protected override void Start(){
 		base.Start();
-		// シーンに置かれたチュートリアル
-		if (!TutorialMgr.Instance.isCleared()) Instantiate(Resources.Load<CharacterDetailTutorial>("Prefab/Tutorial/CharacterDetailTutorial")).m_SceneMgr = this;
 		openCircleLoading( 0.502f );
 		header.setBackKey( backKey, CharacterDetailDef.CHARACTERDETAIL_TITLE_TXT[(int)sceneType] );
 		header.setExplanatory( CharacterDetailDef.CHARACTERDETAIL_EXPLANATORY_TXT[(int)sceneType] );

@@ -32,13 +32,6 @@ public class CharacterListMgr : SceneMgr {
 	protected override void Start ()
 	{
 		base.Start();
-		// シーンに置かれたチュートリアル
-		if (!TutorialMgr.Instance.isCleared())
-		{
-			CharacterListTutorial tutorial = Instantiate(Resources.Load<CharacterListTutorial>("Prefab/Tutorial/CharacterListTutorial"));
-			tutorial.m_SceneMgr = this;
-			tutorial.m_CharacterGrid = listGrid;
-		}
 
 		// 円ローディングを回しておく
 		openCircleLoading(0.502f);

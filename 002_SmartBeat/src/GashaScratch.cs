@@ -128,15 +128,6 @@ public class GashaScratch : MonoBehaviour
 
         gashaScratch.chibiCharaWait.createCharacter(anim_id_wait, charaID);
         
-        // ボトルは位置順：i番目のボトルはロットのi番目のスクラッチ位置
-        int bottleNo = 0;
-        foreach (int positionId in gashaData.lotList[gashaLotId][0].scratchPosList.Keys)
-        {
-            if (bottleNo < gashaScratch.bottles.Count)
-            {
-                gashaScratch.bottles[bottleNo++].rewardId = positionId;
-            }
-        }
         gashaScratch.items = items;
 
         gashaScratch.chibiChara.gameObject.transform.localScale = Vector3.zero;

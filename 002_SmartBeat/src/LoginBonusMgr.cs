@@ -857,8 +857,6 @@ public class LoginBonusMgr : MonoBehaviour
         EventDelegate myDelegate = new EventDelegate(this, _Eventfunction);
 
         bonusPopUp.GetComponent<TweenScale>().onFinished.Add(myDelegate);
-        // 出現アニメーション開始(プレハブでは有効のまま置かれている)
-        bonusPopUp.GetComponent<TweenScale>().PlayForward();
     }
 
     private void CretaeCharacterWindow(string _Eventfunction, string _SelefNext)

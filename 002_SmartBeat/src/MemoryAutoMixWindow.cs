@@ -7,7 +7,7 @@ public partial class MemoryAutoMixWindow {
 
 	//基底画像
 	[SerializeField]
-	public UITexture memoryFace;
+	public CharacterFace memoryFace;
 	//メダルオブジェクト格納用
 	public GameObject medalUpObj;
 	

@@ -293,8 +293,8 @@ public class MemoryBoard : TweenWindow
 		SceneMgr sceneBaseManager = AppMgr.getSceneBaseManager();
 		WWWForm wwwform = new WWWForm();
 		wwwform.AddField("user_board_id", this.id.ToString());
-		// The name is sent from the input field (the prefab's input shows it on boardNameLabel).
-		wwwform.AddField("board_name", this.boardNameInput.value);
+		// The name is sent from the label, not the input field.
+		wwwform.AddField("board_name", this.boardNameLabel.text);
 		sceneBaseManager.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "board/list/nameedit", new WebClient.CallBackMethod(this.webCallBackNameEdit), wwwform);
 		sceneBaseManager.openCircleLoading(0.502f);
 	}

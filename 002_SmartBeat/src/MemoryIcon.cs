@@ -522,7 +522,7 @@ public class MemoryIcon : MonoBehaviour
         memoryIcon.init(_memoryData);
         memoryIcon.frameSprite.spriteName = MemoryIconDef.FRAME_NAME            [(int)_frameType];
         memoryIcon.lightEffect.   spriteName = MemoryIconDef.FRAME_LIGHT_NAME      [(int)_frameType];
-        // Only the mix frame for horizontal cards rotates the light to fit the wide image.
+        // Only the cross frame for horizontal cards rotates the light to fit the wide image.
         if (_frameType == MemoryIconDef.FrameType.CROSS && _memoryData.direction == MemoryDef.MemoryDirection.HORIZONTAL)
         {
         	memoryIcon.lightEffect.transform.localRotation = Quaternion.Euler(MemoryIconDef.FRAME_LIGHT_ROTATION);

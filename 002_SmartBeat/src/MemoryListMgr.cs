@@ -67,8 +67,6 @@ public class MemoryListMgr : SceneMgr
 	protected override void Start ()
     {
 		base.Start ();
-		// シーンに置かれたチュートリアル
-		if (!TutorialMgr.Instance.isCleared()) Instantiate(Resources.Load<MemoryListTutorial>("Prefab/Tutorial/MemoryListTutorial")).m_SceneMgr = this;
 
 		header.setBackKey(new EventDelegate.Callback(tapReturnButton),  MemoryListDef.TITLE_NAME[(int)memoryListState]);
 		//CharacterList<InfoData作成

@@ -12,7 +12,7 @@ public class MyGrid : UnityEngine.MonoBehaviour
 	/// <summary>
 	/// Must be above zero, since it divides and takes the remainder of the cell index.
 	/// </summary>
-	public int columnLimit = 5;
+	public int columnLimit;
 	public System.Comparison<UnityEngine.Transform> customSort;
 	
 	List<UnityEngine.Transform> childTrans = new List<UnityEngine.Transform>();

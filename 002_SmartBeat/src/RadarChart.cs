@@ -132,7 +132,7 @@ public class RadarChart : MonoBehaviour {
 			this.meshList.Add(_mesh);
 
 			// マテリアルの登録
-			mesh.material	= Resources.Load<Material>(this.shaderPath);
+			mesh.material	= (Material)Resources.Load(this.shaderPath);
 		}
 	}
 }

@@ -105,8 +105,7 @@ public class RollMemory : TweenWindow
 			}
 		}
 		// When the flip-out finishes, the full content swap runs.
-		if (rollList.ContainsKey(RollStatus.HIDE))	// turnStart already lets a card without its turn tweens stand still
-			EventDelegate.Add(rollList[RollStatus.HIDE].onFinished, () => this.turnNext(0));
+		EventDelegate.Add(rollList[RollStatus.HIDE].onFinished, () => this.turnNext(0));
 
 	}
 

@@ -68,7 +68,6 @@ public class SceneMgr : MonoBehaviour {
 		circleLoadObj.transform.parent = objNGUIRootTransform;
 		circleLoadObj.transform.localScale = Vector3.one;
 		circleLoadSprite = circleLoadObj.transform.FindChild("BG").GetComponent<ABSprite>();
-		circleLoadObj.SetActive(false);
 
 		//ヘッダー
 		switch(AppMgr.nowScene)

@@ -23,8 +23,6 @@ public class ScrollFade : MonoBehaviour
 				EventDelegate.Add(outTween.onFinished, activeOff);
 			}
 		}
-		// Tweenが1つしかない時は同じものでスライドアウトする
-		if(outTween == null) outTween = inTween;
 	}
 
 	// スライドイン

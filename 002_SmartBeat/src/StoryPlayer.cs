@@ -644,7 +644,6 @@ public partial class StoryPlayer : TweenEffect {
 	/// ログテキストを表示
 	/// </summary>
 	public void showLogText() {
-		textLog.gameObject.SetActive(true);
 		EventDelegate.Add(textLog.playForward().onFinished, ()=>{
 			textLog.scrollView.ResetPosition();
 			// Jumps to the newest log entry only when the content is longer than the view.

@@ -74,8 +74,6 @@ public class TeamOrganizeMgr : SceneMgr
     { 
         radarChartEnable(-1); 
         base.Start(); 
-        // シーンに置かれたチュートリアル
-        if (!TutorialMgr.Instance.isCleared()) Instantiate(Resources.Load<TeamOrganizeTutorial>("Prefab/Tutorial/TeamOrganizeTutorial")).m_SceneMgr = this;
         organizeObject = objNGUIRoot.transform.FindChild("OrganizeObject").gameObject; 
         changeWindow = organizeObject.transform.FindChild("ChangeWindow").GetComponent<CharacterOrganizeChangeWindow>(); 
         changeWindow.InitOrganizeScene(this); 

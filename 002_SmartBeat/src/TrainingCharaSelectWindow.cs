@@ -78,7 +78,7 @@ public class TrainingCharaSelectWindow : MonoBehaviour
 		foreach(int charaID in AppMgr.trainingTeamData.charaIDList)//表示顔は全メンバーが対象
 		{
 			// Slots beyond the number of icon holders under "Member" are dropped.
-			if(memberCount >= AppMgr.trainingTeamData.charaIDList.Count)
+			if(memberCount >= iconParent.transform.childCount)
 			{
 				break;
 			}

@@ -140,8 +140,6 @@ public class TrainingMgr : SceneMgr
     protected override void Start()
     {
         base.Start();
-        // シーンに置かれたチュートリアル
-        if (!TutorialMgr.Instance.isCleared()) Instantiate(Resources.Load<TrainingTutorial>("Prefab/Tutorial/TrainingTutorial")).m_SceneMgr = this;
 
         //万が一、データが存在しない場合は取りに行かせる
         if(AppMgr.trainingDataList == null)

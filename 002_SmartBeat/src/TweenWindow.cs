@@ -74,8 +74,6 @@ public class TweenWindow : MonoBehaviour
 				longest.onFinished.Clear();
 			});
 		}
-		// 演出のないウィンドウはすぐに終わる
-		else if (onFinished != null) onFinished();
 	}
 
 	[ContextMenu("Hide")]
@@ -116,8 +114,6 @@ public class TweenWindow : MonoBehaviour
 				longest.onFinished.Clear();
 			});
 		}
-		// 演出のないウィンドウはすぐに終わる
-		else if (onFinished != null) onFinished();
 	}
 
 }

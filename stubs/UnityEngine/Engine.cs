@@ -472,12 +472,71 @@ namespace UnityEngine
 			["HomeTutorial"] = ("HomeTutorialMgr", "HomeMgr", null),
 		};
 
+		// Parts that a scene holds beside its manager, as its scene file holds them (each scene's tutorial part, which
+		// removes itself once the tutorial is cleared): the part's class and the references wired to the manager's fields
+		// (field of the part, field of the manager) beyond what the rules fill.
+		static readonly Dictionary<string, (string type, (string field, string from)[] wires)> sceneParts = new Dictionary<string, (string, (string, string)[])>
+		{
+			["Battle"] = ("BattleStepTutorial", new (string, string)[0]),
+			["CharacterDetail"] = ("CharacterDetailTutorial", new (string, string)[0]),
+			["CharacterList"] = ("CharacterListTutorial", new[] { ("m_CharacterGrid", "listGrid") }),
+			["HomeTutorial"] = ("HomeTutorial", new (string, string)[0]),
+			["MemoryList"] = ("MemoryListTutorial", new (string, string)[0]),
+			["TeamOrganize"] = ("TeamOrganizeTutorial", new (string, string)[0]),
+			["Training"] = ("TrainingTutorial", new (string, string)[0]),
+		};
+
 		// Prefab contents that the code tells apart only by their values (no rule can stand for those): the position tweens
 		// that an object held in a field (<class>.<field>) holds, each one's duration and start.
 		static readonly Dictionary<string, (float duration, Vector3 from)[]> heldTweens = new Dictionary<string, (float, Vector3)[]>
 		{
 			["TouchActionGauge.gaugeTweenObj"] = new[] { (0.2f, Vector3.zero), (0.5f, Vector3.zero), (0.5f, new Vector3(0f, -10f, 0f)) },	// a gauge's shake, SUPER and GREAT level-ups
 		};
+
+		// What an unwritten prefab holds beyond the rules where the code relies on it (a row's slots, tweens told apart by
+		// their values, a saved value, a wiring), by the class of a part (or a class it derives from): run as the part is
+		// made up or copied, once its references are filled, before it wakes.
+		static readonly Dictionary<string, Action<Component>> prefabContent = new Dictionary<string, Action<Component>>
+		{
+			["ActionSelectSupport"] = c => Children(c.go, "CharaList", 3),	// the three support slots
+			["TrainingCharaSelectWindow"] = c => Children(c.go, "Member", 9),	// the nine member slots
+			// a window's fade: played forward it shows the window, backward it hides it
+			["TweenWindow"] = c => { if (((IList)Value(c, "ShowTweens")).Count + ((IList)Value(c, "HideTweens")).Count == 0) ((IList)Value(c, "ShowTweens")).Add(HeldTween<TweenAlpha>(c.go, 0.2f, t => (t.from, t.to) = (0f, 1f))); },
+			// the card's flip: out to 90 degrees, then in from 270 to 360
+			["RollMemory"] = c => { GameObject g = (GameObject)Value(c, "memoryParent"); if (!g.components.Any(x => x is TweenRotation)) { HeldTween<TweenRotation>(g, 0.2f, t => (t.from, t.to) = (Vector3.zero, new Vector3(0f, 90f, 0f))); HeldTween<TweenRotation>(g, 0.2f, t => (t.from, t.to) = (new Vector3(0f, 270f, 0f), new Vector3(0f, 360f, 0f))); } },
+			// the slide: in from the left to its place, out from its place to the right
+			["ScrollFade"] = c => { GameObject g = FindUnder(c.go.tr, "ScrollFade", true).go; if (!g.components.Any(x => x is TweenPosition)) { HeldTween<TweenPosition>(g, 0.3f, t => (t.from, t.to) = (new Vector3(-720f, 0f, 0f), Vector3.zero)); HeldTween<TweenPosition>(g, 0.3f, t => (t.from, t.to) = (Vector3.zero, new Vector3(720f, 0f, 0f))); } },
+			// the popup's opening, saved playing
+			["LoginBonusPopUp"] = c => { if (!c.go.components.Any(x => x is TweenScale)) HeldTween<TweenScale>(c.go, 0.2f, t => (t.from, t.to) = (Vector3.zero, Vector3.one), true); },
+			// the first skill panel's zoom, whose end starts the second
+			["BondsLvUPWindow"] = c => { GameObject g = (GameObject)Value(c, "skillTweenFirstObj"); if (!g.components.Any(x => x is TweenScale)) HeldTween<TweenScale>(g, 0.3f, t => (t.from, t.to) = (Vector3.zero, Vector3.one)); },
+			// the log button first shows the log (the player's handler then plays it in)
+			["StoryPlayer"] = c => { GameObject log = ((Component)Value(c, "textLog")).go; EventDelegate.Add(FindUnder(((Component)Value(c, "textBox")).go.tr, "logButton", true).go.GetComponent<UIButton>().onClick, () => log.SetActive(true)); },
+			// the name input shows its text on the board's name label
+			["MemoryBoard"] = c => ((UIInput)Value(c, "boardNameInput")).label = (UILabel)Value(c, "boardNameLabel"),
+			["MyGrid"] = c => { if ((int)Value(c, "columnLimit") == 0) c.GetType().GetField("columnLimit").SetValue(c, 5); },	// five icons a row
+			// a card's bottles: one for each of its three scratch positions, holding that position's id (1 to 3)
+			["GashaScratch"] = c =>
+			{
+				IList bottles = (IList)Value(c, "bottles");
+				for (int i = 0; i < 3; i++)
+				{
+					if (i == bottles.Count) bottles.Add(PrefabPart(FindUnder(c.go.tr, "bottles" + i, true).go, bottles.GetType().GetGenericArguments()[0], 1));
+					bottles[i].GetType().GetField("rewardId").SetValue(bottles[i], i + 1);
+				}
+			},
+		};
+
+		static object Value(Component c, string field) => c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c);
+		static void Children(GameObject g, string row, int n) { for (int i = 0; i < n; i++) FindUnder(g.tr, row + "/" + i, true); }
+		// A tween the prefab holds on the object: still until the code plays it, or playing from the start.
+		static T HeldTween<T>(GameObject g, float duration, Action<T> ends, bool playing = false) where T : UITweener
+		{
+			var t = (T)g.AddComponent(typeof(T), false);
+			ends(t);
+			(t.duration, t.enabled) = (duration, playing);
+			return t;
+		}
 
 		static void BuildScene(string name, bool additive)
 		{
@@ -502,7 +561,15 @@ namespace UnityEngine
 			sceneManager = mgr.AddComponent(mgrType);
 			if (other.flag != null) mgrType.GetField(other.flag).SetValue(sceneManager, true);
 			Fill(sceneManager, 1);
-			GoLive(ui, mgr);
+			GameObject part = null;
+			if (sceneParts.TryGetValue(name, out var held) && FindBehaviourType(held.type) is Type partType)
+			{
+				part = new GameObject(partType.Name, true);
+				Component p = part.AddComponent(partType);
+				foreach (var (field, from) in held.wires) partType.GetField(field).SetValue(p, mgrType.GetField(from).GetValue(sceneManager));
+				Fill(p, 1);
+			}
+			GoLive(part == null ? new[] { ui, mgr } : new[] { ui, mgr, part });
 		}
 
 		static void AddByName(GameObject g, string typeName)
@@ -514,17 +581,21 @@ namespace UnityEngine
 		// ---- Resources ----
 
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		// Prefabs saved with their root inactive (shown by the code when it needs them), and assets that are no prefab.
+		static readonly HashSet<string> savedInactive = new HashSet<string> { "Prefab/Common/CircleLoading" };
+		static readonly Dictionary<string, Type> assetTypes = new Dictionary<string, Type> { ["Material/RadarChart"] = typeof(Material) };
 
 		// A template named after the path holding the component asked for and, where the last segment
 		// names a MonoBehaviour class, that one; other asset types are blank placeholders.
 		internal static Object Load(string path, Type type)
 		{
+			if (type == typeof(Object) && assetTypes.TryGetValue(path, out Type held)) type = held;
 			string last = path.Substring(path.LastIndexOf('/') + 1);
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				if (!assets.TryGetValue(path, out Object o) || o.destroyed)
 				{
-					var g = new GameObject(last, true);
+					var g = new GameObject(last, true) { selfActive = !savedInactive.Contains(path) };
 					Type named = FindBehaviourType(last);
 					// A class that loads the prefab of its own name itself is the prefab's player, not its part.
 					if (named != null && named.Name == last && !Loads(named, s => s == path)) g.AddComponent(named);
@@ -729,6 +800,8 @@ namespace UnityEngine
 					if (existing == null && added is TweenPosition path && PathRead(f)) path.across = true;
 				}
 			}
+			for (Type t = c.GetType(); t != null && t.Assembly != stubs; t = t.BaseType)
+				if (prefabContent.TryGetValue(t.Name, out Action<Component> held)) held(c);
 		}
 
 		// (A game part whose class has a kind of its own is a row of slots, below.)
