@@ -254,6 +254,7 @@ public class GashaShopTests
 			+ "tree " + Scratch + "\nkey Mouse0\nwait 200\ntap " + Scratch + "/bottles1 GashaScratch.tapBottle\nwait 150\ntree " + Scratch + "/PopUpExplantoryWindow(Clone)", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.Contains("m_ExplanatoryLabel \"[565656FF]飛翔コインを10消費します\"", o);
 		Assert.Contains("tapSelectLabel \"タップしてボトルを選択！\"", o);
+		Assert.Contains("\n  bottles2\n", o);	// the card's three positions stand each with a bottle
 		Assert.Contains("gasha/gasha/scratch 200", run.ServerLog);
 		JsonNode p = JsonNode.Parse(run.ServerPlayer());
 		Assert.Equal(40, (int)p["user"]["stone_free"]);
