@@ -473,17 +473,17 @@ namespace UnityEngine
 		};
 
 		// Parts that a scene holds beside its manager, as its scene file holds them (each scene's tutorial part, which
-		// removes itself once the tutorial is cleared): the part's class and the references wired to the manager's fields
-		// (field of the part, field of the manager) beyond what the rules fill.
-		static readonly Dictionary<string, (string type, (string field, string from)[] wires)> sceneParts = new Dictionary<string, (string, (string, string)[])>
+		// removes itself once the tutorial is cleared): the part's class and a reference of it wired to a manager's field
+		// beyond what the rules fill.
+		static readonly Dictionary<string, (string type, string field, string from)> sceneParts = new Dictionary<string, (string, string, string)>
 		{
-			["Battle"] = ("BattleStepTutorial", new (string, string)[0]),
-			["CharacterDetail"] = ("CharacterDetailTutorial", new (string, string)[0]),
-			["CharacterList"] = ("CharacterListTutorial", new[] { ("m_CharacterGrid", "listGrid") }),
-			["HomeTutorial"] = ("HomeTutorial", new (string, string)[0]),
-			["MemoryList"] = ("MemoryListTutorial", new (string, string)[0]),
-			["TeamOrganize"] = ("TeamOrganizeTutorial", new (string, string)[0]),
-			["Training"] = ("TrainingTutorial", new (string, string)[0]),
+			["Battle"] = ("BattleStepTutorial", null, null),
+			["CharacterDetail"] = ("CharacterDetailTutorial", null, null),
+			["CharacterList"] = ("CharacterListTutorial", "m_CharacterGrid", "listGrid"),
+			["HomeTutorial"] = ("HomeTutorial", null, null),
+			["MemoryList"] = ("MemoryListTutorial", null, null),
+			["TeamOrganize"] = ("TeamOrganizeTutorial", null, null),
+			["Training"] = ("TrainingTutorial", null, null),
 		};
 
 		// Prefab contents that the code tells apart only by their values (no rule can stand for those): the position tweens
@@ -566,7 +566,7 @@ namespace UnityEngine
 			{
 				part = new GameObject(partType.Name, true);
 				Component p = part.AddComponent(partType);
-				foreach (var (field, from) in held.wires) partType.GetField(field).SetValue(p, mgrType.GetField(from).GetValue(sceneManager));
+				if (held.field != null) partType.GetField(held.field).SetValue(p, mgrType.GetField(held.from).GetValue(sceneManager));
 				Fill(p, 1);
 			}
 			GoLive(part == null ? new[] { ui, mgr } : new[] { ui, mgr, part });
