@@ -147,9 +147,11 @@ public class TitleTests
 			foreach (string size in new[] { "l", "s" }) Assert.Contains("GET /assetBundlesEncrypt/Android/charamemory_" + size + "_0000" + i + " 200", run.ServerLog);
 		Assert.Contains("HomeMgr", output.Substring(output.LastIndexOf("> tree")));
 
+		// The second start (the server on another port) finds every bundle in the cache: only the manifest is fetched.
 		output = run.Run(Start + "wait 200\ntree", Cleared, "1", "GAME_SERVER_FILE_VERSION", "1");
 		Assert.DoesNotContain("DownloadConfirmWindow", output);
 		Assert.Contains("HomeMgr", output);
+		Assert.DoesNotMatch("GET /assetBundles(Encrypt)?/Android/(?!Android )", run.ServerLog);
 	}
 
 	// A registered player copies the ID, clears the cache (the next login downloads again) and quits with the back key.

@@ -4,7 +4,8 @@
 // "AssetBundleManifest" whose bytes are UTF-8 JSON:
 //   {"<bundle name>": {"hash": "<32 hex digits>", "dependencies": ["<bundle name>", ...]}, ...}
 // (bundle names with a '.' are variants). Caching keeps downloaded bundles under
-// <persistentDataPath>/AssetBundleCache: one file per URL and versions.json {"<url>": "<version>"}.
+// <persistentDataPath>/AssetBundleCache, keyed as Unity keys them by the bundle's name (the URL's file name,
+// so another host or port finds the same entry): one file per name and versions.json {"<name>": "<version>"}.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -173,9 +174,16 @@ namespace UnityEngine
 		static string Folder { get { return Path.Combine(Application.persistentDataPath, "AssetBundleCache"); } }
 		static string IndexFile { get { return Path.Combine(Folder, "versions.json"); } }
 
-		static string DataFile(string url)
+		static string DataFile(string name)
 		{
-			return Path.Combine(Folder, Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(url))).ToLowerInvariant());
+			return Path.Combine(Folder, Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(name))).ToLowerInvariant());
+		}
+
+		/// <summary>The bundle's name: the last segment of the URL's path, without its query.</summary>
+		static string BundleName(string url)
+		{
+			string path = url.Split('?', '#')[0];
+			return path.Substring(path.LastIndexOf('/') + 1);
 		}
 
 		static Dictionary<string, string> Versions
@@ -200,9 +208,9 @@ namespace UnityEngine
 		{
 			lock (sync)
 			{
-				string v;
-				string file = DataFile(url);
-				return Versions.TryGetValue(url, out v) && v == version && File.Exists(file) ? File.ReadAllBytes(file) : null;
+				string v, name = BundleName(url);
+				string file = DataFile(name);
+				return Versions.TryGetValue(name, out v) && v == version && File.Exists(file) ? File.ReadAllBytes(file) : null;
 			}
 		}
 
@@ -212,8 +220,8 @@ namespace UnityEngine
 			{
 				if (spaceOccupied + data.Length > maximumAvailableDiskSpace) return;
 				Directory.CreateDirectory(Folder);
-				File.WriteAllBytes(DataFile(url), data);
-				Versions[url] = version;
+				File.WriteAllBytes(DataFile(BundleName(url)), data);
+				Versions[BundleName(url)] = version;
 				File.WriteAllText(IndexFile, JsonSerializer.Serialize(Versions));
 			}
 		}
