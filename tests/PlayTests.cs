@@ -15,19 +15,23 @@ public class PlayTests
 	const string Serif = "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 10\n";
 
 	// J28: the menu's practice runs the touch gauge; a touch at the frame its sweeping marker crosses
-	// the centre (the great zone; a frame later is a miss) stops it there, the server counts that result (exp,
-	// progress to the norm, AP), the court shows the AP and progress, and the cleared norm opens the
-	// next menu. Without members the game's message shows; with too little AP the recovery window.
+	// the centre (the great zone) stops it there, the server counts that result (exp, progress to the norm,
+	// AP), the court shows the AP and progress, and the cleared norm opens the next menu. A member tapped
+	// is changed for another (the two swap places; the icons show their bars); a touch near the gauge's end
+	// gives a failure, one between the end and the centre a success (one and two thirds of the norm).
+	// Without members the game's message shows; with too little AP the recovery window.
 	[Fact]
 	public void PracticeSendsTheStoppedGaugeAndShowsItsResult()
 	{
+		const string Achieved = "UI Root/objTraining/Training/ResultEvent/AchievementWindow/", Select = "UI Root/objTraining/Training/CharacterSelectWindow/";
+		const string Next = "tap " + Achieved + "Window/BG TrainingProgressComplete.tapFirst\nwait 30\ntap " + Achieved + "NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n";
 		var run = new GameRun();
 		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 73\nkey Mouse0\nwait 900\n"
-			+ "tree UI Root/objTraining/Training/ResultEvent/AchievementWindow\n"
-			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
-			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
-			+ "tree UI Root/objTraining/Training/CharacterSelectWindow\ntree UI Root/objTraining/FieldWindow\n"
-			+ Menu + "tap UI Root/objTraining/Training/CharacterSelectWindow/releaseBtn TrainingCharaSelectWindow.allReleaseConf\nwait 20\n"
+			+ "tree " + Achieved + "\n" + Next + "tree " + Select + "\ntree UI Root/objTraining/FieldWindow\n"
+			+ Menu + "tap " + Select + "Member/0/0\nwait 30\ntap " + Select + "Change/ChangeWindow/Scroll View/Grid/CharacterIcon3\nwait 30\n"
+			+ "tap " + Select + "Change/ChangeWindow/ConfirmationWindow/ConfOkBtn CharacterOrganizeChangeWindow.tapBtn\nwait 30\ntree " + Select + "Member\n"
+			+ Start + "wait 145\nkey Mouse0\nwait 900\ntree " + Select + "ProgressBar\n" + Start + "wait 83\nkey Mouse0\nwait 900\ntree " + Select + "ProgressBar\n"
+			+ Next + Menu + "tap " + Select + "releaseBtn TrainingCharaSelectWindow.allReleaseConf\nwait 20\n"
 			+ "tap UI Root/MessageBox(Clone)/Window/Buttons/Btn_OK\nwait 20\n" + Start + "wait 20\n"
 			+ "tree UI Root/objTraining/Training/ResultEvent/ExplanatoryWindow", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.Contains("training/training 200", run.ServerLog);
@@ -35,16 +39,22 @@ public class PlayTests
 		Assert.Contains("TrainingNameLabel \"練習試合\"", output);
 		Assert.Contains("APLabel \"AP 27/30\"", output);
 		Assert.Contains("ProgressUpLabel \"+100\"", output);
+		Assert.Matches(@"\n    0 \[tap\] \[sprite 004\]\n( {6,}.*\n)*? {6}ProgressBar\n", output);
+		Assert.Contains("    3 [tap] [sprite 001]", output);
+		Assert.Contains("ProgressBar\n  ProgressUpLabel \"+66\"\n", output);
+		Assert.Contains("ProgressBar\n  ProgressUpLabel \"+33\"\n", output);
 		Assert.Contains("trainingName \"練習試合\"", output);
 		Assert.Contains("ExplanatoryLabel \"練習に必要な人数のメンバーが選ばれていません。\"", output);
 		Assert.DoesNotContain("Exception", output);
 		string player = run.ServerPlayer();
-		// A great (3): 30 exp for the two members of the round, progress 3 of 3, 3 AP spent, the norm's drink given.
-		Assert.Matches("\"ap_now\":27,", player);
+		// A great (3): 30 exp for the two members of the round, progress 3 of 3, 3 AP spent, the norm's drink given;
+		// then a failure and a success (1 and 2) for the first two after the change, the norm cleared again.
+		Assert.Matches("\"ap_now\":21,", player);
 		Assert.Contains("\"training_progress\":{\"1\":3}", player);
 		Assert.Contains("\"now_training_id\":2", player);
 		Assert.Matches("\"user_chara_id\":1,\"master_chara_id\":1,\"lv\":1,\"exp\":30", player);
-		Assert.Contains("\"3\":4", player);
+		Assert.Matches("\"user_chara_id\":4,\"master_chara_id\":4,\"lv\":1,\"exp\":30", player);
+		Assert.Contains("\"3\":5", player);
 
 		string file = Directory.GetFiles(run.ServerData, "player_*.json")[0];
 		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"ap_now\":\\d+", "\"ap_now\":2"));
@@ -55,20 +65,25 @@ public class PlayTests
 	}
 
 	// J29: after the practice the menu's match opens its preparation (battle/supportlist), a helper is
-	// chosen and the game's own rally plays the set to its end; battle/result gets the set scores (a
-	// win clears the menu) and the result screen shows the stand-in's exp and rank. A second match
-	// retired from the pause menu sends battle/retire and goes back to the practice.
+	// chosen and the game's own rally plays the set to its end, played by hand (no Auto): the normal
+	// button is tapped each time the action panel shows (the frames where it shows); a rally ends in a
+	// ball in, out or on the net. battle/result gets the set scores (a win clears the menu) and the result
+	// screen shows the stand-in's exp and rank. A second match retired from the pause menu sends
+	// battle/retire and goes back to the practice.
 	[Fact]
 	public void MatchPlaysItsRallyToTheResultOrRetires()
 	{
 		const string Match = "tap UI Root/objTraining/FieldWindow/Scroll View/Grid/TrainingMenu(Clone)#2/BG\nwait 60\n"
 			+ "tap UI Root/BattlePreparation(Clone)/FriendSelect/ScrollView/BattleFriendIcon3\nwait 60\n"
 			+ "tap UI Root/BattlePreparation(Clone)/TeamSelect/FrontPanel/BattleStartBtn BattlePreparation.battleStart\n";
+		string byHand = "";
+		foreach (int wait in new[] { 296, 443, 20, 20, 723, 507, 136, 20, 20, 449, 507, 136, 20, 20 })
+			byHand += "wait " + wait + "\ntap BattleMgr/rallyAction/SelectLog(Clone)/normalBtn\n";
 		var run = new GameRun();
 		string output = run.Run(Home + Consent + Area + Menu + Serif + Start + "wait 73\nkey Mouse0\nwait 900\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
-			+ Match + "wait 700\ntap BattleMgr/AutoBtn BattleMgr.tapBtn\nwait 2300\ntree ResultWindow(Clone)/BattleEnd\n"
+			+ Match + "wait 700\n" + byHand + "wait 700\ntree ResultWindow(Clone)/BattleEnd\n"
 			+ "tap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\ntap ResultWindow(Clone)/ActionResult/Next\nwait 120\n"
 			+ "tree ResultWindow(Clone)/TeamActionResult", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.Contains("battle/supportlist 200", run.ServerLog);

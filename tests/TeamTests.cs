@@ -40,7 +40,7 @@ public class TeamTests
 			+ "tap UI Root/Header/Object/SceneTitleObj/Window/BackBtn\nwait 200", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.DoesNotContain("Exception", o);
 		Assert.Contains("TeamName [input \"烏野\"]", o);
-		Assert.Matches("Team0\\n +Member\\n +0\\n +0 \\[tap\\]( \\[sprite 002\\])?\\n +expBonusLabel \"\"\\n +PositionSprite\\n +Label \"MB\"", o);
+		Assert.Matches("Team0\\n +Member\\n +0\\n +0 \\[tap\\]( \\[sprite 002\\])?\\n +expBonusLabelHolder\\n +expBonusLabel \"\"\\n +PositionSprite\\n +Label \"MB\"", o);
 		// The leader (character 1) keeps its place; the others go by spike + serve.
 		Assert.Equal("2,1,5,6,4,3,7,0,0,0,0,0,0", Members(run));
 	}

@@ -320,7 +320,7 @@ public class BattleMgr : SceneMgr {
 		
 		//ボールの着弾Prefab
 		BattleDef.ActionResultBallPrefabType type = BattleDef.ActionResultBallPrefabType.In01;
-		while(type < BattleDef.ActionResultBallPrefabType.Out02+1)
+		while(type < BattleDef.ActionResultBallPrefabType.NULL)
 		{
 			MiniGameResult prefab  = MiniGameResult.createInstance(objNGUIRoot.transform,type);
 			prefab.gameObject.SetActive(false);

@@ -478,6 +478,13 @@ namespace UnityEngine
 		{
 			["TouchActionGauge.gaugeTweenObj"] = new[] { (0.2f, Vector3.zero), (0.5f, Vector3.zero), (0.5f, new Vector3(0f, -10f, 0f)) },	// a gauge's shake, SUPER and GREAT level-ups
 		};
+		// The widths of widgets held in fields (<class>.<field>) that a screen uses as its prefab drew them: the touch gauge's
+		// zones, which a practice never sizes (a great zone inside a wider success zone).
+		static readonly Dictionary<string, int> heldWidths = new Dictionary<string, int>
+		{
+			["TouchActionGauge.gaugeSuccessSprite"] = 300,
+			["TouchActionGauge.gaugeGreatSprite"] = 150,
+		};
 
 		static void BuildScene(string name, bool additive)
 		{
@@ -707,7 +714,8 @@ namespace UnityEngine
 					f.SetValue(c, c.go.components.FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed) ?? c.go.AddComponent(ft, true, depth + 1));
 					continue;
 				}
-				Transform child = FindUnder(c.go.tr, f.Name, true);
+				// A part whose parent the code hides or moves (field.transform.parent) stands under a holder of its own, not on its owner.
+				Transform child = FindUnder(c.go.tr, (ParentHandled(f) ? f.Name + "Holder/" : "") + f.Name, true);
 				if (heldTweens.TryGetValue(c.GetType().Name + "." + f.Name, out var tweens) && child.go.components.Count(x => x is TweenPosition) == 0)
 					foreach (var (duration, from) in tweens)
 					{
@@ -722,6 +730,7 @@ namespace UnityEngine
 					// A part made here has its own references filled before its Awake.
 					Component added = existing ?? child.go.AddComponent(ft, true, depth + 1);
 					f.SetValue(c, added);
+					if (existing == null && added is UIWidget w && heldWidths.TryGetValue(c.GetType().Name + "." + f.Name, out int width)) w.width = width;
 					// A tween a script holds is the script's to play: the prefab holds it disabled; one that the code never
 					// plays and waits for from its Awake or Start (adds to its onFinished) is the prefab's opening tween, playing.
 					if (existing == null && added is UITweener tween && !Opening(f)) tween.enabled = false;
@@ -834,6 +843,9 @@ namespace UnityEngine
 		// Fields whose gameObject or transform the code reads (a part it handles as an object of its own).
 		static readonly HashSet<(Module, int)> objectsRead = new HashSet<(Module, int)>();
 		static bool ObjectRead(FieldInfo f) => Found(objectsRead, f);
+		// Fields whose parent the code reaches (field.transform.parent, to hide or move it).
+		static readonly HashSet<(Module, int)> parentsHandled = new HashSet<(Module, int)>();
+		static bool ParentHandled(FieldInfo f) => Found(parentsHandled, f);
 		static bool Opening(FieldInfo f) => Found(tweenStarts, f) && !tweenPlays.Contains((f.Module, f.MetadataToken));
 		// Whether the scan of the field's module put the field in the set.
 		static bool Found(HashSet<(Module, int)> set, FieldInfo f)
@@ -897,6 +909,7 @@ namespace UnityEngine
 					var read = new List<(int token, Type type)>();
 					// An element read at a constant index: the field loaded two instructions back, the constant one back.
 					int rowField = 0, rowIndex = -1, step = 9;
+					bool toParent = false;
 					HashSet<int> counted = new HashSet<int>(), bounded = new HashSet<int>();
 					for (int i = 0; i < il.Length;)
 					{
@@ -914,6 +927,13 @@ namespace UnityEngine
 						}
 						if (step == 2 && read.Count > 0 && (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name is "get_gameObject" or "get_transform")
 							objectsRead.Add((module, read[^1].token));
+						// The field's parent: only its gameObject and transform read between the field and get_parent.
+						if (step >= 2 && toParent && read.Count > 0)
+						{
+							string name = op == OpCodes.Call || op == OpCodes.Callvirt ? Called(module, il, i, targs, margs)?.Name : null;
+							if (name == "get_parent") parentsHandled.Add((module, read[^1].token));
+							toParent = name is "get_gameObject" or "get_transform";
+						}
 						if (step == 2 && op.Name.StartsWith("ldc.i4"))
 							rowIndex = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op == OpCodes.Ldc_I4_M1 ? -1 : op.Value - OpCodes.Ldc_I4_0.Value;
 						// A row read at an index of a kind (an argument of an enum type) holds one element for each value of the kind.
@@ -930,7 +950,7 @@ namespace UnityEngine
 							FieldInfo r = null;
 							try { r = module.ResolveField(token, targs, margs); if (r.Module == module && ((token >> 24) == 0x0A || op == OpCodes.Ldfld)) token = r.MetadataToken; }
 							catch (Exception) { }
-							if (op == OpCodes.Ldfld) { read.Add((token, r?.FieldType)); rowField = token; rowIndex = -1; step = 1; }
+							if (op == OpCodes.Ldfld) { read.Add((token, r?.FieldType)); rowField = token; rowIndex = -1; step = 1; toParent = true; }
 							else { set.Add(BitConverter.ToInt32(il, i)); set.Add(token); if (!(m is ConstructorInfo)) fills.Add(token); }
 						}
 						// An array's entry set: the last array field loaded is the one set.
