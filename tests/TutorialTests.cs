@@ -1,8 +1,8 @@
 // J7 the first-run tutorial: a new player goes from the consent popup through HomeTutorial (school
 // choice) to the practice, its result and the first match's rally to its result and the name entry; each
 // further start resumes at the saved status: the name, the free first draw and its animation back to
-// HomeTutorial, then the memory list, the member list, a character's equipment and the team organization to
-// the clear and Home, where a further start goes straight.
+// HomeTutorial, then the memory list, the member list (its locked back button takes no tap), a character's
+// equipment and the team organization to the clear and Home, where a further start goes straight.
 using Xunit;
 
 public class TutorialTests
@@ -91,13 +91,16 @@ public class TutorialTests
 			+ "tap MemoryListMgr/memoryListGrid/MemoryListIcon(Clone)\nwait 30\nkey Mouse0\nwait 30\n"
 			+ "tap MemoryListTutorial(Clone)/PictureScroll_Team1(Clone)/m_LastPictureEvent\nwait 30\n"
 			+ "tap UI Root/Footer/TeamMenu/MemberListBtn\nwait 300\n" + Taps("CharacterListTutorial(Clone)/TutorialSerif(Clone)", 2, 20)
-			+ "tree CharacterListTutorial(Clone)/TutorialSerif(Clone)\ntap CharacterListMgr/listGrid/003\nwait 150\n" + Taps(detail, 1, 20)
+			+ "tree CharacterListTutorial(Clone)/TutorialSerif(Clone)\ntap UI Root/Header/Object/SceneTitleObj/Window/BackBtn\nwait 20\n"
+			+ "tap CharacterListMgr/listGrid/003\nwait 150\n" + Taps(detail, 1, 20)
 			+ "tap " + slot + " CharacterDetailMgr.tapBtn\nwait 20\ntap UI Root/MemorySelect/MemorySelectWindow/ScrollView/Grid/MemoryIcon0\nwait 20\n"
 			+ "tap CharacterDetailMgr/memoryConfWindow/OKbutton\nwait 30\ntree " + detail + "\n" + Taps(detail, 1, 20)
 			+ "tap UI Root/Footer/TeamMenu/TeamOrganizeBtn\nwait 200\n" + Taps(team, 1, 20) + "tap " + organize + "AutoBtn TeamOrganizeMgr.tapBtn\nwait 20\n"
 			+ "tap " + organize + "AutoTeamWindow/Window/TeamAttackBtn TeamOrganizeMgr.autoTeamOrg\nwait 20\n" + Taps(team, 2, 20)
 			+ "tree " + team + "\n" + Taps(team, 1, 400));
 		Assert.Contains("SerifLabel \"キャラクターを選んでみて。\"", output);
+		// The member list's lines lock the header: its back button's collider is off, so a tap on it does nothing.
+		Assert.Contains("tap: collider is disabled: UI Root/Header/Object/SceneTitleObj/Window/BackBtn", output);
 		Assert.Contains("SerifLabel \"メモリーを装備すると能力が上がるわ。\"", output);
 		Assert.Contains("SerifLabel \"これでチュートリアルは終わりよ。がんばってね！\"", output);
 		Assert.DoesNotContain("Exception", output);

@@ -1,7 +1,8 @@
 // Stand-in for Unity's player (the host's display and touch): a text player. It prints the Debug.Log lines
 // and runs commands from a reader: tree [<path>], tap <path> [<Class>.<method>], drag <path> <dx> <dy> [<onto path>],
 // type <path> [<Class>.<method>] <text> (a slider: <0..1>), submit <path> [<Class>.<method>], key <KeyCode>,
-// wait <frames>, leave <seconds> (the app in the background), quit. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
+// wait <frames>, leave <seconds> (the app in the background), quit. A tap on an object whose colliders are all disabled
+// does nothing, as on a phone. Paths are '/'-separated object names from a root (a bare name is looked up anywhere; Name#2 is the second of that name).
 using System;
 using System.IO;
 using System.Linq;
@@ -95,8 +96,15 @@ namespace UnityEngine
 
 		static string Escape(string s) => (s ?? "").Replace("\n", "\\n");
 
-		static bool Tappable(GameObject g) => g.components.Any(c => !c.destroyed && (c is Collider || c is Collider2D || c is UIButton
+		static bool Tappable(GameObject g) => !Locked(g) && g.components.Any(c => !c.destroyed && (c is Collider || c is Collider2D || c is UIButton
 			|| c.GetType().Name == "UIEventListener" || c.GetType().Name == "UIEventTrigger" || (c is MonoBehaviour && Engine.HasMethod(c.GetType(), "OnClick"))));
+
+		// An object whose colliders are all disabled takes no touch, as on a phone (a screen's input lock).
+		static bool Locked(GameObject g)
+		{
+			var colliders = g.components.Where(c => !c.destroyed && (c is Collider || c is Collider2D)).ToList();
+			return colliders.Count > 0 && !colliders.Any(c => c is Collider c3 ? c3.enabled : ((Collider2D)c).enabled);
+		}
 
 		/// <summary>An object by path from a root, or a bare name anywhere; null when missing (nothing is created).</summary>
 		public static GameObject Resolve(string path)
@@ -152,6 +160,7 @@ namespace UnityEngine
 				if (Resolve(args.Substring(0, slash)) is GameObject parent) { g = parent.transform.Find(args.Substring(slash + 1)).gameObject; left = ""; }
 			if (g == null || left.Length > 0) { Console.WriteLine("tap: no object " + args); return; }
 			if (!g.activeInHierarchy) { Console.WriteLine("tap: object is not active: " + args); return; }
+			if (Locked(g)) { Console.WriteLine("tap: collider is disabled: " + args); return; }
 			if (wiring != null)
 			{
 				string cls = m.Groups[2].Value, method = m.Groups[3].Value;
