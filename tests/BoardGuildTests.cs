@@ -32,7 +32,8 @@ public class BoardGuildTests
 			+ $"tap {B}/boardNameEditButton MemoryBoard.TapNameEditButton\ntype {B}/boardNameInput MemoryBoard.ChangeNameEdit 夏の 思い出\n"
 			+ $"submit {B}/boardNameInput MemoryBoard.SubmitNameEdit\nwait 30\ntree");
 		Assert.Contains("board/list/edit 200", run.ServerLog);
-		Assert.Matches("elementParent\\n      ElementMemory\\(Clone\\) \\[tap\\]", a);
+		// (An element on the board is not for editing there: its collider is off and it takes no tap.)
+		Assert.Matches("elementParent\\n      ElementMemory\\(Clone\\)\\n", a);
 		Assert.Contains("Text \"ボード名を変\\n更しました。\"", a);
 		Assert.Contains("\"name\":\"夏の思い出\"", Stored(run, "player_1.json"));
 		Assert.Contains("\"element_type\":4,\"master_memory_id\":7,\"user_memory_id\":7", Stored(run, "player_1.json"));

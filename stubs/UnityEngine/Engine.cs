@@ -843,7 +843,7 @@ namespace UnityEngine
 		// Fields whose gameObject or transform the code reads (a part it handles as an object of its own).
 		static readonly HashSet<(Module, int)> objectsRead = new HashSet<(Module, int)>();
 		static bool ObjectRead(FieldInfo f) => Found(objectsRead, f);
-		// Fields whose parent the code reaches (field.transform.parent, to hide or move it).
+		// Fields whose parent the code hides, moves or destroys (field.transform.parent).
 		static readonly HashSet<(Module, int)> parentsHandled = new HashSet<(Module, int)>();
 		static bool ParentHandled(FieldInfo f) => Found(parentsHandled, f);
 		static bool Opening(FieldInfo f) => Found(tweenStarts, f) && !tweenPlays.Contains((f.Module, f.MetadataToken));
@@ -910,6 +910,7 @@ namespace UnityEngine
 					// An element read at a constant index: the field loaded two instructions back, the constant one back.
 					int rowField = 0, rowIndex = -1, step = 9;
 					bool toParent = false;
+					int parentOf = 0;
 					HashSet<int> counted = new HashSet<int>(), bounded = new HashSet<int>();
 					for (int i = 0; i < il.Length;)
 					{
@@ -927,12 +928,18 @@ namespace UnityEngine
 						}
 						if (step == 2 && read.Count > 0 && (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name is "get_gameObject" or "get_transform")
 							objectsRead.Add((module, read[^1].token));
-						// The field's parent: only its gameObject and transform read between the field and get_parent.
-						if (step >= 2 && toParent && read.Count > 0)
+						// The field's parent (only its gameObject and transform read between the field and get_parent), hidden, moved or
+						// destroyed: the next call that reads nothing is SetActive, a position or scale set, or a destroy (not set_parent).
+						if (step >= 2 && (toParent || parentOf != 0) && read.Count > 0)
 						{
 							string name = op == OpCodes.Call || op == OpCodes.Callvirt ? Called(module, il, i, targs, margs)?.Name : null;
-							if (name == "get_parent") parentsHandled.Add((module, read[^1].token));
-							toParent = name is "get_gameObject" or "get_transform";
+							if (toParent && name == "get_parent") parentOf = read[^1].token;
+							else if (parentOf != 0 && name != null && !name.StartsWith("get_") && !name.StartsWith("op_") && name != ".ctor")
+							{
+								if (name is "SetActive" or "set_localPosition" or "set_localScale" or "set_position" or "Destroy" or "DestroyImmediate") parentsHandled.Add((module, parentOf));
+								parentOf = 0;
+							}
+							toParent = toParent && name is "get_gameObject" or "get_transform";
 						}
 						if (step == 2 && op.Name.StartsWith("ldc.i4"))
 							rowIndex = op == OpCodes.Ldc_I4_S ? (sbyte)il[i] : op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op == OpCodes.Ldc_I4_M1 ? -1 : op.Value - OpCodes.Ldc_I4_0.Value;
