@@ -929,7 +929,7 @@ namespace UnityEngine
 						if (step == 2 && read.Count > 0 && (op == OpCodes.Call || op == OpCodes.Callvirt) && Called(module, il, i, targs, margs)?.Name is "get_gameObject" or "get_transform")
 							objectsRead.Add((module, read[^1].token));
 						// The field's parent (only its gameObject and transform read between the field and get_parent), hidden, moved or
-						// destroyed: the next call that reads nothing is SetActive, a position or scale set, or a destroy (not set_parent).
+						// destroyed: the next call that is no getter, constructor or operator is SetActive, a position or scale set, or a destroy.
 						if (step >= 2 && (toParent || parentOf != 0) && read.Count > 0)
 						{
 							string name = op == OpCodes.Call || op == OpCodes.Callvirt ? Called(module, il, i, targs, margs)?.Name : null;
