@@ -55,7 +55,7 @@ public class PlayTests
 		Assert.Matches("\"user_chara_id\":1,\"master_chara_id\":1,\"lv\":1,\"exp\":30", player);
 		Assert.Matches("\"user_chara_id\":4,\"master_chara_id\":4,\"lv\":1,\"exp\":30", player);
 		Assert.Contains("\"3\":5", player);
-		Assert.Contains("\"bonds\":{\"1_2\":15}", player);
+		Assert.Contains("\"bonds\":{\"1_2\":15,", player);
 
 		// Later (the bond of 1 and 2 grown past 100 by further practice, AP spent): character 1's bonds
 		// tab shows the stored level with 2; the practice opens the recovery window.
