@@ -3,7 +3,7 @@
 // machine and the data folder, or the setting GAME_ANDROID_ID: another phone), wifi's MAC (this machine's), the phone
 // (no SIM card), wifi and clipboard services, permissions, intents, `com.cross.storage` free space (this machine's
 // disk), the local notification plugin and the billing plugin `<bundle id>/InAppBillingPlugin`, which answers
-// unpaid: it holds no store key, so it never signs a purchase that the server would grant.
+// unpaid.
 using System;
 using System.IO;
 using System.Security.Cryptography;
