@@ -168,7 +168,7 @@ public class HomeTests
 	// J9: the first login of a day (the bonus is on by default; GameRun turns it off for other tests) stamps day 1; taps show
 	// today's reward, then the next one, then close the panel; the reward is in the present box; a
 	// second login that day shows no bonus. J8: with an event on, the latest announcement follows,
-	// then (the announcement closed) the event's banner pops up.
+	// then (the announcement closed) each event's banner pops up in turn.
 	[Fact]
 	public void LoginBonusFirstLoginOfTheDayOnly()
 	{
@@ -176,9 +176,13 @@ public class HomeTests
 		const string Lb = "UI Root/LoginBonusPanel(Clone)", Tap = "tap " + Lb + "/tapPanelButton\nwait 200\n";
 		const string Serif = "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 60\n", Close = "tap UI Root/AnnounceWindow(Clone)/CloseBtn AnnounceWindow.tapBtn\nwait 60\n";
 		string output = run.Run(ToHome + "wait 100\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb + "/popUpPanel\n" + Tap + "tree " + Lb + "\n"
-			+ Serif + Serif + Close + Close + "tree UI Root/PopUpEventBanner(Clone)",
+			+ Serif + Serif + Close + Close + "tree UI Root/PopUpEventBanner(Clone)\ntap UI Root/PopUpEventBanner(Clone)/Window/CancelBtn PopUpEventBanner.closePopUp\nwait 60\n"
+			+ "tree UI Root/PopUpEventBanner(Clone)\ntap UI Root/PopUpEventBanner(Clone)/Window/Banner01/bannerButton\nwait 300\ntree TrainingMgr/eventFieldWindow",
 			"GAME_SERVER_TUTORIAL_CLEARED", "1", "GAME_SERVER_LOGIN_BONUS", "1", "GAME_SERVER_EVENTS", "1");
 		Assert.Contains("explanation \"イベント練習開催中！\"", output);
+		// Closing the first pop-up shows the second, whose banner opens its event.
+		Assert.Contains("explanation \"イベント試合開催中！\"", output);
+		Assert.Contains("trainingName \"イベント試合\"", output);
 		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("TitleLabel \"本日のボーナス\"\n    ItemIcon\n    ItemLabel \"飛翔コイン × 5\"", output);
 		Assert.Contains("TitleLabel \"次回のボーナス\"\n    ItemIcon\n    ItemLabel \"おにぎり × 1\"", output);

@@ -28,7 +28,7 @@ public class TutorialTests
 			+ Taps(serif, 3, 20) + "tree\n"
 			+ "tap HomeTutorial/SchoolButtons(Clone)/SchoolBtnNekoma SchoolButtons.tapSchoolButton\nwait 5\n"
 			+ "tap HomeTutorial/SchoolButtons(Clone)/m_ConfirmWindow/OkBtn SchoolButtons.tapSelectOk\nwait 30\n"
-			+ Taps(serif, 4, 25) + "tap UI Root/Footer/TrainingBtn\nwait 400\n"
+			+ Taps(serif, 4, 25) + "tap UI Root/Footer/Object/TrainingBtn\nwait 400\n"
 			+ Taps(practice, 3, 20) + "wait 75\nkey Mouse0\nwait 600\ntree\n"
 			// The gauge's marker reaches the centre and a touch stops it there (great); the norm's window and its button, the
 			// pictures, the match menu's helper and the start button into the match; its lines, the high touch (cheer).
@@ -87,20 +87,21 @@ public class TutorialTests
 		// its last lines, then the clear, BlackTitle and Home.
 		const string detail = "CharacterDetailTutorial/TutorialSerif(Clone)", team = "TeamOrganizeTutorial/TutorialSerif(Clone)";
 		const string slot = "UI Root/CharacterDetailWindow/MemoryTabWindow/Scroll View/Grid/CharacterEquipmentIcon(Clone)/MAIN", organize = "UI Root/OrganizeObject/NormalWindow/Btns/";
-		output = run.Run(Start + Taps(serif, 2, 20) + "tap UI Root/Footer/TeamBtn\nwait 20\ntap UI Root/Footer/TeamMenu/MemoryListBtn\nwait 300\n"
+		output = run.Run(Start + Taps(serif, 2, 20) + "tap UI Root/Footer/Object/TeamOrganizeBtn\nwait 20\ntap UI Root/Footer/TeamOrganizeMenu/MemoryListBtn\nwait 300\n"
 			+ Taps("MemoryListTutorial/TutorialSerif(Clone)", 2, 20)
 			+ "tap MemoryListMgr/memoryListGrid/MemoryListIcon(Clone)\nwait 30\nkey Mouse0\nwait 30\n"
 			+ "tap MemoryListTutorial/PictureScroll_Team1(Clone)/m_LastPictureEvent\nwait 30\n"
-			+ "tap UI Root/Footer/TeamMenu/MemberListBtn\nwait 300\n" + Taps("CharacterListTutorial/TutorialSerif(Clone)", 2, 20)
-			+ "tree CharacterListTutorial/TutorialSerif(Clone)\ntap UI Root/Header/Object/SceneTitleObj/Window/BackBtn\nwait 20\n"
+			+ "tap UI Root/Footer/TeamOrganizeMenu/MemberListBtn\nwait 300\n" + Taps("CharacterListTutorial/TutorialSerif(Clone)", 2, 20)
+			+ "tree CharacterListTutorial/TutorialSerif(Clone)\ntap UI Root/Header/Object/SceneTitleObj/Window/BackBtn\nwait 20\ntap UI Root/Footer/Object/HomeBtn\nwait 20\n"
 			+ "tap CharacterListMgr/listGrid/003\nwait 150\n" + Taps(detail, 1, 20)
 			+ "tap " + slot + " CharacterDetailMgr.tapBtn\nwait 20\ntap UI Root/MemorySelect/MemorySelectWindow/ScrollView/Grid/MemoryIcon0\nwait 20\n"
 			+ "tap CharacterDetailMgr/memoryConfWindow/OKbutton\nwait 30\ntree " + detail + "\n" + Taps(detail, 1, 20)
-			+ "tap UI Root/Footer/TeamMenu/TeamOrganizeBtn\nwait 200\n" + Taps(team, 1, 20) + "tap " + organize + "AutoBtn TeamOrganizeMgr.tapBtn\nwait 20\n"
+			+ "tap UI Root/Footer/TeamOrganizeMenu/TeamOrganizeBtn\nwait 200\n" + Taps(team, 1, 20) + "tap " + organize + "AutoBtn TeamOrganizeMgr.tapBtn\nwait 20\n"
 			+ "tap " + organize + "AutoTeamWindow/Window/TeamAttackBtn TeamOrganizeMgr.autoTeamOrg\nwait 20\n" + Taps(team, 2, 20)
 			+ "tree " + team + "\n" + Taps(team, 1, 400));
 		Assert.Contains("SerifLabel \"キャラクターを選んでみて。\"", output);
-		// The member list's lines lock the header: its back button's collider is off, so a tap on it does nothing.
+		// The member list's lines lock the header and the footer: its back button's collider is off, so a tap on it does
+		// nothing, nor does one on the footer's Home button (the tutorial goes on).
 		Assert.Contains("tap: collider is disabled: UI Root/Header/Object/SceneTitleObj/Window/BackBtn", output);
 		Assert.Contains("SerifLabel \"メモリーを装備すると能力が上がるわ。\"", output);
 		Assert.Contains("SerifLabel \"これでチュートリアルは終わりよ。がんばってね！\"", output);

@@ -80,8 +80,8 @@ public class EventDelegate
 	{
 		if (mCallback != null)
 		{
-			UnityEngine.Object owner = mCallback.Target as UnityEngine.Object;
-			if (mCallback.Target is UnityEngine.Object && owner == null) return false; // destroyed
+			// Only a destroyed target is refused: a component made with `new` (no object holds it) still runs.
+			if (mCallback.Target is UnityEngine.Object owner && owner.destroyed) return false;
 			mCallback();
 			return true;
 		}

@@ -500,6 +500,15 @@ namespace UnityEngine
 			["TouchActionGauge.gaugeGreatSprite"] = 150,
 		};
 
+		// Fields (<class>.<field>) that hold a part the prefab has elsewhere than a child named after the field: the footer's
+		// buttons, which its Awake finds under "Object/" by the names its tap handler tells apart, and its team menu.
+		static readonly Dictionary<string, string> heldPaths = new Dictionary<string, string>
+		{
+			["Footer.HomeBtn"] = "Object/HomeBtn", ["Footer.TrainingBtn"] = "Object/TrainingBtn", ["Footer.TeamBtn"] = "Object/TeamOrganizeBtn",
+			["Footer.LeagueBtn"] = "Object/LeagueBtn", ["Footer.GashaBtn"] = "Object/GashaBtn", ["Footer.ShopBtn"] = "Object/ShopBtn",
+			["Footer.GuildBtn"] = "Object/GuildBtn", ["Footer.TeamMenu"] = "TeamOrganizeMenu",
+		};
+
 		// What an unwritten prefab holds beyond the rules where the code relies on it (a row's slots, tweens told apart by
 		// their values, a saved value, a wiring), by the class of a part (or a class it derives from): run as the part is
 		// made up or copied, once its references are filled, before it wakes.
@@ -521,6 +530,8 @@ namespace UnityEngine
 			["StoryPlayer"] = c => { GameObject log = ((Component)Value(c, "textLog")).go; EventDelegate.Add(FindUnder(((Component)Value(c, "textBox")).go.tr, "logButton", true).go.GetComponent<UIButton>().onClick, () => log.SetActive(true)); },
 			// the name input shows its text on the board's name label
 			["MemoryBoard"] = c => ((UIInput)Value(c, "boardNameInput")).label = (UILabel)Value(c, "boardNameLabel"),
+			// the footer's seven buttons run its tap handler
+			["Footer"] = c => { foreach (string b in new[] { "HomeBtn", "TrainingBtn", "TeamBtn", "LeagueBtn", "GashaBtn", "ShopBtn", "GuildBtn" }) EventDelegate.Add(((UIButton)Value(c, b)).onClick, new EventDelegate((MonoBehaviour)c, "tapBtn")); },
 			["MyGrid"] = c => { if ((int)Value(c, "columnLimit") == 0) c.GetType().GetField("columnLimit").SetValue(c, 5); },	// five icons a row
 			// a card's bottles: one for each of its three scratch positions, holding that position's id (1 to 3)
 			["GashaScratch"] = c =>
@@ -785,8 +796,8 @@ namespace UnityEngine
 					f.SetValue(c, c.go.components.FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed) ?? c.go.AddComponent(ft, true, depth + 1));
 					continue;
 				}
-				// A part whose parent the code hides or moves (field.transform.parent) stands under a holder of its own, not on its owner.
-				Transform child = FindUnder(c.go.tr, (ParentHandled(f) ? f.Name + "Holder/" : "") + f.Name, true);
+				// A part the prefab holds elsewhere stands there; one whose parent the code hides or moves (field.transform.parent) stands under a holder of its own, not on its owner.
+				Transform child = FindUnder(c.go.tr, heldPaths.TryGetValue(c.GetType().Name + "." + f.Name, out string at) ? at : (ParentHandled(f) ? f.Name + "Holder/" : "") + f.Name, true);
 				if (heldTweens.TryGetValue(c.GetType().Name + "." + f.Name, out var tweens) && child.go.components.Count(x => x is TweenPosition) == 0)
 					foreach (var (duration, from) in tweens)
 					{
