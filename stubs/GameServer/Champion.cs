@@ -169,13 +169,14 @@ static partial class Server
 	static void ChampionHomeInfo(JsonObject p, JsonObject o)
 	{
 		JsonObject c = ChampionState(p);
-		DateTime start = SeasonStart(DateTime.Now).AddDays(ConventionOpen ? 0 : 7);
+		bool open = ConventionOpen;
+		DateTime start = SeasonStart(DateTime.Now).AddDays(open ? 0 : 7);
 		o["champion_info"] = new JsonObject
 		{
 			["ticket_now"] = (int)c["ticket_now"], ["ticket_date"] = (string)c["ticket_date"],
 			["start_date"] = start.ToString("yyyy-MM-dd HH:mm:ss"), ["end_date"] = ConventionEnd(start).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss"),
 		};
-		if (ConventionOpen) c.Remove("result");
+		if (open) c.Remove("result");
 		else if (c["result"] != null) o["champion_info"]["before_champion_info"] = c["result"].DeepClone();
 	}
 

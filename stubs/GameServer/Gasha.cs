@@ -14,6 +14,7 @@ static partial class Server
 {
 	const int StoneItem = 1, PointItem = 2, FreePointItem = 9999;
 	const string GashaStopText = "ただいまガシャは準備中です。\nしばらくお待ちください。";
+	static bool GashaStop => Environment.GetEnvironmentVariable("GAME_GASHA_STOP") == "1";
 
 	static void AddGasha()
 	{
@@ -34,13 +35,12 @@ static partial class Server
 		Api["gasha/gasha/getgashaflag"] = req =>
 		{
 			req.Player.ToString();
-			bool stop = Environment.GetEnvironmentVariable("GAME_GASHA_STOP") == "1";
-			return new JsonObject { ["gasha_stop_flag"] = stop ? "1" : "0", ["message_text"] = stop ? GashaStopText : "" };
+			return new JsonObject { ["gasha_stop_flag"] = GashaStop ? "1" : "0", ["message_text"] = GashaStop ? GashaStopText : "" };
 		};
 		Api["gasha/gasha"] = req =>
 		{
 			JsonObject p = req.Player;
-			if (Environment.GetEnvironmentVariable("GAME_GASHA_STOP") == "1") throw new ApiError(4, GashaStopText);
+			if (GashaStop) throw new ApiError(4, GashaStopText);
 			int gid = req.Int("gasha_id"), lotId = req.Int("gasha_lot_id"), check = req.Int("check_price");
 			JsonNode g = GashaMaster(gid);
 			JsonArray steps = g["lots"][lotId.ToString()]?.AsArray();

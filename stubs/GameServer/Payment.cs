@@ -9,12 +9,14 @@ using System.Text.Json.Nodes;
 
 static partial class Server
 {
+	static bool PaymentStop => Environment.GetEnvironmentVariable("GAME_PAYMENT_STOP") == "1";
+
 	static void AddPayment()
 	{
 		Api["Shop/chargestone/getpaymentflag"] = req =>
 		{
 			JsonObject p = req.Player;
-			bool stop = Environment.GetEnvironmentVariable("GAME_PAYMENT_STOP") == "1";
+			bool stop = PaymentStop;
 			return new JsonObject
 			{
 				["payment_stop_flag"] = stop ? "1" : "0", ["message_title"] = stop ? "購入停止中" : "",

@@ -28,8 +28,8 @@ static partial class Server
 			o["serverUrlAsset"] = "http://127.0.0.1:" + Port + "/";
 			o["now_date"] = Now();
 			o["game_ending_state"] = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVICE_STATE") ?? "0");
-			o["gasha_stop_flag"] = Environment.GetEnvironmentVariable("GAME_GASHA_STOP") == "1" ? "1" : "0";
-			o["payment_stop_flag"] = Environment.GetEnvironmentVariable("GAME_PAYMENT_STOP") == "1" ? "1" : "0";
+			o["gasha_stop_flag"] = GashaStop ? "1" : "0";
+			o["payment_stop_flag"] = PaymentStop ? "1" : "0";
 			// The app must be at least the current version (setting GAME_SERVER_APP_VERSION), else it
 			// is sent to the store and goes no further.
 			bool old = Version.Parse(req.Field("appVer")) < Version.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_APP_VERSION") ?? "0.0");

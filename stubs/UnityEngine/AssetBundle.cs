@@ -220,8 +220,9 @@ namespace UnityEngine
 			{
 				if (spaceOccupied + data.Length > maximumAvailableDiskSpace) return;
 				Directory.CreateDirectory(Folder);
-				File.WriteAllBytes(DataFile(BundleName(url)), data);
-				Versions[BundleName(url)] = version;
+				string name = BundleName(url);
+				File.WriteAllBytes(DataFile(name), data);
+				Versions[name] = version;
 				File.WriteAllText(IndexFile, JsonSerializer.Serialize(Versions));
 			}
 		}

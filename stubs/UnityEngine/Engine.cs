@@ -797,8 +797,9 @@ namespace UnityEngine
 					continue;
 				}
 				// A part the prefab holds elsewhere stands there; one whose parent the code hides or moves (field.transform.parent) stands under a holder of its own, not on its owner.
-				Transform child = FindUnder(c.go.tr, heldPaths.TryGetValue(c.GetType().Name + "." + f.Name, out string at) ? at : (ParentHandled(f) ? f.Name + "Holder/" : "") + f.Name, true);
-				if (heldTweens.TryGetValue(c.GetType().Name + "." + f.Name, out var tweens) && child.go.components.Count(x => x is TweenPosition) == 0)
+				string key = c.GetType().Name + "." + f.Name;
+				Transform child = FindUnder(c.go.tr, heldPaths.TryGetValue(key, out string at) ? at : (ParentHandled(f) ? f.Name + "Holder/" : "") + f.Name, true);
+				if (heldTweens.TryGetValue(key, out var tweens) && child.go.components.Count(x => x is TweenPosition) == 0)
 					foreach (var (duration, from) in tweens)
 					{
 						var tp = (TweenPosition)child.go.AddComponent(typeof(TweenPosition), true, depth + 1);
@@ -812,7 +813,7 @@ namespace UnityEngine
 					// A part made here has its own references filled before its Awake.
 					Component added = existing ?? child.go.AddComponent(ft, true, depth + 1);
 					f.SetValue(c, added);
-					if (existing == null && added is UIWidget w && heldWidths.TryGetValue(c.GetType().Name + "." + f.Name, out int width)) w.width = width;
+					if (existing == null && added is UIWidget w && heldWidths.TryGetValue(key, out int width)) w.width = width;
 					// A tween a script holds is the script's to play: the prefab holds it disabled; one that the code never
 					// plays and waits for from its Awake or Start (adds to its onFinished) is the prefab's opening tween, playing.
 					if (existing == null && added is UITweener tween && !Opening(f)) tween.enabled = false;
