@@ -107,6 +107,7 @@ public class ActionSelect : MonoBehaviour
 		// チーム設定
 		teamType = BattleDef.TeamType.ENEMY_TEAM;
 		selectSkill = memoryData;
+		selectAction = selectSkill.skillData.actionType;
 		addReservSupport( actionCharaData );
 	}
 
