@@ -173,7 +173,7 @@ public class ActionSelectSupport : MonoBehaviour
 		}
 
 		// デッキの持ち個数が5と仮定して、空きスロットを生成.
-		int endNumber = selectCharaData != null ? selectCharaData.memoryEquipmentCount : 5;
+		int endNumber = chara.charaData != null ? chara.charaData.memoryEquipmentCount : 5;
 		for( int i = memoryGrid.transform.childCount; i < endNumber; ++i )
 		{
 			ActionMemoryWindow memory = ActionMemoryWindow.createActionMemoryWindow( memoryGrid.transform );
