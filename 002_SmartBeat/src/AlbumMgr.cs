@@ -505,9 +505,9 @@ public class AlbumMgr : SceneMgr
 				this.dictionaryAlbum.Add(getMemory.Value.serialID,getMemory.Value);
 
 				this.newLoadMemoryDataList.Add(getMemory.Value);
-				// Dictionary.Add throws if the same master memory ID is received twice during one
-				// visit.
-				this.newMemoryLoadFlagList.Add(getMemory.Key,false);
+				// The same master memory ID may be received more than once during one visit, so the
+				// flag is reset rather than added.
+				this.newMemoryLoadFlagList[getMemory.Key] = false;
 				
 			}
 		}
