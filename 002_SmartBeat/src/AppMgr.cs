@@ -242,9 +242,9 @@ public class AppMgr : MonoBehaviour
 				// Every non-zero chara id in a team must exist in charaDataList, or the indexer
 				// throws.
 				CharaData charaData = charaDataList[charaId];
-				// The team total adds statusMemory a second time, on top of totalStatus, which
-				// already includes it.
-				teamStatus.addStatus(charaData.totalStatus);
+				// The team total adds statusCharacter and statusMemory, which together make up
+				// totalStatus.
+				teamStatus.addStatus(charaData.statusCharacter);
 				teamStatus.addStatus(charaData.statusMemory);
 			}
 			data.teamStatus = teamStatus;
