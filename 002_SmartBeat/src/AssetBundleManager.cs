@@ -92,7 +92,8 @@ public class AssetBundleManager : MonoBehaviour {
 
     /// <summary>
     /// Returns null while the bundle or any recorded dependency is missing, or when an error is
-    /// recorded for the name. In the error case, error is set.
+    /// recorded for the name. In the error case, error is set; a dependency's error returns the
+    /// bundle with error set.
     /// </summary>
     static public LoadedAssetBundle GetLoadedAssetBundle(string assetBundleName, out string error)
     {
@@ -118,7 +119,7 @@ public class AssetBundleManager : MonoBehaviour {
         // Make sure all dependencies are loaded
         foreach (var dependency in dependencies)
         {
-            if (m_DownloadingErrors.TryGetValue(assetBundleName, out error))
+            if (m_DownloadingErrors.TryGetValue(dependency, out error))
             {
                 return bundle;
             }
@@ -353,7 +354,8 @@ public class AssetBundleManager : MonoBehaviour {
     static public void UnloadAssetBundle(string assetBundleName)
     {
         UnloadAssetBundleInternal(assetBundleName);
-        UnloadDependencies(assetBundleName);
+        if (!m_LoadedAssetBundles.ContainsKey(assetBundleName))
+            UnloadDependencies(assetBundleName);
     }
 
     // Unload all assetbundles except the ignored ones.
@@ -415,8 +417,8 @@ public class AssetBundleManager : MonoBehaviour {
     static protected void UnloadAssetBundleInternal(string assetBundleName)
     {
         string error;
-        // Nothing is decremented while a dependency is missing or an error is recorded, because
-        // GetLoadedAssetBundle returns null then.
+        // Nothing is decremented while a dependency is missing or an error is recorded for the
+        // name, because GetLoadedAssetBundle returns null then.
         LoadedAssetBundle bundle = GetLoadedAssetBundle(assetBundleName, out error);
         if (bundle == null)
             return;
@@ -493,6 +495,7 @@ public class AssetBundleManager : MonoBehaviour {
                         }
                         else
                         {
+                            m_DecodingWaits.Remove(pData.Key);
                             m_LoadedAssetBundles.Add(pData.Key, new LoadedAssetBundle(download.assetBundle));
                         }
                         removeKey.Add(pData.Key);
@@ -591,6 +594,7 @@ public class AssetBundleManager : MonoBehaviour {
     static public AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, System.Type type, bool decryptFlag)
     {
         AssetBundleLoadAssetOperation operation = null;
+        assetBundleName = RemapVariantName(assetBundleName);
         LoadAssetBundle(assetBundleName, false, decryptFlag);
         operation = new AssetBundleLoadAssetOperationFull(assetBundleName, assetName, type);
         m_InProgressOperations.Add(operation);
