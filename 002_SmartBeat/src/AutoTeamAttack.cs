@@ -81,7 +81,7 @@ public class AutoTeamAttack : AutoTeam
 		charaList.Sort(Compare);
 		foreach(CharacterIcon chara in charaList)
 		{
-			if(chara.charaData.position == CharaPos.SP)
+			if(chara.charaData.position == CharaPos.SP && chara.charaData.userCharaId != teamInfo.leaderCharaID)
 			{
 				if(supportCharaList.Count < AppMgr.userData.supportUnLockCount)
 				{
@@ -119,9 +119,7 @@ public class AutoTeamAttack : AutoTeam
 		StandCharaPosType nowPos = StandCharaPosType.POSITION1;
 		foreach (CharaData character in positionCharaList)
 		{
-			// Padded empties are skipped, so court slots past the real players keep whatever IDs
-			// they already had.
-			if (character.masterCharaId == 0) continue;
+			// Padded empties are written too, so court slots past the real players are cleared.
 			// A slot held by the leader is stepped over, which can push the sixth player off the
 			// court.
 			if (teamInfo.memberIDList[positionList[((int)nowPos)]] == teamInfo.leaderCharaID)
@@ -150,8 +148,7 @@ public class AutoTeamAttack : AutoTeam
 		{
 			if(liberoChara.charaData.userCharaId != teamInfo.leaderCharaID)
 			{
-				// nowPos here is wherever the court loop stopped, not the libero slot.
-				if (teamInfo.memberIDList[nowPos] != teamInfo.leaderCharaID)
+				if (teamInfo.memberIDList[StandCharaPosType.LIBERO] != teamInfo.leaderCharaID)
 				{
 					teamInfo.memberIDList[StandCharaPosType.LIBERO] = liberoChara.charaData.userCharaId;
 				}
@@ -174,10 +171,12 @@ public class AutoTeamAttack : AutoTeam
 		nowPos = StandCharaPosType.SUPPORT1;
 		foreach(CharaData character in supportCharaList)
 		{
+			if (nowPos >= StandCharaPosType.SUPPORT1 + TeamOrganizeDef.TEAM_MAX_SUPPORT) break;
 			if(teamInfo.memberIDList[nowPos] == teamInfo.leaderCharaID)
 			{
 				nowPos++;
 			}
+			if (nowPos >= StandCharaPosType.SUPPORT1 + TeamOrganizeDef.TEAM_MAX_SUPPORT) break;
 			teamInfo.memberIDList[nowPos] = character.userCharaId;
 			nowPos++;
 		}
