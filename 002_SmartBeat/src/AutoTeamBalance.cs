@@ -143,9 +143,7 @@ public class AutoTeamBalance : AutoTeam {
 
 		useType = BattleDef.StandCharaPosType.POSITION1;
 		foreach( KeyValuePair<BattleDef.StandCharaPosType, CharaData> member in members ) {
-			// Padding entries have masterCharaId zero and are skipped, so their court slots keep
-			// their previous IDs.
-			if( member.Value.masterCharaId == 0 ) continue;
+			// Padding entries are written too, so their court slots are cleared.
 			// useType counts written court slots; if it reaches LIBERO, the overflow member goes
 			// to the first empty bench entry instead.
 			if( useType == BattleDef.StandCharaPosType.LIBERO ) {
@@ -215,9 +213,9 @@ public class AutoTeamBalance : AutoTeam {
 
 		if( liberoChara != null ) {
 			if( liberoChara.charaData.userCharaId != teamInfo.leaderCharaID ) {
-				// useType here is the slot after the last written court slot, not LIBERO, so this
-				// check reads that slot before assigning the libero.
-				if( teamInfo.memberIDList[ useType ] != teamInfo.leaderCharaID  ) {
+				// This check reads the LIBERO slot before assigning the libero, so a leader there
+				// is kept.
+				if( teamInfo.memberIDList[ BattleDef.StandCharaPosType.LIBERO ] != teamInfo.leaderCharaID  ) {
 					teamInfo.memberIDList[ BattleDef.StandCharaPosType.LIBERO ] = liberoChara.charaData.userCharaId;
 				}
 			}
@@ -237,8 +235,14 @@ public class AutoTeamBalance : AutoTeam {
 		}
 		useType = BattleDef.StandCharaPosType.SUPPORT1;
 		foreach( CharaData chara in supports ) {
+			if( teamInfo.memberIDList.ContainsKey( useType ) == false ) {
+				break;
+			}
 			if( teamInfo.memberIDList[ useType ] == teamInfo.leaderCharaID ) {
 				useType ++;
+			}
+			if( teamInfo.memberIDList.ContainsKey( useType ) == false ) {
+				break;
 			}
 			teamInfo.memberIDList[ useType ] = chara.userCharaId;
 			useType ++;
