@@ -70,7 +70,7 @@ public class AutoTeamDefense : AutoTeam {
 
 		foreach( CharacterIcon chara in charaList ) {
 
-			if( chara.charaData.position == BattleDef.CharaPos.SP ) {
+			if( chara.charaData.position == BattleDef.CharaPos.SP && chara.charaData.userCharaId != teamInfo.leaderCharaID ) {
 				if( supports.Count < AppMgr.userData.supportUnLockCount ) {
 					supports.Add( chara.charaData );
 				}
@@ -99,7 +99,6 @@ public class AutoTeamDefense : AutoTeam {
 		// ポジション(コートメンバー)の変更
 		BattleDef.StandCharaPosType useType = BattleDef.StandCharaPosType.POSITION1;
 		foreach( CharaData chara in normalCharas ) {
-			if( chara.masterCharaId == 0 ) continue;
 			// useType is an index into positionList, not a slot; a court slot held by the leader
 			// is skipped once, pushing later players one step along.
 			if( teamInfo.memberIDList[ positionList[ (int)useType ] ] == teamInfo.leaderCharaID ) {
@@ -126,9 +125,8 @@ public class AutoTeamDefense : AutoTeam {
 
 		if( liberoChara != null ) {
 			if( liberoChara.charaData.userCharaId != teamInfo.leaderCharaID ) {
-				// This reads memberIDList at the raw useType value, not positionList[useType], so
-				// the slot checked is not the one the last court loop wrote.
-				if( teamInfo.memberIDList[ useType ] != teamInfo.leaderCharaID ) {
+				// The libero slot is left as is when the leader already stands on it.
+				if( teamInfo.memberIDList[ BattleDef.StandCharaPosType.LIBERO ] != teamInfo.leaderCharaID ) {
 					teamInfo.memberIDList[ BattleDef.StandCharaPosType.LIBERO ] = liberoChara.charaData.userCharaId;
 				}
 			}
@@ -148,8 +146,14 @@ public class AutoTeamDefense : AutoTeam {
 
 		useType = BattleDef.StandCharaPosType.SUPPORT1;
 		foreach( CharaData chara in supports ) {
+			if( useType - BattleDef.StandCharaPosType.SUPPORT1 >= TeamOrganizeDef.TEAM_MAX_SUPPORT ) {
+				break;
+			}
 			if( teamInfo.memberIDList[ useType ] == teamInfo.leaderCharaID ) {
 				useType ++;
+			}
+			if( useType - BattleDef.StandCharaPosType.SUPPORT1 >= TeamOrganizeDef.TEAM_MAX_SUPPORT ) {
+				break;
 			}
 			teamInfo.memberIDList[ useType ] = chara.userCharaId;
 			useType ++;
