@@ -59,7 +59,7 @@ public class BannerList : MonoBehaviour
 			System.DateTime endDate		= System.Convert.ToDateTime(bannerJson["endDate"]);					// バナーの表示終了日.
 
 			// 現在の日時が開始日よりも過去、終了日よりも未来であれば表示しない.
-			if (beginDate > AppMgr.nowDateTime && AppMgr.nowDateTime > endDate)
+			if (beginDate > AppMgr.nowDateTime || AppMgr.nowDateTime > endDate)
 			{
 				continue;
 			}
