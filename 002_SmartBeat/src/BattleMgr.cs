@@ -2071,7 +2071,7 @@ public class BattleMgr : SceneMgr {
 			enemyTeam.npcBuff ();
 		}
 		// set終了ポイントの表示
-		if(team.nowPoint >= 24 && team.nowPoint == other.nowPoint){
+		if(team.nowPoint >= maxPoint-1 && team.nowPoint == other.nowPoint){
 			other.macthPointLabelOff ();
 			GameObject setProd = (GameObject)GameObject.Instantiate (Resources.Load ("Prefab/Battle/SetMatchProd"));
 			setProd.transform.parent = battleObjNGUI.transform;
