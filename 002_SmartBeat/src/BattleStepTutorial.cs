@@ -555,7 +555,7 @@ public class BattleStepTutorial : TutorialPlayer
             if (m_SceneMgr.result != null && m_SceneMgr.result.battleResultAction!=null)
             {
                 if(m_SceneMgr.result.battleResultAction.gameObject.activeInHierarchy)
-                    ToNext(5);
+                    ToNext(4);
             }
         });
         scenario.End.Add(() =>
