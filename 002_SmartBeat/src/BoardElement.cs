@@ -498,22 +498,23 @@ public class BoardElement : UIDragDropItem
         var element = original.GetComponent<BoardElement>();
         if (element)
         {
+            var num = selectNum;
             if(allMoveFlag)
             {
-                selectNum = int.MaxValue;
+                num = int.MaxValue;
             }
             
-            if( selectNum > element.value)
+            if( num > element.value)
             {
-                selectNum = element.value;
+                num = element.value;
             }
 
-            if(selectNum < 1)
+            if(num < 1)
             {
-                selectNum = 1;
+                num = 1;
             }
             
-            value = selectNum;
+            value = num;
             OnValidate();
             element.value -= value;
             element.OnValidate();
@@ -723,7 +724,7 @@ public class BoardElement : UIDragDropItem
                 {
                     // Otherwise the target's current live children go back to the dock to make
                     // room.
-                    foreach (Transform child in boardElement.childsParent)
+                    foreach (Transform child in ChildList(boardElement.childsParent))
                     {
                         var childElement = child.GetComponent<BoardElement>();
                         if (childElement != null)
@@ -836,7 +837,7 @@ public class BoardElement : UIDragDropItem
 
         if (childsParent != null)
         {
-            foreach (Transform child in childsParent)
+            foreach (Transform child in ChildList(childsParent))
             {
                 var childElement = child.GetComponent<BoardElement>();
                 child.transform.parent = draggingParent;
@@ -873,5 +874,15 @@ public class BoardElement : UIDragDropItem
                 return true;
         }
         return false;
+    }
+
+    private static List<Transform> ChildList(Transform parent)
+    {
+        var list = new List<Transform>();
+        foreach (Transform child in parent)
+        {
+            list.Add(child);
+        }
+        return list;
     }
 }
