@@ -84,9 +84,9 @@ public class BondsLvUPWindow : EventWindow  {
 	public void setInfo(TrainingMgr _mgr, int wasLv, int newLv, int firstID, int secondID, Skill newSkillFirst, Skill newSkillSecond)
 	{
 		AppMgr.getSceneBaseManager().objSound.PlaySE(SurfDef.SE.USE_LEVEL_UP);
-		// setInfo can run before Unity has called Awake; an unbound label is taken as the sign
-		// that setup has not happened yet.
-		if(newLvLabel == null)
+		// setInfo can run before Unity has called Awake; an unset skillTweenFirst is taken as the
+		// sign that setup has not happened yet.
+		if(skillTweenFirst == null)
 		{
 			Awake();
 		}
