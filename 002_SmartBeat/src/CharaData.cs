@@ -152,8 +152,12 @@ public class CharaData {
 		BondDataList = data.BondDataList;
 		MemoryIDList = data.MemoryIDList;
 
-		// DressMemory, statusCharacter, firstStatus, enemyMemoryDataList, memoryEquipmentCount and
-		// equipmentReleaseNeedItemList are not copied and keep their defaults.
+		DressMemory = data.DressMemory;
+		statusCharacter = data.statusCharacter;
+		memoryEquipmentCount = data.memoryEquipmentCount;
+
+		// firstStatus, enemyMemoryDataList and equipmentReleaseNeedItemList are not copied
+		// and keep their defaults.
 		position = data.position;
 
 		nowStandPos = data.nowStandPos;
