@@ -167,6 +167,14 @@ public class CharaGet : EventWindow
 
     public void tapProduction()
     {
+        if (voiceList != null)
+        {
+            // 再生途中で閉じた場合もセリフリストAssetBundleはアンロード
+            Destroy(voiceList.gameObject);
+            voiceList = null;
+            AssetBundleManager.UnloadAssetBundle(voiceAsset.bundleName);
+            Resources.UnloadUnusedAssets();
+        }
         gameObject.SetActive(false);
     }
 
