@@ -82,11 +82,11 @@ public class CharaGetProduction : MonoBehaviour {
             charaData.statusCharacter.staminaMax = Convert.ToInt32(chara["stm"]);
             charaData.statusCharacter.jump = Convert.ToInt32(chara["jmp"]);
 
-            charaData.statusCharacter.addPower = Convert.ToInt32(chara["add_jmp"]);
-            charaData.statusCharacter.addSpeed = Convert.ToInt32(chara["add_jmp"]);
-            charaData.statusCharacter.addTechnique = Convert.ToInt32(chara["add_jmp"]);
-            charaData.statusCharacter.addBrain = Convert.ToInt32(chara["add_jmp"]);
-            charaData.statusCharacter.addStaminaMax = Convert.ToInt32(chara["add_jmp"]);
+            charaData.statusCharacter.addPower = Convert.ToInt32(chara["add_pow"]);
+            charaData.statusCharacter.addSpeed = Convert.ToInt32(chara["add_spd"]);
+            charaData.statusCharacter.addTechnique = Convert.ToInt32(chara["add_tec"]);
+            charaData.statusCharacter.addBrain = Convert.ToInt32(chara["add_brn"]);
+            charaData.statusCharacter.addStaminaMax = Convert.ToInt32(chara["add_stm"]);
             charaData.statusCharacter.addJump = Convert.ToInt32(chara["add_jmp"]);
             charaData.totalStatus.expMax = Convert.ToInt32(chara["expMax"]);
             charaData.totalStatus.lv = Convert.ToInt32(chara["lv"]);
