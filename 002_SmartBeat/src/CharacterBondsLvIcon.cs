@@ -94,9 +94,10 @@ public class CharacterBondsLvIcon : MonoBehaviour {
         if (isLock) {
             return;
         }
-        // Null clears the display but keeps the previous data object, only marking it out and
-        // zeroing its user ID.
+        // Null clears the display and replaces the data with a fresh object marked out with a
+        // zero user ID.
         if (chara == null) {
+            charaData = new CharaData();
             charaData.teamClass = TeamOrganizeDef.TeamClass.OUT;
             statusLabel.text = string.Empty;
             positionLabel.text = "-";
