@@ -562,10 +562,15 @@ public class CharacterDetailMgr : SceneMgr {
 		// ignores taps while it is set.
 		equipmentReleaseAnimationFlag = true;
 		popupEquipmentRelease.closePopUp();
-		popupEquipmentRelease.icon.unlockTweenStart(()=>{
+		if( popupEquipmentRelease.icon != null ) {
+			popupEquipmentRelease.icon.unlockTweenStart(()=>{
+				charaWindow.updateEquipmentIcon( false );
+				equipmentReleaseAnimationFlag = false;
+			});
+		} else {
 			charaWindow.updateEquipmentIcon( false );
 			equipmentReleaseAnimationFlag = false;
-		});
+		}
 
 		var webform = new WWWForm();
 		webform.AddField( "user_chara_id", charaData.userCharaId );
