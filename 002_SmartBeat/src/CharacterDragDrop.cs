@@ -51,7 +51,16 @@ public class CharacterDragDrop : UIDragDropItem
 	protected override void OnPress( bool isPressed )
 	{
 		// セット時間内以外の場合は処理対象外です
-		if( BattleMgr.nowBattlePhase != BattleDef.Phase.SET_TIME && BattleMgr.nowBattlePhase != BattleDef.Phase.TIME )		{		        return;		}
+		if( BattleMgr.nowBattlePhase != BattleDef.Phase.SET_TIME && BattleMgr.nowBattlePhase != BattleDef.Phase.TIME )
+		{
+			// 離した時はドラッグ状態を解除しておく
+			if( isPressed == false && this.characterScript != null && nowDragCharaID == this.characterScript.charaData.masterCharaId )
+			{
+				isDragDrop = false;
+				nowDragCharaID = 0;
+			}
+			return;
+		}
 		// 相手チームの場合は、ドラッグ操作を行えないので処理対象外とする。
 		if( this.characterScript.team.type == BattleDef.TeamType.ENEMY_TEAM )		{		        return;		}
 		// キャラが設定されていない場合は処理対象外
