@@ -537,6 +537,8 @@ public class CharacterOrganizeChangeWindow : MonoBehaviour {
 
         foreach (CharaData charaData in AppMgr.charaDataList.Values)
         {
+            if (charaData.userCharaId == 0) continue;
+
             //表示用リストに無かったら（新規キャラ）
             if (!charaMasterIDList.Contains(charaData.masterCharaId))
             {
