@@ -3,6 +3,7 @@ using System.Collections;
 public class CharacterRotation : MonoBehaviour {
     private Coroutine myCoroutine;
     private Vector3 targetPos;
+    private bool isMoveFinished;
     public void setRotationCourse(Vector3 target, bool isCoroutineStop = false )
     {
         // During set time or time, a move already under way is cut short and snapped to its target
@@ -25,7 +26,12 @@ public class CharacterRotation : MonoBehaviour {
 
         targetPos = target;
 
-        myCoroutine = StartCoroutine(movePos(target));
+        isMoveFinished = false;
+        Coroutine started = StartCoroutine(movePos(target));
+        if (!isMoveFinished)
+        {
+            myCoroutine = started;
+        }
     }
 
     public void stopCoroutine()
@@ -71,6 +77,7 @@ public class CharacterRotation : MonoBehaviour {
         // Clearing this marks the character as idle, so setRotationCourse will accept the next
         // move in any phase.
         myCoroutine = null;
+        isMoveFinished = true;
 
         yield break;
     }
