@@ -145,9 +145,9 @@ public class ElementAtlas : BoardElement
         data.type = this.type;
         data.opType = this.opType;
         data.pos = transform.localPosition;
-        // Rotation is read from the sprite child, while Create applies saved rotation to the root;
+        // Rotation is read from the root, where Create applies saved rotation;
         // keep both consistent when changing either.
-        data.rotZ = this.sprite.transform.localRotation.eulerAngles.z;
+        data.rotZ = transform.localRotation.eulerAngles.z;
         data.scl = transform.localScale;
         data.depth = sprite.depth;
         data.num = this.value;
