@@ -236,7 +236,11 @@ public class ElementMemory : BoardElement
 		{
 			yield break;
 		}
-		MemoryLEffectAttacher temp = this.texture.gameObject.AddComponent<MemoryLEffectAttacher>();
+		MemoryLEffectAttacher temp = this.texture.gameObject.GetComponent<MemoryLEffectAttacher>();
+		if (temp == null)
+		{
+			temp = this.texture.gameObject.AddComponent<MemoryLEffectAttacher>();
+		}
 		if (temp != null)
 		{
 			temp.m_EnableEffectB = false;
