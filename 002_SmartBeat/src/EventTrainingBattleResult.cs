@@ -272,14 +272,14 @@ public class EventTrainingBattleResult : MonoBehaviour {
 		// 報酬ウィンドウを閉じる
 		if( this.rewardWindow != null ){
 
-			// By now getRewardData already points to the next step, so the panel shows the
-			// upcoming reward.
-			this.UpdateNextReward();
 			// メモリーの場合アセリリース
-			if( this.getRewardData.rewardData.rewardType == TrainingDef.RewardType.MEMORY ){
+			if( resultRewardList[ rewardCount - 1 ].rewardData.rewardType == TrainingDef.RewardType.MEMORY ){
 				AssetBundleManager.UnloadAssetBundle( this.assetData.bundleName );
 				Resources.UnloadUnusedAssets();
 			}
+			// By now getRewardData already points to the next step, so the panel shows the
+			// upcoming reward.
+			this.UpdateNextReward();
 
 			rewardWindow.closeWindow();
 
