@@ -350,6 +350,10 @@ public class EventTrainingTop : MonoBehaviour {
     /// </summary>
     private void updateNextRewardData(){
 
+        if (eventData.pointRewardList == null) {
+            return;
+        }
+
         int count = 0;
         foreach( TrainingDef.PointRewardData data in eventData.pointRewardList ) {
 
