@@ -106,9 +106,9 @@ public class ExchangeMgr : SceneMgr
 		{
 			ExchangeTab exchangeTab = Instantiate(Resources.Load<ExchangeTab>("Prefab/Exchange/" + EXCHANGE_TAB_PREFAB_NAME));
 			exchangeTab.gameObject.transform.parent = exchangeTabs.gameObject.transform;
-			// Position is Count - key - 1, so with 3 tabs key 0 sits at slot 2 and key 2 at slot
-			// 0; keys above Count - 1 give a negative slot.
-			exchangeTab.SetScaleTo1AndTabPosition(sortedDic.Count - pair.Key - 1);
+			// Position is Count - list position - 1, so with 3 tabs the first sits at slot 2 and the
+			// last at slot 0.
+			exchangeTab.SetScaleTo1AndTabPosition(sortedDic.Count - exchangeTabList.Count - 1);
 			// tab_name is indexed by TabType, so the server list must cover every type used.
 			exchangeTab.TabName = (string)tabNameList[pair.Key];
 			exchangeTab.TabIndex = pair.Key;
@@ -121,7 +121,7 @@ public class ExchangeMgr : SceneMgr
 		// With no tabs ChangeTab is skipped, as it would index an empty list.
 		if (exchangeTabList.Count > 0)
 		{
-			ChangeTab(0);
+			ChangeTab(exchangeTabList[0].TabIndex);
 		}
 
 		hideCircleLoading();
@@ -172,9 +172,9 @@ public class ExchangeMgr : SceneMgr
 
 			AppMgr.userData.itemValueList[tempExchangeData.SrcItemId] = Convert.ToInt32(resultDic["user_item_count"]);
 
-			// Looks up the tab by TabType used as a list index; First throws if the entry is not
+			// Looks up the tab whose TabIndex matches the TabType; First throws if the entry is not
 			// in that tab.
-			ExchangeItem exchangeItem = exchangeTabList[tempExchangeData.TabType].ExchangeItemList.First(a => a.ExchangeData.ExchangeId == tempExchangeData.ExchangeId);
+			ExchangeItem exchangeItem = exchangeTabList.First(t => t.TabIndex == tempExchangeData.TabType).ExchangeItemList.First(a => a.ExchangeData.ExchangeId == tempExchangeData.ExchangeId);
 			exchangeItem.ExchangeData.ExchangeCurrentNum += Convert.ToInt32(resultDic["buy_num"]);
 
 			foreach (ExchangeTab tab in exchangeTabList)
@@ -205,7 +205,7 @@ public class ExchangeMgr : SceneMgr
 	{
 		for (int i = 0; i < exchangeTabList.Count; i++)
 		{
-			if (i == tabIndex)
+			if (exchangeTabList[i].TabIndex == tabIndex)
 			{
 				exchangeTabList[i].SetActive(true);
 			}
@@ -216,7 +216,7 @@ public class ExchangeMgr : SceneMgr
 		}
 
 		// Memory icons load lazily, only for the tab being shown.
-		StartCoroutine(LoadMemoryTexture(exchangeTabList[tabIndex]));
+		StartCoroutine(LoadMemoryTexture(exchangeTabList.First(t => t.TabIndex == tabIndex)));
 	}
 
 	/// <summary>
