@@ -87,6 +87,7 @@ public class FadeMgr : MonoBehaviour
 	public void onFinishFadeIn()
 	{
 		isFading = false;
+		collide.SetActive( false );
 	}
 
 	/// <summary>
