@@ -283,7 +283,7 @@ public class FriendIcon : MonoBehaviour {
 				if(keyPoint >= 0) {
 					freeWord = freeWord.Remove(keyPoint) + FriendDef.CONTENT_ELLIPSIS;
 				}
-			} else if(wordsLength > FriendDef.FIRST_ROW_LIMIT) {
+			} else if(returnIndex > FriendDef.FIRST_ROW_LIMIT + 1 && wordsLength > FriendDef.FIRST_ROW_LIMIT) {
 				freeWord = freeWord.Insert(FriendDef.FIRST_ROW_LIMIT, "\n");
 				freeWord = freeWord.Insert(returnIndex + 1, FriendDef.CONTENT_ELLIPSIS);
 			}
