@@ -65,7 +65,7 @@ public class AlbumMgr : SceneMgr
 			SubTutorial.Play(TutorialDef.SERIF_CAT.ALBUM, this, 20);
 		}
 
-		base.exeFadeInEnd();
+		yield return StartCoroutine(base.exeFadeInEnd());
 
 		yield return 0;
 	}

@@ -24,7 +24,7 @@ public class CharacterListMgr : SceneMgr {
 	// シーンマネージャーから呼ばれる.
 	protected override IEnumerator exeFadeInEnd()
 	{		
-		base.exeFadeInEnd();
+		yield return StartCoroutine(base.exeFadeInEnd());
 		yield return 0;
 	}
 

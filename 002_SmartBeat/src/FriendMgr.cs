@@ -55,7 +55,7 @@ public class FriendMgr : SceneMgr
 		{
 			SubTutorial.Play(TutorialDef.SERIF_CAT.FRIEND, this, 20, null);
 		}
-		base.exeFadeInEnd();
+		yield return StartCoroutine(base.exeFadeInEnd());
 		yield return 0;
 	}
 

@@ -52,7 +52,7 @@ public class GashaMgr : SceneMgr
         {
             SubTutorial.Play(TutorialDef.SERIF_CAT.GASHA, this, 20, null);
         }
-        base.exeFadeInEnd();
+        yield return StartCoroutine(base.exeFadeInEnd());
         yield return 0;
     }
 

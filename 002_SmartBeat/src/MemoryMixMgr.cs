@@ -118,7 +118,7 @@ public class MemoryMixMgr : SceneMgr {
 	protected override IEnumerator exeFadeInEnd() {
 		//ツァイガルニクの教え読み込み
 		if (TutorialMgr.Instance.SetPass(TutorialDef.SUB_TUTORIAL_TYPE.MEMORYMIX)) {}
-        base.exeFadeInEnd();
+        yield return StartCoroutine(base.exeFadeInEnd());
 		yield return 0;
 	}
 

@@ -29,7 +29,7 @@ public class MissionMgr : SceneMgr {
 
     protected override IEnumerator exeFadeInEnd()
     {
-        base.exeFadeInEnd();
+        yield return StartCoroutine(base.exeFadeInEnd());
 
         if (TutorialMgr.Instance.SetPass(TutorialDef.SUB_TUTORIAL_TYPE.FRIEND_SELECT))
         {

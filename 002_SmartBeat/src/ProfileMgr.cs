@@ -61,7 +61,7 @@ public class ProfileMgr : SceneMgr {
             SubTutorial.Play(TutorialDef.SERIF_CAT.PROFILE, this, 20);
         }
 
-        base.exeFadeInEnd();
+        yield return StartCoroutine(base.exeFadeInEnd());
         yield return 0;
     }
 

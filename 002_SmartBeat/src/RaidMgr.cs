@@ -84,7 +84,7 @@ public class RaidMgr : SceneMgr{
 			AssetLoader.Instance.Download<UIAtlas>(atlasAsset.bundleName, atlasAsset.name, null);
 		}
 
-		base.exeFadeInEnd();
+		yield return StartCoroutine(base.exeFadeInEnd());
 		yield return 0;
 	}
 

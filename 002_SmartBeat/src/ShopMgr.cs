@@ -46,7 +46,7 @@ public class ShopMgr : SceneMgr
 		{
 			SubTutorial.Play( TutorialDef.SERIF_CAT.SHOP, this, 20);
 		}
-		base.exeFadeInEnd();
+		yield return StartCoroutine(base.exeFadeInEnd());
 		yield return 0;
     }
 

@@ -131,7 +131,7 @@ public class TrainingMgr : SceneMgr
 
     protected override IEnumerator exeFadeInEnd()
     {
-        base.exeFadeInEnd();
+        yield return StartCoroutine(base.exeFadeInEnd());
 
         yield return 0;
     }
