@@ -27,7 +27,7 @@ public class GashaTopPopup : TweenWindow
 
 	/// <summary>
 	/// Replaces the contents with one image block and one text block. Destroy takes effect at the
-	/// end of the frame, so old children still exist during the Reposition call here.
+	/// end of the frame, so old children are detached before the Reposition call here.
 	/// </summary>
 	public void SetData(string ImageCaption, string SpriteName, string TextCaption,string Text)
 	{
@@ -36,6 +36,7 @@ public class GashaTopPopup : TweenWindow
 		{
 			Destroy(t.gameObject);
 		}
+		table.transform.DetachChildren();
 
 		// Create
 		GashaContent.CreateImageContent(table.transform, ImageCaption, SpriteName);
