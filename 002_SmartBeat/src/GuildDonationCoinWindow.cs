@@ -64,10 +64,9 @@ public class GuildDonationCoinWindow : MonoBehaviour
 
 						// 最大値を超えるかどうか
 						if (m_UseCoinNum >= guildMgr.m_NowRankMaxExp - guildMgr.m_NowRankExp) {
-							// Caps at the experience still needed for the next rank. This check
-							// runs before the owned-coin cap, so when the cap applies the owned
-							// coins are not checked in the same tick.
-							m_UseCoinNum = guildMgr.m_NowRankMaxExp - guildMgr.m_NowRankExp;
+							// Caps at the experience still needed for the next rank, and never
+							// above the owned coins.
+							m_UseCoinNum = Math.Min(guildMgr.m_NowRankMaxExp - guildMgr.m_NowRankExp, int_now);
 							
 							// ボタンの色を変更
 							m_UseAddBtn.setBtnColorInChild (Color.gray, true);
