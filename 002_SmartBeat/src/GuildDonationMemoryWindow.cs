@@ -103,9 +103,8 @@ public class GuildDonationMemoryWindow : MonoBehaviour
 
 				// メモリーのリストに追加する
 				m_memoryDataList.Add(memoryData);
-				// Keyed by masterMemoryID; Add throws on a repeat key, so two owned copies of one
-				// master card would fail here.
-				m_DonationMemoryList.Add(memory.memoryData.masterMemoryID, memory);
+				// Keyed by userMemoryID, which is unique per owned card.
+				m_DonationMemoryList.Add(memory.memoryData.userMemoryID, memory);
 			}
 		}
 		
@@ -197,7 +196,7 @@ public class GuildDonationMemoryWindow : MonoBehaviour
 				if(memoryIcon.GetMemoryData().isEquipment)
 				{
 					// Later cards can overwrite the result; a dressed card sets DRESS, which a
-					// later equipped or rare card can replace.
+					// later equipped card can replace.
 					confirmationID = GuildDef.DonationConfirmationID.EQUIP;
 				}
 				
@@ -209,7 +208,8 @@ public class GuildDonationMemoryWindow : MonoBehaviour
 					{
 						confirmationID = GuildDef.DonationConfirmationID.EQUIP_AND_RARITY;
 					}
-					else
+					else if(confirmationID != GuildDef.DonationConfirmationID.DRESS &&
+					        confirmationID != GuildDef.DonationConfirmationID.EQUIP_AND_RARITY)
 					{
 						confirmationID = GuildDef.DonationConfirmationID.RARITY;
 					}
