@@ -104,15 +104,18 @@ public class GuildEstablishmentPanel : MonoBehaviour
 	{
 		int schoolID = int.Parse(UIButton.current.gameObject.name);
 		int index = 0;
-		// The index counts SCHOOL_COLOR_LIST entries. It matches m_SchoolBtnList only when every
-		// listed school had master data in Awake.
+		// The index counts SCHOOL_COLOR_LIST entries that have master data, matching the buttons
+		// built in Awake.
 		foreach(KeyValuePair<int, string> colorKey in GuildDef.SCHOOL_COLOR_LIST)
 		{
 			if(colorKey.Key == schoolID)
 			{
 				break;
 			}
-			index++;
+			if(AppMgr.schoolMasterDataList.ContainsKey(colorKey.Key) == true)
+			{
+				index++;
+			}
 		}
 
 		GuildOptionBtn _selectBtn = m_SchoolBtnList[index];
