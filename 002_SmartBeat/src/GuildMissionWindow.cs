@@ -172,12 +172,14 @@ public class GuildMissionWindow : MonoBehaviour {
 		// Throws if the pressed button's name is not an integer.
 		var key = int.Parse( UIButton.current.name );
 
-		string missionName = "Mission" + key.ToString();
 		// m_resultList holds the items that webCallBackPresentPopUp marks as claimed; it stays
-		// empty when no item has this name.
+		// empty when no item has this mission id.
 		m_resultList.Clear();
-		if( m_MissionList.ContainsKey( missionName ) ) {
-			m_resultList.Add( m_MissionList[ missionName ] );
+		foreach( MissionItem item in m_MissionList.Values ) {
+			if( item.getData().missionID == key ) {
+				m_resultList.Add( item );
+				break;
+			}
 		}
 
 		manager.webClient = WebClient.GetComponent();
