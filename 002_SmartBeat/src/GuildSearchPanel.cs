@@ -214,15 +214,18 @@ public class GuildSearchPanel : MonoBehaviour {
 		int type				= int.Parse(UIButton.current.gameObject.name);
 		int cnt					= 0;
 
-		// The button index is the position of the id in SCHOOL_COLOR_LIST. This matches
-		// m_schoolBtnList only while every listed school exists in the master data.
+		// The button index is the position of the id in SCHOOL_COLOR_LIST, counting only
+		// schools that exist in the master data, as init does for m_schoolBtnList.
 		foreach (KeyValuePair<int, string> res in GuildDef.SCHOOL_COLOR_LIST) 
 		{
 			if (res.Key == type)
 			{
 				break;
 			}
-			cnt++;
+			if (AppMgr.schoolMasterDataList.ContainsKey(res.Key))
+			{
+				cnt++;
+			}
 		}
 
 		GuildOptionBtn set		= m_schoolBtnList[cnt];
