@@ -360,10 +360,13 @@ public class Header : MonoBehaviour {
 		
 		Dictionary<string, object> jsonData = MiniJSON.Json.Deserialize( text ) as Dictionary<string, object>;
 
-		// The footer gasha fields are reset before parsing. A response without footer_gasha_info,
-		// or with a null value, leaves them empty and zero.
+		// The footer gasha fields are reset before parsing, except the gasha id right after the
+		// gasha animation scene. A response without footer_gasha_info, or with a null value,
+		// otherwise leaves them empty and zero.
 		Footer.eventGashaTxt = null;
-		Footer.eventGashaID = 0;
+		if( AppMgr.preScene != SurfDef.Scene.SCENE_GASHA_ANIMATION ){
+			Footer.eventGashaID = 0;
+		}
 
 		if( jsonData.ContainsKey( "footer_gasha_info" ) )
 		{
