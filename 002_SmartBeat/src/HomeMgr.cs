@@ -1238,6 +1238,7 @@ public class HomeMgr : SceneMgr {
 				//キャラが最後ならボタンを押せなくする
 				if (live2dCharaIndex == live2dCharaList.Count-1) {
 					rightChangeArrow.gameObject.SetActive(false);
+					leftChangeArrow.gameObject.SetActive(true);
 				} else {
 					rightChangeArrow.gameObject.SetActive(true);
 					leftChangeArrow.gameObject.SetActive(true);
@@ -1269,6 +1270,7 @@ public class HomeMgr : SceneMgr {
 				//キャラが最初ならボタンを押せなくする
 				if (live2dCharaIndex == 0) {
 					leftChangeArrow.gameObject.SetActive(false);
+					rightChangeArrow.gameObject.SetActive(true);
 				} else {
 					rightChangeArrow.gameObject.SetActive(true);
 					leftChangeArrow.gameObject.SetActive(true);
