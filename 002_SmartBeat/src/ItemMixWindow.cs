@@ -125,8 +125,9 @@ public class ItemMixWindow : MonoBehaviour
 				selectedIconBack.PlayReverse();
 				// The added tween is removed only once its reverse play ends, so the next
 				// selection adds a fresh one.
-				EventDelegate.Add(selectedIconBack.onFinished,delegate () {
-					Destroy(selectedIconBack);
+				TweenPosition backTween = selectedIconBack;
+				EventDelegate.Add(backTween.onFinished,delegate () {
+					Destroy(backTween);
 				});
 			}
 			if(sceneMgr != null)
