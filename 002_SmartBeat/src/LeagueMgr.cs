@@ -49,7 +49,7 @@ public class LeagueMgr : SceneMgr
 			SubTutorial.Play( TutorialDef.SERIF_CAT.LEAGUE , this , 20 ) ;
 		}
 
-		base.exeFadeInEnd();
+		yield return StartCoroutine( base.exeFadeInEnd() );
 		
 		// A result window created during loading opens only after the fade-in has finished.
 		if( leagueResult != null ) { leagueResult.openWindow(); }
