@@ -260,6 +260,7 @@ public class Log : MonoBehaviour
 			rallySecondSprite.gameObject.SetActive(value: true);
 			break;
 		case 3:
+		default:
 			rallySecondSprite.gameObject.SetActive(value: true);
 			rallyThirdSprite.gameObject.SetActive(value: true);
 			break;
