@@ -196,7 +196,8 @@ public class LoginBonusIcon : MonoBehaviour
 		iconBGSprite.depth = depthBG;
 		itemIconNoLabel.depth = depthBG + 1;
 		itemIconNoLabelSpecial.depth = depthBG + 1;
-		itemIconValueLabel.depth = depthBG + 1;
+		if(itemIconValueLabel != null)
+			itemIconValueLabel.depth = depthBG + 1;
 		itemIconSprite.depth = depthBG + 2;
 		memoryBG.depth = depthBG + 3;
 		memoryTexture.depth = depthBG + 4;
