@@ -620,10 +620,10 @@ public class MemoryIcon : MonoBehaviour
         	case SortDef.SortType.JMP: 			 m_StatusLabel.text = String.Empty + memoryData.memoryStatus.jump;				break;
             case SortDef.SortType.TOTAL: 		 m_StatusLabel.text = String.Empty + memoryData.memoryStatus.totalPower;		break;
         }
-        if(_specialRate > 1.0f)
+        if(_specialRate > 1.0f && m_StatusLabel.text != String.Empty)
         {
         	// The label must hold a plain integer here. If it's empty, as it is for unlisted
-        	// types, int.Parse throws. For example, 200 with a rate of 1.5 shows as 300, in an
+        	// types, it is left as it is. For example, 200 with a rate of 1.5 shows as 300, in an
         	// orange-red color code.
         	m_StatusLabel.text = "[FF3500FF]" + (int)(int.Parse(m_StatusLabel.text) * _specialRate);
         }
