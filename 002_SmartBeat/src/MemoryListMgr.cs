@@ -37,7 +37,7 @@ public class MemoryListMgr : SceneMgr
         {
         }
 
-        base.exeFadeInEnd();
+        yield return StartCoroutine(base.exeFadeInEnd());
         yield return 0;
     }
 
