@@ -167,8 +167,7 @@ public class MemoryMixProduction : EventWindow {
             if (isMemory == true) {
                 data = Utility.packageMemoryIconAssetData (AssetBundleDef.BundleNameType.MEMORY_S, sourceMemoryMasterDataList[0]);
                 StartCoroutine (Utility.texture2DSetUITexture (tex, data, true, true));
-                // The index only moves forward in this branch. In the item branch every slot
-                // writes to MatSprite1[0].
+                // The index moves forward in both branches, so each slot uses its own sprite.
                 Destroy (MatSprite1[i2++]);
                 AdditionEffect effect = AdditionEffect.createInstance (tex.transform);
                 effect.setData (AppMgr.memoryDataList[sourceMemoryUserIdList[0]], AdditionEffect.MemorySizeType.S, true);
@@ -177,7 +176,7 @@ public class MemoryMixProduction : EventWindow {
                 // Only the UITexture component is destroyed here. The ABSprite on the same object
                 // shows the item icon instead.
                 Destroy (tex);
-                MatSprite1[i2].spriteName = "item_" +
+                MatSprite1[i2++].spriteName = "item_" +
                 AppMgr.getItemIconId (sourceMemoryMasterDataList[0].masterMemoryID).ToString ("d3");
             }
         }
@@ -196,7 +195,7 @@ public class MemoryMixProduction : EventWindow {
                     effect.changeTexSize (tex);
                 } else {
                     Destroy (tex);
-                    MatSprite2[i2].spriteName = "item_" +
+                    MatSprite2[i2++].spriteName = "item_" +
                     AppMgr.getItemIconId (sourceMemoryMasterDataList[1].masterMemoryID).ToString ("d3");
                 }
             } else {
@@ -216,7 +215,7 @@ public class MemoryMixProduction : EventWindow {
                     effect.changeTexSize (tex);
                 } else {
                     Destroy (tex);
-                    MatSprite3[i2].spriteName = "item_" +
+                    MatSprite3[i2++].spriteName = "item_" +
                     AppMgr.getItemIconId (sourceMemoryMasterDataList[2].masterMemoryID).ToString ("d3");
                 }
             } else {
@@ -236,7 +235,7 @@ public class MemoryMixProduction : EventWindow {
                     effect.changeTexSize (tex);
                 } else {
                     Destroy (tex);
-                    MatSprite4[i2].spriteName = "item_" +
+                    MatSprite4[i2++].spriteName = "item_" +
                     AppMgr.getItemIconId (sourceMemoryMasterDataList[3].masterMemoryID).ToString ("d3");
                 }
             } else {
@@ -256,7 +255,7 @@ public class MemoryMixProduction : EventWindow {
                     effect.changeTexSize (tex);
                 } else {
                     Destroy (tex);
-                    MatSprite5[i2].spriteName = "item_" +
+                    MatSprite5[i2++].spriteName = "item_" +
                     AppMgr.getItemIconId (sourceMemoryMasterDataList[4].masterMemoryID).ToString ("d3");
                 }
             } else {
@@ -336,8 +335,9 @@ public class MemoryMixProduction : EventWindow {
             return;
         }
         isEffectEnd = true;
-        // This runs on the scene manager, so destroying this object does not stop the loop. It
-        // keeps calling changeValue every 2 seconds.
+        // This runs on the scene manager, so it outlives this object: after a level up the status
+        // window moves to the level-up screen and keeps switching there. It ends once that window
+        // is destroyed.
         AppMgr.getSceneBaseManager().StartCoroutine (changeValueLoop ());
     }
 
@@ -386,6 +386,7 @@ public class MemoryMixProduction : EventWindow {
         // switch shows the gains.
         while (true) {
             yield return new WaitForSeconds (2f);
+            if (memoryStatus == null) yield break;
             changeValue ();
             yield return 0;
         }
