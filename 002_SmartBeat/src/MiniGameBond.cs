@@ -81,7 +81,7 @@ public class MiniGameBond : MonoBehaviour
 		{
 			powerValue.setData(firstPower, powerType, status, skill, actionType);
 		}
-		else
+		else if (powerValue != null)
 		{
 			powerValue.gameObject.SetActive(false);
 		}
