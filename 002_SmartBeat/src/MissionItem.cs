@@ -65,6 +65,7 @@ public class MissionItem : MonoBehaviour
 				presentNameLabel.text = _data.rewardMemoryData.memoryName + " × " + _data.itemNum;
 		        presentItemSprite.gameObject.SetActive(false);
 		        presentMemory.gameObject.SetActive(true);
+				presentMemoryTexture.mainTexture = null;
 				// The rarity icon is made once and reused when the row is given new data, so
 				// rebinding does not stack icons.
 				if(rewardMemoryRarityIcon == null)
@@ -97,8 +98,8 @@ public class MissionItem : MonoBehaviour
     //--------------------------------------------------
     public IEnumerator loadMemoryTexture(ASSET assetData)
 	{
-        // A texture that is already loaded is kept. A row reused for another card keeps its old
-        // image.
+        // A texture that is already loaded is kept. setData clears it when the row is given a
+        // new card, so the new image is loaded.
         if(presentMemoryTexture.mainTexture == null)
         {
             yield return StartCoroutine(Utility.texture2DSetUITexture(presentMemoryTexture,assetData,true,true));

@@ -886,6 +886,8 @@ public class MissionMgr : SceneMgr {
                 pair.Value.setClearState(missionAllDataList[missionId].missionClearState);
             }
         }
+        // setData cleared the memory rewards' textures, so the shown tab's are loaded again.
+        StartCoroutine(loadMemoryTexture(listType));
 
         // The grids are not repositioned here, so items keep their current order until the next
         // listAlignment.
