@@ -16,7 +16,7 @@ public class NewYearBtn : MonoBehaviour
     {
         float value = 0.0f;
 
-        if(AppMgr.newYearPt1 == 0 && AppMgr.newYearPt1 == 0)
+        if(AppMgr.newYearPt1 == 0 && AppMgr.newYearPt2 == 0)
         {
             value = 0.5f;
         }
