@@ -64,8 +64,7 @@ public class PointCountSprite : PointCounter{
 		// digit.
 		if( numString.Length > maxDigit )
 		{
-			number = maxNum;
-			numString = number.ToString() + "+";
+			numString = maxNum.ToString() + "+";
 		}
 
 		viewNumber = number;
