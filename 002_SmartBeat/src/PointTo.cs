@@ -11,7 +11,7 @@ public class PointTo : TweenEffect
     {
         // Keys are applied before the base call, so a "to" or "from" that fails to parse leaves
         // the value already set on tweenPos.
-        if (other.ContainsKey("to"))
+        if (other != null && other.ContainsKey("to"))
         {
             Vector3? to = Utility.ToVector(Convert.ToString(other["to"]));
             if (to != null)
@@ -20,7 +20,7 @@ public class PointTo : TweenEffect
             }
         }
 
-        if (other.ContainsKey("from"))
+        if (other != null && other.ContainsKey("from"))
         {
             Vector3? from = Utility.ToVector(Convert.ToString(other["from"]));
             if (from != null)
@@ -29,7 +29,7 @@ public class PointTo : TweenEffect
             }
         }
 
-        if (other.ContainsKey("style"))
+        if (other != null && other.ContainsKey("style"))
         {
             // The number is cast straight to UITweener.Style with no range check.
             tweenPos.style = (UITweener.Style)(Convert.ToInt32(other["style"]));
