@@ -213,6 +213,7 @@ public class PresentBox : MonoBehaviour {
 	//プレゼントを複数（HomeDef.PRESENT_GET_VALUEを上限）取得する処理
 	public void multiGetPresent(){
         int getMemoryCount = 0;
+        int newMemoryCount = 0;
         List<int> memoryIDList = new List<int>();
 		int presentListCount	= 0;
 		// Memories whose master ID is already owned, or already queued in this batch, merge into
@@ -258,13 +259,14 @@ public class PresentBox : MonoBehaviour {
                 } else {
                 // A skipped memory still advances the index but is not added, so it stays in the
                 // box for later.
-                if(AppMgr.memoryDataList.Count + getMemoryCount >= AppMgr.userData.memoryBoxValue){
+                if(AppMgr.memoryDataList.Count + newMemoryCount >= AppMgr.userData.memoryBoxValue){
                     isMax = true;
                     presentListCount++;
                     continue;
                     }
                     
                     getMemoryCount++;
+                    newMemoryCount++;
                     memoryIDList.Add(presentDataList[presentListCount].rewardID);
                 }
             }
