@@ -168,13 +168,14 @@ public class RaidGameResultList : TweenWindow {
             if (!m_RaidGameResultList.ContainsKey(gemeResult.m_gemeResultData.resultId)) {
                 m_RaidGameResultList.Add(gemeResult.m_gemeResultData.resultId, gemeResult);
             } else {
+                gemeResults.Remove(gemeResult);
                 Destroy(gemeResult.gameObject);
             }
 
             yield return 0;
         }
         // 表示リスト数更新
-        m_RaidGameResultViewCount = Mathf.Min(m_RaidGameResultList.Count, m_RaidGameResultViewCount + RaidDef.GAME_RESULT_LOAD_VALUE);
+        m_RaidGameResultViewCount = Mathf.Min(m_RaidGameResultDataList.Count, m_RaidGameResultViewCount + RaidDef.GAME_RESULT_LOAD_VALUE);
 
         // Refreshed only once the batch is done; the flag may have turned true while rows were
         // built.
@@ -383,6 +384,7 @@ public class RaidGameResultList : TweenWindow {
 
         //リストのクリア
         m_RaidGameResultList.Clear();
+        gemeResults.Clear();
         // Resetting the count together with the destroyed rows lets the next open rebuild from the
         // first result.
         m_RaidGameResultViewCount = 0;
