@@ -82,7 +82,7 @@ public class RaidGauge : MonoBehaviour {
     protected virtual void Update()
     {
         // 再生中の場合
-        if ( m_IsPlay )
+        if ( m_IsPlay && Time.deltaTime > 0.0f )
         {
             // 進行方向へ進む
             m_Vec = m_Vec / Mathf.Abs( m_Vec ) * Time.deltaTime / m_OneRoundTime * 2;

@@ -37,7 +37,7 @@ public class ReceiveGauge : RaidGauge
 
 	protected virtual void Update()
 	{
-		if (m_IsPlay)
+		if (m_IsPlay && Time.deltaTime > 0f)
 		{
 			// Keeps only the sign of m_Vec and scales it so one sweep of 0 to 1 takes half of
 			// m_OneRoundTime; a zero m_Vec gives NaN here.
