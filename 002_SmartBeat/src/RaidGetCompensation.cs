@@ -326,16 +326,16 @@ public class RaidGetCompensation : TweenWindow
          if (rewardWindow != null)
          {
 
-             UpdateNextReward();
              if(m_GetRewardData.getStackRewardInfo.Count > rewardCount){
                 if( m_GetRewardData.getStackRewardInfo[rewardCount].pointRewardList.Count > 0 ){
-                      if (m_GetRewardData.getStackRewardInfo[rewardCount].pointRewardList[m_RewardDspCount].data.rewardType == TrainingDef.RewardType.MEMORY)
+                      if (m_GetRewardData.getStackRewardInfo[rewardCount].pointRewardList[m_RewardDspCount].data.rewardType == TrainingDef.RewardType.MEMORY && m_NextRewardTexture.gameObject.activeSelf)
                      {
                          AssetBundleManager.UnloadAssetBundle(assetData.bundleName);
                          Resources.UnloadUnusedAssets();
                      }
                  }
              }
+             UpdateNextReward();
 
 
              rewardWindow.closeWindow();
