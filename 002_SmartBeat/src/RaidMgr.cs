@@ -23,6 +23,7 @@ public class RaidMgr : SceneMgr{
 
 	public SCENE_TYPE m_PreSceneType = SCENE_TYPE.TOP;
 	public SCENE_TYPE m_SceneType = SCENE_TYPE.TOP;
+	private SCENE_TYPE m_PresentPreSceneType = SCENE_TYPE.TOP;
 
 	public RaidBattleWindow		m_BattleWindow;
 	public static MemoryListDetail m_DetailWindow = null;
@@ -183,6 +184,7 @@ public class RaidMgr : SceneMgr{
 		case SCENE_TYPE.PRESENT_BOX:
 			m_SceneType = m_PreSceneType;
 			changeSceneType(m_SceneType);
+			m_PreSceneType = m_PresentPreSceneType;
 			header.hideExplanatory ();
 			break;
 			
@@ -218,6 +220,7 @@ public class RaidMgr : SceneMgr{
 	private void pushPresentBoxBtn(){
 		header.startBackKey ("プレゼント");
 		header.presentBox.openWindow ();
+		m_PresentPreSceneType = m_PreSceneType;
 		m_PreSceneType = m_SceneType;
 		m_SceneType = SCENE_TYPE.PRESENT_BOX;
 	}
