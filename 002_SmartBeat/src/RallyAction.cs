@@ -1027,10 +1027,10 @@ public class RallyAction : MonoBehaviour {
 						actionEnemyPowerRateList [0] = BattleDef.TOUCH_ACTION_MISS_RATE;
 						break;
 					case TOUCH_ACTION_RESULT.SUCCESS:
-						// The random value is a whole number from 0 to 99 and is multiplied by the
-						// full range width, so the clamp that follows keeps the result within MIN
-						// and MAX.
-						float buffRate = BattleDef.TOUCH_ACTION_SUCCESS_RATE_MAX - ((BattleDef.TOUCH_ACTION_SUCCESS_RATE_MAX - BattleDef.TOUCH_ACTION_SUCCESS_RATE_MIN) * UnityEngine.Random.Range(0,100));
+						// The random value is a whole number from 0 to 99, scaled to a fraction of
+						// the full range width, and the clamp that follows keeps the result within
+						// MIN and MAX.
+						float buffRate = BattleDef.TOUCH_ACTION_SUCCESS_RATE_MAX - ((BattleDef.TOUCH_ACTION_SUCCESS_RATE_MAX - BattleDef.TOUCH_ACTION_SUCCESS_RATE_MIN) * (UnityEngine.Random.Range(0,100) / 100f));
 						buffRate = Mathf.Min (BattleDef.TOUCH_ACTION_SUCCESS_RATE_MAX, Mathf.Max (buffRate, BattleDef.TOUCH_ACTION_SUCCESS_RATE_MIN));
 						actionEnemyPowerRateList [0] = buffRate;
 						break;
@@ -1697,9 +1697,7 @@ public class RallyAction : MonoBehaviour {
 						}
 					}
 					// 期間イベントデータが存在しない場合はボーナス演出は非実行
-					if (AppMgr.nowSelectedEventId == 0 && AppMgr.preScene != SurfDef.Scene.SCENE_CONVENTION) {
-						return totalPower;
-					}
+					if (AppMgr.nowSelectedEventId != 0 || AppMgr.preScene == SurfDef.Scene.SCENE_CONVENTION) {
 						
 					// Adding throws if the same total has already been recorded. This cannot
 					// happen while the maximum only ever rises.
@@ -1715,6 +1713,7 @@ public class RallyAction : MonoBehaviour {
 					// Example: reward 200 at rate 0.5 gives a bonus of 100, rounded down.
 					float bonusValuefloat = bossGetPoint * powerRate;
 					StartCoroutine(coroutineMaxPowerPointCouter (maxTotalPower, Mathf.FloorToInt(bonusValuefloat)));
+					}
 				}
 			}
 		}
