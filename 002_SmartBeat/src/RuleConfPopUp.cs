@@ -58,14 +58,17 @@ public class RuleConfPopUp : MonoBehaviour {
         // Drops the hide callback left from a previous close so opening does not hide the window
         // again.
         EventDelegate.Remove(windowTween.onFinished, activeOff);
+        okBtn.isEnabled = true;
+        cancelBtn.isEnabled = true;
+        ruleBtn.isEnabled = true;
 
         windowTween.PlayForward();
     }
 
     public void closeWindow()
     {
-        // Buttons are disabled during the close tween to block repeat taps; openWindow does not
-        // enable them again.
+        // Buttons are disabled during the close tween to block repeat taps; openWindow enables
+        // them again.
         okBtn.isEnabled = false;
         cancelBtn.isEnabled = false;
         ruleBtn.isEnabled = false;
