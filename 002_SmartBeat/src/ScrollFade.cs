@@ -32,6 +32,7 @@ public class ScrollFade : MonoBehaviour
 		// position.
 		inTween.ResetToBeginning();
 		outTween.ResetToBeginning();
+		outTween.enabled	= false;
 		inTween.PlayForward();
 	}
 
