@@ -66,14 +66,14 @@ public class SelectSupportChara : MonoBehaviour {
 	/// </summary>
 	/// <param name="enable">コライダー有効/無効(true:有効 False:無効　灰色)</param>
 	public void setCharaCollide(bool enable) {
-		// The collider object is toggled to stop taps, and the gray tint shows it cannot be
+		// The collider is toggled to stop taps, and the gray tint shows it cannot be
 		// picked.
 		if(enable) {
-			this.selectCollide.gameObject.SetActive(true);
+			this.selectCollide.enabled = true;
 			this.charaBustUpSprite.color = Color.white;
 		}
 		else {
-			this.selectCollide.gameObject.SetActive(false);
+			this.selectCollide.enabled = false;
 			this.charaBustUpSprite.color = Color.gray;
 		}
 	}
