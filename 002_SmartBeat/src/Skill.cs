@@ -42,9 +42,9 @@ public class Skill {
 		this.lv = skillData.lv;
 		this.skillName = skillData.skillName;
 		this.skillExplnatory = skillData.skillExplnatory;
-		// spriteName is copied from skillName, not from the source's spriteName. id is not copied
+		// spriteName is copied from the source's spriteName. id is not copied
 		// at all.
-		this.spriteName = skillData.skillName;
+		this.spriteName = skillData.spriteName;
 		this.charaID = skillData.charaID;
 		this.memoryID = skillData.memoryID;
 		this.spriteType = skillData.spriteType;
