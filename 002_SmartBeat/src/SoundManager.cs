@@ -67,6 +67,10 @@ public class SoundManager : MonoBehaviour
 		if( bLoaded )
 		{
 			// もう取得済みならその場で処理を返さなければならない
+			if (onFinished != null)
+			{
+				onFinished();
+			}
 			yield break;
 		}
 
@@ -272,9 +276,7 @@ public class SoundManager : MonoBehaviour
 	public void UnloadBgm()
 	{
 		StopBGM();
-		// BGMsource is cleared, so Update and every later BGM call throw until it is assigned
-		// again.
-		BGMsource = null;
+		// BGMsource is kept; StopBGM has dropped its clip, so the unload below can free it.
 		Resources.UnloadUnusedAssets();
     }
 
