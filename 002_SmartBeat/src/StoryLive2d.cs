@@ -26,6 +26,7 @@ public class StoryLive2d : MonoBehaviour, StoryPlayer.IStoryObject
     private const float HEIGHT_OFFSET = -4000f;
 
     private static List<StoryLive2d> insList = new List<StoryLive2d>();
+    private int offsetSlot;
 
     /// <summary>
     /// データ反映
@@ -140,11 +141,13 @@ public class StoryLive2d : MonoBehaviour, StoryPlayer.IStoryObject
     /// </summary>
     private void Awake()
     {
+        offsetSlot = 1;
+        while (insList.Exists(i => i.offsetSlot == offsetSlot)) { offsetSlot++; }
         insList.Add(this);
-        // Each new instance moves its model a further -4000 down, for example 1 to -4000 and 2 to
+        // Each new instance takes the lowest free slot and moves its model that many times -4000 down, for example 1 to -4000 and 2 to
         // -8000, so that each camera sees only its own model; removal in OnDestroy does not shift
         // existing instances.
-        live2dParent.localPosition = new Vector3(0f,insList.Count * HEIGHT_OFFSET,0f);
+        live2dParent.localPosition = new Vector3(0f,offsetSlot * HEIGHT_OFFSET,0f);
     }
 
     /// <summary>
@@ -200,6 +203,11 @@ public class StoryLive2d : MonoBehaviour, StoryPlayer.IStoryObject
     private void OnDestroy()
     {
         insList.Remove(this);
+        if (renderTex != null)
+        {
+            renderTex.Release();
+            Destroy(renderTex);
+        }
     }
 
 }

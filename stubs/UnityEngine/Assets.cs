@@ -39,6 +39,8 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
+		// No GPU memory is held here, so there is nothing to free.
+		public void Release() { }
 	}
 
 	public class Shader : Object
