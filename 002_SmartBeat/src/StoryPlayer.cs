@@ -85,13 +85,15 @@ public partial class StoryPlayer : TweenEffect {
 
 	private bool isLoadedFlag = false;
 
+	private bool isEndingFlag = false;
+
 	/// <summary>
 	/// Static, so effects started by any object or text box are all skipped together when the next
 	/// action begins.
 	/// </summary>
 	private static List<ActionData.EffectData> nowEffects = new List<ActionData.EffectData>();
 
-	private void Sart() {
+	private void Start() {
 		nowEffects.Clear();
 	}
 
@@ -255,6 +257,9 @@ public partial class StoryPlayer : TweenEffect {
 
         if (popupViewFlag) {
             popUpView(data);
+        }else if (data.ContainsKey("error_message") && data["error_message"] != null) {
+            createErrorPopup(Convert.ToString(data["error_message"]));
+            sceneMgr.hideCircleLoading();
         }else {
             playData(data);
         }
@@ -752,6 +757,8 @@ public partial class StoryPlayer : TweenEffect {
 		return playingEffects;
 	}
 	public IEnumerator PlayEnd(bool complete = false) {
+		if(isEndingFlag) yield break;
+		isEndingFlag = true;
 		if(complete && onComplete != null) { 
 			yield return onComplete();
 		} 
