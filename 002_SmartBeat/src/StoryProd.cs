@@ -28,9 +28,8 @@ public class StoryProd : MonoBehaviour, StoryPlayer.IStoryObject {
 
 		if(input.color != null) {
 			foreach(UIWidget widget in colorTarget) {
-				// Color is added to the current widget color rather than replacing it, so repeated
-				// updates add up.
-				widget.color += input.color.Value;
+				// Color replaces the current widget color, so repeated updates do not add up.
+				widget.color = input.color.Value;
 			}
 		}
 
