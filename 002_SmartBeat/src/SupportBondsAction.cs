@@ -183,12 +183,12 @@ public class SupportBondsAction : MonoBehaviour {
 		effectObject = script.gameObject;
 		
 		// バフを使用元のキャラに適用
-		foreach( Character chara in battleMgr.getTeam( BattleDef.TeamType.MY_TEAM ).members.Values ) {
+		foreach( Character chara in battleMgr.getTeam( this.nowReservData.teamType ).members.Values ) {
 			if( chara.charaData.masterCharaId == nowSkill.partnerID ) {
 				// A partner at the SP position gets the BONDS buff through the team's
 				// addBuffMinStaminaChara. Any other position is buffed on the character directly.
 				if( chara.charaData.position == BattleDef.CharaPos.SP ) {
-					battleMgr.getTeam(BattleDef.TeamType.MY_TEAM).addBuffMinStaminaChara( Character.BuffType.BONDS, nowSkill );
+					battleMgr.getTeam(this.nowReservData.teamType).addBuffMinStaminaChara( Character.BuffType.BONDS, nowSkill );
 				} else {
 					chara.addBuffStatus( Character.BuffType.BONDS, nowSkill );
 				}
