@@ -123,7 +123,8 @@ public class TeamOrganizeMgr : SceneMgr
                     break; 
                 } 
             } 
-            tapChara( getNowTeamCharaIconList()[posType]); 
+            if (posType != BattleDef.StandCharaPosType.MAX) 
+                tapChara( getNowTeamCharaIconList()[posType]); 
         } 
          
         // 初期表示はTOTALを選択 
