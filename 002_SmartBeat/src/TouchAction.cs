@@ -643,7 +643,7 @@ public class TouchAction : MonoBehaviour {
 					Destroy(miniGameBondsSkill.gameObject);
 				}
 				//絆なしの場合
-				if(reservData.bondData.bondSkill == null && reservData.actionBondList.Count == 0) {
+				if((reservData.bondData == null || reservData.bondData.bondSkill == null) && reservData.actionBondList.Count == 0) {
 					if(isEnemyAction == true) {
 						nowPhase = BattleDef.TOUCH_ACTION_PHASE.FADE_OUT_ACT;
 						setNextPhase();
@@ -665,11 +665,12 @@ public class TouchAction : MonoBehaviour {
 						sb.partnerID = reservData.bondData.partnerId;
 						sb.charaID = reservData.actionCharaData.masterCharaId;
 						targetCharaID = reservData.actionCharaData.userCharaId;
-						// A bond from bondData is used only once, because actionCharaData is set
-						// to null here. That field is read again below
+						// A bond from bondData is used only once, because bondData is cleared and
+						// actionCharaData is set to null here. That field is read again below
 						// (actionCharaData.masterCharaId) whenever actionBondList still has
 						// entries, so this path must run last.
 						reservData.actionCharaData = null;
+						reservData.bondData = null;
 					} else {
 						sb.setSkillData(reservData.actionBondList[0].bondSkill);
 						sb.partnerID = reservData.actionBondList[0].partnerId;
@@ -690,7 +691,7 @@ public class TouchAction : MonoBehaviour {
 
 						CharaData	checkChara = AppMgr.charaDataList[charapair.Value];
 
-						if(checkChara.userCharaId == sb.partnerID) {
+						if(checkChara.masterCharaId == sb.partnerID) {
 							// A partner standing as libero or in the back row scales every stat by
 							// the court rate, and the (int) cast truncates the result. For
 							// example, 25 power at a rate of 1.5 becomes 37.
