@@ -307,6 +307,9 @@ public class TouchActionGauge : MonoBehaviour
         // The success zone is at least 110% of the great zone. For example, a great width of 100
         // gives a success width of at least 110.
         gaugeSuccessSprite.width = Mathf.Max((int)(gaugeGreatSprite.width * 1.1f), gaugeSuccessSprite.width);
+
+        gaugeSuccessCollide.size   = new Vector3(gaugeSuccessSprite.width - BattleDef.GAUGE_MIN_WIDTH, gaugeSuccessCollide.size.y);
+        gaugeGreatCollide.size     = new Vector3(gaugeGreatSprite.width - BattleDef.GAUGE_MIN_WIDTH, gaugeGreatCollide.size.y);
 	}
 
     public void setGaugeSize(float successGaugeBoost, float greatGaugeBoost) {
