@@ -1427,7 +1427,10 @@ public class TrainingAction : MonoBehaviour
 				// trigger the one-time tutorial if it has not passed yet.
 				if (bCharaLevelUp && TutorialMgr.Instance.SetPass(TutorialDef.SUB_TUTORIAL_TYPE.CHARACTERLIST))
 				{
-					eventWindow.closeWindow();
+					if (eventWindow != null)
+					{
+						eventWindow.closeWindow();
+					}
 					bTutorialPlay = true;
 
 					SubTutorial.Play(TutorialDef.SERIF_CAT.CHARA_LEVEL_UP, AppMgr.getSceneBaseManager(), 20, ()=>
