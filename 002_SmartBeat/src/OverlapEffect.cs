@@ -78,8 +78,9 @@ public class OverlapEffect : TweenEffect
 
         foreach (Transform target in targetParents)
         {
-            foreach (Transform child in target)
+            while (target.childCount > 0)
             {
+                Transform child = target.GetChild(0);
                 // Children are moved up to this effect's parent, not to the target's first parent,
                 // then this object is destroyed.
                 child.transform.parent = transform.parent;

@@ -87,8 +87,9 @@ public class TweenEffect : MonoBehaviour {
 
 		// Every child, not only the target, goes back to the effect's parent before the effect is
 		// destroyed.
-		foreach( Transform child in transform )
+		while( transform.childCount > 0 )
 		{
+			Transform child = transform.GetChild( 0 );
 			child.transform.parent = transform.parent;
 		}
 		Destroy( gameObject );
