@@ -223,9 +223,8 @@ public class TxtLoader : MonoBehaviour
 				if (buff.IndexOf('\n') < middle.Length) break;
 				cut_pos = buff.IndexOf(middle);
 				array[nG] = buff.Substring(0, cut_pos);
-				// Removes every occurrence of this item plus separator, not only the first, so an
-				// equal later item is removed too.
-				buff = buff.Replace (array[nG] + middle , "");
+				// Removes only this item and its separator from the front of the buffer.
+				buff = buff.Substring (cut_pos + middle.Length);
 				array[nG] = array[nG].Replace("\\n", "\n");
 			}
 
