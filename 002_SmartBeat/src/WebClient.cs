@@ -71,7 +71,7 @@ public class WebClient : MonoBehaviour
 			// The timer is static and so shared by every WebClient; it is only reset when a queued
 			// request starts or on retry, so 61 seconds counts from the start of the current
 			// request.
-			if( timeOutTimer >= 61.0f )
+			if( timeOutTimer >= 61.0f && nowCoroutine != null )
 			{
 				// The error popup gets retry as its callback, and retry replays nowReadData[0],
 				// the request that timed out.
@@ -83,9 +83,9 @@ public class WebClient : MonoBehaviour
 					StopCoroutine( nowCoroutine );
 					nowCoroutine = null;
 				}
-				// Clearing the flag lets the next Update start the next queued request while the
-				// timeout popup is still up, so retry can run alongside it.
-				read_flg = false;
+				// The flag stays set so the queue waits while the timeout popup is up, until the
+				// retried request finishes.
+				read_flg = true;
 			}
 		}
 		else if(StackList.Count > 0)
