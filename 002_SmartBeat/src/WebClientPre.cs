@@ -53,6 +53,9 @@ public class WebClientPre : MonoBehaviour
 	//通信タイムアウト計測用
 	private static float timeOutTimer = 0;
 
+	//タイムアウト後のリトライ待ち
+	private bool waitRetry = false;
+
 	/// <summary>
 	/// コンポーネント取得
 	/// </summary>
@@ -84,9 +87,10 @@ public class WebClientPre : MonoBehaviour
 					nowCoroutine = null;
 				}
 				read_flg = false;
+				waitRetry = true;
 			}
 		}
-		else if(StackList.Count > 0)
+		else if(!waitRetry && StackList.Count > 0)
 		{
 			//タイムアウトの時間リセット
 			timeOutTimer = 0;
@@ -109,6 +113,7 @@ public class WebClientPre : MonoBehaviour
 		AppMgr.getSceneBaseManager().openCircleLoading(0.502f);
 		//タイムアウトの時間リセット
 		timeOutTimer = 0;
+		waitRetry = false;
 		// This throws if no request has started yet, because nowReadData is empty until Update
 		// starts the first one.
 		nowCoroutine = StartCoroutine( "coroutine", (object)nowReadData[ 0 ] );
@@ -132,11 +137,11 @@ public class WebClientPre : MonoBehaviour
 	{
 		//リトライの対応
 		countPre = 0;
-		// The retry state holds only the most recent call, so a JSON failure on an earlier queued
-		// request retries the latest callback and form.
+		// cbPre and urlPre hold only the most recent call; a JSON failure retries the queued
+		// entry of the request that failed.
 		cbPre = cb;
-		// The retry goes to url2, not url; if url2 is null, the retried request is built from a
-		// null URL.
+		// urlPre is url2, not url, and may be null; the queued entry keeps url2, or url when
+		// url2 is null.
 		urlPre = url2;
 
 		//チュートリアル中であればチュートリアル用のデータを参照する
@@ -189,7 +194,7 @@ public class WebClientPre : MonoBehaviour
 		//リトライ用
 		formPre = form;
 
-		StackList.Add( new object[] { url, cb, form} ); 
+		StackList.Add( new object[] { url, cb, form, url2 ?? url } ); 
 	}
 	
 	/// <summary>
@@ -269,7 +274,8 @@ public class WebClientPre : MonoBehaviour
 				countPre = 1;
 				// A reply that is not valid JSON is queued once more and reported without a popup;
 				// a second failure shows the error. countPre is reset only by callWebApi.
-				StackList.Add( new object[] { urlPre, cbPre, formPre} ); 
+				object[] failed = nowReadData[ 0 ];
+				StackList.Add( new object[] { failed[ 3 ], failed[ 1 ], failed[ 2 ], failed[ 3 ] } ); 
 			}
 			else
 			{
