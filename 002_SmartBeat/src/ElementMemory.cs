@@ -145,10 +145,9 @@ public class ElementMemory : BoardElement
 		{
 			componentInChildren.setDepth(d+1);
 		}
-		foreach (object obj in this.childsParent)
+		foreach (Transform child in this.childsParent)
 		{
-			Transform transform = (Transform)obj;
-			BoardElement component = transform.GetComponent<BoardElement>();
+			BoardElement component = child.GetComponent<BoardElement>();
 			if (component)
 			{
 				component.SetDepth(d + 3);

@@ -69,10 +69,9 @@ public class ElementMemoryFrame : BoardElement
 		base.GetComponent<UIWidget>().depth = d;
 		// Unlike memory cards, children of a frame share the frame's depth instead of drawing
 		// above it.
-		foreach (object obj in this.childsParent)
+		foreach (Transform child in this.childsParent)
 		{
-			Transform transform = (Transform)obj;
-			BoardElement component = transform.GetComponent<BoardElement>();
+			BoardElement component = child.GetComponent<BoardElement>();
 			if (component != null)
 			{
 				component.SetDepth(d);

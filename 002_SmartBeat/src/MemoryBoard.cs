@@ -154,10 +154,9 @@ public class MemoryBoard : TweenWindow
 	{
 		// Returns int.MinValue when no child carries a BoardElement.
 		int num = int.MinValue;
-		foreach (object obj in this.elementParent)
+		foreach (Transform child in this.elementParent)
 		{
-			Transform transform = (Transform)obj;
-			BoardElement component = transform.GetComponent<BoardElement>();
+			BoardElement component = child.GetComponent<BoardElement>();
 			if (component && num < component.GetDepth())
 			{
 				num = component.GetDepth();
@@ -172,15 +171,14 @@ public class MemoryBoard : TweenWindow
 		{
 			return;
 		}
-		foreach (object obj in this.elementParent)
+		foreach (Transform child in this.elementParent)
 		{
-			Transform transform = (Transform)obj;
-			BoardElement component = transform.GetComponent<BoardElement>();
+			BoardElement component = child.GetComponent<BoardElement>();
 			if (component)
 			{
 				// Depth is rebuilt from sibling order, e.g. the third child (index 2) gets depth
 				// 8.
-				component.SetDepth(transform.GetSiblingIndex() * 4);
+				component.SetDepth(child.GetSiblingIndex() * 4);
 			}
 		}
 		if (BoardElement.selected != null && BoardElement.selected.colder != null)
