@@ -23,19 +23,19 @@ public class ConfirmationWindow : MonoBehaviour
 		this.beforeJMP = base.gameObject.transform.FindChild("Window/Before/JMPLabel").GetComponent<UILabel>();
 		// The character icon is optional, so one prefab layout can leave it out. resetInfo still
 		// calls it without a check, though, so character layouts must include it.
-		Transform transform = base.gameObject.transform.FindChild("Window/Before/CharacterIcon");
-		if (transform != null)
+		Transform charaIconTrans = base.gameObject.transform.FindChild("Window/Before/CharacterIcon");
+		if (charaIconTrans != null)
 		{
-			this.beforeChara = transform.GetComponent<CharacterIcon>();
+			this.beforeChara = charaIconTrans.GetComponent<CharacterIcon>();
 		}
 		this.beforeChartTotal = base.gameObject.transform.FindChild("Window/Before/Chart").GetComponent<RadarChart>();
 		this.beforeChartChara = base.gameObject.transform.FindChild("Window/Before/ChartChara").GetComponent<RadarChart>();
 		// The memory icon is optional for the same reason. resetInfoMemory and setMemoryInfo use
 		// it without a check, so memory layouts must include it.
-		Transform transform2 = base.gameObject.transform.FindChild("Window/Before/CharacterMemoryIcon");
-		if (transform2 != null)
+		Transform memoryIconTrans = base.gameObject.transform.FindChild("Window/Before/CharacterMemoryIcon");
+		if (memoryIconTrans != null)
 		{
-			this.beforeMemoryIcon = transform2.GetComponent<MemoryIcon>();
+			this.beforeMemoryIcon = memoryIconTrans.GetComponent<MemoryIcon>();
 		}
 		this.afterName = base.gameObject.transform.FindChild("Window/After/NameLabel").GetComponent<UILabel>();
 		this.afterLv = base.gameObject.transform.FindChild("Window/After/LvLabel").GetComponent<UILabel>();
@@ -86,17 +86,17 @@ public class ConfirmationWindow : MonoBehaviour
 		color = color;
 		this.afterServeDiff.color = color;
 		uilabel2.color = color;
-		transform = base.gameObject.transform.FindChild("Window/After/CharacterIcon");
-		if (transform != null)
+		charaIconTrans = base.gameObject.transform.FindChild("Window/After/CharacterIcon");
+		if (charaIconTrans != null)
 		{
-			this.afterChara = transform.GetComponent<CharacterIcon>();
+			this.afterChara = charaIconTrans.GetComponent<CharacterIcon>();
 		}
 		this.afterChartTotal = base.gameObject.transform.FindChild("Window/After/Chart").GetComponent<RadarChart>();
 		this.afterChartChara = base.gameObject.transform.FindChild("Window/After/ChartChara").GetComponent<RadarChart>();
-		transform2 = base.gameObject.transform.FindChild("Window/After/CharacterMemoryIcon");
-		if (transform2 != null)
+		memoryIconTrans = base.gameObject.transform.FindChild("Window/After/CharacterMemoryIcon");
+		if (memoryIconTrans != null)
 		{
-			this.afterMemoryIcon = transform2.GetComponent<MemoryIcon>();
+			this.afterMemoryIcon = memoryIconTrans.GetComponent<MemoryIcon>();
 		}
 		// The buttons are only looked up when the node exists, so statusChangeButtons stays null
 		// in layouts without them. Both setInfo methods check for that.
