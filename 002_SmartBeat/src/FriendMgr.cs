@@ -65,36 +65,36 @@ public class FriendMgr : SceneMgr
 	/// </summary>
 	private IEnumerator loadVoice()
 	{
-		List<string> me = new List<string>();
-		int num = 0;
+		List<string> loadedNames = new List<string>();
+		int key = 0;
 		// The "VOZ_" prefix is added before the null check, so the loop ends only when a name
 		// repeats, never from a missing key alone.
-		string text = "VOZ_" + AppMgr.GetCommonText(SurfDef.COMMON_ELEMENT.VIEW_FRIEND_ALLGREETING_VOICE, num.ToString());
-		while (text != null)
+		string voiceName = "VOZ_" + AppMgr.GetCommonText(SurfDef.COMMON_ELEMENT.VIEW_FRIEND_ALLGREETING_VOICE, key.ToString());
+		while (voiceName != null)
 		{
-			foreach (string item in me)
+			foreach (string item in loadedNames)
 			{
-				if (item == text)
+				if (item == voiceName)
 				{
-					text = null;
+					voiceName = null;
 					break;
 				}
 			}
-			if (text != null)
+			if (voiceName != null)
 			{
-				me.Add(text);
+				loadedNames.Add(voiceName);
 				// Loads run in parallel and finish in any order, so allGreetingVoiceList order
 				// need not match key order.
-				StartCoroutine(AssetLoader.Instance.DownloadCoroutine<AudioClip>(text + ".unity3d", text, delegate(AudioClip temp)
+				StartCoroutine(AssetLoader.Instance.DownloadCoroutine<AudioClip>(voiceName + ".unity3d", voiceName, delegate(AudioClip temp)
 				{
-					if (text != null)
+					if (voiceName != null)
 					{
 						allGreetingVoiceList.Add(temp);
 					}
 				}));
 			}
-			num++;
-			text = "VOZ_" + AppMgr.GetCommonText(SurfDef.COMMON_ELEMENT.VIEW_FRIEND_ALLGREETING_VOICE, num.ToString());
+			key++;
+			voiceName = "VOZ_" + AppMgr.GetCommonText(SurfDef.COMMON_ELEMENT.VIEW_FRIEND_ALLGREETING_VOICE, key.ToString());
 			yield return 0;
 		}
 		yield break;
@@ -110,13 +110,13 @@ public class FriendMgr : SceneMgr
 		// sceneType is still TOP here unless set earlier; the explanatory text is refreshed again
 		// when openScene changes it.
 		header.setExplanatory(FriendDef.FRIEND_EXPLANATORY_TXT[(int)sceneType]);
-		Transform transform = objNGUIRoot.transform;
-		friendList = transform.FindChild("objFriend/List/FriendList").GetComponent<FriendList>();
-		friendSearch = transform.FindChild("objFriend/List/FriendSearch").GetComponent<FriendSearch>();
-		friendApproval = transform.FindChild("objFriend/List/FriendApproval").GetComponent<FriendApproval>();
-		friendApproval.countBallon = transform.FindChild("objFriend/FriendTop/FriendApprovalBtn/CountBalloon").GetComponent<CountBallon>();
-		WWWForm wWWForm = new WWWForm();
-		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/list", webCallBackFriendList, wWWForm);
+		Transform root = objNGUIRoot.transform;
+		friendList = root.FindChild("objFriend/List/FriendList").GetComponent<FriendList>();
+		friendSearch = root.FindChild("objFriend/List/FriendSearch").GetComponent<FriendSearch>();
+		friendApproval = root.FindChild("objFriend/List/FriendApproval").GetComponent<FriendApproval>();
+		friendApproval.countBallon = root.FindChild("objFriend/FriendTop/FriendApprovalBtn/CountBalloon").GetComponent<CountBallon>();
+		WWWForm form = new WWWForm();
+		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/list", webCallBackFriendList, form);
 		// Only restores the sub-window when arriving via the back key; a fresh entry always starts
 		// at TOP.
 		if (lastSceneType != 0 && SceneMgr.onTapBackKey)
@@ -352,9 +352,9 @@ public class FriendMgr : SceneMgr
 		{
 			header.collideEnableAll(true, true);
 			footer.collideEnable(true);
-			WWWForm wWWForm = new WWWForm();
-			wWWForm.AddField("friend_id", friendIcon.friendData.playerID);
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/greeting", webCallBackGreeting, wWWForm);
+			WWWForm form = new WWWForm();
+			form.AddField("friend_id", friendIcon.friendData.playerID);
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/greeting", webCallBackGreeting, form);
 			openCircleLoading(0.502f);
 			AppMgr.DebugLog(SurfDef.DebugLogType.INFO, "greeting friend_id = " + friendIcon.friendData.playerID);
 			break;
@@ -366,8 +366,8 @@ public class FriendMgr : SceneMgr
 			break;
 		case "AllGreeting":
 		{
-			WWWForm wWWForm = new WWWForm();
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/greeting/allgreeting", webCallBackAllGreeting, wWWForm);
+			WWWForm form = new WWWForm();
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/greeting/allgreeting", webCallBackAllGreeting, form);
 			openCircleLoading(0.502f);
 			break;
 		}
@@ -459,13 +459,13 @@ public class FriendMgr : SceneMgr
 			friendIcon2.listBtn.SetActive(true);
 			// Only Release and Greeting are wired here, unlike list icons built from the server,
 			// which also get board and guild buttons.
-			UIButton uIButton = friendIcon2.transform.FindChild("List/ReleaseBtn").GetComponent<UIButton>();
-			uIButton.onClick.Add(new EventDelegate(this, "tapFriendIcon"));
-			EventDelegate.Parameter parameter = uIButton.onClick[0].parameters[0];
+			UIButton button = friendIcon2.transform.FindChild("List/ReleaseBtn").GetComponent<UIButton>();
+			button.onClick.Add(new EventDelegate(this, "tapFriendIcon"));
+			EventDelegate.Parameter parameter = button.onClick[0].parameters[0];
 			parameter.obj = friendIcon2;
-			uIButton = friendIcon2.transform.FindChild("List/GreetingBtn").GetComponent<UIButton>();
-			uIButton.onClick.Add(new EventDelegate(this, "tapFriendIcon"));
-			parameter = uIButton.onClick[0].parameters[0];
+			button = friendIcon2.transform.FindChild("List/GreetingBtn").GetComponent<UIButton>();
+			button.onClick.Add(new EventDelegate(this, "tapFriendIcon"));
+			parameter = button.onClick[0].parameters[0];
 			parameter.obj = friendIcon2;
 			Destroy(friendIcon.gameObject);
 			AppMgr.userData.nowFriend++;
@@ -516,10 +516,10 @@ public class FriendMgr : SceneMgr
 		// The support list is fetched only once per battlePrep instance.
 		if (!battlePrep.getFriendListExist())
 		{
-			WWWForm wWWForm = new WWWForm();
-			wWWForm.AddField("friend_battle_flag", 1);
+			WWWForm form = new WWWForm();
+			form.AddField("friend_battle_flag", 1);
 			openCircleLoading(0.502f);
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "battle/supportlist", openBattlePrep, wWWForm);
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "battle/supportlist", openBattlePrep, form);
 		}
 		header.startBackKey(FriendDef.FRIEND_TITLE_TXT[(int)sceneType]);
 		header.setExplanatory(FriendDef.FRIEND_EXPLANATORY_TXT[(int)sceneType]);
@@ -541,8 +541,8 @@ public class FriendMgr : SceneMgr
 			header.startBackKey(FriendDef.FRIEND_TITLE_TXT[(int)sceneType]);
 			header.setExplanatory(FriendDef.FRIEND_EXPLANATORY_TXT[(int)sceneType]);
 			friendList.resetList();
-			WWWForm wWWForm4 = new WWWForm();
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/list", webCallBackFriendList, wWWForm4);
+			WWWForm form = new WWWForm();
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/list", webCallBackFriendList, form);
 			openCircleLoading(0.502f);
 			break;
 		}
@@ -560,8 +560,8 @@ public class FriendMgr : SceneMgr
 			header.startBackKey(FriendDef.FRIEND_TITLE_TXT[(int)sceneType]);
 			header.setExplanatory(FriendDef.FRIEND_EXPLANATORY_TXT[(int)sceneType]);
 			friendApproval.resetList();
-			WWWForm wWWForm3 = new WWWForm();
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/list/approach", webCallBackAproval, wWWForm3);
+			WWWForm form = new WWWForm();
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/list/approach", webCallBackAproval, form);
 			openCircleLoading(0.502f);
 			break;
 		}
