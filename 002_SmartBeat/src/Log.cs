@@ -69,26 +69,26 @@ public class Log : MonoBehaviour
 			}
 		}
 		pointLabel.text = point.ToString();
-		string text = "MyAction";
-		string text2 = "01";
-		// num picks the background variant: 2 by default, 3 for BLOCK, 1 for a touch action on the
+		string actionObjName = "MyAction";
+		string bgColorNo = "01";
+		// bgNo picks the background variant: 2 by default, 3 for BLOCK, 1 for a touch action on the
 		// small log, then +2 with bonds.
-		int num = 2;
+		int bgNo = 2;
 		if (action == BattleDef.ActionType.BLOCK)
 		{
-			num = 3;
+			bgNo = 3;
 		}
 		if (isTouchAction && !(this is BigLog))
 		{
-			num = 1;
+			bgNo = 1;
 			spriteObj.transform.FindChild("Chara/BGUnderLine").gameObject.SetActive(value: false);
 			BackGroundSprite.height = 140;
 		}
 		if (teamType == BattleDef.TeamType.ENEMY_TEAM)
 		{
-			text = "EnemyAction";
+			actionObjName = "EnemyAction";
 			resultLabel.pivot = UIWidget.Pivot.Right;
-			text2 = "02";
+			bgColorNo = "02";
 			BackGroundSprite.spriteName = "log_bg_02_02";
 			if (this is BigLog)
 			{
@@ -100,32 +100,32 @@ public class Log : MonoBehaviour
 		}
 		if (isBonds && !(this is BigLog))
 		{
-			num += 2;
+			bgNo += 2;
 			BackGroundSprite.gameObject.SetActive(value: false);
-			GameObject gameObject = (GameObject)Object.Instantiate(Resources.Load("Prefab/Battle/LogBonds"));
-			gameObject.transform.parent = spriteObj.transform;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localPosition = Vector3.zero;
-			UISprite component = gameObject.transform.FindChild("MiniGameLogBg").GetComponent<UISprite>();
-			// Parsing the padded string back gives the plain number, e.g. num 4 gives
+			GameObject bondsObj = (GameObject)Object.Instantiate(Resources.Load("Prefab/Battle/LogBonds"));
+			bondsObj.transform.parent = spriteObj.transform;
+			bondsObj.transform.localScale = Vector3.one;
+			bondsObj.transform.localPosition = Vector3.zero;
+			UISprite bondsBg = bondsObj.transform.FindChild("MiniGameLogBg").GetComponent<UISprite>();
+			// Parsing the padded string back gives the plain number, e.g. bgNo 4 gives
 			// "log_bg_01_04" and the wave gives "log_bg_01_06".
-			component.spriteName = "log_bg_" + text2 + "_0" + int.Parse(num.ToString("00")).ToString();
-			component.leftType = BackGroundSprite.leftType;
-			component.rightType = BackGroundSprite.rightType;
-			UISprite component2 = gameObject.transform.FindChild("LogWave").GetComponent<UISprite>();
-			component2.spriteName = "log_bg_" + text2 + "_0" + (int.Parse(num.ToString("00")) + 2).ToString();
-			component2.leftType = BackGroundSprite.leftType;
-			component2.rightType = BackGroundSprite.rightType;
-			spriteObj.transform.FindChild(text + "/BondsSprite").gameObject.SetActive(value: true);
+			bondsBg.spriteName = "log_bg_" + bgColorNo + "_0" + int.Parse(bgNo.ToString("00")).ToString();
+			bondsBg.leftType = BackGroundSprite.leftType;
+			bondsBg.rightType = BackGroundSprite.rightType;
+			UISprite waveSprite = bondsObj.transform.FindChild("LogWave").GetComponent<UISprite>();
+			waveSprite.spriteName = "log_bg_" + bgColorNo + "_0" + (int.Parse(bgNo.ToString("00")) + 2).ToString();
+			waveSprite.leftType = BackGroundSprite.leftType;
+			waveSprite.rightType = BackGroundSprite.rightType;
+			spriteObj.transform.FindChild(actionObjName + "/BondsSprite").gameObject.SetActive(value: true);
 		}
 		if (!(this is BigLog))
 		{
 			// This runs after the enemy branch, so on the small log it replaces "log_bg_02_02"
-			// with the sprite for num.
-			BackGroundSprite.spriteName = "log_bg_" + text2 + "_" + num.ToString("00");
+			// with the sprite for bgNo.
+			BackGroundSprite.spriteName = "log_bg_" + bgColorNo + "_" + bgNo.ToString("00");
 		}
 		// setTeam must run before setCharaSprite, which writes into these labels.
-		actionObj = base.gameObject.transform.FindChild("LogSprite/" + text).gameObject;
+		actionObj = base.gameObject.transform.FindChild("LogSprite/" + actionObjName).gameObject;
 		actionObj.SetActive(value: true);
 		for (int i = 0; i < 4; i++)
 		{
@@ -138,18 +138,18 @@ public class Log : MonoBehaviour
 	/// ラリーの流れを表示する関数
 	/// </summary>
 	/// <param name="resultTxt">ラリー終了時の結果</param>
-	public bool setCharaSprite(List<RallyLogData> character, string resultTxt)
+	public bool setCharaSprite(List<RallyLogData> rallyLogs, string resultTxt)
 	{
 		bool result = false;
-		List<RallyLogData> list = new List<RallyLogData>();
-		foreach (RallyLogData item in character)
+		List<RallyLogData> shownLogs = new List<RallyLogData>();
+		foreach (RallyLogData log in rallyLogs)
 		{
-			if (item.characters.Count != 0)
+			if (log.characters.Count != 0)
 			{
-				list.Add(item);
+				shownLogs.Add(log);
 				// Keeps only the first four non-empty entries, one for each action row; with no
-				// entries list2 stays empty.
-				if (list.Count >= 4)
+				// entries iconNames stays empty.
+				if (shownLogs.Count >= 4)
 				{
 					break;
 				}
@@ -157,81 +157,81 @@ public class Log : MonoBehaviour
 		}
 		resultLabel.text = resultTxt;
 		// Entries come in newest first and are reversed so the rows read oldest first.
-		list.Reverse();
-		character = list;
-		List<string> list2 = new List<string>();
-		List<int> list3 = new List<int>();
-		foreach (RallyLogData item2 in character)
+		shownLogs.Reverse();
+		rallyLogs = shownLogs;
+		List<string> iconNames = new List<string>();
+		List<int> iconActions = new List<int>();
+		foreach (RallyLogData log in rallyLogs)
 		{
-			if (!item2.isView)
+			if (!log.isView)
 			{
 				continue;
 			}
-			foreach (Character character2 in item2.characters)
+			foreach (Character member in log.characters)
 			{
-				if (!(character2 == null))
+				if (!(member == null))
 				{
-					string item3 = "flag";
-					if (character2.charaData.masterCharaId != 0)
+					string iconName = "flag";
+					if (member.charaData.masterCharaId != 0)
 					{
-						item3 = character2.charaData.masterCharaId.ToString("000");
+						iconName = member.charaData.masterCharaId.ToString("000");
 					}
-					list2.Add(item3);
-					list3.Add((int)item2.action);
+					iconNames.Add(iconName);
+					iconActions.Add((int)log.action);
 					// totalPower adds up over calls; nothing here resets it.
-					totalPower += (int)character2.getActionStatus(item2.action, 1f);
+					totalPower += (int)member.getActionStatus(log.action, 1f);
 				}
 			}
 		}
-		if (list3.Count >= 1)
+		if (iconActions.Count >= 1)
 		{
-			setLogMemAsset(list2[0], rallyFirstSprite);
+			setLogMemAsset(iconNames[0], rallyFirstSprite);
 		}
-		if (list3.Count >= 2)
+		if (iconActions.Count >= 2)
 		{
-			setLogMemAsset(list2[1], rallySecondSprite);
+			setLogMemAsset(iconNames[1], rallySecondSprite);
 		}
-		if (list3.Count >= 3)
+		if (iconActions.Count >= 3)
 		{
-			setLogMemAsset(list2[2], rallyThirdSprite);
+			setLogMemAsset(iconNames[2], rallyThirdSprite);
 		}
-		int num = 0;
-		foreach (RallyLogData item4 in character)
+		int row = 0;
+		foreach (RallyLogData log in rallyLogs)
 		{
-			string text = BattleDef.LOG_RESULT_MY_COLOR;
-			if (item4.team == BattleDef.TeamType.ENEMY_TEAM)
+			string nameColor = BattleDef.LOG_RESULT_MY_COLOR;
+			if (log.team == BattleDef.TeamType.ENEMY_TEAM)
 			{
-				text = BattleDef.LOG_RESULT_ENEMY_COLOR;
+				nameColor = BattleDef.LOG_RESULT_ENEMY_COLOR;
 			}
-			int num2 = 0;
-			foreach (Character character3 in item4.characters)
+			int nameCount = 0;
+			foreach (Character member in log.characters)
 			{
-				if (!(character3 == null))
+				if (!(member == null))
 				{
-					num2++;
+					nameCount++;
 					// From the third name on, a line break goes in before the name, so a row holds
 					// two names per line.
-					if (num2 >= 3)
+					if (nameCount >= 3)
 					{
-						actionLabel[num, 0].text += "\n";
+						actionLabel[row, 0].text += "\n";
 					}
-					actionLabel[num, 0].text = actionLabel[num, 0].text + text + character3.charaData.familyName + " ";
+					actionLabel[row, 0].text = actionLabel[row, 0].text + nameColor + member.charaData.familyName + " ";
 				}
 			}
-			actionLabel[num, 1].text = BattleDef.TOUCH_ACTION_RESULT_LABEL_COLOR[(int)item4.touchResult];
-			if (item4.touchResult != BattleDef.TOUCH_ACTION_RESULT.NONE)
+			actionLabel[row, 1].text = BattleDef.TOUCH_ACTION_RESULT_LABEL_COLOR[(int)log.touchResult];
+			if (log.touchResult != BattleDef.TOUCH_ACTION_RESULT.NONE)
 			{
-				UISprite component = actionObj.transform.FindChild(BattleDef.LOG_ACTION_OBJ_NAME[num] + "/Touch").GetComponent<UISprite>();
+				UISprite component = actionObj.transform.FindChild(BattleDef.LOG_ACTION_OBJ_NAME[row] + "/Touch").GetComponent<UISprite>();
 				component.gameObject.SetActive(value: true);
-				component.spriteName = BattleDef.TOUCH_ACTION_RESULT_LOG_SPRITE_NAME[(int)item4.touchResult];
+				component.spriteName = BattleDef.TOUCH_ACTION_RESULT_LOG_SPRITE_NAME[(int)log.touchResult];
 				component.MakePixelPerfect();
 				component.transform.localScale = BattleDef.LOG_TOUCH_SPRITE_SIZE;
 			}
-			actionLabel[num, 1].text += BattleDef.ACTION_TYPE_TXT[(int)item4.action];
-			num++;
+			actionLabel[row, 1].text += BattleDef.ACTION_TYPE_TXT[(int)log.action];
+			row++;
 		}
 		// With three or more characters, the sprites keep the positions set in the prefab.
-		switch (list3.Count)
+		switch (iconActions.Count)
 		{
 		case 0:
 			result = true;
