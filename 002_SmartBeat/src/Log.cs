@@ -107,13 +107,13 @@ public class Log : MonoBehaviour
 			bondsObj.transform.localScale = Vector3.one;
 			bondsObj.transform.localPosition = Vector3.zero;
 			UISprite bondsBg = bondsObj.transform.FindChild("MiniGameLogBg").GetComponent<UISprite>();
-			// Parsing the padded string back gives the plain number, e.g. bgNo 4 gives
+			// The plain number follows "_0", e.g. bgNo 4 gives
 			// "log_bg_01_04" and the wave gives "log_bg_01_06".
-			bondsBg.spriteName = "log_bg_" + bgColorNo + "_0" + int.Parse(bgNo.ToString("00")).ToString();
+			bondsBg.spriteName = "log_bg_" + bgColorNo + "_0" + bgNo.ToString();
 			bondsBg.leftType = BackGroundSprite.leftType;
 			bondsBg.rightType = BackGroundSprite.rightType;
 			UISprite waveSprite = bondsObj.transform.FindChild("LogWave").GetComponent<UISprite>();
-			waveSprite.spriteName = "log_bg_" + bgColorNo + "_0" + (int.Parse(bgNo.ToString("00")) + 2).ToString();
+			waveSprite.spriteName = "log_bg_" + bgColorNo + "_0" + (bgNo + 2).ToString();
 			waveSprite.leftType = BackGroundSprite.leftType;
 			waveSprite.rightType = BackGroundSprite.rightType;
 			spriteObj.transform.FindChild(actionObjName + "/BondsSprite").gameObject.SetActive(value: true);
