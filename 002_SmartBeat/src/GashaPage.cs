@@ -77,41 +77,41 @@ public class GashaPage : MonoBehaviour
 	/// </summary>
 	public static GashaPage Create(Transform Parent, GashaData data)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Gasha/Dynamic/GashaPage"));
-		gameObject.transform.parent = Parent;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		GashaPage component = gameObject.GetComponent<GashaPage>();
+		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Gasha/Dynamic/GashaPage"));
+		obj.transform.parent = Parent;
+		obj.transform.localPosition = Vector3.zero;
+		obj.transform.localScale = Vector3.one;
+		GashaPage component = obj.GetComponent<GashaPage>();
 		component.m_GashaData = data;
 		component.m_CaptionId = data.titleImgId;
 		component.m_AppealId = data.appealImgId;
 		component.m_BadgeId = data.badgeImgId;
 		component.m_RollImgId = data.firstRollImgId;
-		int num = 0;
+		int freePointsEmpty = 0;
 		// Collects one counter per distinct currency item. Insert at index 0 means the last
 		// distinct item seen ends up first, so m_ItemIdList and m_NowMoney stay index-aligned with
 		// each other and with m_ItemIcons and m_NowMoneyLabel.
 		foreach (int key in data.lotList.Keys)
 		{
 			GashaData.Lot nowLot = data.GetNowLot(key);
-			int num2 = 0;
+			int nowMoney = 0;
 			switch (GashaDef.To_GashaType(nowLot.itemID))
 			{
 			case GashaDef.GashaType.MONEY:
-				num2 = AppMgr.userData.getTotalStone();
+				nowMoney = AppMgr.userData.getTotalStone();
 				break;
 			case GashaDef.GashaType.POINT:
-				num2 = AppMgr.userData.nowGashaPoint;
+				nowMoney = AppMgr.userData.nowGashaPoint;
 				break;
 			case GashaDef.GashaType.FREE_POINT:
-				num2 = AppMgr.userData.nowFreeGashaPoint;
+				nowMoney = AppMgr.userData.nowFreeGashaPoint;
 				// Free-point draws hide the currency counter block.
 				component.m_NowMoneyObj.SetActive(false);
 				if (AppMgr.userData.nowFreeGashaPoint == 0)
 				{
 					// Sticky flag: once any free-point lot finds zero points, every button created
 					// below is greyed out, not only the free one.
-					num = 1;
+					freePointsEmpty = 1;
 				}
 				break;
 			case GashaDef.GashaType.TICKET:
@@ -121,26 +121,26 @@ public class GashaPage : MonoBehaviour
 				{
 					value = AppMgr.userData.itemValueList[nowLot.itemID];
 				}
-				num2 = value;
+				nowMoney = value;
 				break;
 			}
 			default:
-				num2 = 0;
+				nowMoney = 0;
 				break;
 			}
-			bool flag = false;
+			bool listed = false;
 			foreach (int item in component.m_ItemIdList)
 			{
 				if (item == nowLot.itemID)
 				{
-					flag = true;
+					listed = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!listed)
 			{
 				component.m_ItemIdList.Insert(0, nowLot.itemID);
-				component.m_NowMoney.Insert(0, num2);
+				component.m_NowMoney.Insert(0, nowMoney);
 			}
 		}
 		// Japanese calendar formatting is applied only to the month, day and weekday part; the
@@ -158,10 +158,10 @@ public class GashaPage : MonoBehaviour
 		{
 			component.m_DateText = data.endDate.ToString("yyyy") + data.endDate.ToString(" M/d(ddd) H:mm", cultureInfo) + " まで";
 		}
-		int num3 = data.layoutType;
+		int layoutType = data.layoutType;
 		// Layout type 3 is the only layout that uses the bonus gauge, and the gauge is shown only
 		// when there is a positive maximum to fill toward.
-		if (num3 == 3 && component.m_GashaGauge != null)
+		if (layoutType == (int)GashaDef.GashaLayoutType.PILEUP_GAUGE && component.m_GashaGauge != null)
 		{
 			if (data.eventTrainingGashaData != null && data.maxPileupPoint > 0)
 			{
@@ -177,24 +177,24 @@ public class GashaPage : MonoBehaviour
 				component.m_GashaGauge.gameObject.SetActive(false);
 			}
 		}
-		GashaBtn.SIZE_TYPE sIZE_TYPE = GashaBtn.SIZE_TYPE.BIG;
+		GashaBtn.SIZE_TYPE sizeType = GashaBtn.SIZE_TYPE.BIG;
 		// More than two lots switch to small buttons in 180-wide cells; otherwise big buttons use
 		// 360-wide cells.
 		if (data.lotList.Keys.Count > 2)
 		{
-			sIZE_TYPE = GashaBtn.SIZE_TYPE.SMALL;
+			sizeType = GashaBtn.SIZE_TYPE.SMALL;
 			component.m_ButtonParent.cellWidth = 180f;
 		}
 		else
 		{
-			sIZE_TYPE = GashaBtn.SIZE_TYPE.BIG;
+			sizeType = GashaBtn.SIZE_TYPE.BIG;
 			component.m_ButtonParent.cellWidth = 360f;
 		}
 		foreach (int key2 in data.lotList.Keys)
 		{
 			// m_GashaBtn keeps only the last button created.
-			component.m_GashaBtn = GashaBtn.Create(component.m_ButtonParent.transform, data, key2, sIZE_TYPE);
-			if (num == 1)
+			component.m_GashaBtn = GashaBtn.Create(component.m_ButtonParent.transform, data, key2, sizeType);
+			if (freePointsEmpty == 1)
 			{
 				component.m_GashaBtn.m_Button.isEnabled = false;
 				component.m_GashaBtn.m_Button.setBtnColorInChild(Color.gray, true);
