@@ -22,12 +22,12 @@ public class TutorialNameInput : TweenWindow
 
 	public static TutorialNameInput Create(UnityEngine.Transform Parent, SceneMgr Mgr, string DefaultName)
 	{
-		GameObject gameObject = Object.Instantiate(Resources.Load("Prefab/Tutorial/Dynamic/TutorialNameInput")) as GameObject;
-		gameObject.transform.parent = Parent;
-		gameObject.transform.localScale = Vector3.zero;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		TutorialNameInput component = gameObject.GetComponent<TutorialNameInput>();
+		GameObject obj = Object.Instantiate(Resources.Load("Prefab/Tutorial/Dynamic/TutorialNameInput")) as GameObject;
+		obj.transform.parent = Parent;
+		obj.transform.localScale = Vector3.zero;
+		obj.transform.localPosition = Vector3.zero;
+		obj.transform.localRotation = Quaternion.identity;
+		TutorialNameInput component = obj.GetComponent<TutorialNameInput>();
 		component.m_SceneMgr = Mgr;
 		component.m_NameInput.label.text = DefaultName;
 		return component;
@@ -65,9 +65,9 @@ public class TutorialNameInput : TweenWindow
 		{
 			text = TutorialDef.DEFAULT_NAME;
 		}
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("name", text);
-		TutorialMgr.Instance.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "profile/nameedit", webCallName, wWWForm);
+		WWWForm form = new WWWForm();
+		form.AddField("name", text);
+		TutorialMgr.Instance.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "profile/nameedit", webCallName, form);
 		m_SceneMgr.openCircleLoading(0.502f);
 	}
 
