@@ -13,12 +13,12 @@ public class TutorialNameInputConfirm : TweenWindow
 	/// </summary>
 	public static TutorialNameInputConfirm Create(UnityEngine.Transform Parent, TutorialNameInput input)
 	{
-		GameObject gameObject = Object.Instantiate(Resources.Load("Prefab/Tutorial/Dynamic/TutorialNameInputConfirm")) as GameObject;
-		gameObject.transform.parent = Parent;
-		gameObject.transform.localScale = Vector3.zero;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.identity;
-		TutorialNameInputConfirm component = gameObject.GetComponent<TutorialNameInputConfirm>();
+		GameObject obj = Object.Instantiate(Resources.Load("Prefab/Tutorial/Dynamic/TutorialNameInputConfirm")) as GameObject;
+		obj.transform.parent = Parent;
+		obj.transform.localScale = Vector3.zero;
+		obj.transform.localPosition = Vector3.zero;
+		obj.transform.localRotation = Quaternion.identity;
+		TutorialNameInputConfirm component = obj.GetComponent<TutorialNameInputConfirm>();
 		component.m_NameInput = input;
 		component.m_NameLabel.text = input.m_NameInput.label.text;
 		return component;
