@@ -70,9 +70,9 @@ public class TutorialMgr : TutorialDef
 			if (m_Instance == null)
 			{
 				AppMgr.DebugLog(SurfDef.DebugLogType.INFO, "Create:_TutorialMgr");
-				GameObject gameObject = new GameObject("_TutorialMgr");
-				UnityEngine.Object.DontDestroyOnLoad(gameObject);
-				m_Instance = gameObject.AddComponent<TutorialMgr>();
+				GameObject obj = new GameObject("_TutorialMgr");
+				UnityEngine.Object.DontDestroyOnLoad(obj);
+				m_Instance = obj.AddComponent<TutorialMgr>();
 			}
 			if (m_Instance.webClient == null)
 			{
@@ -280,34 +280,34 @@ public class TutorialMgr : TutorialDef
 		}
 		// Indexing throws if "error_info" is absent. The check treats a null error_info or
 		// error_type 0 as success.
-		Dictionary<string, object> dictionary = jsonData["error_info"] as Dictionary<string, object>;
-		if (dictionary == null || (long)dictionary["error_type"] == 0L)
+		Dictionary<string, object> errorInfo = jsonData["error_info"] as Dictionary<string, object>;
+		if (errorInfo == null || (long)errorInfo["error_type"] == 0L)
 		{
-			Dictionary<string, object> dictionary2 = jsonData["data"] as Dictionary<string, object>;
-			if (dictionary2 != null)
+			Dictionary<string, object> data = jsonData["data"] as Dictionary<string, object>;
+			if (data != null)
 			{
 				// A null clear date means the tutorial is still running.
-				if (dictionary2.ContainsKey("tutorial_clear_date"))
+				if (data.ContainsKey("tutorial_clear_date"))
 				{
-					ClearedFlag = dictionary2["tutorial_clear_date"] != null;
+					ClearedFlag = data["tutorial_clear_date"] != null;
 				}
-				if (dictionary2.ContainsKey("school_type"))
+				if (data.ContainsKey("school_type"))
 				{
 					// The server sends these numbers as strings, so they are parsed. A non-numeric
 					// value throws.
-					int num = int.Parse((string)dictionary2["school_type"]);
-					m_SelectSchoolType = (TutorialDef.SCHOOL_TYPE)num;
+					int schoolType = int.Parse((string)data["school_type"]);
+					m_SelectSchoolType = (TutorialDef.SCHOOL_TYPE)schoolType;
 				}
-				if (dictionary2.ContainsKey("tutorial_status"))
+				if (data.ContainsKey("tutorial_status"))
 				{
-					int num2 = int.Parse((string)dictionary2["tutorial_status"]);
-					Status = (TutorialDef.STATUS)num2;
+					int status = int.Parse((string)data["tutorial_status"]);
+					Status = (TutorialDef.STATUS)status;
 				}
 				// Index 0 is skipped. Flags are only ever cleared here, never set back to true, so
 				// a re-sync cannot un-read a lesson locally.
 				for (int i = 1; i < 32; i++)
 				{
-					if (dictionary2.ContainsKey(TutorialDef.SUB_TUTORIAL_COLUMN_NAMES[i]) && (string)dictionary2[TutorialDef.SUB_TUTORIAL_COLUMN_NAMES[i]] == "0")
+					if (data.ContainsKey(TutorialDef.SUB_TUTORIAL_COLUMN_NAMES[i]) && (string)data[TutorialDef.SUB_TUTORIAL_COLUMN_NAMES[i]] == "0")
 					{
 						ReadFlags[i] = false;
 					}
@@ -318,7 +318,7 @@ public class TutorialMgr : TutorialDef
 		}
 		else
 		{
-			StartCoroutine(AppMgr.SetError((string)dictionary["message"]));
+			StartCoroutine(AppMgr.SetError((string)errorInfo["message"]));
 		}
 	}
 
@@ -334,9 +334,9 @@ public class TutorialMgr : TutorialDef
 		}
 		if (!GetReadFlags(Type))
 		{
-			WWWForm wWWForm = new WWWForm();
-			wWWForm.AddField("type", (int)Type);
-			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/setpass", webCallSetpass, wWWForm);
+			WWWForm form = new WWWForm();
+			form.AddField("type", (int)Type);
+			webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/setpass", webCallSetpass, form);
 			// Marked read locally at once, without waiting for the reply, so a repeat call does
 			// not send a second request.
 			ReadFlags[(int)Type] = true;
@@ -352,19 +352,19 @@ public class TutorialMgr : TutorialDef
 		{
 			return;
 		}
-		Dictionary<string, object> dictionary = Json.Deserialize(text) as Dictionary<string, object>;
-		if (dictionary != null)
+		Dictionary<string, object> reply = Json.Deserialize(text) as Dictionary<string, object>;
+		if (reply != null)
 		{
-			Dictionary<string, object> dictionary2 = dictionary["error_info"] as Dictionary<string, object>;
-			if (dictionary2 != null)
+			Dictionary<string, object> errorInfo = reply["error_info"] as Dictionary<string, object>;
+			if (errorInfo != null)
 			{
-				if ((long)dictionary2["error_type"] == 0L)
+				if ((long)errorInfo["error_type"] == 0L)
 				{
-					Dictionary<string, object> dictionary3 = dictionary["data"] as Dictionary<string, object>;
+					Dictionary<string, object> data = reply["data"] as Dictionary<string, object>;
 				}
 				else
 				{
-					StartCoroutine(AppMgr.SetError((string)dictionary2["message"]));
+					StartCoroutine(AppMgr.SetError((string)errorInfo["message"]));
 				}
 			}
 		}
@@ -372,9 +372,9 @@ public class TutorialMgr : TutorialDef
 
 	public void SetStatus(TutorialDef.STATUS status, EventDelegate.Callback onFinished = null)
 	{
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("status", (int)status);
-		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/setstatus", webCallSetstatus, wWWForm);
+		WWWForm form = new WWWForm();
+		form.AddField("status", (int)status);
+		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/setstatus", webCallSetstatus, form);
 		EventDelegate.Set(onFinishedGetStatus, onFinished);
 	}
 
@@ -387,19 +387,19 @@ public class TutorialMgr : TutorialDef
 		Debug.Log(text);
 		if (text != string.Empty)
 		{
-			Dictionary<string, object> dictionary = Json.Deserialize(text) as Dictionary<string, object>;
-			if (dictionary != null)
+			Dictionary<string, object> reply = Json.Deserialize(text) as Dictionary<string, object>;
+			if (reply != null)
 			{
-				Dictionary<string, object> dictionary2 = dictionary["error_info"] as Dictionary<string, object>;
-				if (dictionary2 != null)
+				Dictionary<string, object> errorInfo = reply["error_info"] as Dictionary<string, object>;
+				if (errorInfo != null)
 				{
-					if ((long)dictionary2["error_type"] == 0L)
+					if ((long)errorInfo["error_type"] == 0L)
 					{
-						Dictionary<string, object> dictionary3 = dictionary["data"] as Dictionary<string, object>;
+						Dictionary<string, object> data = reply["data"] as Dictionary<string, object>;
 					}
 					else
 					{
-						StartCoroutine(AppMgr.SetError((string)dictionary2["message"]));
+						StartCoroutine(AppMgr.SetError((string)errorInfo["message"]));
 					}
 				}
 			}
@@ -409,9 +409,9 @@ public class TutorialMgr : TutorialDef
 
 	public void SetSchoolType(TutorialDef.SCHOOL_TYPE SchoolType, EventDelegate.Callback onFinished = null)
 	{
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("school_type", (int)SchoolType);
-		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/selectschool", webCallSelectSchool, wWWForm);
+		WWWForm form = new WWWForm();
+		form.AddField("school_type", (int)SchoolType);
+		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/selectschool", webCallSelectSchool, form);
 		EventDelegate.Set(onFinishedSchoolSelect, onFinished);
 	}
 
@@ -424,19 +424,19 @@ public class TutorialMgr : TutorialDef
 		Debug.Log(text);
 		if (text != string.Empty)
 		{
-			Dictionary<string, object> dictionary = Json.Deserialize(text) as Dictionary<string, object>;
-			if (dictionary != null)
+			Dictionary<string, object> reply = Json.Deserialize(text) as Dictionary<string, object>;
+			if (reply != null)
 			{
-				Dictionary<string, object> dictionary2 = dictionary["error_info"] as Dictionary<string, object>;
-				if (dictionary2 != null)
+				Dictionary<string, object> errorInfo = reply["error_info"] as Dictionary<string, object>;
+				if (errorInfo != null)
 				{
-					if ((long)dictionary2["error_type"] == 0L)
+					if ((long)errorInfo["error_type"] == 0L)
 					{
-						Dictionary<string, object> dictionary3 = dictionary["data"] as Dictionary<string, object>;
+						Dictionary<string, object> data = reply["data"] as Dictionary<string, object>;
 					}
 					else
 					{
-						StartCoroutine(AppMgr.SetError((string)dictionary2["message"]));
+						StartCoroutine(AppMgr.SetError((string)errorInfo["message"]));
 					}
 				}
 			}
@@ -451,13 +451,13 @@ public class TutorialMgr : TutorialDef
 	public void SetClearDate(EventDelegate.Callback onFinished = null)
 	{
 		ClearedFlag = true;
-		WWWForm wWWForm = new WWWForm();
-		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/clear", webCallClear, wWWForm);
+		WWWForm clearForm = new WWWForm();
+		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "tutorial/usertutorial/clear", webCallClear, clearForm);
 		EventDelegate.Set(onFinishedClear, onFinished);
-		WWWForm wWWForm2 = new WWWForm();
-		wWWForm2.AddField("user_id", AppMgr.userData.userID);
-		wWWForm2.AddField("school_id", (int)m_SelectSchoolType);
-		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "guild/firstcreate", webCallBackFirstCreate, wWWForm2);
+		WWWForm guildForm = new WWWForm();
+		guildForm.AddField("user_id", AppMgr.userData.userID);
+		guildForm.AddField("school_id", (int)m_SelectSchoolType);
+		webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "guild/firstcreate", webCallBackFirstCreate, guildForm);
 		// Registers onFinished under the school-select list too, because the guild reply has no
 		// handler of its own.
 		EventDelegate.Set(onFinishedSchoolSelect, onFinished);
@@ -469,13 +469,13 @@ public class TutorialMgr : TutorialDef
 		{
 			return;
 		}
-		Dictionary<string, object> dictionary = Json.Deserialize(text) as Dictionary<string, object>;
-		if (dictionary != null)
+		Dictionary<string, object> reply = Json.Deserialize(text) as Dictionary<string, object>;
+		if (reply != null)
 		{
-			Dictionary<string, object> dictionary2 = dictionary["error_info"] as Dictionary<string, object>;
-			if (dictionary2 != null)
+			Dictionary<string, object> errorInfo = reply["error_info"] as Dictionary<string, object>;
+			if (errorInfo != null)
 			{
-				if ((long)dictionary2["error_type"] == 0L)
+				if ((long)errorInfo["error_type"] == 0L)
 				{
 					if (!AppMgr.GetDevelopBuildEnable())
 					{
@@ -488,7 +488,7 @@ public class TutorialMgr : TutorialDef
 				}
 				else
 				{
-					StartCoroutine(AppMgr.SetError((string)dictionary2["message"]));
+					StartCoroutine(AppMgr.SetError((string)errorInfo["message"]));
 				}
 			}
 		}
