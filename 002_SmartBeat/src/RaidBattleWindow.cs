@@ -250,8 +250,8 @@ public class RaidBattleWindow : TweenWindow
 
 		m_BossBornSchoolImage.spriteName = BattleDef.TOUCH_ACTION_CUTIN_SCHOOL_SPRITE_NAME + System.Convert.ToInt32(_jsonData["boss_school_id"]).ToString("d2");
 		m_BossHp = System.Convert.ToInt32(_jsonData["boss_hp_point"]);
-		int num = System.Convert.ToInt32(_jsonData["boss_hp_point_max"]);
-		updateHpView(m_BossHp, num);
+		int bossHpMax = System.Convert.ToInt32(_jsonData["boss_hp_point_max"]);
+		updateHpView(m_BossHp, bossHpMax);
 		foreach (UILabel m_BossLvLabel in m_BossLvLabels)
 		{
 			m_BossLvLabel.text = string.Format(ServerDefine.Instance.getString("raid_def/lv_format"), System.Convert.ToInt32(_jsonData["boss_lv"]), System.Convert.ToInt32(_jsonData["boss_lv_max"]));
@@ -274,35 +274,35 @@ public class RaidBattleWindow : TweenWindow
 				m_CharaBonusList.Add(key, System.Convert.ToSingle(item["rate"]));
 			}
 		}
-		// flag stays true only when the deck is reloaded and every slot comes back with memory id
-		// 0. An empty deck then opens the setup guide.
-		bool flag = true;
+		// deckEmpty stays true only when the deck is reloaded and every slot comes back with memory
+		// id 0. An empty deck then opens the setup guide.
+		bool deckEmpty = true;
 		if (_deckUpdate)
 		{
-			int num2 = 1;
+			int slotNo = 1;
 			foreach (RaidDeckMemoryFrame frame in m_Frames)
 			{
 				// Keys are numbered from 1 (deck_memory_id1 onward), matching frame order. The
 				// same numbering is used when posting in addFormDeck.
-				int num3 = System.Convert.ToInt32(_jsonData["deck_memory_id" + num2]);
-				int num4 = System.Convert.ToInt32(_jsonData["deck_chara_id" + num2]);
-				if (num3 != 0)
+				int memoryId = System.Convert.ToInt32(_jsonData["deck_memory_id" + slotNo]);
+				int charaId = System.Convert.ToInt32(_jsonData["deck_chara_id" + slotNo]);
+				if (memoryId != 0)
 				{
-					flag = false;
+					deckEmpty = false;
 				}
-				frame.setMemory(num3, num4);
-				num2++;
+				frame.setMemory(memoryId, charaId);
+				slotNo++;
 			}
 		}
 		else
 		{
-			flag = false;
+			deckEmpty = false;
 		}
 		m_AttackType = (ATTACK_TYPE)System.Convert.ToInt32(_jsonData["attack_type"]);
-		string text = System.Convert.ToString(_jsonData["battle_member_text"]);
-		if (!string.IsNullOrEmpty(text))
+		string memberText = System.Convert.ToString(_jsonData["battle_member_text"]);
+		if (!string.IsNullOrEmpty(memberText))
 		{
-			m_MemberMarquee.textLabel.text = "[3B3B3BFF]" + Utility.RemoveBBCodes(text);
+			m_MemberMarquee.textLabel.text = "[3B3B3BFF]" + Utility.RemoveBBCodes(memberText);
 			m_MemberMarquee.startMarquee();
 			m_MemberMarquee.gameObject.SetActive(true);
 		}
@@ -324,7 +324,7 @@ public class RaidBattleWindow : TweenWindow
 		}
 		specialMarqueeSetting();
 		StartCoroutine(playBornProd());
-		if (flag)
+		if (deckEmpty)
 		{
 			guideMemorySet();
 		}
@@ -367,32 +367,32 @@ public class RaidBattleWindow : TweenWindow
 
 	private Dictionary<RaidDeckMemoryFrame.POSTYPE, List<MemoryData>> getPostypeMemoryList()
 	{
-		Dictionary<RaidDeckMemoryFrame.POSTYPE, List<MemoryData>> dictionary = new Dictionary<RaidDeckMemoryFrame.POSTYPE, List<MemoryData>>();
+		Dictionary<RaidDeckMemoryFrame.POSTYPE, List<MemoryData>> memoriesByPos = new Dictionary<RaidDeckMemoryFrame.POSTYPE, List<MemoryData>>();
 		// Totals are recalculated first so the default branch of SortMemory compares current
 		// values.
-		foreach (MemoryData value in AppMgr.memoryDataList.Values)
+		foreach (MemoryData memory in AppMgr.memoryDataList.Values)
 		{
-			value.memoryStatus.calcTotalPower();
-			RaidDeckMemoryFrame.POSTYPE? postype = RaidDeckMemoryFrame.getPostype(value.skillData.actionType);
+			memory.memoryStatus.calcTotalPower();
+			RaidDeckMemoryFrame.POSTYPE? postype = RaidDeckMemoryFrame.getPostype(memory.skillData.actionType);
 			// Memories whose action maps to no deck position are left out of auto-fill entirely.
 			if (!postype.HasValue)
 			{
 				continue;
 			}
-			if (!dictionary.ContainsKey(postype.Value))
+			if (!memoriesByPos.ContainsKey(postype.Value))
 			{
-				dictionary.Add(postype.Value, new List<MemoryData>());
+				memoriesByPos.Add(postype.Value, new List<MemoryData>());
 			}
-			dictionary[postype.Value].Add(value);
+			memoriesByPos[postype.Value].Add(memory);
 		}
 		// Each group is sorted by the status that matches its own position, which is why the
 		// static is switched before every Sort.
-		foreach (RaidDeckMemoryFrame.POSTYPE key in dictionary.Keys)
+		foreach (RaidDeckMemoryFrame.POSTYPE key in memoriesByPos.Keys)
 		{
 			m_NowPosType = key;
-			dictionary[key].Sort(SortMemory);
+			memoriesByPos[key].Sort(SortMemory);
 		}
-		return dictionary;
+		return memoriesByPos;
 	}
 
 	/// <summary>
@@ -415,17 +415,17 @@ public class RaidBattleWindow : TweenWindow
 		}
 		// A memory with no rate for the current event gets 0 from TryGetValue. Any rate at or
 		// below 0 becomes 1, so a missing bonus counts as neutral rather than zeroing the score.
-		float value;
-		_a.specialEffectRateList.TryGetValue(AppMgr.nowSelectedEventId, out value);
-		float value2;
-		_b.specialEffectRateList.TryGetValue(AppMgr.nowSelectedEventId, out value2);
-		if (value <= 0f)
+		float rateA;
+		_a.specialEffectRateList.TryGetValue(AppMgr.nowSelectedEventId, out rateA);
+		float rateB;
+		_b.specialEffectRateList.TryGetValue(AppMgr.nowSelectedEventId, out rateB);
+		if (rateA <= 0f)
 		{
-			value = 1f;
+			rateA = 1f;
 		}
-		if (value2 <= 0f)
+		if (rateB <= 0f)
 		{
-			value2 = 1f;
+			rateB = 1f;
 		}
 		switch (m_NowPosType)
 		{
@@ -433,33 +433,33 @@ public class RaidBattleWindow : TweenWindow
 			{
 				// The operands are reversed (b compared to a), which gives the descending order.
 				// For example, block 200 at rate 1.5 (300) ranks above block 250 at rate 1 (250).
-				float num3 = _b.memoryStatus.getBlockStatus() * value2;
-				return num3.CompareTo(_a.memoryStatus.getBlockStatus() * value);
+				float num3 = _b.memoryStatus.getBlockStatus() * rateB;
+				return num3.CompareTo(_a.memoryStatus.getBlockStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.RECEIVE:
 			{
-				float num2 = _b.memoryStatus.getReceiveStatus() * value2;
-				return num2.CompareTo(_a.memoryStatus.getReceiveStatus() * value);
+				float num2 = _b.memoryStatus.getReceiveStatus() * rateB;
+				return num2.CompareTo(_a.memoryStatus.getReceiveStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.SERVE:
 			{
-				float num4 = _b.memoryStatus.getServeStatus() * value2;
-				return num4.CompareTo(_a.memoryStatus.getServeStatus() * value);
+				float num4 = _b.memoryStatus.getServeStatus() * rateB;
+				return num4.CompareTo(_a.memoryStatus.getServeStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.SPIKE:
 			{
-				float num6 = _b.memoryStatus.getSpikeStatus() * value2;
-				return num6.CompareTo(_a.memoryStatus.getSpikeStatus() * value);
+				float num6 = _b.memoryStatus.getSpikeStatus() * rateB;
+				return num6.CompareTo(_a.memoryStatus.getSpikeStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.TOSS:
 			{
-				float num5 = _b.memoryStatus.getTossStatus() * value2;
-				return num5.CompareTo(_a.memoryStatus.getTossStatus() * value);
+				float num5 = _b.memoryStatus.getTossStatus() * rateB;
+				return num5.CompareTo(_a.memoryStatus.getTossStatus() * rateA);
 			}
 			default:
 			{
-				float num = _b.memoryStatus.totalPower * value2;
-				return num.CompareTo(_a.memoryStatus.totalPower * value);
+				float num = _b.memoryStatus.totalPower * rateB;
+				return num.CompareTo(_a.memoryStatus.totalPower * rateA);
 			}
 		}
 	}
@@ -522,12 +522,12 @@ public class RaidBattleWindow : TweenWindow
 
 	private void addFormDeck(WWWForm _form)
 	{
-		int num = 1;
+		int slotNo = 1;
 		foreach (RaidDeckMemoryFrame frame in m_Frames)
 		{
-			_form.AddField("memory_id" + num, frame.getUserMemoryId());
-			_form.AddField("chara_id" + num, frame.getCharaId());
-			num++;
+			_form.AddField("memory_id" + slotNo, frame.getUserMemoryId());
+			_form.AddField("chara_id" + slotNo, frame.getCharaId());
+			slotNo++;
 		}
 	}
 
@@ -569,24 +569,25 @@ public class RaidBattleWindow : TweenWindow
 			// Auto-fill clears every frame, then fills each frame with the best-ranked memory for
 			// its position. The same memory and the same character are never used twice in the
 			// deck.
-			Dictionary<RaidDeckMemoryFrame.POSTYPE, List<MemoryData>> dictionary = getPostypeMemoryList();
+			Dictionary<RaidDeckMemoryFrame.POSTYPE, List<MemoryData>> memoriesByPos = getPostypeMemoryList();
 			foreach (RaidDeckMemoryFrame frame in m_Frames)
 			{
 				frame.setMemory(null, null);
 			}
-			// array holds the memory ids already placed and array2 the character ids already
-			// placed. They are indexed by num, the count of filled frames, which is at most six.
-			int[] array = new int[6];
-			int[] array2 = new int[6];
-			int num = 0;
+			// placedMemoryIds holds the memory ids already placed and placedCharaIds the character
+			// ids already placed. They are indexed by placedCount, the count of filled frames, which
+			// is at most six.
+			int[] placedMemoryIds = new int[6];
+			int[] placedCharaIds = new int[6];
+			int placedCount = 0;
 			foreach (RaidDeckMemoryFrame frame2 in m_Frames)
 			{
-				if (!dictionary.ContainsKey(frame2.m_Type))
+				if (!memoriesByPos.ContainsKey(frame2.m_Type))
 				{
 					frame2.setMemory(null, null);
 					continue;
 				}
-				foreach (MemoryData item in dictionary[frame2.m_Type])
+				foreach (MemoryData item in memoriesByPos[frame2.m_Type])
 				{
 					List<KeyValuePair<int, float>> list = new List<KeyValuePair<int, float>>();
 					list.Add(new KeyValuePair<int, float>(item.setCharaId1, m_CharaBonusList.ContainsKey(item.setCharaId1) ? m_CharaBonusList[item.setCharaId1] : 1f));
@@ -598,47 +599,47 @@ public class RaidBattleWindow : TweenWindow
 					// Orders the memory's six characters by event bonus, highest first, so the
 					// character that gets the boost is preferred. The comparator never returns 0.
 					list.Sort((KeyValuePair<int, float> a, KeyValuePair<int, float> b) => (!(b.Value - a.Value < 0f)) ? 1 : (-1));
-					int num2 = 0;
-					int num3 = 0;
-					int num4 = 0;
+					int memoryPlaced = 0;
+					int charaTaken = 0;
+					int charaId = 0;
 					// A memory already placed in an earlier frame is skipped.
 					for (int i = 0; i < 6; i++)
 					{
-						if (array[i] == item.userMemoryID)
+						if (placedMemoryIds[i] == item.userMemoryID)
 						{
-							num2 = 1;
+							memoryPlaced = 1;
 						}
 					}
-					if (num2 == 0)
+					if (memoryPlaced == 0)
 					{
 						// Takes the first character not yet in the deck, ignoring id 0 (an empty
-						// character slot). num3 stays 1 only when every character checked was
+						// character slot). charaTaken stays 1 only when every character checked was
 						// already taken.
 						for (int j = 0; j < 6; j++)
 						{
-							num3 = 0;
+							charaTaken = 0;
 							for (int k = 0; k < 6; k++)
 							{
-								if (array2[k] == list[j].Key)
+								if (placedCharaIds[k] == list[j].Key)
 								{
-									num3 = 1;
+									charaTaken = 1;
 								}
 							}
-							if (num3 == 0 && list[j].Key != 0)
+							if (charaTaken == 0 && list[j].Key != 0)
 							{
-								num4 = list[j].Key;
+								charaId = list[j].Key;
 								break;
 							}
 						}
 					}
 					// The first memory that passes fills the frame and ends the search. If none
 					// passes, the frame stays empty and the start button remains disabled.
-					if (num2 == 0 && num3 == 0)
+					if (memoryPlaced == 0 && charaTaken == 0)
 					{
-						array[num] = item.userMemoryID;
-						array2[num] = num4;
-						num++;
-						frame2.setMemory(item.userMemoryID, num4);
+						placedMemoryIds[placedCount] = item.userMemoryID;
+						placedCharaIds[placedCount] = charaId;
+						placedCount++;
+						frame2.setMemory(item.userMemoryID, charaId);
 						break;
 					}
 				}
@@ -704,14 +705,14 @@ public class RaidBattleWindow : TweenWindow
 		{
 			SceneMgr sceneBaseManager = AppMgr.getSceneBaseManager();
 			sceneBaseManager.openCircleLoading(0.502f);
-			WWWForm wWWForm = new WWWForm();
+			WWWForm form = new WWWForm();
 			WebClient component = WebClient.GetComponent();
-			wWWForm.AddField("id", m_BossId.ToString());
-			wWWForm.AddField("total_value", power);
-			wWWForm.AddField("use_ap", m_UseAp);
-			wWWForm.AddField("super_success_cnt", m_RaidGaugePanel.m_super_success_cnt);
-			addFormDeck(wWWForm);
-			component.callWebApi(AppMgr.GetWebServerApiAddr() + "raid/start", webCallBackStart, wWWForm);
+			form.AddField("id", m_BossId.ToString());
+			form.AddField("total_value", power);
+			form.AddField("use_ap", m_UseAp);
+			form.AddField("super_success_cnt", m_RaidGaugePanel.m_super_success_cnt);
+			addFormDeck(form);
+			component.callWebApi(AppMgr.GetWebServerApiAddr() + "raid/start", webCallBackStart, form);
 			Show();
 			m_RaidGaugePanel.Hide();
 		}));
@@ -864,10 +865,10 @@ public class RaidBattleWindow : TweenWindow
 		SceneMgr sceneBaseManager = AppMgr.getSceneBaseManager();
 		m_FadeTween.tweenFactor = 0f;
 		m_FadeTween.Sample(0f, false);
-		WWWForm wWWForm = new WWWForm();
+		WWWForm form = new WWWForm();
 		WebClient component = WebClient.GetComponent();
-		wWWForm.AddField("get_prize_list", 1);
-		component.callWebApi(AppMgr.GetWebServerApiAddr() + "raid/top", webCallBackTop, wWWForm);
+		form.AddField("get_prize_list", 1);
+		component.callWebApi(AppMgr.GetWebServerApiAddr() + "raid/top", webCallBackTop, form);
 	}
 
 	public void webCallBackTop(string _text)
