@@ -433,33 +433,27 @@ public class RaidBattleWindow : TweenWindow
 			{
 				// The operands are reversed (b compared to a), which gives the descending order.
 				// For example, block 200 at rate 1.5 (300) ranks above block 250 at rate 1 (250).
-				float num3 = _b.memoryStatus.getBlockStatus() * rateB;
-				return num3.CompareTo(_a.memoryStatus.getBlockStatus() * rateA);
+				return (_b.memoryStatus.getBlockStatus() * rateB).CompareTo(_a.memoryStatus.getBlockStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.RECEIVE:
 			{
-				float num2 = _b.memoryStatus.getReceiveStatus() * rateB;
-				return num2.CompareTo(_a.memoryStatus.getReceiveStatus() * rateA);
+				return (_b.memoryStatus.getReceiveStatus() * rateB).CompareTo(_a.memoryStatus.getReceiveStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.SERVE:
 			{
-				float num4 = _b.memoryStatus.getServeStatus() * rateB;
-				return num4.CompareTo(_a.memoryStatus.getServeStatus() * rateA);
+				return (_b.memoryStatus.getServeStatus() * rateB).CompareTo(_a.memoryStatus.getServeStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.SPIKE:
 			{
-				float num6 = _b.memoryStatus.getSpikeStatus() * rateB;
-				return num6.CompareTo(_a.memoryStatus.getSpikeStatus() * rateA);
+				return (_b.memoryStatus.getSpikeStatus() * rateB).CompareTo(_a.memoryStatus.getSpikeStatus() * rateA);
 			}
 			case RaidDeckMemoryFrame.POSTYPE.TOSS:
 			{
-				float num5 = _b.memoryStatus.getTossStatus() * rateB;
-				return num5.CompareTo(_a.memoryStatus.getTossStatus() * rateA);
+				return (_b.memoryStatus.getTossStatus() * rateB).CompareTo(_a.memoryStatus.getTossStatus() * rateA);
 			}
 			default:
 			{
-				float num = _b.memoryStatus.totalPower * rateB;
-				return num.CompareTo(_a.memoryStatus.totalPower * rateA);
+				return (_b.memoryStatus.totalPower * rateB).CompareTo(_a.memoryStatus.totalPower * rateA);
 			}
 		}
 	}
