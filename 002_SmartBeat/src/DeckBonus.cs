@@ -20,28 +20,28 @@ public class DeckBonus : MonoBehaviour
 	/// </summary>
 	public void setDeckBonusList()
 	{
-		Dictionary<int, bool> dictionary = new Dictionary<int, bool>();
-		foreach (Character value in BattleMgr.myTeam.members.Values)
+		Dictionary<int, bool> masterIds = new Dictionary<int, bool>();
+		foreach (Character member in BattleMgr.myTeam.members.Values)
 		{
-			if (!(value == null) && value.charaData.masterCharaId != 0)
+			if (!(member == null) && member.charaData.masterCharaId != 0)
 			{
 				// Unlike the enemy loop, there is no duplicate check here: two own members with
 				// the same master id make Add throw.
-				dictionary.Add(value.charaData.masterCharaId, true);
+				masterIds.Add(member.charaData.masterCharaId, true);
 			}
 		}
 		// The enemy team's search only sees ids added after this Clear, so the two teams never
 		// share candidates.
-		deckBonusListMyTeam = seachDeckBonus(dictionary, BattleMgr.myTeam);
-		dictionary.Clear();
-		foreach (Character value2 in BattleMgr.enemyTeam.members.Values)
+		deckBonusListMyTeam = seachDeckBonus(masterIds, BattleMgr.myTeam);
+		masterIds.Clear();
+		foreach (Character member in BattleMgr.enemyTeam.members.Values)
 		{
-			if (!(value2 == null) && value2.charaData.masterCharaId != 0 && !dictionary.ContainsKey(value2.charaData.masterCharaId))
+			if (!(member == null) && member.charaData.masterCharaId != 0 && !masterIds.ContainsKey(member.charaData.masterCharaId))
 			{
-				dictionary.Add(value2.charaData.masterCharaId, true);
+				masterIds.Add(member.charaData.masterCharaId, true);
 			}
 		}
-		deckBonusListEnemyTeam = seachDeckBonus(dictionary, BattleMgr.enemyTeam);
+		deckBonusListEnemyTeam = seachDeckBonus(masterIds, BattleMgr.enemyTeam);
 	}
 
 	/// <summary>
@@ -50,26 +50,26 @@ public class DeckBonus : MonoBehaviour
 	/// </summary>
 	public DeckBonusData getDeckBonusData(BattleDef.TeamType teamType, BattleDef.ActionType mainAction, CharaData mainCharaData, CharaData subCharaData = null)
 	{
-		List<DeckBonusData> list = new List<DeckBonusData>();
+		List<DeckBonusData> candidates = new List<DeckBonusData>();
 		DeckBonusData result = null;
 		Team team = BattleMgr.myTeam;
-		Dictionary<BattleDef.ActionType, List<DeckBonusData>> dictionary = new Dictionary<BattleDef.ActionType, List<DeckBonusData>>();
-		dictionary = deckBonusListMyTeam;
+		Dictionary<BattleDef.ActionType, List<DeckBonusData>> bonusLists = new Dictionary<BattleDef.ActionType, List<DeckBonusData>>();
+		bonusLists = deckBonusListMyTeam;
 		if (teamType == BattleDef.TeamType.ENEMY_TEAM)
 		{
-			dictionary = deckBonusListEnemyTeam;
+			bonusLists = deckBonusListEnemyTeam;
 		}
 		if (teamType == BattleDef.TeamType.ENEMY_TEAM)
 		{
 			team = BattleMgr.enemyTeam;
 		}
 		// No bonus is registered for this action, so nothing can fire.
-		if (!dictionary.ContainsKey(mainAction))
+		if (!bonusLists.ContainsKey(mainAction))
 		{
 			return result;
 		}
-		Dictionary<int, bool> dictionary2 = new Dictionary<int, bool>();
-		foreach (DeckBonusData item in dictionary[mainAction])
+		Dictionary<int, bool> lineUpIds = new Dictionary<int, bool>();
+		foreach (DeckBonusData item in bonusLists[mainAction])
 		{
 			DeckBonusData deckData = item;
 			// For BLOCK, any bonus for this action is checked whoever blocks; the main character
@@ -82,15 +82,15 @@ public class DeckBonus : MonoBehaviour
 			{
 				continue;
 			}
-			dictionary2.Clear();
-			bool flag = false;
-			foreach (Character value in team.members.Values)
+			lineUpIds.Clear();
+			bool holdsNeededMemory = false;
+			foreach (Character member in team.members.Values)
 			{
-				if (mainAction != BattleDef.ActionType.BLOCK && value.charaData.masterCharaId == 0)
+				if (mainAction != BattleDef.ActionType.BLOCK && member.charaData.masterCharaId == 0)
 				{
 					continue;
 				}
-				if (deckData.mainCharaID == 0 && value.charaData.schoolType != deckData.schoolID)
+				if (deckData.mainCharaID == 0 && member.charaData.schoolType != deckData.schoolID)
 				{
 					continue;
 				}
@@ -99,13 +99,13 @@ public class DeckBonus : MonoBehaviour
 				case DeckBonusData.PosJudgeType.COURT:
 					// isEquipment becomes true when any non-bench member of the bonus holds one of
 					// its required memories.
-					if (Character.getStandPosType(value.charaData.nowStandPos) != BattleDef.CharaPosType.BENCH && value.charaData.MemoryIDList.Any((int id) => deckData.NeedMemoryIds.Keys.Contains(AppMgr.memoryDataList[id].masterMemoryID)) && (value.charaData.masterCharaId == deckData.mainCharaID || deckData.subCharaIDList.Contains(value.charaData.masterCharaId) || deckData.mainCharaID == 0))
+					if (Character.getStandPosType(member.charaData.nowStandPos) != BattleDef.CharaPosType.BENCH && member.charaData.MemoryIDList.Any((int id) => deckData.NeedMemoryIds.Keys.Contains(AppMgr.memoryDataList[id].masterMemoryID)) && (member.charaData.masterCharaId == deckData.mainCharaID || deckData.subCharaIDList.Contains(member.charaData.masterCharaId) || deckData.mainCharaID == 0))
 					{
-						flag = true;
+						holdsNeededMemory = true;
 					}
-					if (Character.getStandPosType(value.charaData.nowStandPos) == BattleDef.CharaPosType.FORWARD || Character.getStandPosType(value.charaData.nowStandPos) == BattleDef.CharaPosType.BACKWARD)
+					if (Character.getStandPosType(member.charaData.nowStandPos) == BattleDef.CharaPosType.FORWARD || Character.getStandPosType(member.charaData.nowStandPos) == BattleDef.CharaPosType.BACKWARD)
 					{
-						if (mainAction == BattleDef.ActionType.BLOCK && Character.getStandPosType(value.charaData.nowStandPos) == BattleDef.CharaPosType.BACKWARD)
+						if (mainAction == BattleDef.ActionType.BLOCK && Character.getStandPosType(member.charaData.nowStandPos) == BattleDef.CharaPosType.BACKWARD)
 						{
 							// Back-row members cannot block, so they do not count toward a BLOCK
 							// bonus.
@@ -113,52 +113,52 @@ public class DeckBonus : MonoBehaviour
 						}
 						// Add throws if two members share a master id; a duplicate must not be on
 						// the court.
-						dictionary2.Add(value.charaData.masterCharaId, true);
+						lineUpIds.Add(member.charaData.masterCharaId, true);
 					}
 					break;
 				case DeckBonusData.PosJudgeType.BENCH:
-					if (Character.getStandPosType(value.charaData.nowStandPos) == BattleDef.CharaPosType.BENCH || Character.getStandPosType(value.charaData.nowStandPos) == BattleDef.CharaPosType.LIBERO)
+					if (Character.getStandPosType(member.charaData.nowStandPos) == BattleDef.CharaPosType.BENCH || Character.getStandPosType(member.charaData.nowStandPos) == BattleDef.CharaPosType.LIBERO)
 					{
-						dictionary2.Add(value.charaData.masterCharaId, true);
+						lineUpIds.Add(member.charaData.masterCharaId, true);
 					}
 					break;
 				case DeckBonusData.PosJudgeType.SUPPORT:
-					if (Character.getStandPosType(value.charaData.nowStandPos) == BattleDef.CharaPosType.SUPPORT)
+					if (Character.getStandPosType(member.charaData.nowStandPos) == BattleDef.CharaPosType.SUPPORT)
 					{
-						dictionary2.Add(value.charaData.masterCharaId, true);
+						lineUpIds.Add(member.charaData.masterCharaId, true);
 					}
 					break;
 				}
 			}
-			deckData.isEquipment = flag;
-			bool flag2 = false;
+			deckData.isEquipment = holdsNeededMemory;
+			bool matched = false;
 			if (deckData.mainCharaID != 0)
 			{
 				foreach (int subCharaID in deckData.subCharaIDList)
 				{
 					if (subCharaID != 0)
 					{
-						flag2 = dictionary2.ContainsKey(subCharaID);
+						matched = lineUpIds.ContainsKey(subCharaID);
 						// The blocker may be one of the subs; it counts even when it is not in the
 						// court set.
-						if (mainAction == BattleDef.ActionType.BLOCK && !flag2 && subCharaID == mainCharaData.masterCharaId)
+						if (mainAction == BattleDef.ActionType.BLOCK && !matched && subCharaID == mainCharaData.masterCharaId)
 						{
-							flag2 = true;
+							matched = true;
 						}
-						if (!flag2)
+						if (!matched)
 						{
 							break;
 						}
 					}
 				}
-				if (flag2 && mainAction == BattleDef.ActionType.BLOCK)
+				if (matched && mainAction == BattleDef.ActionType.BLOCK)
 				{
 					// For BLOCK the main character must also take part, either as the blocker or
 					// on court beside a sub who blocks.
-					flag2 = deckData.mainCharaID == mainCharaData.masterCharaId;
-					if (!flag2 && deckData.subCharaIDList.Contains(mainCharaData.masterCharaId))
+					matched = deckData.mainCharaID == mainCharaData.masterCharaId;
+					if (!matched && deckData.subCharaIDList.Contains(mainCharaData.masterCharaId))
 					{
-						flag2 = dictionary2.ContainsKey(deckData.mainCharaID);
+						matched = lineUpIds.ContainsKey(deckData.mainCharaID);
 					}
 				}
 			}
@@ -168,24 +168,24 @@ public class DeckBonus : MonoBehaviour
 				{
 					MemoryData memoryData = AppMgr.memoryDataList[memoryID];
 					// A school-wide BLOCK bonus needs at least two court players of that school.
-					if (mainAction == memoryData.skillData.actionType && (mainAction != BattleDef.ActionType.BLOCK || dictionary2.Count >= 2))
+					if (mainAction == memoryData.skillData.actionType && (mainAction != BattleDef.ActionType.BLOCK || lineUpIds.Count >= 2))
 					{
-						flag2 = true;
+						matched = true;
 					}
 				}
 			}
 			// With a receive, toss or spike follow-up, the second character must also belong to
 			// the bonus.
-			if (subCharaData != null && flag2 && (deckData.subSkillActionType == BattleDef.ActionType.RECEIVE || deckData.subSkillActionType == BattleDef.ActionType.TOSS || deckData.subSkillActionType == BattleDef.ActionType.SPIKE))
+			if (subCharaData != null && matched && (deckData.subSkillActionType == BattleDef.ActionType.RECEIVE || deckData.subSkillActionType == BattleDef.ActionType.TOSS || deckData.subSkillActionType == BattleDef.ActionType.SPIKE))
 			{
-				flag2 = false;
+				matched = false;
 				if (deckData.mainCharaID != 0)
 				{
 					foreach (int subCharaID2 in deckData.subCharaIDList)
 					{
 						if (subCharaData.masterCharaId == subCharaID2)
 						{
-							flag2 = true;
+							matched = true;
 							break;
 						}
 					}
@@ -197,12 +197,12 @@ public class DeckBonus : MonoBehaviour
 						MemoryData memoryData2 = AppMgr.memoryDataList[memoryID2];
 						if (deckData.subSkillActionType == memoryData2.skillData.actionType)
 						{
-							flag2 = true;
+							matched = true;
 						}
 					}
 				}
 			}
-			if (flag2)
+			if (matched)
 			{
 				// Fire chance in percent is minRate + nowBondsAverage * valueRate, capped at
 				// maxRate. For example 10 + 40 * 0.5 = 30, so it fires when the roll is 30 or
@@ -211,12 +211,12 @@ public class DeckBonus : MonoBehaviour
 				{
 					continue;
 				}
-				list.Add(deckData);
+				candidates.Add(deckData);
 			}
 		}
-		if (list.Count > 0)
+		if (candidates.Count > 0)
 		{
-			result = list[Random.Range(0, list.Count)];
+			result = candidates[Random.Range(0, candidates.Count)];
 		}
 		return result;
 	}
@@ -229,52 +229,52 @@ public class DeckBonus : MonoBehaviour
 	/// <returns>メインアクションごとのデッキボーナスのリスト</returns>
 	private Dictionary<BattleDef.ActionType, List<DeckBonusData>> seachDeckBonus(Dictionary<int, bool> IDList, Team team)
 	{
-		Dictionary<BattleDef.ActionType, List<DeckBonusData>> dictionary = new Dictionary<BattleDef.ActionType, List<DeckBonusData>>();
+		Dictionary<BattleDef.ActionType, List<DeckBonusData>> result = new Dictionary<BattleDef.ActionType, List<DeckBonusData>>();
 		foreach (DeckBonusData deckBonusData in AppMgr.deckBonusList)
 		{
 			bool flag = false;
 			Dictionary<int, bool> dictionary2 = new Dictionary<int, bool>();
-			List<BattleDef.ActionType> list = new List<BattleDef.ActionType>();
-			int num = 0;
+			List<BattleDef.ActionType> mainActions = new List<BattleDef.ActionType>();
+			int schoolMatches = 0;
 			// This writes to the shared master entry; only the copies made below keep their own
 			// per-team state.
 			deckBonusData.isEquipment = false;
-			foreach (Character value in team.members.Values)
+			foreach (Character member in team.members.Values)
 			{
 				// A named main character must be in the team; the loop stops at the first one
 				// found.
-				if (value.charaData.masterCharaId == deckBonusData.mainCharaID)
+				if (member.charaData.masterCharaId == deckBonusData.mainCharaID)
 				{
 					flag = false;
-					foreach (Skill skill in value.skillList)
+					foreach (Skill skill in member.skillList)
 					{
 						if (skill.actionType == deckBonusData.mainSkillActionType)
 						{
 							flag = true;
 						}
 					}
-					dictionary2.Add(value.charaData.userCharaId, true);
+					dictionary2.Add(member.charaData.userCharaId, true);
 					break;
 				}
 				// A school bonus with no main character: the first member of that school holding a
 				// matching memory becomes its main.
 				if (deckBonusData.mainCharaID == 0)
 				{
-					if (value.charaData.schoolType != deckBonusData.schoolID)
+					if (member.charaData.schoolType != deckBonusData.schoolID)
 					{
 						continue;
 					}
 					flag = false;
-					foreach (int memoryID in value.charaData.MemoryIDList)
+					foreach (int memoryID in member.charaData.MemoryIDList)
 					{
 						MemoryData memoryData = AppMgr.memoryDataList[memoryID];
 						if (memoryData.skillData.actionType == deckBonusData.mainSkillActionType || memoryData.skillData.actionType == deckBonusData.subSkillActionType)
 						{
-							list.Add(memoryData.skillData.actionType);
+							mainActions.Add(memoryData.skillData.actionType);
 							flag = true;
 						}
 					}
-					dictionary2.Add(value.charaData.userCharaId, true);
+					dictionary2.Add(member.charaData.userCharaId, true);
 					if (flag)
 					{
 						break;
@@ -294,23 +294,23 @@ public class DeckBonus : MonoBehaviour
 					continue;
 				}
 				flag = IDList.ContainsKey(subCharaID);
-				foreach (Character value2 in team.members.Values)
+				foreach (Character member in team.members.Values)
 				{
-					if (value2.charaData.masterCharaId == 0)
+					if (member.charaData.masterCharaId == 0)
 					{
 						continue;
 					}
-					if (value2.charaData.masterCharaId == subCharaID)
+					if (member.charaData.masterCharaId == subCharaID)
 					{
 						flag = false;
-						foreach (Skill skill2 in value2.skillList)
+						foreach (Skill skill2 in member.skillList)
 						{
 							if (deckBonusData.subSkillActionType == BattleDef.ActionType.NONE || skill2.actionType == deckBonusData.subSkillActionType)
 							{
 								flag = true;
 							}
 						}
-						dictionary2.Add(value2.charaData.userCharaId, true);
+						dictionary2.Add(member.charaData.userCharaId, true);
 						break;
 					}
 					if (subCharaID != 0)
@@ -318,30 +318,30 @@ public class DeckBonus : MonoBehaviour
 						continue;
 					}
 					flag = false;
-					if (value2.charaData.schoolType != deckBonusData.schoolID || dictionary2.ContainsKey(value2.charaData.userCharaId))
+					if (member.charaData.schoolType != deckBonusData.schoolID || dictionary2.ContainsKey(member.charaData.userCharaId))
 					{
 						continue;
 					}
-					foreach (int memoryID2 in value2.charaData.MemoryIDList)
+					foreach (int memoryID2 in member.charaData.MemoryIDList)
 					{
 						MemoryData memoryData2 = AppMgr.memoryDataList[memoryID2];
 						if (memoryData2.skillData.actionType == deckBonusData.mainSkillActionType || memoryData2.skillData.actionType == deckBonusData.subSkillActionType)
 						{
 							// A second member only counts when it brings an action the main has
 							// not covered yet, unless the main already covers both.
-							if (!list.Contains(memoryData2.skillData.actionType) || (list.Contains(deckBonusData.mainSkillActionType) && list.Contains(deckBonusData.subSkillActionType)))
+							if (!mainActions.Contains(memoryData2.skillData.actionType) || (mainActions.Contains(deckBonusData.mainSkillActionType) && mainActions.Contains(deckBonusData.subSkillActionType)))
 							{
 								flag = true;
-								num++;
+								schoolMatches++;
 							}
 						}
 						else if (deckBonusData.subSkillActionType == BattleDef.ActionType.NONE)
 						{
 							flag = true;
-							num++;
+							schoolMatches++;
 						}
 					}
-					dictionary2.Add(value2.charaData.userCharaId, true);
+					dictionary2.Add(member.charaData.userCharaId, true);
 					// The search stops at the first match only when the bonus needs no memories;
 					// otherwise every school member is scanned.
 					if (flag && deckBonusData.NeedMemoryIds.Keys.All((int d) => d == 0))
@@ -354,17 +354,17 @@ public class DeckBonus : MonoBehaviour
 					break;
 				}
 			}
-			// A school bonus passes if any member matched (num > 0), even when the last sub slot
-			// did not.
-			if (flag || num > 0)
+			// A school bonus passes if any member matched (schoolMatches > 0), even when the last sub
+			// slot did not.
+			if (flag || schoolMatches > 0)
 			{
 				DeckBonusData deckBonusData2 = new DeckBonusData(deckBonusData);
 				deckBonusData2.nowBondsAverage = team.averageBonds(dictionary2);
-				if (!dictionary.ContainsKey(deckBonusData.mainSkillActionType) || dictionary[deckBonusData.mainSkillActionType] == null)
+				if (!result.ContainsKey(deckBonusData.mainSkillActionType) || result[deckBonusData.mainSkillActionType] == null)
 				{
-					dictionary[deckBonusData.mainSkillActionType] = new List<DeckBonusData>();
+					result[deckBonusData.mainSkillActionType] = new List<DeckBonusData>();
 				}
-				dictionary[deckBonusData.mainSkillActionType].Add(deckBonusData2);
+				result[deckBonusData.mainSkillActionType].Add(deckBonusData2);
 				// One hidden school cut-in is kept per school; later bonuses of the same school
 				// reuse it through copyInstance.
 				if (!dummySchoolCutIn.ContainsKey(deckBonusData2.schoolID))
@@ -375,7 +375,7 @@ public class DeckBonus : MonoBehaviour
 				}
 			}
 		}
-		return dictionary;
+		return result;
 	}
 
 	/// <summary>
