@@ -53,8 +53,7 @@ public class DeckBonus : MonoBehaviour
 		List<DeckBonusData> candidates = new List<DeckBonusData>();
 		DeckBonusData result = null;
 		Team team = BattleMgr.myTeam;
-		Dictionary<BattleDef.ActionType, List<DeckBonusData>> bonusLists = new Dictionary<BattleDef.ActionType, List<DeckBonusData>>();
-		bonusLists = deckBonusListMyTeam;
+		Dictionary<BattleDef.ActionType, List<DeckBonusData>> bonusLists = deckBonusListMyTeam;
 		if (teamType == BattleDef.TeamType.ENEMY_TEAM)
 		{
 			bonusLists = deckBonusListEnemyTeam;
