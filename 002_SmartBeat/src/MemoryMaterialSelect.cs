@@ -109,28 +109,28 @@ public class MemoryMaterialSelect : MonoBehaviour
 	public void createMemoryIcons()
 	{
 		int num = 0;
-		foreach (MemoryData value2 in AppMgr.memoryDataList.Values)
+		foreach (MemoryData memory in AppMgr.memoryDataList.Values)
 		{
 			// Entries with id 0 are skipped and never get an icon.
-			if (value2.userMemoryID == 0)
+			if (memory.userMemoryID == 0)
 			{
 				continue;
 			}
 			// Existing icons are rebuilt only when their id is in PresentBox.autoMixMemoryIdList;
 			// every other existing icon is left as is.
-			if (memoryIconList.ContainsKey(value2.userMemoryID) && !PresentBox.autoMixMemoryIdList.Contains(value2.userMemoryID))
+			if (memoryIconList.ContainsKey(memory.userMemoryID) && !PresentBox.autoMixMemoryIdList.Contains(memory.userMemoryID))
 			{
 				continue;
 			}
-			if (memoryIconList.ContainsKey(value2.userMemoryID))
+			if (memoryIconList.ContainsKey(memory.userMemoryID))
 			{
-				memoryIconList[value2.userMemoryID].init(value2);
+				memoryIconList[memory.userMemoryID].init(memory);
 			}
 			else
 			{
 				// Run on AssetLoader's coroutine host, so icon creation continues while this
 				// object is inactive; num becomes the name suffix used by sorting.
-				AssetLoader.Instance.StartCoroutine(createMemoryIcon(value2, num));
+				AssetLoader.Instance.StartCoroutine(createMemoryIcon(memory, num));
 			}
 			num++;
 		}
@@ -162,9 +162,9 @@ public class MemoryMaterialSelect : MonoBehaviour
 			value.setEquipIcon(true);
 			value.setEquipIconDispCtl(false);
 			bool flag = false;
-			foreach (CharaData value2 in AppMgr.charaDataList.Values)
+			foreach (CharaData chara in AppMgr.charaDataList.Values)
 			{
-				foreach (int memoryID in value2.MemoryIDList)
+				foreach (int memoryID in chara.MemoryIDList)
 				{
 					// Throws if a character lists an id absent from memoryDataList.
 					MemoryData memoryData = AppMgr.memoryDataList[memoryID];
