@@ -230,8 +230,7 @@ public class MemoryMaterialSelect : MonoBehaviour
 		// would throw.
 		int[] array = new int[memoryIconList.Count];
 		memoryIconList.Keys.CopyTo(array, 0);
-		int[] array2 = array;
-		foreach (int num in array2)
+		foreach (int num in array)
 		{
 			if (memoryIconList[num].GetMemoryData().userMemoryID == userMemoryId)
 			{
