@@ -477,12 +477,12 @@ public class BattleStartProd : MonoBehaviour {
 		prodState = ProdState.COURT;
 		
 		// 名前飛ばす
-		TweenAlpha a1 = this.courtObj.transform.FindChild("MyTeam/PlayerNameLabel").GetComponent<TweenAlpha>();
-		a1.ResetToBeginning();
-		a1.PlayForward();
-		TweenAlpha a2 = this.courtObj.transform.FindChild("MyTeam/TeamNameLabel").GetComponent<TweenAlpha>();
-		a2.ResetToBeginning();
-		a2.PlayForward();
+		TweenAlpha playerNameFade = this.courtObj.transform.FindChild("MyTeam/PlayerNameLabel").GetComponent<TweenAlpha>();
+		playerNameFade.ResetToBeginning();
+		playerNameFade.PlayForward();
+		TweenAlpha teamNameFade = this.courtObj.transform.FindChild("MyTeam/TeamNameLabel").GetComponent<TweenAlpha>();
+		teamNameFade.ResetToBeginning();
+		teamNameFade.PlayForward();
 		
 		courtTweenAlpha.from = 0;
 		courtTweenAlpha.to = 1;
