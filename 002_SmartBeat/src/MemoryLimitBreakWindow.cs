@@ -86,11 +86,10 @@ public class MemoryLimitBreakWindow : EventWindow
 	private IEnumerator LoadAsset(MemoryData _memoryData)
 	{
 		memoryData = _memoryData;
-		ASSET aSSET = default(ASSET);
-		aSSET = Utility.packageMemoryIconAssetData(AssetBundleDef.BundleNameType.MEMORY_L, memoryData);
+		ASSET memoryAsset = Utility.packageMemoryIconAssetData(AssetBundleDef.BundleNameType.MEMORY_L, memoryData);
 		foreach (UITexture memoryVerticleTex in firstMemoryVerticleTexs)
 		{
-			StartCoroutine(Utility.texture2DSetUITexture(memoryVerticleTex, aSSET, true, true, MemoryDef.MEMORY_DIRECTION_LOADING_OBJ_SIZE[(int)memoryData.direction]));
+			StartCoroutine(Utility.texture2DSetUITexture(memoryVerticleTex, memoryAsset, true, true, MemoryDef.MEMORY_DIRECTION_LOADING_OBJ_SIZE[(int)memoryData.direction]));
 			AdditionEffect additionEffect = AdditionEffect.createInstance(memoryVerticleTex.transform);
 			this.additionEffect.Add(additionEffect);
 			additionEffect.setData(memoryData, AdditionEffect.MemorySizeType.L, false);
@@ -107,8 +106,8 @@ public class MemoryLimitBreakWindow : EventWindow
 	{
 		ASSET assetData = default(ASSET);
 		// Background 11 is requested as bundle name "11" via the "00" format.
-		int num = 11;
-		assetData = Utility.packageAssetData(AssetBundleDef.BundleNameType.BG, num.ToString("00"));
+		int bgId = 11;
+		assetData = Utility.packageAssetData(AssetBundleDef.BundleNameType.BG, bgId.ToString("00"));
 		yield return StartCoroutine(Utility.texture2DSetUITexture(prodBgTexture, assetData, true, true));
 	}
 
@@ -143,42 +142,42 @@ public class MemoryLimitBreakWindow : EventWindow
 		// Started before the sprites and status are set, but the window stays hidden until both
 		// textures finish loading, so those settings are in place by the time it shows.
 		StartCoroutine(coroutineInit(memoryData));
-		foreach (UISprite item in Mat1)
+		foreach (UISprite sprite in Mat1)
 		{
-			item.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[0]).ToString("d3");
+			sprite.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[0]).ToString("d3");
 		}
-		foreach (UISprite item2 in Mat2)
+		foreach (UISprite sprite in Mat2)
 		{
 			// Slots beyond the supplied item count keep whatever sprite the prefab had.
 			if (sourceItemMasterIdList.Count <= 1)
 			{
 				break;
 			}
-			item2.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[1]).ToString("d3");
+			sprite.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[1]).ToString("d3");
 		}
-		foreach (UISprite item3 in Mat3)
+		foreach (UISprite sprite in Mat3)
 		{
 			if (sourceItemMasterIdList.Count <= 2)
 			{
 				break;
 			}
-			item3.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[2]).ToString("d3");
+			sprite.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[2]).ToString("d3");
 		}
-		foreach (UISprite item4 in Mat4)
+		foreach (UISprite sprite in Mat4)
 		{
 			if (sourceItemMasterIdList.Count <= 3)
 			{
 				break;
 			}
-			item4.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[3]).ToString("d3");
+			sprite.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[3]).ToString("d3");
 		}
-		foreach (UISprite item5 in Mat5)
+		foreach (UISprite sprite in Mat5)
 		{
 			if (sourceItemMasterIdList.Count <= 4)
 			{
 				break;
 			}
-			item5.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[4]).ToString("d3");
+			sprite.spriteName = "item_" + AppMgr.getItemIconId(sourceItemMasterIdList[4]).ToString("d3");
 		}
 		memoryStatus.setData(memoryData, true);
 		// Horizontal cards swap each portrait's width and height, e.g. 300x400 becomes 400x300,
