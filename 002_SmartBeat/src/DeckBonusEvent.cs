@@ -50,13 +50,13 @@ public class DeckBonusEvent : MonoBehaviour
 		{
 			return;
 		}
-		ASSET aSSET = Utility.packageSecondAssetData(AssetBundleDef.BundleNameType.CHARA_ACTION, masterCharaID.ToString("d3"), ((int)actionType).ToString("0") + "_1");
+		ASSET actionAsset = Utility.packageSecondAssetData(AssetBundleDef.BundleNameType.CHARA_ACTION, masterCharaID.ToString("d3"), ((int)actionType).ToString("0") + "_1");
 		foreach (ABTexture charaTexture in actionCharaTextureList[index].charaTextureList)
 		{
 			if (!(charaTexture == null))
 			{
 				charaTexture.charaID = masterCharaID;
-				charaTexture.textureName = aSSET.name;
+				charaTexture.textureName = actionAsset.name;
 			}
 		}
 	}
