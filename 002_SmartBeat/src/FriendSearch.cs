@@ -61,11 +61,11 @@ public class FriendSearch : MonoBehaviour
 			return;
 		}
 		mgr.openCircleLoading(0.502f);
-		WWWForm wWWForm = new WWWForm();
+		WWWForm form = new WWWForm();
 		// int.Parse throws on non-digit input or values past int range; the length check does not
 		// rule those out.
-		wWWForm.AddField("friend_id", int.Parse(idInput.value));
-		mgr.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/search", webCallBackSearchResult, wWWForm);
+		form.AddField("friend_id", int.Parse(idInput.value));
+		mgr.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/search", webCallBackSearchResult, form);
 	}
 
 	public void webCallBackSearchResult(string text)
@@ -89,11 +89,11 @@ public class FriendSearch : MonoBehaviour
 	public void friendApply()
 	{
 		mgr.openCircleLoading(0.502f);
-		WWWForm wWWForm = new WWWForm();
+		WWWForm form = new WWWForm();
 		// Reads the input again rather than the searched result, so editing the field after a
 		// search changes whom the request goes to.
-		wWWForm.AddField("friend_id", int.Parse(idInput.value));
-		mgr.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/search/approach", webCallBackApply, wWWForm);
+		form.AddField("friend_id", int.Parse(idInput.value));
+		mgr.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "friend/search/approach", webCallBackApply, form);
 	}
 
 	public void webCallBackApply(string text)
