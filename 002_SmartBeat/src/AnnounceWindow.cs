@@ -143,11 +143,11 @@ public class AnnounceWindow : MonoBehaviour
 		if (announceObjList.ContainsKey(_annnounceID))
 		{
 			AnnounceItem announceItem = announceObjList[_annnounceID];
-			WWWForm wWWForm = new WWWForm();
-			wWWForm.AddField("announce_id", announceItem.getID());
-			wWWForm.AddField("announce_type", (int)announceItem.getType());
-			wWWForm.AddField("banner_id", announceItem.getBannerID());
-			homeMgr.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "home/announceviewcount", webCallBackAddLog, wWWForm);
+			WWWForm form = new WWWForm();
+			form.AddField("announce_id", announceItem.getID());
+			form.AddField("announce_type", (int)announceItem.getType());
+			form.AddField("banner_id", announceItem.getBannerID());
+			homeMgr.webClient.callWebApi(AppMgr.GetWebServerApiAddr() + "home/announceviewcount", webCallBackAddLog, form);
 			scrollView.gameObject.SetActive(false);
 			webCtrl.url = announceItem.getURL();
 			StartCoroutine(webCtrl.openWebView());
