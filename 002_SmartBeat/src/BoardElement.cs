@@ -498,23 +498,23 @@ public class BoardElement : UIDragDropItem
         var element = original.GetComponent<BoardElement>();
         if (element)
         {
-            var num = selectNum;
+            var moveCount = selectNum;
             if(allMoveFlag)
             {
-                num = int.MaxValue;
+                moveCount = int.MaxValue;
             }
             
-            if( num > element.value)
+            if( moveCount > element.value)
             {
-                num = element.value;
+                moveCount = element.value;
             }
 
-            if(num < 1)
+            if(moveCount < 1)
             {
-                num = 1;
+                moveCount = 1;
             }
             
-            value = num;
+            value = moveCount;
             OnValidate();
             element.value -= value;
             element.OnValidate();
