@@ -13,11 +13,11 @@ public class MemoryTests
 	const string Mat = "UI Root/MemoryMaterialSelect/MemoryMaterialSelectListWindow";
 	const string Mix = "UI Root/MixMain/MixMainWindow";
 
-	// Opens the mix screen, picks target icon t and material icons m (icons are named in owned order).
-	static string MixSelect(int t, params int[] m) => $"{Menu}MemoryMixBtn TeamOrganizeMenu.tapBtn\nwait 200\n"
-		+ $"tap UI Root/MemoryTargetSelect/MemoryTargetSelectListWindow/ScrollView/Grid/MemoryIcon{t}\nwait 30\n"
+	// Opens the mix screen, picks the target icon and the material icons (icons are named in owned order).
+	static string MixSelect(int target, params int[] materials) => $"{Menu}MemoryMixBtn TeamOrganizeMenu.tapBtn\nwait 200\n"
+		+ $"tap UI Root/MemoryTargetSelect/MemoryTargetSelectListWindow/ScrollView/Grid/MemoryIcon{target}\nwait 30\n"
 		+ $"tap {Mix}/MixWindow/Material/MaterialIcon0 MemoryMixMgr.tapBtn\nwait 30\n"
-		+ string.Concat(m.Select(i => $"tap {Mat}/ScrollView/Grid/MemoryIcon{i}\n")) + $"tree {Mat}/SelNumBG\n";
+		+ string.Concat(materials.Select(i => $"tap {Mat}/ScrollView/Grid/MemoryIcon{i}\n")) + $"tree {Mat}/SelNumBG\n";
 
 	static string Memory(GameRun run, int id) => Regex.Match(run.ServerPlayer(), "\\{\"user_memory_id\":" + id + ",[^}]*\\}").Value;
 
