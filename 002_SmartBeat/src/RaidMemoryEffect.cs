@@ -18,7 +18,7 @@ public class RaidMemoryEffect : MonoBehaviour {
 	/// <param name="effectType">エフェクトタイプ</param>
 	public static RaidMemoryEffect Create(Transform parent, bool isVertical, int effectType)
 	{
-		RaidMemoryEffect effect = (RaidMemoryEffect) Instantiate(Resources.Load<RaidMemoryEffect>(PREFAB_PATH + effectType.ToString()));
+		RaidMemoryEffect effect = Instantiate(Resources.Load<RaidMemoryEffect>(PREFAB_PATH + effectType.ToString()));
 		effect.transform.parent = parent;
 		effect.transform.localScale = Vector3.one;
 		effect.transform.localPosition = Vector3.zero;
