@@ -347,10 +347,10 @@ public class BattleResult : MonoBehaviour
 			{
 				break;
 			}
-			yield return (int)0;
+			yield return 0;
 		}
 
-		yield return (int)0;
+		yield return 0;
 	}
 
 
@@ -518,7 +518,7 @@ public class BattleResult : MonoBehaviour
 
 		battleMgr.hideCircleLoading();
 
-		yield return (int)0;
+		yield return 0;
 	}
 
 	/** 勝ったセットのみセットポイント表示 */
@@ -691,10 +691,10 @@ public class BattleResult : MonoBehaviour
 		{
 			eventTrainingResult = EventTrainingBattleResult.Create(battleMgr.objNGUIRoot.transform, Vector3.zero, AppMgr.nowSelectedEventId, SurfDef.Scene.SCENE_BATTLE, true, EventData.EventType.TRAINIG);
 			eventTrainingResult.StartPointRoll();
-			while (eventTrainingResult != null) yield return (int)0;
+			while (eventTrainingResult != null) yield return 0;
 		}
 		setRewardWindow();
-		yield return (int)0;
+		yield return 0;
 	}
 
 	/** アクション詳細 */
