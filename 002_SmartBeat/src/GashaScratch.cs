@@ -370,7 +370,7 @@ public class GashaScratch : MonoBehaviour
 
         string additionalMessage = string.Empty;
 
-        MasterDataItem addItem = AppMgr.getItemMasterData((int)rewardId);
+        MasterDataItem addItem = AppMgr.getItemMasterData(rewardId);
 
         switch (rewardType)
         {
