@@ -24,8 +24,7 @@ namespace SmartBeat
 
 		private bool enabled()
 		{
-            bool result = true;
-            return result;
+            return true;
 		}
 		private void OnApplicationPause(bool pauseStatus)
 		{
