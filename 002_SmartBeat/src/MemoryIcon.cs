@@ -565,8 +565,7 @@ public class MemoryIcon : MonoBehaviour
     /// <returns></returns>
     public bool isSelected()
     {
-        bool result= lightEffect.gameObject.activeSelf;
-        return result;
+        return lightEffect.gameObject.activeSelf;
     }
 
     /// <summary>
