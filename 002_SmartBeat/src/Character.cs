@@ -161,8 +161,7 @@ public class Character : MonoBehaviour
 		{
 			// Struct formulas: serve is speed+jump+brain, block is power+brain+technique, receive
 			// and toss are technique+speed+brain, spike is power+jump+speed.
-			float	ret = (float)(this.speed + this.jump + this.brain);
-			return ret;
+			return this.speed + this.jump + this.brain;
 		}
 
 		/// <summary>
@@ -170,8 +169,7 @@ public class Character : MonoBehaviour
 		/// </summary>
 		public float getBlockStatus()
 		{
-			float	ret = (float)(this.power + this.brain + this.technique);
-			return ret;
+			return this.power + this.brain + this.technique;
 		}
 
 		/// <summary>
@@ -179,8 +177,7 @@ public class Character : MonoBehaviour
 		/// </summary>
 		public float getReceiveStatus()
 		{
-			float	ret = (float)(this.technique + this.speed + this.brain);
-			return ret;
+			return this.technique + this.speed + this.brain;
 		}
 
 		/// <summary>
@@ -188,8 +185,7 @@ public class Character : MonoBehaviour
 		/// </summary>
 		public float getTossStatus()
 		{
-			float	ret = (float)(this.brain + this.technique + this.speed);
-			return ret;
+			return this.brain + this.technique + this.speed;
 		}
 
 		/// <summary>
@@ -197,8 +193,7 @@ public class Character : MonoBehaviour
 		/// </summary>
 		public float getSpikeStatus()
 		{
-			float	ret = (float)(this.power + this.jump + this.speed);
-			return ret;
+			return this.power + this.jump + this.speed;
 		}
 	}
 
@@ -1246,8 +1241,7 @@ public class Character : MonoBehaviour
 	{
 		// Returns -1, 0 or 1 at random; Range with ints excludes the upper bound. A sort using
 		// this has no consistent order.
-		int ret = UnityEngine.Random.Range(-1, 2);
-		return ret;
+		return UnityEngine.Random.Range(-1, 2);
 	}
 
 	/// <summary>
