@@ -73,7 +73,7 @@ public class ConventionHomeRewardIcon : MonoBehaviour {
 			itemIconSprite.spriteName = "item_" + rewardID.ToString( "d3" );
 			itemIconSprite.gameObject.SetActive(true);
 			break;
-		case 2:
+		case BannerDef.REWORD_TYPE_MEMORY:
 			itemIconSprite.gameObject.SetActive(false);
 			// The texture is cleared so that loadMemoryTexture fetches the new one.
 			memoryIconTexture.mainTexture = null;
@@ -111,7 +111,7 @@ public class ConventionHomeRewardIcon : MonoBehaviour {
 	public void setInfoMemory(string rewardName, int rewardValue,  int rewardMemoryID)
 	{
 		namelabel.text =  rewardName + "×" + rewardValue.ToString();
-		rewardType = 2;
+		rewardType = BannerDef.REWORD_TYPE_MEMORY;
 		rewardID = rewardMemoryID;
 		itemIconSprite.gameObject.SetActive(false);
 		memoryIconTexture.mainTexture = null;
@@ -123,7 +123,7 @@ public class ConventionHomeRewardIcon : MonoBehaviour {
 	/// </summary>
 	public void loadMemoryTexture ()
 	{
-		// This only works for memory rewards when REWORD_TYPE_MEMORY equals the 2 used in setInfo.
+		// Only memory rewards, which setInfo and setInfoMemory mark with REWORD_TYPE_MEMORY, have a texture.
 		if(rewardType != BannerDef.REWORD_TYPE_MEMORY)
 		{
 			return;
