@@ -909,7 +909,7 @@ public class GashaMgr : SceneMgr
         {
             // Layout types 2 and 3 hide the roll display entirely when there is no first roll
             // image.
-            if (gasha.layoutType == 2 || gasha.layoutType == 3)
+            if (gasha.layoutType == (int)GashaDef.GashaLayoutType.ONEPICTURE_GASHA_LAYOUT || gasha.layoutType == (int)GashaDef.GashaLayoutType.PILEUP_GAUGE)
             {
                 if (m_SelectedTab.m_PickUpRollMemory.isShow)
                 {
