@@ -169,15 +169,12 @@ public class CharacterOrganizeChangeWindow : MonoBehaviour {
             if (organizeMgr != null)
             {
                 // memberIDList values are taken in enumeration order, so count follows the slots:
-                // the first six members (POSITION1 through the one whose int value is 5) go into
-                // enableList.
+                // the first six members (POSITION1 through POSITION6) go into enableList.
                 BattleDef.StandCharaPosType count = BattleDef.StandCharaPosType.POSITION1;
                 foreach (int id in organizeMgr.getNowTeam().memberIDList.Values)
                 {
                     team.Add(id);
-                    // With POSITION1 as 0 this admits six entries; if the enum starts elsewhere
-                    // the number changes.
-                    if ((int)count <= 5)
+                    if (count <= BattleDef.StandCharaPosType.POSITION6)
                     {
                         enableList.Add(id);
                     }
