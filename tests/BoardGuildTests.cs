@@ -1,4 +1,4 @@
-// Jobs between two players of one server stand-in (cork board, clubs): each player has a data folder
+// Two players of one server stand-in (cork board, clubs): each player has a data folder
 // of its own (its own device ID), the server's data is shared; the players run one after another.
 using System.IO;
 using Xunit;

@@ -1,4 +1,4 @@
-// J32 convention: from Home's convention button, matches against the stand-in's teams add their points,
+// The convention: from Home's convention button, matches against the stand-in's teams add their points,
 // the ranking and rewards show, an interrupted match is restarted and retired, tickets come back for stones.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// J33 friendly match: two players of one server stand-in (a data folder each) become friends, then one
+// A friendly match: two players of one server stand-in (a data folder each) become friends, then one
 // plays a match against the other's team from the Friend scene's list.
 using System.IO;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Gasha, shop, stones and exchange jobs, run from Home as a player runs them.
+// Gasha, shop, stones and exchange, run from Home as a player runs them.
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
@@ -11,7 +11,7 @@ public class GashaShopTests
 	const string Gasha = "tap UI Root/Footer/Object/GashaBtn Footer.tapBtn\nwait 400\n";
 	const string Page = "GashaMgr/m_TabObject(Clone)/m_Center/GashaPage0/m_ButtonParent/";
 
-	// J22: the gasha list shows the stand-in's gashas; a single draw takes 5 of the 50 stones, plays
+	// The gasha list shows the stand-in's gashas; a single draw takes 5 of the 50 stones, plays
 	// GashaAnimation with the drawn memory, and the memory is the player's.
 	[Fact]
 	public void SingleDrawTakesPriceAndAddsMemory()
@@ -33,7 +33,7 @@ public class GashaShopTests
 		Assert.Contains("titleLabel \"" + drawn.Substring(drawn.IndexOf('：') + 1) + "\"", o);
 	}
 
-	// J22: a ten draw takes its 45 stones; after the animation the result list holds the ten memories
+	// A ten draw takes its 45 stones; after the animation the result list holds the ten memories
 	// (the tenth frame's detail shows its name), and all ten are the player's.
 	[Fact]
 	public void TenDrawShowsTenMemories()
@@ -56,7 +56,7 @@ public class GashaShopTests
 		Assert.True(o.Contains("titleLabel \"" + names[9] + "\"") || o.Contains("titleLabel \"" + names[8] + "\""));
 	}
 
-	// J23: a draw on the pile-up gasha (event tab) opens the gauge; a tap stops it, its result goes to
+	// A draw on the pile-up gasha (event tab) opens the gauge; a tap stops it, its result goes to
 	// gasha/gasha/pileup, and the gauge shows the points the server added.
 	[Fact]
 	public void PileupGaugeSendsItsResultAndShowsThePoints()
@@ -78,7 +78,7 @@ public class GashaShopTests
 	const string Again = "wait 30\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n";
 	const string Birth = "UI Root/Window/BirthDayWindow/";
 
-	// J24: Payment lists the products; an impossible birthday is refused, a child's is kept; under 16
+	// Payment lists the products; an impossible birthday is refused, a child's is kept; under 16
 	// the ¥9800 product is over the monthly limit (no purchase), the ¥120 one goes to the store,
 	// which answers unpaid: the game's error, and the stones stay.
 	[Fact]
@@ -107,7 +107,7 @@ public class GashaShopTests
 		Assert.Equal(0, (int)u["stone_toll"]);
 	}
 
-	// J25: the shop's box expansion takes 5 stones for 10 places; with AP down, AP recovery with a
+	// The shop's box expansion takes 5 stones for 10 places; with AP down, AP recovery with a
 	// stone fills it; with no stones left the box expansion shows the game's "too few stones".
 	[Fact]
 	public void ShopExpandsTheBoxAndRecoversApWithStones()
@@ -136,7 +136,7 @@ public class GashaShopTests
 		Assert.Equal(110, (int)p["user"]["memory_max"]);
 	}
 
-	// J26: the item shop sells a set for 10 stones; its items go to the present box, one buy of two is left.
+	// The item shop sells a set for 10 stones; its items go to the present box, one buy of two is left.
 	[Fact]
 	public void ItemShopSellsASet()
 	{
@@ -151,7 +151,7 @@ public class GashaShopTests
 		Assert.Contains(p["presents"].AsArray(), x => (string)x["explanatory"] == "AP回復セットの購入" && (int)x["reward_id"] == 4 && (int)x["value"] == 3);
 	}
 
-	// J27: the exchange shows its tabs; two drinks become two rice balls (to the present box); the
+	// The exchange shows its tabs; two drinks become two rice balls (to the present box); the
 	// limit of two then stops a third (+1 stays at two, the row shows 0回).
 	[Fact]
 	public void ExchangeTradesTwoOfOne()
@@ -172,7 +172,7 @@ public class GashaShopTests
 		Assert.Equal(2, (int)p["exchanges"]["1"]);
 	}
 
-	// J22: the server's stop flag shows the stop message, and a draw tapped behind it is refused;
+	// The server's stop flag shows the stop message, and a draw tapped behind it is refused;
 	// with too few stones the confirm window says so and its button leads to buying stones.
 	[Fact]
 	public void GashaStopFlagAndTooFewStones()
@@ -197,7 +197,7 @@ public class GashaShopTests
 		Assert.Equal(3, (int)JsonNode.Parse(run.ServerPlayer())["user"]["stone_free"]);
 	}
 
-	// J23: a draw on the scratch gasha (page 1) leaves a scratch card; after the draw the scratch opens,
+	// A draw on the scratch gasha (page 1) leaves a scratch card; after the draw the scratch opens,
 	// a tapped bottle (gasha/gasha/scratch) shows its reward, which goes to the present box.
 	[Fact]
 	public void ScratchDrawOpensTheScratchAndABottleShowsItsReward()

@@ -1,5 +1,5 @@
-// Jobs J8, J10, J11, J12 run from Home as a new player (tutorial cleared by the server stand-in's
-// setting) runs them: the home screen, announcements, the present box and missions.
+// Run from Home as a new player (tutorial cleared by the server stand-in's setting) runs them:
+// the home screen, announcements, the present box and missions.
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -96,7 +96,7 @@ public class HomeTests
 		Assert.DoesNotContain("3_1", player);
 	}
 
-	// J13: with AP spent, the header's AP window uses a recovery item (50% of the maximum), then the
+	// With AP spent, the header's AP window uses a recovery item (50% of the maximum), then the
 	// last stone to fill AP; with no stones the stone entry takes no tap; after the app comes back
 	// from the background, header/checkrecover gives back AP by the stand-in's rule (here one AP
 	// every 2 s of the wall clock, for a short test); league tickets are full again after the daily reset.
@@ -144,7 +144,7 @@ public class HomeTests
 		Assert.Contains("\"ap_now\":" + after + ",", run.ServerPlayer());
 	}
 
-	// J14: the story album (header menu) lists the stand-in's stories; the first one plays after the
+	// The story album (header menu) lists the stand-in's stories; the first one plays after the
 	// confirm: its lines come one by one through next taps, the log shows the lines read, skip ends it.
 	[Fact]
 	public void StoryAlbumPlaysAStoryLineByLine()
@@ -165,9 +165,9 @@ public class HomeTests
 		Assert.Contains("tree: no object " + P, output);
 	}
 
-	// J9: the first login of a day (the bonus is on by default; GameRun turns it off for other tests) stamps day 1; taps show
+	// The first login of a day (the bonus is on by default; GameRun turns it off for other tests) stamps day 1; taps show
 	// today's reward, then the next one, then close the panel; the reward is in the present box; a
-	// second login that day shows no bonus. J8: with an event on, the latest announcement follows,
+	// second login that day shows no bonus. With an event on, the latest announcement follows,
 	// then (the announcement closed) each event's banner pops up in turn.
 	[Fact]
 	public void LoginBonusFirstLoginOfTheDayOnly()

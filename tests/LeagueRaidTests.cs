@@ -1,4 +1,4 @@
-// League, convention, friendly match and raid jobs, run from Home as a new player (tutorial cleared).
+// League, convention, friendly match and raid, run from Home as a new player (tutorial cleared).
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
@@ -9,7 +9,7 @@ public class LeagueRaidTests
 	const string Home = GameRun.ToHome;
 	const string League = "tap UI Root/Footer/Object/LeagueBtn Footer.tapBtn\nwait 300\n";
 
-	// J31: the league lists the opponents of the class and the ranking; a match against the first
+	// The league lists the opponents of the class and the ranking; a match against the first
 	// (a helper and the main team chosen, the rally played, the between-sets screen left) spends a
 	// ticket and its result adds the league points shown; a season that ended with matches played is
 	// settled on the next visit: the result window shows the rank and reward, the reward is in the
@@ -69,7 +69,7 @@ public class LeagueRaidTests
 		Assert.Equal(0, (int)after["league"]["point"]);
 		Assert.Contains(after["presents"].AsArray(), x => ((string)x["explanatory"]).StartsWith("リーグ（"));
 	}
-	// J34: a club member's Home shows the club's raid opponent; in Raid a deck set by hand (for each
+	// A club member's Home shows the club's raid opponent; in Raid a deck set by hand (for each
 	// position a memory and its character) attacks with the power the gauges give (raid/start): the
 	// HP goes down by it; a second attack with an automatic deck beats it and
 	// its points and rewards show (raid/getreward) before the next level appears; with too little AP

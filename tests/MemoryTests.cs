@@ -1,4 +1,4 @@
-// Memory jobs (J17 equip, J18 list and lock, J19 mix and limit break, J20 album, J21 items) run from
+// Memories (equip, list and lock, mix and limit break, album, items) run from
 // Home as a new player does, with the server stand-in's starting characters, memories and items.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Play jobs (J28 practice, J29 matches, J30 events), run from Home as a new player (tutorial cleared by the server stand-in).
+// Play (practice, matches, events), run from Home as a new player (tutorial cleared by the server stand-in).
 using System.IO;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -14,7 +14,7 @@ public class PlayTests
 	const string Start = "tap UI Root/objTraining/Training/CharacterSelectWindow/TrainingStartBtn TrainingMgr.tapBtn\n";
 	const string Serif = "tap UI Root/_SubTutorialPlayer/TutorialSerif(Clone)\nwait 10\n";
 
-	// J28: the menu's practice runs the touch gauge; a touch at the frame its sweeping marker crosses
+	// The menu's practice runs the touch gauge; a touch at the frame its sweeping marker crosses
 	// the centre (the great zone) stops it there, the server counts that result (exp, progress to the norm,
 	// AP), the court shows the AP and progress, and the cleared norm opens the next menu. A member tapped
 	// is changed for another (the two swap places; the icons show their bars); a touch near the gauge's end
@@ -71,7 +71,7 @@ public class PlayTests
 		Assert.DoesNotContain("training/training", run.ServerLog);
 	}
 
-	// J29: after the practice the menu's match opens its preparation (battle/supportlist), a helper is
+	// After the practice the menu's match opens its preparation (battle/supportlist), a helper is
 	// chosen and the game's own rally plays the set to its end, played by hand (no Auto): the normal
 	// button is tapped each time the action panel shows (the frames where it shows); a rally ends in a
 	// ball in, out or on the net. battle/result gets the set scores (a win clears the menu) and the result
@@ -114,7 +114,7 @@ public class PlayTests
 		Assert.Null(JsonNode.Parse(run.ServerPlayer())["battle"]);
 	}
 
-	// J30: with an event running, the event tab shows its top (period, points, next reward,
+	// With an event running, the event tab shows its top (period, points, next reward,
 	// guerrilla bonus), its challenge button opens the event menus, the ranking and the ranking
 	// rewards show the server's entries, a practice in the fever the server gives shows the fever
 	// marquee and earns points (shown on its result and, on the next start, on the event top and in
@@ -170,7 +170,7 @@ public class PlayTests
 		Assert.Matches("EventTrainingRankingDetail\\(Clone\\)[^>]*userNameLabel \"プレイヤー\"[^>]*userRankingLabel \"1\"[^>]*maxExcitePointLabel \"40\"", output);
 	}
 
-	// J30: the match of a match event (event type 1) sends the event's id with battle/start and
+	// The match of a match event (event type 1) sends the event's id with battle/start and
 	// battle/result; its points (30 a round, two for a win) show on the event result, the win's
 	// reward in the reward window, and back in the practice on the event's top.
 	[Fact]

@@ -1,4 +1,4 @@
-// Jobs J39–J41 run from Home as a new player (tutorial cleared by the server stand-in's setting) runs
+// Run from Home as a new player (tutorial cleared by the server stand-in's setting) runs
 // them through the header menu: options kept over a restart, help and the loading tips, the payment
 // and gasha histories, the stone balance and the way back to the title.
 using System.IO;

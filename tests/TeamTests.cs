@@ -1,4 +1,4 @@
-// Team building jobs (J15 team organize, J16 character list) run from Home as a new player does,
+// Team building (team organize, character list) run from Home as a new player does,
 // with the server stand-in's starting characters.
 using System.Text.RegularExpressions;
 using Xunit;

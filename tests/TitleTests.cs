@@ -1,5 +1,5 @@
-// Title jobs: service state (J1), registration and login (J2), account choices (J3), device change (J4),
-// title utilities (J5) and the asset download (J6), each run as a user runs it.
+// Title: service state, registration and login, account choices, device change, title utilities
+// and the asset download, each run as a user runs it.
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;

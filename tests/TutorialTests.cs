@@ -1,4 +1,4 @@
-// J7 the first-run tutorial: a new player goes from the consent popup through HomeTutorial (school
+// The first-run tutorial: a new player goes from the consent popup through HomeTutorial (school
 // choice) to the practice, its result and the first match's rally to its result and the name entry; each
 // further start resumes at the saved status: the name, the free first draw and its animation back to
 // HomeTutorial, then the memory list, the member list (its locked back button takes no tap), a character's
