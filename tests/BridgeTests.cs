@@ -1,4 +1,4 @@
-// The iOS bridges of 001_part (DllImport "__Internal", the native stand-in of stubs/iOS).
+// The game's iOS bridges (DllImport "__Internal", the native stand-in of stubs/iOS).
 using System;
 using System.IO;
 using UnityEngine;

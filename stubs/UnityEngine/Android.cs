@@ -1,5 +1,5 @@
 // Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable): the phone.
-// It answers the Java calls that 001_part and the game make: the activity, Settings.Secure ANDROID_ID (a hash of this
+// It answers the Java calls that the game and its plugin bridges make: the activity, Settings.Secure ANDROID_ID (a hash of this
 // machine and the data folder, or the setting GAME_ANDROID_ID: another phone), wifi's MAC (this machine's), the phone
 // (no SIM card), wifi and clipboard services, permissions, intents, `com.cross.storage` free space (this machine's
 // disk), the local notification plugin and the billing plugin `<bundle id>/InAppBillingPlugin`, which answers

@@ -1,4 +1,4 @@
-// Stand-in for the native plugin code linked into the game's iOS binary: the `__Internal` symbols that 001_part's
+// Stand-in for the native plugin code linked into the game's iOS binary: the `__Internal` symbols that the game's
 // bridges call (Binding.mm, CFUUIDPlugin.m, the clipboard and StoreKit plugins). Free space is this machine's
 // (statvfs of the data folder); the clipboard, the install's id, the log and UnitySendMessage are the phone
 // stand-in's, reached through the host function that the engine stand-in registers (stubs/iOS/Internal.cs).
