@@ -15,9 +15,6 @@ public class WebClientPre : MonoBehaviour
 	public delegate void CallBackMethod(string text);
 	
 	public WWW www;
-	public WWWForm formPre;
-	public CallBackMethod cbPre;
-	public string urlPre;
 	public int countPre;
 
 	/// <summary>
@@ -137,12 +134,6 @@ public class WebClientPre : MonoBehaviour
 	{
 		//リトライの対応
 		countPre = 0;
-		// cbPre and urlPre hold only the most recent call; a JSON failure retries the queued
-		// entry of the request that failed.
-		cbPre = cb;
-		// urlPre is url2, not url, and may be null; the queued entry keeps url2, or url when
-		// url2 is null.
-		urlPre = url2;
 
 		//チュートリアル中であればチュートリアル用のデータを参照する
 		if( !TutorialMgr.Instance.isCleared() &&
@@ -191,9 +182,7 @@ public class WebClientPre : MonoBehaviour
 			form.AddField( "session_id", AppMgr.sessionId );
 		}
 
-		//リトライ用
-		formPre = form;
-
+		// The fourth entry is where a retry goes: url2, or url when url2 is null.
 		StackList.Add( new object[] { url, cb, form, url2 ?? url } ); 
 	}
 	
