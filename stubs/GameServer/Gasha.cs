@@ -35,7 +35,8 @@ static partial class Server
 		Api["gasha/gasha/getgashaflag"] = req =>
 		{
 			req.Player.ToString();
-			return new JsonObject { ["gasha_stop_flag"] = GashaStop ? "1" : "0", ["message_text"] = GashaStop ? GashaStopText : "" };
+			bool stop = GashaStop;
+			return new JsonObject { ["gasha_stop_flag"] = stop ? "1" : "0", ["message_text"] = stop ? GashaStopText : "" };
 		};
 		Api["gasha/gasha"] = req =>
 		{
