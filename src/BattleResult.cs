@@ -985,11 +985,6 @@ public class BattleResult : MonoBehaviour
 			
 			if (nowTrainingData.isClear != true)
 			{
-				// A first-time clear swaps the BattleClearReward bit for AreaClearReward, so a
-				// later call no longer sees BattleClearReward set and this branch can run again.
-				ViewOrder &= ~ViewWindowOrder.BattleClearReward;
-				ViewOrder |= ViewWindowOrder.AreaClearReward;
-
 				//トレーニングクリア + エリアクリア判定.
 				nowAreaData.progressNow += 1;
 				nowTrainingData.isClear = true;
@@ -1001,6 +996,11 @@ public class BattleResult : MonoBehaviour
 				//エリアがクリアしていたら.
 				if (nowAreaData.progressNow == nowAreaData.progressMax)
 				{
+					// The area clear swaps the BattleClearReward bit for AreaClearReward, so the
+					// next call runs this branch again and shows the training's own reward.
+					ViewOrder &= ~ViewWindowOrder.BattleClearReward;
+					ViewOrder |= ViewWindowOrder.AreaClearReward;
+
 					achievementType = TrainingDef.AchievementType.AREA_CLEAR;
 								
 					//エリアクリアのフラグを立てる.

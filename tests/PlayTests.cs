@@ -92,7 +92,10 @@ public class PlayTests
 			+ "tap UI Root/objTraining/Training/ResultEvent/AchievementWindow/NextTrainingBtn TrainingMgr.tapBtn\nwait 60\n"
 			+ Match + "wait 700\n" + byHand + "wait 700\ntree ResultWindow(Clone)/BattleEnd\n"
 			+ "tap ResultWindow(Clone)/BattleEnd/BattleEnd/Window/Next\nwait 60\ntap ResultWindow(Clone)/ActionResult/Next\nwait 120\n"
-			+ "tree ResultWindow(Clone)/TeamActionResult", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+			+ "tree ResultWindow(Clone)/TeamActionResult\ntap ResultWindow(Clone)/TeamActionResult/BtnNext\nwait 300\n"
+			+ "tap ResultWindow(Clone)/Achieve/AchievementWindow(Clone)/Window/BG TrainingProgressComplete.tapFirst\nwait 30\n"
+			+ "tap ResultWindow(Clone)/Achieve/AchievementWindow(Clone)/Window/ProgressComplete/Window/NextTrainingBtn\nwait 30\ntree ResultWindow(Clone)/SearchResult",
+			"GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.Contains("battle/supportlist 200", run.ServerLog);
 		Assert.Contains("battle/start 200", run.ServerLog);
 		Assert.Contains("battle/result 200", run.ServerLog);
@@ -100,6 +103,8 @@ public class PlayTests
 		// The match's exp (5 AP × 4 for a win) and the rank's exp after it (9 from the practice + 20).
 		Assert.Contains("rewardExpValueLabel \"+ 20 EXP\"", output);
 		Assert.Contains("expPointNowLabel \"29\"", output);
+		// The first clear's reward shows once: its Next goes on to the cheering player's friend request.
+		Assert.Contains("SearchResult\n  Window\n    FriendIcon", output);
 		Assert.DoesNotContain("Exception", output);
 		string player = run.ServerPlayer();
 		Assert.Contains("\"training_progress\":{\"1\":3,\"2\":1}", player);
