@@ -1464,7 +1464,8 @@ public class GashaAnimationMgr : SceneMgr
     sceneMgr.ixfooterEdit(false);
 
     // isCharaGetProduction is set in both branches; with no characters the production is
-    // destroyed, so checkCharaGetProductionEnd also fires on the next frame.
+    // destroyed, so checkCharaGetProductionEnd shows the result and starts the reward popup,
+    // gauge and scratch on the next frame.
     if (CharaGetProduction.getCharaData.Count > 0)
     {
       charaGetProduction.gameObject.SetActive(true);
@@ -1475,24 +1476,6 @@ public class GashaAnimationMgr : SceneMgr
     {
       isCharaGetProduction = true;
       Destroy(charaGetProduction);
-      if (pullGashaLot != null)
-      {
-        if (pullGashaLot.rewardType == GashaData.Lot.RewardType.ITEM ||
-            pullGashaLot.rewardType == GashaData.Lot.RewardType.MEMORY)
-        {
-          createRewardPopup( delegate() {
-              StartCoroutine(PrevProdPlay());
-            });
-        }
-        else
-        {
-          StartCoroutine(PrevProdPlay());
-        }
-      }
-      else
-      {
-        StartCoroutine(PrevProdPlay());
-      }
     }
 
     // A single draw shows only the detail view and returns before the list is built.

@@ -65,7 +65,7 @@ public class GashaShopTests
 		string o = run.Run(Home + Gasha + "tap GashaMgr/m_TabButton(Clone)#2\nwait 30\n"
 			+ "tap GashaMgr/m_TabObject(Clone)#2/m_Center/GashaPage0/m_ButtonParent/GashaBtn(Clone)/m_Button GashaBtn.TapButton\nwait 30\n"
 			+ "tap GashaMgr/gashaConfWindow/GoGashaBtn GashaMgr.tapBtn\nwait 300\ntap GashaAnimationMgr/skipButton/GashaSkip GashaAnimationMgr.tapBtn\nwait 100\n"
-			+ "key Mouse0\nwait 60\ntree UI Root/GashaGauge(Clone)", "GAME_SERVER_TUTORIAL_CLEARED", "1");
+			+ "key Mouse0\nwait 60\ntree UI Root/GashaGauge(Clone)\ntree UI Root/Detail", "GAME_SERVER_TUTORIAL_CLEARED", "1");
 		Assert.DoesNotContain("Exception", o);
 		Assert.Contains("gasha/gasha/pileup 200", run.ServerLog);
 		JsonNode p = JsonNode.Parse(run.ServerPlayer());
@@ -73,6 +73,8 @@ public class GashaShopTests
 		Assert.True(points > 0);
 		Assert.Contains("getPointLabel \"+" + points + "\"\n  totalPointCounter \"" + points + "\"", o);
 		Assert.Contains("AddPointLabels0 \"+" + points + "Pt\"", o);
+		// The drawn memory's detail is hidden while the gauge is open (the result flow runs once, after the detail is set).
+		Assert.DoesNotContain("MemoryDetail(Clone)", o);
 	}
 
 	const string Again = "wait 30\ntap TitleMgr/titleCall TitleMgr.onStart\nwait 300\n";
