@@ -470,6 +470,13 @@ public class LogAction : UnityEngine.MonoBehaviour
             UnityEngine.Object.Destroy(this.modeStartImpact.gameObject);
         }
         this.phase = BattleDef.LogActionPhase.MEMORY;
+        // 相手の記銘スキル
+        if(this.skillDataEnemy != null){
+            // The enemy memory bonus is added straight to the total with no animation, before our
+            // side's steps, which may run on to logJostling at once. It happens whether or not our
+            // side has a memory skill.
+            LogAction.totalPowerEnemy += MiniGamePowerValue.getUpPower(LogAction.enemyMainCharaStatus, this.skillDataEnemy.skillData);
+        }
         if (this.skillData != null)
         {
             this.miniGameMemorySkill = MiniGameSkill.copyInstance(battleMgr.getTouchAction().transform, battleMgr.dummySkill);
@@ -480,13 +487,6 @@ public class LogAction : UnityEngine.MonoBehaviour
         else
         {
             this.bondSkill();
-        }
-
-        // 相手の記銘スキル
-        if(this.skillDataEnemy != null){
-            // The enemy memory bonus is added straight to the total with no animation. It happens
-            // whether or not our side has a memory skill.
-            LogAction.totalPowerEnemy += MiniGamePowerValue.getUpPower(LogAction.enemyMainCharaStatus, this.skillDataEnemy.skillData);
         }
     }
 
