@@ -36,7 +36,7 @@ public class AppMgr : MonoBehaviour
 	public static Dictionary<int, TrainingData> trainingDataList = null;//< 育成対象情報リスト
 	public static TeamData trainingTeamData = new TeamData();			//< 今回育成対象のチーム
 	public static List<DeckBonusData> deckBonusList = new List<DeckBonusData>();					//< デッキボーナス情報
-	public static Dictionary<int, DeckBonusData.SpecialUP> deckBonusSpecialUPList = new Dictionary<int, DeckBonusData.SpecialUP>();					//< デッキ合成目標パラメータUP量
+	public static Dictionary<long, DeckBonusData.SpecialUP> deckBonusSpecialUPList = new Dictionary<long, DeckBonusData.SpecialUP>();					//< デッキ合成目標パラメータUP量
 
 	public static Dictionary<int, paymentProductData> paymentProductDataList = new Dictionary<int, paymentProductData>(); //< 商品IDリスト
 	public static List<PaymentHistoryData> paymentHistoryDataList = new List<PaymentHistoryData>(); //< 支払い情報リスト

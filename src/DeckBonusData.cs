@@ -165,13 +165,13 @@ public class DeckBonusData {
 		/// <returns>キー</returns>
 		/// <param name="eventID">イベントID</param>
 		/// <param name="deckBonusID">デッキボーナスID</param>
-		public static int getKey( int eventID, int deckBonusID) {
+		public static long getKey( int eventID, int deckBonusID) {
 			// The key concatenates the IDs as text with "00000" between them. For example, event 3
-			// and bonus 12 give "30000012", which is 30000012. int.Parse throws OverflowException
-			// once the digits exceed int range. It also throws FormatException if deckBonusID is
-			// negative, because the minus sign lands mid-string.
+			// and bonus 12 give "30000012", which is 30000012. It is a long, as event 22 with bonus
+			// 100 already gives 2200000100, past int range. long.Parse throws FormatException if
+			// deckBonusID is negative, because the minus sign lands mid-string.
 			string key = eventID + "00000" + deckBonusID;
-			return int.Parse( key);
+			return long.Parse( key);
 		}
 	}
 	
