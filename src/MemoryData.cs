@@ -336,8 +336,9 @@ public class MemoryData
 
         specialEffectText = (string)_json["event_special_up_txt"];
         
-        // Entries are added without clearing the dictionary first, so loading the same event_id
-        // twice into one object throws on the duplicate key.
+        // The list is cleared first, so a refresh of the same object holds only the new record's
+        // rates.
+        specialEffectRateList.Clear();
         if (_json["event_special_up_rate"] != null)
         {
             IList ilist = (IList)_json["event_special_up_rate"];          
@@ -393,7 +394,8 @@ public class MemoryData
 
         specialEffectText = (string)_json["event_special_up_txt"];
 
-        // As in setJsonData, the list is not cleared, so a repeated event_id throws.
+        // As in setJsonData, the list is cleared first.
+        specialEffectRateList.Clear();
         if (_json["event_special_up_rate"] != null)
         {
             IList ilist = (IList)_json["event_special_up_rate"];          
