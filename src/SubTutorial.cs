@@ -37,7 +37,7 @@ public class SubTutorial : TutorialPlayer
         Transform trans = obj.transform;
         SubTutorial tutoPlayer = trans.gameObject.AddComponent<SubTutorial>();
         tutoPlayer.m_Cat = Cat;
-        tutoPlayer.m_SceneMgr = sceneMgr;
+        tutoPlayer.m_SceneMgr = (sceneMgr != null) ? sceneMgr : AppMgr.getSceneBaseManager();
         tutoPlayer.m_onFinished = onFinished;
         return tutoPlayer;
     }
