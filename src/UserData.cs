@@ -175,22 +175,16 @@ public class UserData
 	}
 
 	/// <summary>
-	/// Subtracts only when the count is above 0. It returns true when the result is 0 or more, so
-	/// using 1 of 0 returns true and leaves the count at 0.
+	/// Subtracts only when at least _count is held, and then returns true; otherwise the count
+	/// stays and it returns false.
 	/// </summary>
 	public bool UseItem( int _masterID, int _count )
 	{
 		if ( AppMgr.userData.itemValueList.ContainsKey( _masterID ) )
 		{
-			if ( AppMgr.userData.itemValueList[_masterID] > 0 )
+			if ( AppMgr.userData.itemValueList[_masterID] >= _count )
 			{
-				// Using more than is held leaves a negative count, and the method then returns
-				// false.
 				AppMgr.userData.itemValueList[_masterID] -= _count;
-			}
-
-			if ( AppMgr.userData.itemValueList[_masterID] >= 0 )
-			{
 				return true;
 			}
 		}
