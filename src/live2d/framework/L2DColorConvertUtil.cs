@@ -26,8 +26,8 @@ namespace live2d.framework
 			float lum = - Vector3.Angle(w , axis1) / 180.0f * Mathf.PI;
 
 			float scale;
-			// sat is a percentage, and both 20 and -20 give scale 0.8.
-			if(sat>0)	scale = 1 - 0.01f * sat ;
+			// sat is a percentage: 20 gives scale 1.2 (more saturated), -20 gives 0.8.
+			if(sat>0)	scale = 1 + 0.01f * sat ;
 			else		scale = 1 + 0.01f * sat ;
 
 			// lum is the angle between (1,1,1) and (1,0,0), about 54.7 degrees. It is turned into
