@@ -24,8 +24,8 @@ public class BattleResultMember : MonoBehaviour {
 
 			foreach(KeyValuePair<BattleDef.SetType, CharaData> pair in mvpCharaList)
 			{
-				// A member can hold several sets' MVP, but the break keeps only the first matching
-				// set, so later sets that member won get no badge.
+				// BattleResult gives each set's MVP to a member who was not MVP of an earlier set,
+				// so a member matches one set at most.
 				if(pair.Value.userCharaId == memberList[(BattleDef.StandCharaPosType)ri].charaData.userCharaId)
 				{
 					// Add throws if a set key is already present, so this method can run only once

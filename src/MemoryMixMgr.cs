@@ -709,9 +709,8 @@ public class MemoryMixMgr : SceneMgr {
 			memoryTecPlusLabel.gameObject.SetActive(false);
 			memorySpdPlusLabel.gameObject.SetActive(false);
 		} else {
-			// The preview is a separate object, but memoryStatus is assigned by reference. Level
-			// changes made to the preview are made on the same status object that targetMemoryData
-			// holds.
+			// The preview is a separate object, and memoryStatus is a struct, so the preview gets a
+			// copy: level changes made to the preview leave targetMemoryData's status as it is.
 			previewMemoryData = new MemoryData();
 			previewMemoryData.exp = targetMemoryData.exp;
 			previewMemoryData.memoryStatus = targetMemoryData.memoryStatus;
@@ -837,8 +836,8 @@ public class MemoryMixMgr : SceneMgr {
 			}
 			previewMemoryData.exp = exp;
 			previewMemoryData.nextExp = nextExp;
-			// The preview compares against the target's cap, which the loop above may have
-			// lowered.
+			// The preview compares against the target's cap; the loop above lowers only the
+			// preview's copy.
 			if (previewMemoryData.memoryStatus.lv >= targetMemoryData.memoryStatus.lvMax) {
 				memoryExpLabel.text = "あと" + 0.ToString();
 				expGaugeValue.fillAmount = 1;
