@@ -27,8 +27,7 @@ namespace live2d.framework
 
 			float scale;
 			// sat is a percentage: 20 gives scale 1.2 (more saturated), -20 gives 0.8.
-			if(sat>0)	scale = 1 + 0.01f * sat ;
-			else		scale = 1 + 0.01f * sat ;
+			scale = 1 + 0.01f * sat ;
 
 			// lum is the angle between (1,1,1) and (1,0,0), about 54.7 degrees. It is turned into
 			// radians and back, and the scale is bracketed by ±lum.
